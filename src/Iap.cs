@@ -1,0 +1,46 @@
+using UnityEngine;
+
+/// <summary>
+/// Routes every purchase kind to the same shop handler, so the shop alone decides what a product id
+/// grants.
+/// </summary>
+public class Iap : IapBase
+{
+    public BasePlayerStats bps;
+
+    protected override void SuccessSubscription(string pid)
+    {
+        Debug.Log("IAP    SuccessWithCode " + pid);
+        InstanceFinder.Find<GUI_shop>().PurchaseSuccess(pid);
+    }
+
+    protected override void SuccessNONConsumable(string pid)
+    {
+        Debug.Log("IAP     SuccessNONConsumable .. " + pid);
+        InstanceFinder.Find<GUI_shop>().PurchaseSuccess(pid);
+    }
+
+    protected override void SuccessCONSUMABLE(string pid)
+    {
+        Debug.Log("IAP     SuccessConsumable .. " + pid);
+
+        InstanceFinder.Find<GUI_shop>().PurchaseSuccess(pid);
+    }
+
+    void SaveSecurePreferences(string blah)
+    {
+    }
+
+    /// <summary>
+    /// Both wait callbacks look up the shop on each call.
+    /// </summary>
+    protected override void WaitShow()
+    {
+        InstanceFinder.Find<GUI_shop>().ShowWaitPanel();
+    }
+
+    protected override void WaitHide()
+    {
+        InstanceFinder.Find<GUI_shop>().HideWaitPanel();
+    }
+}

@@ -1,0 +1,601 @@
+using UnityEngine;
+
+public partial class Player_Control : MonoBehaviour 
+{
+	/// <summary>
+	/// Rebuilds every derived stat from init, statPoints, equipment components and skill-tree
+	/// tiers. The order matters: str, dex, vit and spi must be set before everything that reads
+	/// them, and cooldownSkill before the identify and portal cooldowns.
+	/// </summary>
+	public void UpdateStats()
+	{
+		// Tier slots 0 to 3 are read by fixed index, so the tree needs at least four tiers.
+		int warriorTier = remote.skillTreeControl.tier[0].lvl;
+		int hunterTier = remote.skillTreeControl.tier[1].lvl;
+		int exorcistTier = remote.skillTreeControl.tier[2].lvl;
+		int magusTier = remote.skillTreeControl.tier[3].lvl;
+		
+		
+		//bare combat bonuses
+		str = init.str + statPoints.str + (int)(getComp(component, eCompType.statStrength).x);
+		dex = init.dex + statPoints.dex + (int)(getComp(component, eCompType.statDexterity).x);
+		vit = init.vit + statPoints.vit + (int)(getComp(component, eCompType.statVitality).x);
+		spi = init.spi + statPoints.spi + (int)(getComp(component, eCompType.statSpirituality).x);
+
+		// Only vitality above init.vit adds life. Example: life 50, lvl 3, lifePerLevel 5, 4 extra
+		// vit at lifePerVit 2 gives 50 + 10 + 8 = 68.
+		lifeMax = init.life + ( (lvl - 1) * init.lifePerLevel + (vit - init.vit) * init.lifePerVit);
+		// The percent bonus scales only the level and vitality part. Flat and tier life is added
+		// afterwards unscaled, e.g. 68 at 50% becomes 102 before the flat adds.
+		lifeMax *= (getComp(component, eCompType.lifeProc).x + 100f) / 100f;
+		lifeMax += getComp( component, eCompType.lifeAdd).x + warriorTier * init.lifePerWarriorTier + hunterTier * init.lifePerHunterTier +
+			exorcistTier * init.lifePerExorcistTier + magusTier * init.lifePerMagusTier;
+
+		// A floor of 10 holds even when negative percent or flat life would push it lower.
+		if (lifeMax < 10)
+		{
+			lifeMax = 10;
+		}
+
+		lifeReg = init.lifeReg + getComp(component, eCompType.lifeReg).x + warriorTier * init.lifeRegPerWarriorTier;
+
+		// Regeneration is capped only from above and may be negative.
+		if (lifeReg > init.lifeRegMax)
+		{
+			lifeReg = init.lifeRegMax;
+		}
+
+		//extract intervals
+		dotInterval = init.dotInterval;
+		potionRefillPerHit = getComp(component, eCompType.potionRegPerHit).x;
+
+		//durability factor
+		durabilityFactor = getComp(component, eCompType.durabilityFactor).x;
+
+		// The walk speed percent gives e.g. base 4 at 25% a speed of 5, then it is held within the
+		// min and max.
+		movement.speed = init.walkSpeed + init.walkSpeed *
+			(getComp(component, eCompType.walkSpeed).x + hunterTier * init.walkspeedPerHunterTier + exorcistTier * init.walkspeedPerExorcistTier) / 100;
+		movement.speed = Mathf.Clamp(movement.speed, init.walkSpeedMin, init.walkSpeedMax);
+		// A speed of 4 plays the walk animation at rate 1.
+		animator.SetFloat("walkSpeed", movement.speed / 4f);
+		
+
+		//find gold and magic
+		findGoldProc = Mathf.Clamp( getComp(component, eCompType.findGold).x, (-init.maxGoldFind), init.maxGoldFind);
+		// Item control gets gold find as a fraction from 0 to 1, so a negative findGoldProc means
+		// no bonus there. Magic find is passed on as a percent.
+		remote.itemControl.findGold = Mathf.Clamp(findGoldProc / 100f, 0f, 1f);
+
+		// The difficulty value indexes findMagicBonusOnDifficulty, so that array needs an entry
+		// for every difficulty.
+		findMagicProc = Mathf.Clamp( getComp(component, eCompType.findMagic).x + remote.gameControl.arcade.findMagicBonusOnDifficulty[(int)remote.gameControl.arcade.difficulty], (-init.maxMagicFind), init.maxMagicFind);
+
+		remote.itemControl.findMagic = findMagicProc;
+
+		//AI component
+		AI.pierceChance = getComp(component, eCompType.pierceChance).x;
+		AI.splinterCount = init.splinterCount + getComp(component, eCompType.splinterCount).x;
+		AI.splinterDamage = init.splinterDamage + getComp(component, eCompType.splinterDamage).x;
+
+		//attack[0]
+		attack[0].damMin = 1 * (((getComp(component, eCompType.damageTotal).x + str) + getComp(component, eCompType.damageMelee).x + 100) / 100);
+		attack[0].damMax = 2 * (((getComp(component, eCompType.damageTotal).x + str) + getComp(component, eCompType.damageMelee).x + 100) / 100);
+		attack[0].rating = init.attackRating + dex * init.dexBonAttRating;
+		attack[0].rating += getComp(component, eCompType.attackRatingAdd).x;
+		attack[0].rating *= (getComp(component, eCompType.attackTotal).x + 100) / 100;
+		
+		//hand to hand speed
+		attack[0].range = attEquip[0].range;
+
+		// A range of 0 falls back to 1.
+		if (attEquip[0].range == 0)
+		{
+			attack[0].range = 1f;
+		}
+
+		// Speed is a delay, so a positive percent shortens it, e.g. 1.0 at 20% becomes 0.8.
+		// attackSpeedMeleeMax is the shortest delay allowed.
+		attack[0].speed = init.attackSpeedFist - (init.attackSpeedFist * (getComp(component, eCompType.aSpeedTotal).x) / 100);
+
+		if (attack[0].speed < init.attackSpeedMeleeMax)
+        {
+			attack[0].speed = init.attackSpeedMeleeMax;
+        }
+
+		attack[0].lifeLeech = getComp(component, eCompType.lDrainTotal).x;
+
+		if (attack[0].lifeLeech > init.lifeDrainMax)
+		{
+			attack[0].lifeLeech = init.lifeDrainMax;
+		}
+
+		// Fists carry no fire, bleeding or poison, and these are reset on every call.
+		attack[0].damFire = 0;
+		attack[0].chanceBleeding = 0;
+		attack[0].damPoison = 0;
+	
+		//towards target
+		attack[0].knockBack = getComp(component, eCompType.knBackTotal).x;
+
+		if (attack[0].knockBack > init.knockBackChanceMax)
+		{
+			attack[0].knockBack = init.knockBackChanceMax;
+		}
+
+		attack[0].stunChance = getComp(component, eCompType.stunChTotal).x;
+
+		if (attack[0].stunChance > init.stunChanceMax)
+		{
+			attack[0].stunChance = init.stunChanceMax;
+		}
+
+		// Half of dex as crit chance, held between 5 and 25, e.g. dex 30 gives 15. Crit damage is
+		// str held between 100 and 200.
+		attack[0].critChance = Mathf.Clamp(dex  * 0.5f, 5f, 25f);
+		attack[0].critDamage = Mathf.Clamp(str, 100, 200);
+		
+		//melee weapon bonuses
+		float attDamage = (getComp(component, eCompType.damageTotal).x + getComp(component, eCompType.damageMelee).x + warriorTier * init.damMeleePerWarriorTier);
+		float attRating = (getComp(component, eCompType.attackTotal).x + getComp(component, eCompType.attackMelee).x);
+		float attSpeed = (getComp(component, eCompType.aSpeedTotal).x + getComp(component, eCompType.aSpeedMelee).x);
+		float attBleeding = (getComp(component, eCompType.bleedTotal).x + getComp(component, eCompType.bleedMelee).x);
+		float attStun = (getComp(component, eCompType.stunChTotal).x + getComp(component, eCompType.stunChMelee).x);
+		float attKBack = (getComp(component, eCompType.knBackTotal).x + getComp(component, eCompType.knBackMelee).x);
+		float attCritChance = (getComp(component, eCompType.critChTotal).x + getComp(component, eCompType.critChMelee).x);
+		float attCritDam = (getComp(component, eCompType.critDmTotal).x + getComp(component, eCompType.critDmMelee).x);
+		float attLDrain = (getComp(component, eCompType.lDrainTotal).x + getComp(component, eCompType.lDrainMelee).x);
+
+		// Mace, staff and scepter share the mace components. Any other weapon type gets no class
+		// bonus, and no class has a knockback component.
+		switch (attEquip[1].weaponType)
+		{
+			case eWeaponType.axe:
+				attDamage += getComp(component, eCompType.damageAxe).x;
+				attRating += getComp(component, eCompType.attackAxe).x;
+				attSpeed += getComp(component, eCompType.aSpeedAxe).x;
+				attBleeding += getComp(component, eCompType.bleedAxe).x;
+				attStun += getComp(component, eCompType.stunChAxe).x;
+				attCritChance += getComp(component, eCompType.critChAxe).x;
+				attCritDam += getComp(component, eCompType.critDmAxe).x;
+				break;
+			case eWeaponType.mace:
+			case eWeaponType.staff:
+			case eWeaponType.scepter:
+				attDamage += getComp(component, eCompType.damageMace).x;
+				attRating += getComp(component, eCompType.attackMace).x;
+				attSpeed += getComp(component, eCompType.aSpeedMace).x;
+				attBleeding += getComp(component, eCompType.bleedMace).x;
+				attStun += getComp(component, eCompType.stunChMace).x;
+				attCritChance += getComp(component, eCompType.critChMace).x;
+				attCritDam += getComp(component, eCompType.critDmMace).x;
+				break;
+			case eWeaponType.sword:
+				attDamage += getComp(component, eCompType.damageSword).x;
+				attRating += getComp(component, eCompType.attackSword).x;
+				attSpeed += getComp(component, eCompType.aSpeedSword).x;
+				attBleeding += getComp(component, eCompType.bleedSword).x;
+				attStun += getComp(component, eCompType.stunChSword).x;
+				attCritChance += getComp(component, eCompType.critChSword).x;
+				attCritDam += getComp(component, eCompType.critDmSword).x;
+				break;
+			case eWeaponType.spear:
+				attDamage += getComp(component, eCompType.damageSpear).x;
+				attRating += getComp(component, eCompType.attackSpear).x;
+				attSpeed += getComp(component, eCompType.aSpeedSpear).x + hunterTier * init.attackSpeedSpearPerHunterTier;
+				attBleeding += getComp(component, eCompType.bleedSpear).x;
+				attStun += getComp(component, eCompType.stunChSpear).x;
+				attCritChance += getComp(component, eCompType.critChSpear).x;
+				attCritDam += getComp(component, eCompType.critDmSpear).x;
+				break;
+		}
+
+		// Two-hand bonuses stack on top of the class bonus.
+		if (attEquip[1].twoHand)
+		{
+			attDamage += getComp(component, eCompType.damage2Hand).x;
+			attRating += getComp(component, eCompType.attack2Hand).x;
+			attSpeed += getComp(component, eCompType.aSpeed2Hand).x + warriorTier * init.attackSpeed2handPerWarriorTier;
+			attBleeding += getComp(component, eCompType.bleed2Hand).x;
+			attStun += getComp(component, eCompType.stunCh2Hand).x;
+			attCritChance += getComp(component, eCompType.critCh2Hand).x;
+			attCritDam += getComp(component, eCompType.critDm2Hand).x;
+		}
+
+		// Weapon scaling turns str and dex into extra damage percent, e.g. strDamBonus 0.5 at str
+		// 20 adds 10.
+		attDamage += attEquip[1].strDamBonus * str + attEquip[1].dexDamBonus * dex;
+
+		attack[1].damMin = attEquip[1].damMin;
+		// Example: a weapon minimum of 10 with attDamage 50 becomes 15.
+		attack[1].damMin *= (attDamage + 100) / 100;
+
+		attack[1].damMax = attEquip[1].damMax;
+		attack[1].damMax *= (attDamage + 100) / 100;
+
+		attack[1].rating = init.attackRating  + dex * init.dexBonAttRating;
+		attack[1].rating += (attEquip[1].rating + getComp(component, eCompType.attackRatingAdd).x);
+		attack[1].rating *= (attRating + 100) / 100;
+
+		attack[1].speed = attEquip[1].speed;
+		attack[1].speed -= attack[1].speed * attSpeed / 100;
+		// Clamping with the value itself as the upper bound acts only as a floor: a longer delay
+		// is kept, and a delay pushed under attackSpeedMeleeMax, or to zero or below when attSpeed
+		// reaches 100, is raised to it.
+		attack[1].speed = Mathf.Clamp(attack[1].speed, init.attackSpeedMeleeMax, attack[1].speed);
+
+		attack[1].chanceBleeding = attEquip[1].chanceBleeding;
+		attack[1].chanceBleeding += attBleeding;
+
+		attack[1].stunChance = attEquip[1].stunChance + attStun;
+		attack[1].stunChance = Mathf.Clamp(attack[1].stunChance, 0, init.stunChanceMax);
+
+		attack[1].knockBack = attEquip[1].knockBack + attKBack;
+		attack[1].knockBack = Mathf.Clamp(attack[1].knockBack, 0f, init.knockBackChanceMax);
+
+		attack[1].critChance = init.chanceToCritMelee + attEquip[1].critChance + attCritChance;
+		attack[1].critChance = Mathf.Clamp(attack[1].critChance, 0f, init.chanceToCritMeleeMax);
+
+		attack[1].critDamage = init.critDamageMelee + attEquip[1].critDamage + attCritDam;
+
+		attack[1].range = attEquip[1].range;
+
+		attack[1].lifeLeech = attEquip[1].lifeLeech + attLDrain;
+		attack[1].lifeLeech = Mathf.Clamp(attack[1].lifeLeech, 0f, init.lifeDrainMax);
+
+		// In the element components x holds the minimum and y the maximum.
+		attack[1].damFire = attEquip[1].damFire + getComp(component, eCompType.fireTotal).x + getComp(component, eCompType.fireMelee).x;
+		attack[1].damFireMax = attEquip[1].damFireMax + getComp(component, eCompType.fireTotal).y + getComp(component, eCompType.fireMelee).y;
+
+		attack[1].damIce = attEquip[1].damIce + getComp(component, eCompType.iceTotal).x + getComp(component, eCompType.iceMelee).x;
+		attack[1].damIceMax = attEquip[1].damIceMax + getComp(component, eCompType.iceTotal).y + getComp(component, eCompType.iceMelee).y;
+		
+		attack[1].damPoison = attEquip[1].damPoison + getComp(component, eCompType.poisonTotal).x + getComp(component, eCompType.poisonMelee).x;
+		attack[1].damLightning = attEquip[1].damLightning + getComp(component, eCompType.lightningTotal).x + getComp(component, eCompType.lightningMelee).x;
+
+		// Any positive lightning minimum is forced to 1, so lightning always rolls from 1 up to
+		// damLightningMax. Zero or negative values are left as they are.
+		if (attack[1].damLightning > 0)
+		{
+			attack[1].damLightning = 1;
+		}
+
+		attack[1].damLightningMax = attEquip[1].damLightningMax + getComp(component, eCompType.lightningTotal).y + getComp(component, eCompType.lightningMelee).y;
+
+		attack[1].damMagic = attEquip[1].damMagic + getComp(component, eCompType.magicTotal).x + getComp(component, eCompType.magicMelee).x;
+
+		if (attack[1].damMagic > 0)
+		{
+			Debug.Log("stats magic damage: " + attack[1].damMagic);
+		}
+
+		// Melee splinter chance uses only the melee component, while ranged sums the ranged and
+		// melee components.
+		attack[1].splinterChance = getComp(component, eCompType.splinterChanceMelee).x;
+		attack[1].splinterChance = Mathf.Clamp(attack[1].splinterChance, 0f, init.splinterChanceMax);
+
+		//attack[2] ranged
+		attDamage = (getComp(component, eCompType.damageTotal).x) + getComp(component, eCompType.damageRanged).x + hunterTier * init.damRangedPerHunterTier;
+		attRating = (getComp(component, eCompType.attackTotal).x) + getComp(component, eCompType.attackRanged).x;
+		attSpeed = (getComp(component, eCompType.aSpeedTotal).x) + getComp(component, eCompType.aSpeedRanged).x;
+		attBleeding = (getComp(component, eCompType.bleedTotal).x) + getComp(component, eCompType.bleedRanged).x;
+		attStun = (getComp(component, eCompType.stunChTotal).x) + getComp(component, eCompType.stunChRanged).x;
+		attKBack = (getComp(component, eCompType.knBackTotal).x) + getComp(component, eCompType.knBackRanged).x;
+		attCritChance = (getComp(component, eCompType.critChTotal).x) + getComp(component, eCompType.critChRanged).x;
+		attCritDam = (getComp(component, eCompType.critDmTotal).x) + getComp(component, eCompType.critDmRanged).x;
+		attLDrain = (getComp(component, eCompType.lDrainTotal).x) + getComp(component, eCompType.lDrainRanged).x;
+		
+		// bow attack bonus
+		if (attEquip[2].weaponType == eWeaponType.bow)
+		{
+			attDamage += getComp(component, eCompType.damageBow).x;
+			attRating += getComp(component, eCompType.attackBow).x;
+			attSpeed += getComp(component, eCompType.aSpeedBow).x;
+			attBleeding += getComp(component, eCompType.bleedBow).x;
+			attStun += getComp(component, eCompType.stunChBow).x;
+			attCritChance += getComp(component, eCompType.critChBow).x;
+			attCritDam += getComp(component, eCompType.critDmBow).x;
+		}
+		else
+		{
+			attDamage += getComp(component, eCompType.damageXbow).x;
+			attRating += getComp(component, eCompType.attackXbow).x;
+			attSpeed += getComp(component, eCompType.aSpeedXbow).x;
+			attBleeding += getComp(component, eCompType.bleedXbow).x;
+			attStun += getComp(component, eCompType.stunChXbow).x;
+			attCritChance += getComp(component, eCompType.critChXbow).x;
+			attCritDam += getComp(component, eCompType.critDmXbow).x;
+		}
+
+		attDamage += attEquip[2].strDamBonus * str + attEquip[2].dexDamBonus * dex;
+
+		attack[2].damMin = attEquip[2].damMin;
+		attack[2].damMin *= (attDamage + 100) / 100;
+
+		attack[2].damMax = attEquip[2].damMax;
+		attack[2].damMax *= (attDamage + 100) / 100;
+
+		attack[2].rating = init.attackRating + dex * init.dexBonAttRating;
+		attack[2].rating += (attEquip[2].rating + getComp(component, eCompType.attackRatingAdd).x);
+		attack[2].rating *= (attRating + 100) / 100;
+
+		attack[2].range = attEquip[2].range;
+
+		attack[2].speed = attEquip[2].speed;
+		attack[2].speed -= attack[2].speed * attSpeed / 100;
+		// Only a floor, as for melee, but at attackSpeedRangedMax.
+		attack[2].speed = Mathf.Clamp(attack[2].speed, init.attackSpeedRangedMax, attack[2].speed);
+
+		attack[2].chanceBleeding = attEquip[2].chanceBleeding;
+		attack[2].chanceBleeding += attBleeding;
+
+		attack[2].lifeLeech = attEquip[2].lifeLeech + attLDrain;
+		attack[2].lifeLeech = Mathf.Clamp(attack[2].lifeLeech, 0f, init.lifeDrainMax);
+
+		attack[2].damFire = attEquip[2].damFire + getComp(component, eCompType.fireTotal).x + getComp(component, eCompType.fireRanged).x;
+		attack[2].damFireMax = attEquip[2].damFireMax + getComp(component, eCompType.fireTotal).y + getComp(component, eCompType.fireRanged).y;
+
+		attack[2].damIce = attEquip[2].damIce + getComp(component, eCompType.iceTotal).x + getComp(component, eCompType.iceRanged).x;
+		attack[2].damIceMax = attEquip[2].damIceMax + getComp(component, eCompType.iceTotal).y + getComp(component, eCompType.iceRanged).y;
+
+		attack[2].damPoison = attEquip[2].damPoison + getComp(component, eCompType.poisonTotal).x + getComp(component, eCompType.poisonRanged).x;
+
+		attack[2].damLightning = attEquip[2].damLightning + getComp(component, eCompType.lightningTotal).x + getComp(component, eCompType.lightningRanged).x;
+
+		if (attack[2].damLightning > 0)
+		{
+			attack[2].damLightning = 1;
+		}
+
+		attack[2].damLightningMax = attEquip[2].damLightningMax + getComp(component, eCompType.lightningTotal).y + getComp(component, eCompType.lightningRanged).y;
+
+		attack[2].damMagic = attEquip[2].damMagic + getComp(component, eCompType.magicTotal).x + getComp(component, eCompType.magicRanged).x;
+
+		attack[2].knockBack = attEquip[2].knockBack + attKBack;
+		attack[2].knockBack = Mathf.Clamp(attack[2].knockBack, 0f, init.knockBackChanceMax);
+
+		attack[2].stunChance = attEquip[2].stunChance + attStun;
+		attack[2].stunChance = Mathf.Clamp(attack[2].stunChance, 0f, init.stunChanceMax);
+
+		attack[2].critChance = init.chanceToCritRanged + attEquip[2].critChance + attCritChance;
+		attack[2].critChance = Mathf.Clamp(attack[2].critChance, 0f, init.chanceToCritRangedMax);
+
+		attack[2].critDamage = init.critDamageRanged + attEquip[2].critDamage + attCritDam;
+
+		attack[2].splinterChance = getComp(component, eCompType.splinterChanceRanged).x + getComp(component, eCompType.splinterChanceMelee).x;
+		attack[2].splinterChance = Mathf.Clamp(attack[2].splinterChance, 0f, init.splinterChanceMax);
+
+
+		//cast
+		cast.attackRating = init.attackRating + dex * init.dexBonAttRating;
+		cast.attackRating += castEquip.attackRating + getComp(component, eCompType.attackRatingAdd).x;
+		// Spell rating adds attackRatingForce to the general attack percent. The melee and ranged
+		// percents are left out.
+		cast.attackRating *= (getComp(component, eCompType.attackTotal).x + getComp(component, eCompType.attackRatingForce).x + 100) / 100;
+
+		float forceMod = getComp(component, eCompType.forceMod).x;
+		// Spirituality raises force through the equipped bonus, e.g. forceMod 20 plus
+		// psiForceBonus 0.5 at spi 20 gives a factor of 1.3.
+		forceMod += castEquip.psiForceBonus * spi;
+		forceMod = (forceMod + 100) / 100;
+
+		cast.force = init.initialForce;
+		// The equipped force replaces the initial force only when it is positive.
+		if (castEquip.force > 0)
+		{
+			cast.force = castEquip.force;
+		}
+
+		cast.force *= forceMod;
+		// Flat and tier force is added after the percent and is not scaled by it.
+		cast.force += getComp(component, eCompType.forceAdd).x + exorcistTier * init.forcePerExorcistTier + magusTier * init.forcePerMagusTier;
+		
+		cast.speed = init.initialCastSpeed;
+		cast.speed -= cast.speed * (getComp(component, eCompType.castSpeedMod).x + exorcistTier * init.castSpeedPerExorcistTier 
+			+ magusTier * init.castSpeedPerMagusTier) / 100;
+
+		//limit cast speed attribute
+		cast.speed = Mathf.Clamp(cast.speed, init.limitCastSpeed, cast.speed);
+		
+		// Spells use the ranged crit base and cap.
+		cast.critChance = init.chanceToCritRanged + getComp(component, eCompType.critChTotal).x + castEquip.critChance;
+		cast.critChance = Mathf.Clamp(cast.critChance, 0, init.chanceToCritRangedMax);
+		cast.critDamage = init.critDamageRanged + getComp(component, eCompType.critDmTotal).x + castEquip.critDamage;
+
+		cast.stunChance = castEquip.stunChance + getComp(component, eCompType.stunChTotal).x;
+		cast.stunChance = Mathf.Clamp(cast.stunChance, 0, init.stunChanceMax);
+
+		cast.knockBack = castEquip.knockBack + getComp(component, eCompType.knBackTotal).x;
+		cast.knockBack = Mathf.Clamp(cast.knockBack, 0, init.knockBackChanceMax);
+
+		//defense
+		//amor def proportion increase with dex, add block change and block speed
+		defense.rating = dex * init.dexBonDefRating + defEquip.rating;
+
+		defense.rating *= (getComp(component, eCompType.defense).x + 100) / 100;
+
+		// Warrior tier defense is added after the percent and is not scaled.
+		defense.rating += warriorTier * init.defenseRatingPerWarriorTier;
+
+		defense.blockChance = defEquip.blockChance + getComp(component, eCompType.blockChance).x;
+
+		if (defense.blockChance > init.blockChanceMax)
+		{
+			defense.blockChance = init.blockChanceMax;
+		}
+
+		defense.blockDelay = defEquip.blockDelay;
+		// blockRate shortens the delay by a percent, e.g. 1.0 at 30% becomes 0.7. The delay never
+		// drops below 0.1.
+		defense.blockDelay -= defEquip.blockDelay * getComp(component, eCompType.blockRate).x / 100;
+
+		if (defense.blockDelay < 0.1f)
+		{
+			defense.blockDelay = 0.1f;
+		}
+
+		// One hitRecovery value divides the duration, e.g. 50 gives duration / 1.5, and scales the
+		// delay linearly, so zero gives no delay.
+		defense.hitRecoveryDuration =  init.hitRecoveryDuration / ((getComp(component, eCompType.hitRecovery).x + 100) / 100);
+		defense.hitRecoveryDelay = init.hitRecoveryDelay * getComp(component, eCompType.hitRecovery).x / 100;
+
+		defense.damReflectTotal = getComp(component, eCompType.tarDamRefTotal).x;
+		defense.damReflectMelee = getComp(component, eCompType.tarDamRefMelee).x;
+		defense.damReflectRanged = getComp(component, eCompType.tarDamRefRanged).x;
+
+		defense.damDecTotal = getComp(component, eCompType.tarDamDecTotal).x;
+		defense.damDecMelee = getComp(component, eCompType.tarDamDecMelee).x;
+		defense.damDecRanged = getComp(component, eCompType.tarDamDecRanged).x;
+
+		float additionalMeleeAttDecrease = 0;
+
+		// Spears alone add their own melee attack decrease.
+		if (attEquip[1].weaponType == eWeaponType.spear)
+		{
+			additionalMeleeAttDecrease += getComp(component, eCompType.spearAttDecMelee).x;
+		}
+
+		defense.attackRateDecMelee = getComp(component, eCompType.tarAttDecTotal).x + getComp(component, eCompType.tarAttDecMelee).x + additionalMeleeAttDecrease;
+		defense.attackRateDecRanged = getComp(component, eCompType.tarAttDecTotal).x + getComp(component, eCompType.tarAttDecRanged).x;
+
+		defense.targetDefenseDecTotal = getComp(component, eCompType.tarDefDecTotal).x;
+		defense.targetDefenseDecMelee = getComp(component, eCompType.tarDefDecMelee).x;
+		defense.targetDefenseDecRanged = getComp(component, eCompType.tarDefDecRanged).x;
+
+		//elemental
+		//fire
+		resistFire = (int)(init.resistFire + getComp(component, eCompType.resistFire).x + init.resistMalusOnDiff[(int)remote.gameControl.arcade.difficulty] + spi);
+		resistFireMax = (int)(init.resistFireMax + getComp(component, eCompType.resistFireMaxAdd).x);
+
+		// The raised maximum is capped first, then the resistance is capped by that maximum.
+		if (resistFireMax > init.resistMaxAddCap)
+		{
+			resistFireMax = (int)init.resistMaxAddCap;
+		}
+
+		if (resistFire > resistFireMax)
+		{
+			resistFire = resistFireMax;
+		}
+		
+		//ice
+		resistIce = (int)(init.resistIce + getComp(component, eCompType.resistIce).x + init.resistMalusOnDiff[(int)remote.gameControl.arcade.difficulty] + str);
+		resistIceMax = (int)(init.resistIceMax + getComp(component, eCompType.resistIceMaxAdd).x);
+
+		if (resistIceMax > init.resistMaxAddCap)
+		{
+			resistIceMax = (int)init.resistMaxAddCap;
+		}
+
+		if (resistIce > resistIceMax)
+		{
+			resistIce = resistIceMax;
+		}
+
+		//lightning
+		resistLightning = (int)(init.resistLightning + getComp(component, eCompType.resistLightning).x + init.resistMalusOnDiff[(int)remote.gameControl.arcade.difficulty] + (dex + str) / 2);
+		resistLightningMax = (int)(init.resistLightningMax + getComp(component, eCompType.resistLightningMaxAdd).x);
+
+		if (resistLightningMax > init.resistMaxAddCap)
+		{
+			resistLightningMax = (int)init.resistMaxAddCap;
+		}
+
+		if (resistLightning > resistLightningMax)
+		{
+			resistLightning = resistLightningMax;
+		}
+
+		//poison
+		poisonCure = (int)(init.resistPoison + getComp(component, eCompType.poisonCure).x + init.resistMalusOnDiff[(int)remote.gameControl.arcade.difficulty] + vit);
+		poisonCureMax = (int)(init.resistPoisonMax + getComp(component, eCompType.resistPoisonMaxAdd).x);
+
+		if (poisonCureMax > init.resistMaxAddCap)
+		{
+			poisonCureMax = (int)init.resistMaxAddCap;
+		}
+
+		if (poisonCure > poisonCureMax)
+		{
+			poisonCure = poisonCureMax;
+		}
+
+		// Pierce percents are stored as fractions, e.g. 25 gives 0.25.
+		pierceEnemyRes[(int)eElementalType.fire] = getComp(component, eCompType.pierceFire).x / 100;
+		pierceEnemyRes[(int)eElementalType.ice] = getComp(component, eCompType.pierceIce).x / 100;
+		pierceEnemyRes[(int)eElementalType.lightning] = getComp(component, eCompType.pierceLightning).x / 100;
+
+		//skills from skilltree
+		remote.skillTreeControl.allSkillsAdd[0] = (int)getComp(component, eCompType.skillTree1).x;
+		remote.skillTreeControl.allSkillsAdd[1] = (int)getComp(component, eCompType.skillTree2).x;
+		remote.skillTreeControl.allSkillsAdd[2] = (int)getComp(component, eCompType.skillTree3).x;
+		remote.skillTreeControl.allSkillsAdd[3] = (int)getComp(component, eCompType.skillTree4).x;
+
+		//skills from stats
+		remote.skillTreeControl.skillAddMultishot = (int)getComp(component, eCompType.s_multishot).x;
+		remote.skillTreeControl.skillAddPoisonArrow = (int)getComp(component, eCompType.s_poisonarrow).x;
+		remote.skillTreeControl.skillAddPoisonCast = (int)getComp(component, eCompType.s_poisonCast).x;
+		remote.skillTreeControl.skillAddPhlebotomy = (int)getComp(component, eCompType.s_phlebotomy).x;
+		remote.skillTreeControl.skillAddSparks = (int)getComp(component, eCompType.s_sparks).x;
+		remote.skillTreeControl.skillAddChainL = (int)getComp(component, eCompType.s_chainL).x;
+		remote.skillTreeControl.skillAddFireBall = (int)getComp(component, eCompType.s_fireBall).x;
+		remote.skillTreeControl.skillAddFrostOrb = (int)getComp(component, eCompType.s_frostOrb).x;
+		remote.skillTreeControl.skillAddFireArrow = (int)getComp(component, eCompType.s_firearrow).x;
+		remote.skillTreeControl.skillAddIceBolt = (int)getComp(component, eCompType.s_iceBolt).x;
+		remote.skillTreeControl.skillAddAssault = (int)getComp(component, eCompType.s_assault).x;
+		remote.skillTreeControl.skillAddBash = (int)getComp(component, eCompType.s_bash).x;
+		remote.skillTreeControl.skillAddElementalStrike = (int)getComp(component, eCompType.s_elementStrike).x;
+		remote.skillTreeControl.skillAddSweep = (int)getComp(component, eCompType.s_sweep).x;
+		remote.skillTreeControl.skillAddWildblow = (int)getComp(component, eCompType.s_wildblow).x;
+
+		//skill cooldown reduction
+		cooldownSkill = getComp(component, eCompType.cooldownMultiplier).x + magusTier * init.cooldownsPerMagusTier;
+
+		if (cooldownSkill > init.cooldownSkillMax)
+		{
+			cooldownSkill = init.cooldownSkillMax;
+		}
+
+		// Only a positive reduction shortens skill cooldowns. Zero or a negative total leaves the
+		// multiplier at 1, e.g. 20 gives 0.8.
+		if (cooldownSkill > 0f)
+		{
+			remote.skillTreeControl.cooldownMulti = 1 - (cooldownSkill / 100);
+		}
+		else
+			remote.skillTreeControl.cooldownMulti = 1;
+
+		// The flat reduction comes first, then the percent, then the minimum, e.g. 60 - 10 at 20%
+		// gives 40.
+		cooldownIdentify = init.cooldownIdentify - getComp(component, eCompType.identify).x;
+		// Unlike the skill multiplier, this uses cooldownSkill unfloored, so a negative total
+		// lengthens the identify and portal cooldowns.
+		cooldownIdentify *= (1 - (cooldownSkill / 100));
+
+		if (cooldownIdentify < init.cooldownIdentifyMin)
+		{
+			cooldownIdentify = init.cooldownIdentifyMin;
+		}
+
+		cooldownPortal = init.cooldownPortal - getComp(component, eCompType.townPortal).x;
+		cooldownPortal *= (1 - (cooldownSkill / 100));
+
+		if (cooldownPortal < init.cooldownPortalMin)
+		{
+			cooldownPortal = init.cooldownPortalMin;
+		}
+
+		// Barter turns into a price multiplier, e.g. 25 gives 0.75. It is held between
+		// maxBarter/100 and 1, so negative barter never raises prices.
+		barter = 1f - (getComp(component, eCompType.barter).x / 100f);	
+
+		if (barter < init.maxBarter / 100)
+		{
+			barter = init.maxBarter / 100;
+		}
+		else if (barter > 1f)
+		{
+			barter = 1f;
+		}
+    }
+}

@@ -1,0 +1,403 @@
+public class floorLoot : UnityEngine.MonoBehaviour {
+	private struct structLootDrop {
+		public float startTime;
+		public float duration;
+		public bool falling;
+		public UnityEngine.Vector3 pos;
+		public ItemClass item;
+	}
+	private System.Collections.Generic.List<floorLoot.structLootDrop> lootDrop = new System.Collections.Generic.List<floorLoot.structLootDrop>();
+	public System.Collections.Generic.List<LootClass> floorItems = new System.Collections.Generic.List<LootClass>();
+	private UnityEngine.AudioSource[] thisAudio = new UnityEngine.AudioSource[10];
+	public float fallTime;
+	private item_control itemControl;
+	private Spawn_Control spawnControl;
+	private Game_Control gameControl;
+	private trade_control tradeControl;
+	public int itemCount;
+	public UnityEngine.Color colorMagic;
+	public UnityEngine.Color colorRare;
+	public UnityEngine.Color colorSet;
+	public UnityEngine.Color colorUnique;
+	private UnityEngine.Color colorButtonGlow;
+	private float speedButtonGlow;
+	private float scaleButtonGlow;
+	private bool activeButtonGlow;
+	private eItemQuality typeButtonGlow;
+	private UnityEngine.Material matButtonGlow;
+	public UnityEngine.GameObject goButtonGlow;
+	private UnityEngine.AudioSource thisAudioFlippy;
+	public UnityEngine.AudioClip sfxFlippy;
+	public UnityEngine.AudioClip sfxUnique;
+	private static readonly string[] eItemTypeNames = System.Enum.GetNames(typeof(eItemType));
+	private static readonly string[] eSocketTypeNames = System.Enum.GetNames(typeof(eSocketType));
+	private static readonly string[] eGemTypeNames = System.Enum.GetNames(typeof(eSocketGemType));
+	private static readonly string[] eRuneTypeNames = System.Enum.GetNames(typeof(eSocketRuneType));
+	private static readonly string[] eWeaponTypeNames = System.Enum.GetNames(typeof(eWeaponType));
+	private static readonly string[] eItemQualityNames = System.Enum.GetNames(typeof(eItemQuality));
+	public void Initialize () {
+		this.spawnControl = InstanceFinder.Find<Spawn_Control> ();
+		this.itemControl = InstanceFinder.Find<item_control> ();
+		this.gameControl = InstanceFinder.Find<Game_Control> ();
+		this.tradeControl = InstanceFinder.Find<trade_control> ();
+		for (int i = 0; i < this.thisAudio.Length; i++) {
+			this.thisAudio [i] = base.gameObject.AddComponent<UnityEngine.AudioSource> ();
+			this.thisAudio [i].outputAudioMixerGroup = this.gameControl.mixerUI;
+		}
+		this.thisAudioFlippy = base.gameObject.AddComponent<UnityEngine.AudioSource> ();
+		this.thisAudioFlippy.outputAudioMixerGroup = this.gameControl.mixerUI;
+		this.thisAudioFlippy.clip = this.sfxFlippy;
+		this.typeButtonGlow = eItemQuality.highQ;
+		this.matButtonGlow = this.goButtonGlow.GetComponent<UnityEngine.Renderer> ().material;
+		this.matButtonGlow.SetColor ("_TintColor", UnityEngine.Color.black);
+	}
+	public void Reset () {
+		this.typeButtonGlow = eItemQuality.highQ;
+		this.matButtonGlow.SetColor ("_TintColor", UnityEngine.Color.black);
+		this.floorItems.Clear ();
+		this.itemCount = 0;
+	}
+	private void Update () {
+		if (this.lootDrop.Count > 0) {
+			// Iterates backwards because landed drops are removed with RemoveAt inside the loop; a
+			// forward loop would skip the entry that shifts into the removed slot.
+			for (int i = this.lootDrop.Count - 1; i >= 0; i--) {
+				floorLoot.structLootDrop structLootDrop = this.lootDrop [i];
+				// A pending drop first waits fallTime in the not-falling phase, then restarts its
+				// clock and plays the falling sound; only after a further duration does it land.
+				// Removing the restart would make most drops land on the same frame they start
+				// falling.
+				if (!structLootDrop.falling && UnityEngine.Time.time - structLootDrop.startTime > this.fallTime) {
+					structLootDrop.falling = true;
+					structLootDrop.startTime = UnityEngine.Time.time;
+					this.lootDrop [i] = structLootDrop;
+					this.thisAudioFlippy.Play ();
+				} else {
+					if (UnityEngine.Time.time - structLootDrop.startTime > structLootDrop.duration) {
+						int num = i;
+						// Only ten drop audio sources exist, so every drop at index 9 or above
+						// shares the last source and may cut off its sound.
+						if (num > this.thisAudio.Length - 1) {
+							num = this.thisAudio.Length - 1;
+						}
+						if (structLootDrop.item.quality == eItemQuality.unique) {
+							this.thisAudio [num].clip = this.sfxUnique;
+						} else {
+							this.thisAudio [num].clip = structLootDrop.item.sfxDrop;
+						}
+						this.thisAudio [num].Play ();
+						this.InitLootButtonGlow (structLootDrop.item.quality);
+						LootClass lootClass = new LootClass ();
+						lootClass.Item = structLootDrop.item;
+						lootClass.pos = structLootDrop.pos;
+						lootClass.virgin = true;
+						lootClass.body = this.spawnControl.SpawnItem (lootClass.pos, lootClass.Item.quality);
+						lootClass.body.GetComponentInChildren<UnityEngine.Renderer> ().material.mainTexture = lootClass.Item.icon;
+						lootClass.body.GetComponentInChildren<UnityEngine.Renderer> ().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
+						// Scales the floor quad from the icon's pixel size; for example, a 150x300
+						// icon with iconSize 1 gives a scale of 1 by 2.
+						lootClass.body.transform.localScale = new UnityEngine.Vector3 ((float)lootClass.Item.icon.width * lootClass.Item.iconSize / 150f, 1f, (float)lootClass.Item.icon.height * lootClass.Item.iconSize / 150f);
+						// The body is still spawned and counted when floor loot is hidden; only
+						// its renderer is turned off.
+						lootClass.body.GetComponentInChildren<UnityEngine.Renderer> ().enabled = this.gameControl.gameSettings.showFloorLoot;
+						this.itemCount++;
+						this.floorItems.Add (lootClass);
+						this.lootDrop.RemoveAt (i);
+						this.tradeControl.FillBag ();
+					}
+				}
+			}
+		}
+		if (this.activeButtonGlow) {
+			// The glow ramps up at speed 10 from 0.1 to 1, which takes about 0.09 s, then fades at
+			// -0.2 per second, which takes about 4.5 s until it drops under 0.1 and switches off.
+			this.scaleButtonGlow += this.speedButtonGlow * UnityEngine.Time.deltaTime;
+			if (this.scaleButtonGlow > 1f) {
+				this.scaleButtonGlow = 1f;
+				this.speedButtonGlow = -0.2f;
+			} else {
+				if (this.scaleButtonGlow < 0.1f) {
+					this.activeButtonGlow = false;
+					this.colorButtonGlow = UnityEngine.Color.black;
+					this.typeButtonGlow = eItemQuality.highQ;
+				}
+			}
+			this.matButtonGlow.SetColor ("_TintColor", this.colorButtonGlow * this.scaleButtonGlow);
+		}
+	}
+	private void InitLootButtonGlow (eItemQuality itemQuality) {
+		// The glow only restarts for a quality strictly between noQ and highQ that is lower than
+		// the one already glowing, so a stronger glow is never replaced by a weaker one. Reset and
+		// glow fade-out put typeButtonGlow back to highQ so any qualifying item can glow again.
+		// This relies on the enum order of eItemQuality.
+		if (itemQuality > eItemQuality.noQ && itemQuality < eItemQuality.highQ && itemQuality < this.typeButtonGlow) {
+			this.typeButtonGlow = itemQuality;
+			this.speedButtonGlow = 10f;
+			this.activeButtonGlow = true;
+			this.scaleButtonGlow = 0.1f;
+			switch (itemQuality) {
+			case eItemQuality.magic:
+				this.gameControl.InitTutorialHint (11);
+				this.colorButtonGlow = this.colorMagic;
+				return;
+			case eItemQuality.rare:
+				this.gameControl.InitTutorialHint (12);
+				this.colorButtonGlow = this.colorRare;
+				return;
+			case eItemQuality.@set:
+				this.colorButtonGlow = this.colorSet;
+				return;
+			case eItemQuality.unique:
+				this.gameControl.InitTutorialHint (13);
+				this.colorButtonGlow = this.colorUnique;
+				return;
+			default:
+				return;
+			}
+		}
+	}
+	/// <summary>
+	/// Queues an item to land at pos after a short delay. A null item or an item without an icon is
+	/// logged and dropped, because landing needs the icon for the texture and scale.
+	/// </summary>
+	public void addToFloor (ItemClass newItem, UnityEngine.Vector3 pos, bool delayed = false) {
+		if (newItem == null) {
+			UnityEngine.Debug.LogError ("addToFloor.newItem = null");
+			return;
+		}
+		if (newItem.icon == null) {
+			UnityEngine.Debug.LogError ("addToFloor.newItem " + newItem.key_nameID + " has no Icon");
+			return;
+		}
+		floorLoot.structLootDrop item = default(floorLoot.structLootDrop);
+		item.startTime = UnityEngine.Time.time;
+		if (!delayed) {
+			// Immediate drops land within 0 to 0.2 s after falling starts, and delayed drops land
+			// within 0.3 to 0.7 s; the random part spreads the landing sounds of one batch.
+			item.duration = 0.2f * UnityEngine.Random.value;
+		} else {
+			item.duration = 0.3f + 0.4f * UnityEngine.Random.value;
+		}
+		item.pos = pos;
+		item.item = newItem;
+		this.lootDrop.Add (item);
+	}
+	public void removeFromFloor (ItemClass delItem) {
+		// Returns right after Remove, because changing the list while the foreach continues would
+		// throw.
+		foreach (LootClass current in this.floorItems) {
+			if (current.Item == delItem) {
+				this.floorItems.Remove (current);
+				this.itemCount--;
+				UnityEngine.Object.Destroy (current.body);
+				break;
+			}
+		}
+	}
+	/// <summary>
+	/// Destroys the bodies and empties floorItems, but leaves itemCount and the pending drops
+	/// unchanged.
+	/// </summary>
+	public void cleanFloor () {
+		while (this.floorItems.Count > 0) {
+			UnityEngine.Object.Destroy (this.floorItems [0].body);
+			this.floorItems.RemoveAt (0);
+		}
+	}
+	public void DropLoot (eLootType TCType, int lvl, UnityEngine.Vector3 pos) {
+		TreasureClass[] array = this.itemControl.treasureType [(int)TCType];
+		// Picks a treasure class by level, with level 40 as the top; for example, lvl 20 with 8
+		// classes gives index 4. Higher levels clamp to the last class.
+		int num = UnityEngine.Mathf.Clamp (UnityEngine.Mathf.FloorToInt ((float)lvl / 40f * (float)array.Length), 0, array.Length - 1);
+		System.Collections.Generic.List<ItemClass> list = this.itemControl.ItemDrop (array [num], lvl, false, false);
+		if (list.Count > 0) {
+			for (int i = 0; i < list.Count; i++) {
+				bool flag = false;
+				// In arena mode only rare, set and unique items and socket items reach the floor,
+				// and they are identified first. Gold is credited to the player directly;
+				// everything else is discarded.
+				if (this.gameControl.gameSettings.arcadeMode == eArcadeMode.arena) {
+					switch (list [i].quality) {
+					case eItemQuality.unique:
+					case eItemQuality.@set:
+					case eItemQuality.rare:
+						flag = true;
+						break;
+					}
+					switch (list [i].type) {
+					case eItemType.socket:
+						flag = true;
+						break;
+					case eItemType.gold:
+						this.gameControl.AddGoldToPlayer (list [i].priceSell);
+						break;
+					}
+					if (flag) {
+						this.itemControl.IdentifyItem (list [i], false);
+					}
+				} else {
+					flag = true;
+				}
+				if (flag) {
+					// Scatters the item 0.25 to 1 unit in +x and -z from pos, on the ground plane.
+					this.addToFloor (list [i], new UnityEngine.Vector3 (UnityEngine.Random.Range (0.25f, 1f) + pos.x, 0f, UnityEngine.Random.Range (-1f, -0.25f) + pos.z), false);
+				}
+			}
+		}
+	}
+	/// <summary>
+	/// With analize set, the drops are only counted and logged as statistics and nothing is placed
+	/// on the floor; otherwise every item is identified and dropped at dropPos.
+	/// </summary>
+	public void LootNow (UnityEngine.Vector3 dropPos, eLootType lootType, int monLvl = 1, int lootCount = 1, bool analize = true) {
+		int[] array = new int[eItemTypeNames.Length];
+		int[] array2 = new int[eSocketTypeNames.Length];
+		int[] array3 = new int[eGemTypeNames.Length];
+		int[] array4 = new int[eRuneTypeNames.Length];
+		int[] array5 = new int[eWeaponTypeNames.Length];
+		int[] array6 = new int[eItemQualityNames.Length];
+		int num = 0;
+		float num2 = 0f;
+		int num3 = 0;
+		float num4 = 0f;
+		float num5 = 0f;
+		TreasureClass[] array7 = this.itemControl.treasureType [(int)lootType];
+		// The level of the last treasure class serves as the top level for index selection, so
+		// this assumes the classes are ordered by level.
+		int num6 = array7 [array7.Length - 1].lvl;
+		for (int i = 0; i < lootCount; i++) {
+			int num7 = UnityEngine.Mathf.Clamp (UnityEngine.Mathf.FloorToInt ((float)monLvl / (float)num6 * (float)array7.Length), 0, array7.Length - 1);
+			// num3 sums the picks of every roll and is used as the total number of drops for all
+			// rates below.
+			num3 += array7 [num7].picks;
+			System.Collections.Generic.List<ItemClass> list = new System.Collections.Generic.List<ItemClass> ();
+			list = this.itemControl.ItemDrop (array7 [num7], monLvl, false, analize);
+			if (list.Count > 0) {
+				for (int j = 0; j < list.Count; j++) {
+					if (list [j] == null) {
+						UnityEngine.Debug.Log ("Item = null");
+					} else {
+						if (!list [j].identified) {
+							this.itemControl.IdentifyItem (list [j], false);
+						}
+						if (!list [j].examined) {
+							list [j].examined = true;
+						}
+						if (!analize) {
+							this.addToFloor (list [j], dropPos, false);
+						} else {
+							array6 [(int)list [j].quality]++;
+							array [(int)list [j].type]++;
+							if (list [j].type == eItemType.melee || list [j].type == eItemType.ranged) {
+								array5 [(int)list [j].wType]++;
+							} else {
+								if (list [j].type == eItemType.socket) {
+									array2 [(int)list [j].socketType]++;
+									if (list [j].socketType == eSocketType.gem) {
+										array3 [(int)list [j].gemType]++;
+									} else {
+										if (list [j].socketType == eSocketType.rune) {
+											array4 [(int)list [j].runeType]++;
+										} else {
+											array4 [(int)list [j].runeType]++;
+										}
+									}
+								} else {
+									// Gold adds its sell price to the gold total, and every other
+									// non-weapon, non-socket item counts toward the item total
+									// num. Weapons count only in the type arrays.
+									if (list [j].type == eItemType.gold) {
+										num2 += list [j].priceSell;
+									} else {
+										num++;
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+		if (analize) {
+			string format = "Loot from {0:0} Drops lvl{1:0}: {2:0} Items({3}% = every {4:0}) and {5:0} Gold\n";
+			// When no items were counted, the ratio divides by zero and the float result is logged
+			// as infinity or NaN rather than throwing; the same holds for each empty category
+			// below.
+			num4 = (float)num / (float)num3 * 100f;
+			num5 = (float)num3 / (float)num;
+			UnityEngine.Debug.Log (string.Format (format, new object[]{
+				num3,
+				monLvl,
+				num,
+				num4,
+				num5,
+				num2
+			}));
+			// Array indexes are cast back to the enum values, which assumes each enum runs from 0
+			// without gaps.
+			for (int k = 0; k < array6.Length; k++) {
+				UnityEngine.Debug.Log (string.Format ("{0}: {1:0} Chance:{2:0.00}%\n", ((eItemQuality)k).ToString (), array6 [k], (float)array6 [k] / (float)num3 * 100f));
+			}
+			for (int l = 0; l < array.Length; l++) {
+				eItemType eItemType = (eItemType)l;
+				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
+				num4 = (float)array [l] / (float)num3 * 100f;
+				num5 = (float)num3 / (float)array [l];
+				UnityEngine.Debug.Log (string.Format (format, new object[]{
+					array [l],
+					eItemType,
+					num4,
+					num5
+				}));
+			}
+			for (int m = 0; m < array5.Length; m++) {
+				eWeaponType eWeaponType = (eWeaponType)m;
+				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
+				num4 = (float)array5 [m] / (float)num3 * 100f;
+				num5 = (float)num3 / (float)array5 [m];
+				UnityEngine.Debug.Log (string.Format (format, new object[]{
+					array5 [m],
+					eWeaponType,
+					num4,
+					num5
+				}));
+			}
+			for (int n = 0; n < array2.Length; n++) {
+				eSocketType eSocketType = (eSocketType)n;
+				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
+				num4 = (float)array2 [n] / (float)num3 * 100f;
+				num5 = (float)num3 / (float)array2 [n];
+				UnityEngine.Debug.Log (string.Format (format, new object[]{
+					array2 [n],
+					eSocketType,
+					num4,
+					num5
+				}));
+			}
+			for (int num8 = 0; num8 < array3.Length; num8++) {
+				eSocketGemType eSocketGemType = (eSocketGemType)num8;
+				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
+				num4 = (float)array3 [num8] / (float)num3 * 100f;
+				num5 = (float)num3 / (float)array3 [num8];
+				UnityEngine.Debug.Log (string.Format (format, new object[]{
+					array3 [num8],
+					eSocketGemType,
+					num4,
+					num5
+				}));
+			}
+			for (int num9 = 0; num9 < array4.Length; num9++) {
+				eSocketRuneType eSocketRuneType = (eSocketRuneType)num9;
+				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
+				num4 = (float)array4 [num9] / (float)num3 * 100f;
+				num5 = (float)num3 / (float)array4 [num9];
+				UnityEngine.Debug.Log (string.Format (format, new object[]{
+					array4 [num9],
+					eSocketRuneType,
+					num4,
+					num5
+				}));
+			}
+		}
+	}
+}
