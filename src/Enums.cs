@@ -10,7 +10,7 @@ public enum eArenaSpawnPos {random, near2Player, far2Player, door1, door2, door3
 
 public enum eAttackEffectPosType {onTargetPos, onPlayerPos}
 
-public enum eAttackMode {fist, melee, ranged, auto}
+public enum eAttackMode {fist, melee, ranged, auto, non}
 public enum eAudioMixerType {Master, Music, Ambient, Interface, Action}
 public enum eAuraType {none, heal, speed, damage, defense, fire, poison, immortal, thorns, ice}
 
@@ -73,7 +73,7 @@ public enum eDotColor {standard, poison, freeze}
 
 public enum eEnemyAttackMode {melee, ranged, spray, grenade, rammer, none}
 public enum eEnemyBuffFX {blinded, stunned, enraged, flee, explodeOnDeath}
-public enum eEnemyList {active, targetable, inFight}
+public enum eEnemyList {active, targetable, inFight, fullDetection}
 public enum eEnemyMod {damage, damFire, damBleeding, damPoison, attackRating,
 	attackSpeed, defense, speed, agroRange, attackRange,
 	lifeReg, ctB, thorns, damMagic, damIce,
@@ -95,16 +95,16 @@ public enum eEventID {dungeonLoaded, dungeonExitUsed, dungeonEntryUsed, dungeonK
 /// This enum has no access modifier and is internal, unlike the public ones around it.
 /// </summary>
 enum eEventStage { moveToPresent, present, moveToShow, show }
-public enum eExecMode {onPlayer, onItem}
+public enum eExecMode {onPlayer, onItem, passive}
 /// <summary>
 /// Difficulties run from lowest to highest, so comparisons on the underlying values follow that
 /// order.
 /// </summary>
 public enum eGameDifficulty {Atrium, Purgatory, Inferno}
 public enum eGrenadeType {spit, fire, poison, bait, magic, fireball, fireball_small, blizzard}
-public enum eGuiMode {none, inventory, trade, stats, skills, questLog, options, stash, merchant, cheat, crafting}
+public enum eGuiMode {none, inventory, trade, stats, skills, questLog, options, stash, merchant, cheat, crafting, stone, scene}
 
-public enum eHandType {none, oneHand, twoHand}
+public enum eHandType {none, oneHand, twoHand, all}
 /// <summary>
 /// Body slot order includes two ring slots and gold; the value is the slot position.
 /// </summary>
@@ -203,6 +203,11 @@ public enum eSectorFunction {standard, start, goal,exitToHub, special1, special2
 public enum eSectorPos {random,	atStart, atGoal, close2Goal, far2Goal, midRange, onDeadEnd, on180, on90, onT, on4, entity1, entity2, entity3, entity4, special1, special2, special3, special4}
 public enum eSectorSet {courtyard, winery, abbey, apocalypse, mines}
 public enum eSectorTileType {empty, blocked, deadEnd, two90, two180, three, four}
+/// <summary>
+/// Damage-over-time states of an enemy; the value indexes Enemy_Control.dotActive and matches the
+/// order of the target panel's GUI_target.goDoT icons.
+/// </summary>
+public enum eSelf {poison, freeze, burn}
 public enum eShopFrom {death, reward, menue, startMenue}
 public enum eShopState {none, showBonus, addBonus}
 public enum eShowAdType {freeSoulpoints, freeTreasure}
@@ -245,6 +250,12 @@ public enum eSpawnType {	playerEntry,	playerExit,	playerPortal,	playerHellgate,	
 public enum eStatsInfoType {melee, ranged, cast, misc}
 
 /// <summary>
+/// Areas the player picks targets from. The value indexes Spawn_Control.enemies, whose lists are
+/// laid out by eEnemyList, so each area names the list it reads: visible the enemies on screen
+/// (targetable), ranged the active ones, which ranged attacks check for line of sight.
+/// </summary>
+public enum eTargetAreaCat {visible = (int)eEnemyList.targetable, ranged = (int)eEnemyList.active}
+/// <summary>
 /// Weights rise from min to max by value.
 /// </summary>
 public enum eTargetingWeight {min, low, med, high, max}
@@ -271,3 +282,31 @@ public enum eTriggerFunction {getTriggered, showOutline, hideOutline, activatedS
 /// Trigger kinds for level objects; the multifunctional kind is the one that uses a trigger ID.
 /// </summary>
 public enum eTriggerType {chest, entry,	exit, door,	stash, merchant, hellgate, shrine, checkpoint, exitToHubFromD2, exitToHubFromD3, exitToD2, exitToD3, breakable, trigger, multifunctional,	doorUnique, arcadeExit, arcadeEntry, arcadeUpgrade}
+/// <summary>
+/// Numbers of the tutorial hints that are started by name; each indexes Game_Control.tutorial.
+/// Game_Control.InitTutorialHint takes an int, so these are int constants, not enum members.
+/// </summary>
+public static class eTutorialHint {
+	public const int enemyInfo = 3;
+}
+/// <summary>
+/// Interface sounds. Game_Control.soundClip holds one entry per value, in value order; user plays
+/// the clip the caller passes, has no entry and stays last.
+/// </summary>
+public enum eUIsoundType {windowOpen, windowClose, itemPickup, cannotCarry, bagChange, tradeSell, dismantle, countUp,
+	listScroll, skillUp, levelUp, potionDrink, buffUncast, respawn, eventMusicLoading, user}
+/// <summary>
+/// Interface speakers: Game_Control creates one AudioSource per value, at the index equal to the
+/// value. music and musicEvent loop and crossfade.
+/// </summary>
+public enum eUIspeakerType {musicEvent, music, ambient, window, select, item, effect, speak, buff, unique, skillBoost}
+/// <summary>
+/// Weapon kinds in the order of the per-weapon groups of eCompType (axe, mace, sword, spear, bow,
+/// xbow), then the kinds without such a group; all comes last and stands for any kind.
+/// </summary>
+public enum eWeaponType {axe, mace, sword, spear, bow, xbow, dagger, staff, scepter, all}
+/// <summary>
+/// The attribute an item's weight leans on; undefined is the default for items and affixes that
+/// have none.
+/// </summary>
+public enum eWeightClass {undefined, strength, dexterity, mix}

@@ -1470,7 +1470,7 @@ public class Game_Control : MonoBehaviour
         {
             // The HUD and messages draw only in game mode with the shop closed. The cheat console
             // draws on its own.
-            if (guiInfo[(int)eGuiMode.game].on && !remote.shopControl.guiActive)
+            if (guiInfo[(int)eGuiMode.none].on && !remote.shopControl.guiActive)
             {
                 #region Hud
                 // HUD text draws only on Repaint, since it has no controls.
@@ -1681,7 +1681,7 @@ public class Game_Control : MonoBehaviour
 
                             GUI.skin.customStyles[3].fontSize = (int)((boxSide) * 0.24f);
                             GUI.color = Color.yellow;
-                            GUI.Label(new Rect(0f, 3.6f * boxSide, 0, 0), "in fight: " + remote.spawnControl.enemies[(int)eEnemyList.fighting].Count, "normal_left");
+                            GUI.Label(new Rect(0f, 3.6f * boxSide, 0, 0), "in fight: " + remote.spawnControl.enemies[(int)eEnemyList.inFight].Count, "normal_left");
                         }
                         #endregion
                     }
@@ -3533,14 +3533,14 @@ public class Game_Control : MonoBehaviour
         {
             controlsHUD.SetActive(false);
             SfxPlay(eUIsoundType.windowOpen);
-            guiInfo[(int)eGuiMode.game].on = false;
+            guiInfo[(int)eGuiMode.none].on = false;
         }
         else
         {
             SfxPlay(eUIsoundType.windowClose);
             if (!guiInfo[(int)eGuiMode.inventory].on && !guiInfo[(int)eGuiMode.skills].on && !guiInfo[(int)eGuiMode.stats].on && !guiInfo[(int)eGuiMode.questLog].on && !guiInfo[(int)eGuiMode.options].on && !guiInfo[(int)eGuiMode.trade].on && !guiInfo[(int)eGuiMode.stash].on && !guiInfo[(int)eGuiMode.merchant].on && !guiInfo[(int)eGuiMode.crafting].on && !guiInfo[(int)eGuiMode.cheat].on)
             {
-                guiInfo[(int)eGuiMode.game].on = true;
+                guiInfo[(int)eGuiMode.none].on = true;
                 remote.inputControl.waitMouseUp = true;
                 controlsHUD.SetActive(true);
             }
@@ -4650,7 +4650,7 @@ public class Game_Control : MonoBehaviour
                 {
                     for (int iType = 0; iType < eItemTypeNames.Length; iType++)
                     {
-                        if ((iType != (int)eItemType.melee) && (iType != (int)eItemType.ranged) && (iType != (int)eItemType.potion) && (iType != (int)eItemType.gem))
+                        if ((iType != (int)eItemType.melee) && (iType != (int)eItemType.ranged) && (iType != (int)eItemType.potion) && (iType != (int)eItemType.socket))
                         {
                             tempLoot.Add(remote.itemControl.GetItem((eItemType)iType, eItemQuality.highQ, level, eWeaponType.bow, true, 0, false, eSocketType.gem, eSocketGemType.Amber, eSocketRuneType.Fehu, eSocketQuality.cracked));
                         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Linq;
-using UnityEngine.Networking;
 
 
 public class HighScoreControl : MonoBehaviour {

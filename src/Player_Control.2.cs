@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Boomlagoon.JSON;
 using UnityEngine.Purchasing;
 #if UNITY_ADS
 using UnityEngine.Advertisements;
@@ -475,9 +474,9 @@ public partial class Player_Control : MonoBehaviour {
 		lifebarColor = new Color(1, 0, 0, 1);
 		remote.gameControl.SfxPlay(eUIsoundType.user, eUIspeakerType.select, remote.gameControl.sfxDungeonEvent[3]);
 		//to avoid bug that ic could be that the enemy is still in ai.state.attack -> set back to observe mode (after one enemy is back in attack state - stuttering stops see Player_Control.setGotoState())
-		for(int i = 0; i < remote.spawnControl.enemies[(int)eSpawnType.reinforcement].Count; i++) {
-			remote.spawnControl.enemies[(int)eSpawnType.reinforcement][i].AI.state = eEnemyState.observe;
-			remote.spawnControl.enemies[(int)eSpawnType.reinforcement][i].AI.doInit = true;
+		for(int i = 0; i < remote.spawnControl.enemies[(int)eEnemyList.inFight].Count; i++) {
+			remote.spawnControl.enemies[(int)eEnemyList.inFight][i].AI.state = eEnemyState.observe;
+			remote.spawnControl.enemies[(int)eEnemyList.inFight][i].AI.doInit = true;
 		}
 		//disable reinforcement without driking blood
 		remote.gameControl.allEnemiesSleep = true;
@@ -497,7 +496,7 @@ public partial class Player_Control : MonoBehaviour {
 			if(CoT[i].type == eCompType.walkSpeed) {
 				lifebarColor = new Color(1, 0, 0, 1);
 			}
-			if(CoT[i].type == eCompType.attack || CoT[i].type == eCompType.statDexterity || CoT[i].type == eCompType.statVitality) {
+			if(CoT[i].type == eCompType.statStrength || CoT[i].type == eCompType.statDexterity || CoT[i].type == eCompType.statVitality) {
 				remote.inventoryControl.CheckEquipRequirements();
 			}
 		}
@@ -680,7 +679,7 @@ public partial class Player_Control : MonoBehaviour {
 			if(CoT[index].type == eCompType.walkSpeed) {
 				lifebarColor = new Color(1, 0, 0, 1);
 			}
-			if((CoT[index].value > 0 && CoT[index].type == eCompType.attack) || CoT[index].type == eCompType.statDexterity || CoT[index].type == eCompType.statSpirituality || CoT[index].type == eCompType.statVitality) {
+			if((CoT[index].value > 0 && CoT[index].type == eCompType.statStrength) || CoT[index].type == eCompType.statDexterity || CoT[index].type == eCompType.statSpirituality || CoT[index].type == eCompType.statVitality) {
 				remote.inventoryControl.CheckEquipRequirements();
 			}
 			CoT.RemoveAt(index);

@@ -860,7 +860,7 @@ public partial class Player_Control : MonoBehaviour
 
                     // Impact-positioned area effects measure from the target. Ice bolt slows
                     // neighbours instead of damaging them.
-                    if (newUserAttack.posType == eAttackEffectPosType.onImpactPos)
+                    if (newUserAttack.posType == eAttackEffectPosType.onTargetPos)
                     {
                         for (int i = 0; i < remote.spawnControl.enemies[(int)eTargetAreaCat.visible].Count; i++)
                         {

@@ -519,7 +519,7 @@ public partial class Player_Control : MonoBehaviour
             foreach (PropertyClassNew _propertyEffects in allProperty)
             {
                 //If there's a power up
-                if (_propertyEffects.powerUpEffect != PowerUpType.Nothing)
+                if (_propertyEffects.powerUpEffect != ePowerUp.none)
                 {
                     //Chance on hit / strike
                     if (_propertyEffects.chanceOnHit > 0)
@@ -536,11 +536,11 @@ public partial class Player_Control : MonoBehaviour
                 {
                     //No powerup
                     //If the execution is always on passive
-                    if (_propertyEffects.execMode == ePropExecModeType.passive)
+                    if (_propertyEffects.execMode == eExecMode.passive)
                     {
                         // Each listed component type adds to the first matching entry only,
                         // because of the break below.
-                        if (_propertyEffects.modType == ePropModType.sum) {
+                        if (_propertyEffects.modType == ePropModType.add) {
                             foreach (eCompType _type in _propertyEffects.totalComponent)
                             {
                                 for (int _i = 0; _i < component.Length; _i++)
@@ -550,7 +550,7 @@ public partial class Player_Control : MonoBehaviour
                                         // Only strength, dexterity and vitality mark
                                         // changeComponents, which triggers the requirement recheck
                                         // at the end.
-                                        if (_type == eCompType.statStrenght || _type == eCompType.statDexterity || _type == eCompType.statVitality)
+                                        if (_type == eCompType.statStrength || _type == eCompType.statDexterity || _type == eCompType.statVitality)
                                         {
                                             component[_i].value += _propertyEffects.value;
                                             component[_i].value2 += _propertyEffects.value2;
@@ -627,7 +627,7 @@ public partial class Player_Control : MonoBehaviour
             foreach (PropertyClassNew _propertyEffects in tempPropertyRemove)
             {
                 //If there's a power up
-                if (_propertyEffects.powerUpEffect != PowerUpType.Nothing)
+                if (_propertyEffects.powerUpEffect != ePowerUp.none)
                 {
                     //Chance on hit / strike
                     if (_propertyEffects.chanceOnHit > 0)
@@ -643,9 +643,9 @@ public partial class Player_Control : MonoBehaviour
                 {
                     //No power up
                     //If the execution is always on passive
-                    if (_propertyEffects.execMode == ePropExecModeType.passive)
+                    if (_propertyEffects.execMode == eExecMode.passive)
                     {
-                        if (_propertyEffects.modType == ePropModType.sum)
+                        if (_propertyEffects.modType == ePropModType.add)
                         {
                             foreach (eCompType _type in _propertyEffects.totalComponent)
                             {
@@ -653,7 +653,7 @@ public partial class Player_Control : MonoBehaviour
                                 {
                                     if (_type == component[_i].type)
                                     {
-                                        if (_type == eCompType.statStrenght || _type == eCompType.statDexterity || _type == eCompType.statVitality)
+                                        if (_type == eCompType.statStrength || _type == eCompType.statDexterity || _type == eCompType.statVitality)
                                         {
                                             component[_i].value -= _propertyEffects.value;
                                             component[_i].value2 -= _propertyEffects.value2;
@@ -793,7 +793,7 @@ public partial class Player_Control : MonoBehaviour
             foreach (PropertyClassNew _propertyEffects in tempPropertyRemove)
             {
                 //If there's a power up
-                if (_propertyEffects.powerUpEffect != PowerUpType.Nothing)
+                if (_propertyEffects.powerUpEffect != ePowerUp.none)
                 {
                     //Chance on hit / strike
                     if (_propertyEffects.chanceOnHit > 0)
@@ -809,9 +809,9 @@ public partial class Player_Control : MonoBehaviour
                 {
                     //No power up
                     //If the execution is always on passive
-                    if (_propertyEffects.execMode == ePropExecModeType.passive)
+                    if (_propertyEffects.execMode == eExecMode.passive)
                     {
-                        if (_propertyEffects.modType == ePropModType.sum)
+                        if (_propertyEffects.modType == ePropModType.add)
                         {
                             foreach (eCompType _type in _propertyEffects.totalComponent)
                             {
@@ -819,7 +819,7 @@ public partial class Player_Control : MonoBehaviour
                                 {
                                     if (_type == component[_i].type)
                                     {
-                                        if (_type == eCompType.statStrenght || _type == eCompType.statDexterity || _type == eCompType.statVitality)
+                                        if (_type == eCompType.statStrength || _type == eCompType.statDexterity || _type == eCompType.statVitality)
                                         {
                                             component[_i].value += _propertyEffects.value;
                                             retval = true;

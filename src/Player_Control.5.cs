@@ -183,7 +183,7 @@ public partial class Player_Control : MonoBehaviour
         {
             foreach (PropertyClassNew property in removedItem.property)
             {
-                if (property.powerUpEffect != ePowerUpEffect.none)
+                if (property.powerUpEffect != ePowerUp.none)
                 {
                     // When both chances are set, only the on-hit reaction is removed. The first
                     // argument is true for on-hit and false for on-strike.
@@ -201,9 +201,9 @@ public partial class Player_Control : MonoBehaviour
 
                     // Only passive properties are undone here. Properties with other exec modes
                     // change nothing on removal.
-                    if (property.execMode == ePropExecMode.passive)
+                    if (property.execMode == eExecMode.passive)
                     {
-                        if (property.modType == ePropModType.plus)
+                        if (property.modType == ePropModType.add)
                         {
                             //plus
                             for (int i = 0; i < property.totalComponent.Count; i++)
@@ -217,7 +217,7 @@ public partial class Player_Control : MonoBehaviour
                                         // Changes to life max, dexterity or vitality can make
                                         // other worn items fail their requirements, so they flag a
                                         // recheck.
-                                        if (property.totalComponent[i] == eCompType.lifeMax || property.totalComponent[i] == eCompType.statDexterity || property.totalComponent[i] == eCompType.statVitality)
+                                        if (property.totalComponent[i] == eCompType.statStrength || property.totalComponent[i] == eCompType.statDexterity || property.totalComponent[i] == eCompType.statVitality)
                                         {
                                             needsSkillTreeRecheck = true;
                                             component[e].value -= property.value;
@@ -346,7 +346,7 @@ public partial class Player_Control : MonoBehaviour
             // set the same recheck flag.
             foreach (PropertyClassNew property in removedItem.propertyFromSocket)
             {
-                if (property.powerUpEffect != ePowerUpEffect.none)
+                if (property.powerUpEffect != ePowerUp.none)
                 {
                     if (property.chanceOnHit > 0)
                     {
@@ -360,9 +360,9 @@ public partial class Player_Control : MonoBehaviour
                 else
                 {
 
-                    if (property.execMode == ePropExecMode.passive)
+                    if (property.execMode == eExecMode.passive)
                     {
-                        if (property.modType == ePropModType.plus)
+                        if (property.modType == ePropModType.add)
                         {
                             //plus
                             for (int i = 0; i < property.totalComponent.Count; i++)
@@ -371,7 +371,7 @@ public partial class Player_Control : MonoBehaviour
                                 {
                                     if (property.totalComponent[i] == component[e].type)
                                     {
-                                        if (property.totalComponent[i] == eCompType.lifeMax || property.totalComponent[i] == eCompType.statDexterity || property.totalComponent[i] == eCompType.statVitality)
+                                        if (property.totalComponent[i] == eCompType.statStrength || property.totalComponent[i] == eCompType.statDexterity || property.totalComponent[i] == eCompType.statVitality)
                                         {
                                             needsSkillTreeRecheck = true;
                                             component[e].value -= property.value;

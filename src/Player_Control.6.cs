@@ -521,9 +521,9 @@ public partial class Player_Control : MonoBehaviour
 		}
 
 		// Pierce percents are stored as fractions, e.g. 25 gives 0.25.
-		pierceEnemyRes[(int)eElementalType.fire] = getComp(component, eCompType.pierceFire).x / 100;
-		pierceEnemyRes[(int)eElementalType.ice] = getComp(component, eCompType.pierceIce).x / 100;
-		pierceEnemyRes[(int)eElementalType.lightning] = getComp(component, eCompType.pierceLightning).x / 100;
+		pierceEnemyRes[(int)eDamageType.fire] = getComp(component, eCompType.pierceFire).x / 100;
+		pierceEnemyRes[(int)eDamageType.ice] = getComp(component, eCompType.pierceIce).x / 100;
+		pierceEnemyRes[(int)eDamageType.lightning] = getComp(component, eCompType.pierceLightning).x / 100;
 
 		//skills from skilltree
 		remote.skillTreeControl.allSkillsAdd[0] = (int)getComp(component, eCompType.skillTree1).x;

@@ -130,7 +130,7 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 		// the one already glowing, so a stronger glow is never replaced by a weaker one. Reset and
 		// glow fade-out put typeButtonGlow back to highQ so any qualifying item can glow again.
 		// This relies on the enum order of eItemQuality.
-		if (itemQuality > eItemQuality.noQ && itemQuality < eItemQuality.highQ && itemQuality < this.typeButtonGlow) {
+		if (itemQuality > eItemQuality.none && itemQuality < eItemQuality.highQ && itemQuality < this.typeButtonGlow) {
 			this.typeButtonGlow = itemQuality;
 			this.speedButtonGlow = 10f;
 			this.activeButtonGlow = true;

@@ -87,25 +87,25 @@ public class item_control : MonoBehaviour {
 		string[] eLootTypeNames = System.Enum.GetNames(typeof(eLootType));
 		treasureType = new TreasureClass[eLootTypeNames.Length][];
 
-		treasureType[(int)eLootType.normalMonster] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Standard");
-		treasureType[(int)eLootType.championMonster] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Champ");
-		treasureType[(int)eLootType.rareMonster] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Rare");
-		treasureType[(int)eLootType.superUniqueMonster] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Super");
-		treasureType[(int)eLootType.SuperUniqueRepeat] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_SupRep");
-		treasureType[(int)eLootType.normalChest] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/02_Chest_Standard");
-		treasureType[(int)eLootType.goodChest] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/02_Chest_Good");
-		treasureType[(int)eLootType.jeweler] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/04_Jeweler");
-		treasureType[(int)eLootType.uniqueChest] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/02_Chest_Unique");
-		treasureType[(int)eLootType.magicMelee] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Melee");
-		treasureType[(int)eLootType.magicRanged] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Ranged");
-		treasureType[(int)eLootType.magicPotion] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Potion");
-		treasureType[(int)eLootType.magicArmor] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Armor");
-		treasureType[(int)eLootType.magicHelm] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Helm");
-		treasureType[(int)eLootType.magicShield] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Shield");
-		treasureType[(int)eLootType.magicGloves] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Gloves");
-		treasureType[(int)eLootType.magicBoots] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Boots");
-		treasureType[(int)eLootType.magicJewel] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Jewelry");
-		treasureType[(int)eLootType.magicArmorAndWeapon] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_MagicMelee");
+		treasureType[(int)eLootType.monStandard] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Standard");
+		treasureType[(int)eLootType.monChampion] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Champ");
+		treasureType[(int)eLootType.monRare] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Rare");
+		treasureType[(int)eLootType.monSuper] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Super");
+		treasureType[(int)eLootType.monSupRep] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_SupRep");
+		treasureType[(int)eLootType.chestStandard] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/02_Chest_Standard");
+		treasureType[(int)eLootType.chestGood] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/02_Chest_Good");
+		treasureType[(int)eLootType.magicJeweler] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/04_Jeweler");
+		treasureType[(int)eLootType.chestUnique] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/02_Chest_Unique");
+		treasureType[(int)eLootType.rareMelee] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Melee");
+		treasureType[(int)eLootType.rareRanged] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Ranged");
+		treasureType[(int)eLootType.rarePotion] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Potion");
+		treasureType[(int)eLootType.rareArmor] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Armor");
+		treasureType[(int)eLootType.rareHelm] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Helm");
+		treasureType[(int)eLootType.rareShield] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Shield");
+		treasureType[(int)eLootType.rareGloves] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Gloves");
+		treasureType[(int)eLootType.rareBoots] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Boots");
+		treasureType[(int)eLootType.rareJewelry] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_Jewelry");
+		treasureType[(int)eLootType.rareMagicMelee] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/05_Rare_MagicMelee");
 		treasureType[(int)eLootType.merchantArmor] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/06_Merchant_Armor");
 		treasureType[(int)eLootType.merchantBoots] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/06_Merchant_Boots");
 		treasureType[(int)eLootType.merchantGloves] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/06_Merchant_Gloves");
@@ -115,8 +115,8 @@ public class item_control : MonoBehaviour {
 		treasureType[(int)eLootType.merchantRanged] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/06_Merchant_Ranged");
 		treasureType[(int)eLootType.merchantShield] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/06_Merchant_Shield");
 		treasureType[(int)eLootType.merchantJewelry] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/06_Merchant_Jewelry");
-		treasureType[(int)eLootType.socketItemGem] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/01_SocketGem");
-		treasureType[(int)eLootType.socketItemRune] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/01_SocketRune");
+		treasureType[(int)eLootType.socketGem] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/01_SocketGem");
+		treasureType[(int)eLootType.socketRune] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/01_SocketRune");
 
 		baseItem = LoadBaseItemClasses("Data/BaseItem");
 		uniqueItem = LoadBaseItemClasses("Data/BaseItemUnique");
@@ -1900,7 +1900,7 @@ public class item_control : MonoBehaviour {
 			{
 				// Only passive on-item effects change components. Proc and power-up properties
 				// stay in the list without touching stats.
-				if (newItem.property[i].execMode == eExecMode.onItem && newItem.property[i].powerUpEffect == ePowerUpEffect.none)
+				if (newItem.property[i].execMode == eExecMode.onItem && newItem.property[i].powerUpEffect == ePowerUp.none)
 				{
 					if (newItem.property[i].modType == ePropModType.assign)
 					{
@@ -2212,7 +2212,7 @@ public class item_control : MonoBehaviour {
 			newItem.propertyFromSocket.Add(new PropertyClassNew(prop));
 			int newPropIndex = newItem.propertyFromSocket.Count - 1;
 			if (newItem.propertyFromSocket[newPropIndex].execMode == eExecMode.onItem &&
-				newItem.propertyFromSocket[newPropIndex].powerUpEffect == ePowerUpEffect.none)
+				newItem.propertyFromSocket[newPropIndex].powerUpEffect == ePowerUp.none)
 			{
 				switch (newItem.propertyFromSocket[newPropIndex].modType)
 				{
@@ -2295,7 +2295,7 @@ public class item_control : MonoBehaviour {
 			foreach (PropertyClassNew prop in newItem.propertyFromSocket)
 			{
 				if (prop.execMode == eExecMode.onItem &&
-				    prop.powerUpEffect == ePowerUpEffect.none)
+				    prop.powerUpEffect == ePowerUp.none)
 				{
 					switch (prop.modType)
 					{

@@ -716,7 +716,7 @@ public class item_info : MonoBehaviour {
                                 if (z > 1) {
                                     string abc = string.Empty;
                                     for (int j = 0; j < z; j++) {
-                                        if (presentSet.set.bonusProp[j].property.powerUpEffect != ePowUpEffect.none) {
+                                        if (presentSet.set.bonusProp[j].property.powerUpEffect != ePowerUp.none) {
                                             CreatePropertyReactText(i, presentSet.set.bonusProp[j].property, true);
                                         } else {
                                             switch (presentSet.set.bonusProp[j].property.totalComponent[0]) {
@@ -748,7 +748,7 @@ public class item_info : MonoBehaviour {
                                     // With the full set equipped, the last bonusProp entry is the
                                     // full-set bonus and is added as well.
                                     if (z == presentSet.set.items.Count) {
-                                        if (presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property.powerUpEffect != ePowUpEffect.none) {
+                                        if (presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property.powerUpEffect != ePowerUp.none) {
                                             CreatePropertyReactText(i, presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property, false);
                                         } else {
                                             abc = string.Format(AddStringColor("{0}", colorSet), presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property.description);
@@ -849,7 +849,7 @@ public class item_info : MonoBehaviour {
             foreach (PropertyClassNew x in property) {
                 // Properties with a power-up effect are listed as reaction text. Item-bound and
                 // total properties choose their colour from the first component only.
-                if (x.powerUpEffect!=ePowUpEffect.none) {
+                if (x.powerUpEffect!=ePowerUp.none) {
                     CreatePropertyReactText(itemIndex, x);
                 } else if (x.execMode == eExecMode.onItem) {
                         switch (x.itemComponent[0]) {

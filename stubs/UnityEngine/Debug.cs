@@ -1,0 +1,33 @@
+// Stand-in for the Unity engine (UnityEngine): Debug — log lines go to standard error (Unity's console) and
+// to Application.logMessageReceived.
+using System;
+
+namespace UnityEngine {
+
+	/// <summary>Logging.</summary>
+	public static class Debug {
+		public static void Log (object message) {
+			string text = Text (message);
+			Console.Error.WriteLine (text);
+			Application.RaiseLog (text, "", LogType.Log);
+		}
+
+		/// <summary>Printed with the prefix "ERROR: ".</summary>
+		public static void LogError (object message) {
+			string text = Text (message);
+			Console.Error.WriteLine ("ERROR: " + text);
+			Application.RaiseLog (text, "", LogType.Error);
+		}
+
+		/// <summary>Printed with the prefix "WARNING: ".</summary>
+		public static void LogWarning (object message) {
+			string text = Text (message);
+			Console.Error.WriteLine ("WARNING: " + text);
+			Application.RaiseLog (text, "", LogType.Warning);
+		}
+
+		static string Text (object message) {
+			return message == null ? "Null" : message.ToString ();
+		}
+	}
+}
