@@ -64,6 +64,8 @@ static class Program {
 			Engine.Frame ();
 			Input.Release ();
 			Engine.Frame ();
+			// one frame more, so the last frame shows what the click changed
+			Engine.Frame ();
 			break;
 		case "press":
 			if (!Point (rest, out x, out y))
@@ -81,6 +83,7 @@ static class Program {
 			break;
 		case "release":
 			Input.Release ();
+			Engine.Frame ();
 			Engine.Frame ();
 			break;
 		case "type":

@@ -1,11 +1,11 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): no ads are served. Initialize marks it initialized (the
-// game never calls it, so it stays uninitialized); a shown ad is reported skipped at once, so no reward is given.
+// shop calls it when it starts); a shown ad is reported skipped at once, so no reward is given.
 using System;
 
 namespace UnityEngine.Advertisements {
 	/// <summary>Unity Ads.</summary>
 	public static class Advertisement {
-		static bool initialized;
+		internal static bool initialized;
 
 		/// <summary>Marks the service initialized.</summary>
 		public static void Initialize(string gameId, bool testMode = false) {

@@ -1,6 +1,6 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames, GooglePlayGames.BasicApi,
 // GooglePlayGames.BasicApi.SavedGame), with only the members the game calls. Sign-in is one local user named
-// "Player"; saved games are files in the folder "cloud" beside the save folder; every callback is called at once.
+// "Player"; saved games are files in the folder "cloud" beside the save folder; every callback is answered at the start of the next frame, as the real service answers later.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +12,7 @@ using UnityEngine.SocialPlatforms;
 namespace GooglePlayGames {
 	/// <summary>The Play Games social platform.</summary>
 	public class PlayGamesPlatform : ISocialPlatform {
-		static PlayGamesPlatform instance;
+		internal static PlayGamesPlatform instance;
 
 		readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
 		readonly ISavedGameClient savedGame;
@@ -65,7 +65,7 @@ namespace GooglePlayGames {
 
 		public void Authenticate(Action<bool> callback) {
 			signedIn = true;
-			callback(true);
+			Engine.RunLater(() => callback(true));
 		}
 
 		public bool authenticated {
@@ -95,10 +95,10 @@ namespace GooglePlayGames {
 
 		public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback) {
 			if (!user.authenticated) {
-				callback(SavedGameRequestStatus.AuthenticationError, null);
+				Engine.RunLater(() => callback(SavedGameRequestStatus.AuthenticationError, null));
 				return;
 			}
-			callback(SavedGameRequestStatus.Success, new FileMetadata(filename));
+			Engine.RunLater(() => callback(SavedGameRequestStatus.Success, new FileMetadata(filename)));
 		}
 
 		public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback) {
@@ -112,12 +112,12 @@ namespace GooglePlayGames {
 
 		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback) {
 			if (!user.authenticated) {
-				callback(SavedGameRequestStatus.AuthenticationError, null);
+				Engine.RunLater(() => callback(SavedGameRequestStatus.AuthenticationError, null));
 				return;
 			}
 			Directory.CreateDirectory(CloudFolder());
 			File.WriteAllBytes(PathOf(metadata), updatedBinaryData);
-			callback(SavedGameRequestStatus.Success, metadata);
+			Engine.RunLater(() => callback(SavedGameRequestStatus.Success, metadata));
 		}
 
 		public void Delete(ISavedGameMetadata metadata) {
@@ -132,7 +132,7 @@ namespace GooglePlayGames {
 
 		public void FetchAllSavedGames(DataSource source, Action<SavedGameRequestStatus, List<ISavedGameMetadata>> callback) {
 			if (!user.authenticated) {
-				callback(SavedGameRequestStatus.AuthenticationError, new List<ISavedGameMetadata>());
+				Engine.RunLater(() => callback(SavedGameRequestStatus.AuthenticationError, new List<ISavedGameMetadata>()));
 				return;
 			}
 			List<ISavedGameMetadata> files = new List<ISavedGameMetadata>();
@@ -144,7 +144,7 @@ namespace GooglePlayGames {
 					files.Add(new FileMetadata(Path.GetFileName(path)));
 				}
 			}
-			callback(SavedGameRequestStatus.Success, files);
+			Engine.RunLater(() => callback(SavedGameRequestStatus.Success, files));
 		}
 	}
 

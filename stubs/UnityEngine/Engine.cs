@@ -71,6 +71,18 @@ namespace UnityEngine {
 			Input.ResetState ();
 			Random.InitState (0);
 			Social.Active = null;
+			GooglePlayGames.PlayGamesPlatform.instance = null;
+			UnityEngine.Advertisements.Advertisement.initialized = false;
+			UnityEngine.Purchasing.StoreStandIn.paid.Clear ();
+			later.Clear ();
+		}
+
+		static readonly List<Action> later = new List<Action> ();
+
+		/// <summary>Runs the action at the start of the next frame, as a service's answer that arrives
+		/// after the call returns.</summary>
+		public static void RunLater (Action action) {
+			later.Add (action);
 		}
 
 		/// <summary>Loads the scene at once: destroys every object not marked DontDestroyOnLoad and builds
@@ -89,6 +101,15 @@ namespace UnityEngine {
 			deltaTime = (float)dt;
 			realTime += FrameSeconds;
 			Input.NewFrame ();
+			Action[] answers = later.ToArray ();
+			later.Clear ();
+			foreach (Action answer in answers) {
+				try {
+					answer ();
+				} catch (Exception e) {
+					LogException (e);
+				}
+			}
 
 			MonoBehaviour[] list = behaviours.ToArray ();
 			foreach (MonoBehaviour mb in list) {

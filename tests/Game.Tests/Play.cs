@@ -45,6 +45,7 @@ public class Play : IDisposable
 		Engine.Frame();
 		Input.Release();
 		Engine.Frame();
+		Engine.Frame();
 	}
 
 	public void Click(string text)
