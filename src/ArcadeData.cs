@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -17,11 +18,23 @@ public class ArcadeData {
 	public int player_spi;
 	public int player_skillPointsAvaliable;
 	public int player_skillPointsUsed;
+	public int skillReset;
 	public int gold;
+	public int bagNumberMax;
+
+	// equipment and bags, as the stash keeps them
+	public List<StoryData.ItemSave> bodyItem;
+	public List<List<StoryData.ItemSave>> inventoryItem;
+
+	// skills
+	public List<int>[] skillLevel;
+	public List<int>[] skillPoints;
+	public int[] tierLvl;
 
 	// rush progress
 	public eGameDifficulty difficulty;
 	public int stageIndex;
+	public int score;
 	public bool[] stageCleared;
 	public bool[] bossKilled;
 	public float playTime;

@@ -1130,7 +1130,7 @@ public class Game_Control : MonoBehaviour
                         // gap.
                         if (!remote.dungeonControl.TileIsValidSpawn(tempTile))
                         {
-                            tempTile = new Vector2Int(remote.dungeonControl.GetEmptyTile(tempTile, 5));
+                            tempTile = remote.dungeonControl.GetEmptyTile(tempTile, 5);
                             if (!remote.dungeonControl.TileIsValidSpawn(tempTile))
                             {
                                 break;

@@ -238,7 +238,7 @@ public partial class Player_Control : MonoBehaviour {
 	}
 	
 	public float GetHitByEnemy(Enemy_Control enemy, List<DamageClass> incomingDamage) {
-		CheckReaction();
+		CheckReaction(0);
 		if(remote.gameControl.gameSettings.arcadeMode != eArcadeMode.arena) {
 			if(enemy.attack.mode == eEnemyAttackMode.melee) {
 				remote.gameControl.stats[remote.gameControl.arcade.stageIndex].gotHitMelee++;

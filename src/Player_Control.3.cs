@@ -925,7 +925,7 @@ public partial class Player_Control : MonoBehaviour
                     if (newUserAttack.chargeAttackBooster == true)
                     {
                         // Runs once per target hit, so AoE hits push the boost several times.
-                        remote.gameControl.PushSkillBoost();
+                        remote.gameControl.PushSkillBoost(enemiesToAttack[i].quality);
                     }
 
 
@@ -1022,7 +1022,7 @@ public partial class Player_Control : MonoBehaviour
 
 
             // check for reaction melee & ranged & stuff (reflect, revive, thorns)
-            CheckReaction();
+            CheckReaction(1);
 
         }
         // --- block happened --- //

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// A gem or rune ready to be inserted into an item: what it is and the properties it gives, one
 /// list per eSocketItemType (the kind of item it goes into).
 /// </summary>
-public class SocketItemClass {
+public partial class SocketItemClass {
 	public eSocketType type;
 	public eSocketGemType gemType;
 	public eSocketRuneType runeType;

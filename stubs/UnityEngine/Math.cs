@@ -160,6 +160,15 @@ namespace UnityEngine {
 			return new Vector3 (a.x * d, a.y * d, a.z * d);
 		}
 
+		/// <summary>The angle between the two directions in degrees, 0..180; 0 when either is too short.</summary>
+		public static float Angle (Vector3 from, Vector3 to) {
+			double denominator = Math.Sqrt ((double)(from.x * from.x + from.y * from.y + from.z * from.z) * (to.x * to.x + to.y * to.y + to.z * to.z));
+			if (denominator < 1E-15)
+				return 0f;
+			double dot = Math.Min (Math.Max ((from.x * to.x + from.y * to.y + from.z * to.z) / denominator, -1.0), 1.0);
+			return (float)(Math.Acos (dot) * 180.0 / Math.PI);
+		}
+
 		internal static Vector3 Cross (Vector3 a, Vector3 b) {
 			return new Vector3 (a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
@@ -328,6 +337,7 @@ namespace UnityEngine {
 			return a + (b - a) * Clamp01 (t);
 		}
 
+		public static int Abs (int value) { return Math.Abs (value); }
 		public static int FloorToInt (float f) { return (int)Math.Floor (f); }
 		public static int CeilToInt (float f) { return (int)Math.Ceiling (f); }
 		public static float Max (float a, float b) { return a > b ? a : b; }

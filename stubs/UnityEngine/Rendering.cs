@@ -10,14 +10,33 @@ namespace UnityEngine {
 
 	/// <summary>The view of the world. WorldToScreenPoint is a fixed top-down projection: world x/z onto the
 	/// 1280x720 screen centred on the camera's position, 40 pixels a world unit (screen y counts from the
-	/// bottom, z is the height of the camera above the point).</summary>
+	/// bottom, z is the height of the camera above the point); ScreenPointToRay is its inverse, a ray straight
+	/// down. Render draws no world: it clears the target texture to the background colour.</summary>
 	public sealed class Camera : Behaviour {
 		const float PixelsPerUnit = 40f;
+
+		public Color backgroundColor { get; set; }
+		public RenderTexture targetTexture { get; set; }
 
 		public Vector3 WorldToScreenPoint (Vector3 position) {
 			Vector3 c = transform.position;
 			return new Vector3 (Screen.width / 2f + (position.x - c.x) * PixelsPerUnit,
 				Screen.height / 2f + (position.z - c.z) * PixelsPerUnit, c.y - position.y);
+		}
+
+		public Ray ScreenPointToRay (Vector3 pos) {
+			Vector3 c = transform.position;
+			return new Ray (new Vector3 (c.x + (pos.x - Screen.width / 2f) / PixelsPerUnit, c.y,
+				c.z + (pos.y - Screen.height / 2f) / PixelsPerUnit), new Vector3 (0f, -1f, 0f));
+		}
+
+		public void Render () {
+			RenderTexture target = targetTexture;
+			if ((object)target == null)
+				return;
+			Color32 fill = backgroundColor;
+			for (int i = 0; i < target.pixels.Length; i++)
+				target.pixels [i] = fill;
 		}
 	}
 

@@ -208,11 +208,12 @@ public class StartSceneTests
 	}
 
 	[Fact]
-	public void ATamperedHeroIsResetAndAnOldSaveShowsTheResetNotice()
+	public void ATamperedHeroIsResetAnUnreadableOneLeftOutAndAnOldSaveShowsTheResetNotice()
 	{
 		using (Play play = new Play()) {
 			SaveHero(play, "Eve", 60, 3);
 			SaveHero(play, "Fay", 2, 1, "1.1.08.20");
+			File.WriteAllText(Path.Combine(play.saveFolder, "Zed.hgp"), "not a hero");
 			play.Start();
 			play.ToStartMenu();
 			ArcadeData eve = FileIO.LoadArcadeGame("Eve");
@@ -224,6 +225,8 @@ public class StartSceneTests
 			play.Click("btAgree");
 			Assert.False(play.Shows(T("message.playerReset.00")));
 			Assert.True(FileIO.LoadArcadeGame("Fay").getReset);
+			Assert.Null(FileIO.LoadArcadeGame("Zed"));
+			Assert.False(play.Shows("Zed"));
 		}
 	}
 }

@@ -4,13 +4,13 @@ using System.Collections.Generic;
 /// Recipe that returns the single bag item with its sockets cleared, matched by three gems in one
 /// gem slot.
 /// </summary>
-public class RemoveItemsFromSocketRecipe : CraftingRecipe
+public class ClearSocketsFromItemRecipe : CraftingRecipe
 {
-    public RemoveItemsFromSocketRecipe()
+    public ClearSocketsFromItemRecipe()
     {
     }
 
-    public override bool CheckRecipe(List<ItemClass> bagItems, List<ItemClass>[,] gemItems, IngredientToCraft ingredientToCraft)
+    public override bool CheckRecipe(List<ItemClass> bagItems, List<ItemClass>[,] gemItems, List<ItemClass>[] runeItems, IngredientToCraft ingredientToCraft)
     {
         // The check needs exactly one bag item, three gems in both counts, and at least one filled
         // socket.
@@ -21,7 +21,7 @@ public class RemoveItemsFromSocketRecipe : CraftingRecipe
         return false;
     }
 
-    public override GUI_crafting.structRecipe DoRecipe(List<ItemClass> bagItems, List<ItemClass>[,] gemItems, IngredientToCraft ingredientToCraft, item_control itemControl,
+    public override GUI_crafting.structRecipe DoRecipe(List<ItemClass> bagItems, List<ItemClass>[,] gemItems, List<ItemClass>[] runeItems, IngredientToCraft ingredientToCraft, item_control itemControl,
         GUI_crafting.structCraftScale[] craftScale)
     {
         // The same item instance is returned, not a copy.
