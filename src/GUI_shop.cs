@@ -92,6 +92,7 @@ public class GUI_shop : MonoBehaviour {
 	public bool guiActive;
 	private GameSettings gameSettings;
 	private int soulpointsEarned;
+	private eShopFrom shopFrom;
 	private bool waitPanelActive;
 	private float boxSide;
 	private Rect rectWindow;
@@ -243,6 +244,7 @@ public class GUI_shop : MonoBehaviour {
 	/// screen shows them.
 	/// </summary>
 	public void InitShop (eShopFrom from, float rating, int soulpoints) {
+		shopFrom = from;
 		soulpointsEarned = 0;
 		if (from == eShopFrom.reward) {
 			soulpointsEarned = (int)((soulPointDungeonReward + soulpoints) * rating);
@@ -257,9 +259,15 @@ public class GUI_shop : MonoBehaviour {
 		guiActive = true;
 	}
 
+	/// <summary>
+	/// Back on the reward screen, its next-level button shows.
+	/// </summary>
 	void CloseShop () {
 		isActive = false;
 		guiActive = false;
+		if (shopFrom == eShopFrom.reward) {
+			InstanceFinder.Find<GUI_DungeonReward> ().backFromShop = true;
+		}
 	}
 
 	/// <summary>
