@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -24,11 +25,16 @@ public class Play : IDisposable
 	public void Start()
 	{
 		Engine.Reset();
+		Engine.AssetsPath = AssetsFolder();
 		Engine.SaveFolder = saveFolder;
 		Engine.Version = "1.1.09.00";
 		Engine.LoadScene("startGame");
 		Engine.Frame();
 	}
+
+	/// <summary>The repository's Assets folder, wherever the tests are built.</summary>
+	static string AssetsFolder([CallerFilePath] string thisFile = "") =>
+		Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "..", "..", "Assets"));
 
 	public string CloudFolder => Path.Combine(root, "cloud");
 
