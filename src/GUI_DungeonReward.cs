@@ -448,7 +448,7 @@ public class GUI_DungeonReward : MonoBehaviour
 					// lvl
 					GUI.Label (rectPlayerLvl, string.Format (keyword.playerLvlDiff, playerControl.lvl, keyword.enumDifficulty [(int)gameControl.arcade.difficulty]), "normal_left");
 					// gold				
-					GUI.Label (rectPlayerGold, string.Format (keyword.playerGold, inventoryControl.gold + winGoldMax * (tierUpRating / tierUpRatingMax)), "normal_left");
+					GUI.Label (rectPlayerGold, string.Format (keyword.playerGold, inventoryControl.gold + (tierupCountActive ? winGoldMax * (tierUpRating / tierUpRatingMax) : 0)), "normal_left");
 					GUI.color = colorLevelCap;
 					if (shopControl.IsVip () == false) {
 							GUI.Label (rectLevelCap, string.Format (keyword.levelCap, shopControl.shopInfo.levelCap), "normal_left");

@@ -335,8 +335,17 @@ public class GUI_Skilltree : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A skill with a level, or a root skill of a tree (tier 0 without parent), which every hero
+	/// has from the start: it can be equipped and its children raised.
+	/// </summary>
+	private bool Learnt(SkillClass skill)
+	{
+		return GetSkillLevel(skill, false) > 0 || (skill.tier == 0 && skill.parentSkill == null);
+	}
+
+	/// <summary>
 	/// Spends one point on a skill: it needs a free point, room below lvlMax, enough points in its
-	/// tree for its tier and a parent skill with a point.
+	/// tree for its tier and a learnt parent skill.
 	/// </summary>
 	public bool CanRaise(SkillClass skill)
 	{
@@ -345,7 +354,7 @@ public class GUI_Skilltree : MonoBehaviour
 			return false;
 		if (tier[(int)skill.skillTree].lvl < skill.tier * pointsPerTier)
 			return false;
-		if (skill.parentSkill != null && skill.parentSkill.lvl <= 0)
+		if (skill.parentSkill != null && !Learnt(skill.parentSkill))
 			return false;
 		return true;
 	}
@@ -398,7 +407,7 @@ public class GUI_Skilltree : MonoBehaviour
 		for (int i = 0; i < skillsEquip.Length; i++)
 		{
 			SkillClass s = GetSkill(skillsEquip[i]);
-			if (s != null && s.lvl <= 0 && s.tier > 0)
+			if (s != null && !Learnt(s))
 				skillsEquip[i] = new Vector2Int(-1, -1);
 		}
 		UpdateSkillButtonControl();
@@ -541,7 +550,7 @@ public class GUI_Skilltree : MonoBehaviour
 			string text = (i + 1) + ": " + (s != null ? s.NameID : "-");
 			if (GUI.Button(new Rect(0.5f * boxSide + i * 2.2f * boxSide, Screen.height - 1.2f * boxSide, 2f * boxSide, 0.7f * boxSide), text, "button") && input)
 			{
-				if (selectedSkill != null && selectedSkill.skillType == eSkillType.active && (GetSkillLevel(selectedSkill, false) > 0 || selectedSkill.tier == 0))
+				if (selectedSkill != null && selectedSkill.skillType == eSkillType.active && Learnt(selectedSkill))
 					EquipSkill(selectedSkill, i);
 			}
 		}

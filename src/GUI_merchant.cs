@@ -171,15 +171,16 @@ public class GUI_merchant : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The merchant buys an item from the player: the player gets its sell price (times barter
-	/// unless it was resold), and the merchant offers it again for that price. Items without a
-	/// price (quest items) are not bought.
+	/// The merchant buys an item from the player: the player gets the price item_info shows, its
+	/// sell price or for an unidentified item its unidentified price (times barter unless it was
+	/// resold), and the merchant offers it again for that price. Items without a price (quest
+	/// items) are not bought.
 	/// </summary>
 	public bool SellItem(ItemClass item)
 	{
 		if (item.priceSell <= 0)
 			return false;
-		int price = item.priceSell;
+		int price = item.identified ? item.priceSell : item.priceUnidentified;
 		if (!item.resold)
 			price = (int)(price * playerControl.barter);
 		gameControl.AddGoldToPlayer(price);

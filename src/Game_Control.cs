@@ -3043,6 +3043,8 @@ public class Game_Control : MonoBehaviour
         //activate Hellgate for levels
         for (int i = 0; i < tempListLevels.Count; i++)
         {
+            // The level's quests run from here on, linked to the runtime levels.
+            remote.questControl.AddQuests(tempListLevels[i].quest);
             // Hell levels are not linked to a further hellgate level.
             if (gameLevel[i].type != eLevelType.hell)
             {

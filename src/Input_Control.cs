@@ -4,7 +4,7 @@ using UnityEngine;
 /// Turns taps (touch or left mouse button) on the game view into orders for the hero: an enemy is
 /// attacked, an NPC, a portal or a trigger (chest, door, exit …) is walked to, and a floor tile is
 /// walked to. A tap counts when it is released, and only while the level is ready, no window is
-/// open and the hero lives.
+/// open and the hero lives. The HUD buttons (windows, loot, potion) answer the press.
 /// </summary>
 public class Input_Control : MonoBehaviour {
 	public Player_Control playerControl;
@@ -22,12 +22,21 @@ public class Input_Control : MonoBehaviour {
 	/// </summary>
 	[Header("Touch")]
 	public float pickRadius = 0.06f;
+	/// <summary>
+	/// Side of a HUD button's touch area in HUD units (see HudRect).
+	/// </summary>
+	[Header("HUD")]
+	public float hudButtonSize = 0.8f;
 
 	private Game_Control gameControl;
 	private Dungeon_Control dungeonControl;
 	private GUI_shop shopControl;
 	private Camera gameCamera;
 	private bool pressStarted;
+	/// <summary>
+	/// The HUD buttons a tap uses (HudButton), found by name under Game_Control.HUD.
+	/// </summary>
+	private GameObject[] hudButtons;
 
 	/// <summary>
 	/// Finds the controllers and clears the touch state; runs again after every level load.
@@ -40,6 +49,10 @@ public class Input_Control : MonoBehaviour {
 		skillButtonPressed = new bool[InstanceFinder.Find<Skillbutton_Control>().buttonCount];
 		waitMouseUp = false;
 		pressStarted = false;
+		Transform hud = gameControl.HUD.transform;
+		hudButtons = new GameObject[] {hud.Find("controlsHUD/btInventory").gameObject, hud.Find("controlsHUD/btOptions").gameObject,
+			gameControl.goStatsButton, gameControl.goSkillButton, hud.Find("questHUD/questButton").gameObject,
+			hud.Find("lootHUD/lootButton").gameObject, hud.Find("leftHUD/flaskBg").gameObject};
 	}
 
 	void Update() {
@@ -51,7 +64,8 @@ public class Input_Control : MonoBehaviour {
 			return;
 		}
 		if (Input.GetMouseButtonDown(0)) {
-			pressStarted = InputActive();
+			// a HUD button answers the press, so the window it opens waits for the release
+			pressStarted = InputActive() && !HudButton(Input.mousePosition);
 		}
 		if (Input.GetMouseButtonUp(0)) {
 			if (pressStarted && InputActive()) {
@@ -68,6 +82,78 @@ public class Input_Control : MonoBehaviour {
 	private bool InputActive() {
 		return playerControl != null && !playerControl.AI.dead && gameControl.LevelLoadingEvent.dungeonIsReadyToPlay
 			&& gameControl.guiInfo[(int)eGuiMode.none].on && !shopControl.guiActive && !gameControl.hintsLockScreenTouch;
+	}
+
+	/// <summary>
+	/// Where a HUD object shows, in GUI coordinates. The HUD camera looks down on the HUD from
+	/// above: one HUD unit is an eighth of the screen height, x to the right and z up from the
+	/// screen centre. A HUD part that is inactive, moved up out of the camera's view (ShowHUD) or
+	/// out to the side (x 10) is not shown.
+	/// </summary>
+	public bool HudRect(GameObject hudObject, out Rect rect) {
+		float unit = Screen.height / 8f;
+		float size = hudButtonSize * unit;
+		Vector3 pos = hudObject.transform.position;
+		rect = new Rect(Screen.width / 2f + pos.x * unit - size / 2f, Screen.height / 2f - pos.z * unit - size / 2f, size, size);
+		return hudObject.activeInHierarchy && pos.y < 5f && rect.xMax > 0f && rect.xMin < Screen.width && rect.yMax > 0f && rect.yMin < Screen.height;
+	}
+
+	/// <summary>
+	/// A press on a shown HUD button opens its window (Game_Control.setGUI), the loot window or
+	/// drinks from the potion flask. False when the press hit no HUD button.
+	/// </summary>
+	private bool HudButton(Vector3 screenPos) {
+		Vector2 guiPos = new Vector2(screenPos.x, Screen.height - screenPos.y);
+		foreach (GameObject button in hudButtons) {
+			Rect rect;
+			if (!HudRect(button, out rect) || !rect.Contains(guiPos)) {
+				continue;
+			}
+			switch (button.name) {
+				case "btInventory":
+					gameControl.setGUI(eGuiMode.inventory, true);
+					break;
+				case "btOptions":
+					gameControl.setGUI(eGuiMode.options, true);
+					break;
+				case "statsButton":
+					gameControl.setGUI(eGuiMode.stats, true);
+					break;
+				case "skillButton":
+					gameControl.setGUI(eGuiMode.skills, true);
+					break;
+				case "questButton":
+					gameControl.setGUI(eGuiMode.questLog, true);
+					break;
+				case "lootButton":
+					gameControl.setGUI(eGuiMode.trade, true);
+					break;
+				case "flaskBg":
+					playerControl.DrinkPotion();
+					break;
+			}
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Draws the shown HUD buttons as the HUD camera sees them, with their material's texture,
+	/// behind every window.
+	/// </summary>
+	void OnGUI() {
+		if (hudButtons == null || !gameControl.LevelLoadingEvent.dungeonIsReadyToPlay) {
+			return;
+		}
+		GUI.depth = 10;
+		GUI.color = Color.white;
+		foreach (GameObject button in hudButtons) {
+			Rect rect;
+			Texture texture = button.GetComponent<Renderer>().material.mainTexture;
+			if (HudRect(button, out rect) && texture != null) {
+				GUI.DrawTexture(rect, texture);
+			}
+		}
 	}
 
 	/// <summary>
@@ -115,22 +201,25 @@ public class Input_Control : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The living enemy of a shown sector nearest to the tap on screen, within pickRadius.
+	/// The living enemy of a shown sector, or of the targetable list (arena enemies belong to no
+	/// sector), nearest to the tap on screen, within pickRadius.
 	/// </summary>
 	private Enemy_Control PickEnemy(Vector3 screenPos) {
 		Enemy_Control result = null;
 		float bestDist = Screen.height * pickRadius;
+		System.Collections.Generic.List<Enemy_Control> candidates = new System.Collections.Generic.List<Enemy_Control>(InstanceFinder.Find<Spawn_Control>().enemies[(int)eEnemyList.targetable]);
 		foreach (SectorTile sector in dungeonControl.activeSectors) {
 			if (sector == null || sector.enemy == null || !sector.ROOT.activeInHierarchy) {
 				continue;
 			}
-			foreach (Enemy_Control enemy in sector.enemy) {
-				if (enemy != null && enemy.AI.isAlive && enemy.gameObject.activeInHierarchy) {
-					float dist = ScreenDistance(enemy.transform.position, screenPos);
-					if (dist < bestDist) {
-						bestDist = dist;
-						result = enemy;
-					}
+			candidates.AddRange(sector.enemy);
+		}
+		foreach (Enemy_Control enemy in candidates) {
+			if (enemy != null && enemy.AI.isAlive && enemy.gameObject.activeInHierarchy) {
+				float dist = ScreenDistance(enemy.transform.position, screenPos);
+				if (dist < bestDist) {
+					bestDist = dist;
+					result = enemy;
 				}
 			}
 		}

@@ -962,6 +962,14 @@ public partial class Player_Control : MonoBehaviour
 			case ePlayerState.gotoNPC:
 				InitObserveState();
 				LookAtPosition(AI.targetNPC.transform.position);
+				// talking to the crafter opens the crafting window
+				if (AI.targetNPC.function == eNPCFunction.crafter) {
+					InstanceFinder.Find<GUI_crafting>().EnableGUI();
+				}
+				// and talking to the merchant his window, as his stall does
+				if (AI.targetNPC.function == eNPCFunction.merchant) {
+					remote.gameControl.setGUI(eGuiMode.merchant, true);
+				}
 				break;
 			default:
 				InitObserveState();
@@ -984,7 +992,8 @@ public partial class Player_Control : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Moves the hero's mark in the tile map to tile and follows it into a new sector.
+	/// Moves the hero's mark in the tile map to tile and follows it into a new sector. A shown
+	/// minimap follows the hero and clears its fog around him.
 	/// </summary>
 	private void EnterTile(Vector2Int tile) {
 		TileClass[,] map = remote.dungeonControl.activeTileMap;
@@ -1001,6 +1010,10 @@ public partial class Player_Control : MonoBehaviour
 			movement.sectorNow = sector;
 			transform.parent = remote.dungeonControl.activeSectors[sector].LOGIC.transform;
 			UpdateSectorVisibility();
+		}
+		if (remote.gameControl.gameSettings.showMinimap) {
+			// the minimap takes world x and z doubled
+			InstanceFinder.Find<MinimapControl>().UpdateMinimap(new Vector2(transform.position.x * 2, transform.position.z * 2), true);
 		}
 	}
 

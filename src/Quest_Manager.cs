@@ -17,6 +17,30 @@ public class Quest_Manager : MonoBehaviour {
 		quests = new List<QuestClass>();
 	}
 
+	/// <summary>
+	/// Takes a level's quests into the running ones: each QuestEditor gets its runtime QuestClass
+	/// (thisQuestClass), with the editor's level replaced by its runtime level.
+	/// </summary>
+	public void AddQuests(List<QuestEditor> questList) {
+		foreach (QuestEditor editor in questList) {
+			QuestClass quest = new QuestClass();
+			quest.title = editor.title;
+			quest.link = editor.link;
+			quest.entityID = editor.entityID;
+			quest.level = editor.level != null ? editor.level.thisLevelClass : null;
+			quest.levelAction = editor.levelAction;
+			quest.enemyAction = editor.enemyAction;
+			quest.monClass = editor.monClass;
+			quest.actionCount = editor.actionCount;
+			quest.showQuickMessageFinish = editor.showQuickMessageFinish;
+			quest.quickMessageFinish = editor.quickMessageFinish;
+			quest.giveRewards = editor.giveRewards;
+			quest.reward = editor.reward;
+			editor.thisQuestClass = quest;
+			quests.Add(quest);
+		}
+	}
+
 	public void EventListener(EventClass newEvent) {
 		foreach (QuestClass quest in quests) {
 			if (quest.completed || !Matches(quest, newEvent)) {

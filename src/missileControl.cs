@@ -175,7 +175,10 @@ public class missileControl : MonoBehaviour
 			if (flying)
 			{
 				Enemy_Control hit = null;
-				foreach (Enemy_Control enemy in spawnControl.enemies[(int)eEnemyList.fullDetection])
+				// enemies near the player, and those on screen that he may shoot at from farther away
+				List<Enemy_Control> candidates = new List<Enemy_Control>(spawnControl.enemies[(int)eEnemyList.fullDetection]);
+				candidates.AddRange(spawnControl.enemies[(int)eEnemyList.targetable]);
+				foreach (Enemy_Control enemy in candidates)
 				{
 					if (enemy != null && enemy.AI.isAlive && !missile.alreadyHitEnemy.Contains(enemy) && DistanceXZ(enemy.transform.position, missile.body.transform.position) <= missile.hitRadius)
 					{

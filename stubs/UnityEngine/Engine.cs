@@ -172,6 +172,7 @@ namespace UnityEngine {
 				if (!IsRunning (mb))
 					continue;
 				GUI.depth = 0;
+				GUI.NextBehaviour ();
 				Send (mb, "OnGUI");
 				mb.guiDepth = GUI.depth;
 			}

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): the immediate-mode GUI — GUI, GUISkin, GUIStyle, Event,
 // EventType and ScaleMode. GUI is the renderer here: each frame's drawing calls are recorded as GUI.Drawn
 // elements (GUI.LastFrame), and GUI.PlayFrame plays the frame's OnGUI calls in two passes (Layout, then
-// Repaint) so that exactly the top-most control under the frame's click answers.
+// Repaint) so that exactly one control under the frame's click answers: in the top-most behaviour, the first
+// one drawn, as Unity's events are used by the first control that takes them.
 using System;
 using System.Collections.Generic;
 
@@ -31,10 +32,16 @@ namespace UnityEngine {
 		static int controlIndex;
 		static int answerIndex = -1;
 		static readonly List<Rect> noted = new List<Rect> ();
+		// For each noted control, the OnGUI call (behaviour) that drew it, counted in the pass.
+		static readonly List<int> notedOwner = new List<int> ();
+		static int behaviourCount;
 		static readonly List<Vector2> groupOffsets = new List<Vector2> ();
 		static string nextControlName;
 		static string focusedName;
 		static int focusedIndex = -1;
+		// Names of the controls drawn this frame and last frame: a focused name counts only while its control is drawn.
+		static HashSet<string> namedThisFrame = new HashSet<string> ();
+		static HashSet<string> namedLastFrame = new HashSet<string> ();
 
 		static Color s_Color = new Color (1f, 1f, 1f, 1f);
 		static GUISkin s_Skin;
@@ -74,18 +81,22 @@ namespace UnityEngine {
 		// ---- Frame driver (not a Unity API) ----
 
 		/// <summary>Plays one frame of GUI: pass 1 (Layout) notes every control's rect and records nothing;
-		/// then the last noted control under this frame's click (Input: the release point, in the release
-		/// frame) is picked; pass 2 (Repaint) records the drawing and lets that control answer.</summary>
+		/// then the control under this frame's click (Input: the release point, in the release frame) is
+		/// picked as Unity hands a click on: the top-most behaviour (the last OnGUI called) gets it, and in
+		/// it the first control drawn there uses it; pass 2 (Repaint) records the drawing and lets that
+		/// control answer.</summary>
 		public static void PlayFrame (Action callAllOnGUI) {
 			noted.Clear ();
+			notedOwner.Clear ();
 			answerIndex = -1;
 			BeginPass (EventType.Layout);
 			callAllOnGUI ();
 			if (Input.clicked) {
 				for (int i = noted.Count - 1; i >= 0; i--) {
 					if (noted [i].Contains (Input.clickPoint)) {
+						if (answerIndex >= 0 && notedOwner [i] != notedOwner [answerIndex])
+							break;
 						answerIndex = i;
-						break;
 					}
 				}
 			}
@@ -94,6 +105,13 @@ namespace UnityEngine {
 			inPass = false;
 			LastFrame = building;
 			building = new List<Drawn> ();
+			namedLastFrame = namedThisFrame;
+			namedThisFrame = new HashSet<string> ();
+		}
+
+		/// <summary>Engine calls this before each behaviour's OnGUI, so a click goes to the top-most one.</summary>
+		internal static void NextBehaviour () {
+			behaviourCount++;
 		}
 
 		static void BeginPass (EventType type) {
@@ -114,11 +132,14 @@ namespace UnityEngine {
 			building = new List<Drawn> ();
 			inPass = false;
 			noted.Clear ();
+			notedOwner.Clear ();
 			groupOffsets.Clear ();
 			answerIndex = -1;
 			nextControlName = null;
 			focusedName = null;
 			focusedIndex = -1;
+			namedThisFrame.Clear ();
+			namedLastFrame.Clear ();
 			s_Color = new Color (1f, 1f, 1f, 1f);
 			s_Skin = null;
 			depth = 0;
@@ -150,8 +171,11 @@ namespace UnityEngine {
 			nextControlName = null;
 			if (!inPass)
 				return false;
+			if (name != null)
+				namedThisFrame.Add (name);
 			if (!repaint) {
 				noted.Add (ToScreen (position));
+				notedOwner.Add (behaviourCount);
 				return false;
 			}
 			return index == answerIndex;
@@ -255,9 +279,12 @@ namespace UnityEngine {
 			focusedIndex = -1;
 		}
 
-		/// <summary>The name of the focused control, or an empty string when none (or an unnamed one) has focus.</summary>
+		/// <summary>The name of the focused control, or an empty string when none (or an unnamed one, or one that is
+		/// no longer drawn, as after a scene change) has focus.</summary>
 		public static string GetNameOfFocusedControl () {
-			return focusedName ?? string.Empty;
+			if (focusedName == null || !(namedThisFrame.Contains (focusedName) || namedLastFrame.Contains (focusedName)))
+				return string.Empty;
+			return focusedName;
 		}
 
 		// ---- Groups ----

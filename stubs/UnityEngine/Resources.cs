@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Resources — assets loaded by path from Assets/Resources/:
 // <path>.json holds a ScriptableObject (or other asset) {"type": ..., "fields": {...}} or a prefab in the
-// scene's object form (a Texture2D file may give its "width" and "height": a blank texture of that size).
+// scene's object form (a Texture2D file may give its "width" and "height": a blank texture of that size);
+// <path>.png, when there is no <path>.json, is a texture with the image's pixels.
 // Art that the folder lacks (a texture, sound, material, shader, mixer group, animation clip or model) comes
 // back as a blank placeholder named after the path's last part. Each asset is loaded once and the same
 // object is returned after.
@@ -87,6 +88,15 @@ namespace UnityEngine {
 			if (loaded.TryGetValue (key, out asset))
 				return asset;
 			string file = Path.Combine (Engine.AssetsPath, "Resources", key + ".json");
+			string image = Path.Combine (Engine.AssetsPath, "Resources", key + ".png");
+			if (!File.Exists (file) && File.Exists (image)) {
+				Texture2D texture = new Texture2D (2, 2, TextureFormat.ARGB32, false);
+				if (!texture.LoadImage (File.ReadAllBytes (image)))
+					return null;
+				texture.name = key.Substring (key.LastIndexOf ('/') + 1);
+				loaded [key] = texture;
+				return texture;
+			}
 			if (!File.Exists (file))
 				return null;
 			JObject json = JObject.Parse (File.ReadAllText (file));

@@ -1,0 +1,272 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Crafting at the crafter of the hub (job 18): the hero talks to the crafter, drags items from the bag
+/// into the grid, crafts, and a tap outside gives the grid back and saves.
+/// </summary>
+[Collection("engine")]
+public class CraftingTests
+{
+	/// <summary>
+	/// A saved hero who has been to the hub is continued from the start menu, the hub loads, and a tap
+	/// on the crafter walks the hero there, which opens the crafting window.
+	/// </summary>
+	static Game_Control ToCrafter(Play play, string name, int stage = 0)
+	{
+		ArcadeData hero = new ArcadeData();
+		hero.player_name = name;
+		hero.player_lvl = 1;
+		hero.stageIndex = stage;
+		hero.deflowered = true;
+		FileIO.SaveArcadeGame(hero);
+		play.Start();
+		play.ToStartMenu();
+		play.Click("pinup_" + name);
+		play.Click("btStart");
+		Game_Control game = null;
+		for (int frame = 0; frame < 600; frame++) {
+			Engine.Frame();
+			game = game ?? InstanceFinder.Find<Game_Control>();
+			if (game != null && game.LevelLoadingEvent != null && game.LevelLoadingEvent.dungeonIsReadyToPlay) {
+				break;
+			}
+		}
+		play.Wait(1f);
+		Assert.Equal(eLevelType.hub, game.dungeon.type);
+		NPC crafter = Object.FindObjectsOfType<NPC>().First(n => n.function == eNPCFunction.crafter);
+		Vector3 screen = game.gameCam.GetComponent<Camera>().WorldToScreenPoint(crafter.transform.position);
+		play.Click(screen.x, Screen.height - screen.y);
+		for (int i = 0; i < 10 && !game.guiInfo[(int)eGuiMode.crafting].on; i++) {
+			play.Wait(0.5f);
+		}
+		return game;
+	}
+
+	/// <summary>What the hero found: the item goes into the bag.</summary>
+	static ItemClass Give(ItemClass item)
+	{
+		Assert.NotNull(item);
+		Assert.True(InstanceFinder.Find<GUI_Inventory>().Drop2Bag(item, Vector2.zero));
+		Engine.Frame();
+		return item;
+	}
+
+	static ItemClass Gem(eSocketGemType type, eSocketQuality quality) =>
+		InstanceFinder.Find<item_control>().GetItem(eItemType.socket, eItemQuality.normalQ, 1, eWeaponType.all, false, 0, false,
+			eSocketType.gem, type, eSocketRuneType.Fehu, quality);
+
+	static ItemClass MagicArmor() => InstanceFinder.Find<item_control>().GetItem(eItemType.armor, eItemQuality.magic, 1);
+
+	/// <summary>Presses on what the inventory's bag shows under that name, moves and lets go there.</summary>
+	static void Drag(Play play, string texture, Vector2 to)
+	{
+		Rect bag = InstanceFinder.Find<GUI_Inventory>().rectWinBag;
+		GUI.Drawn drawn = GUI.LastFrame.FirstOrDefault(d => d.Text == texture && bag.Contains(d.Rect.center));
+		Assert.NotNull(drawn);
+		Drag(drawn.Rect.center, to);
+	}
+
+	static void Drag(Vector2 from, Vector2 to)
+	{
+		Input.Press(from.x, from.y);
+		Engine.Frame();
+		Input.Move(to.x, to.y);
+		Engine.Frame();
+		Input.Release();
+		Engine.Frame();
+		Engine.Frame();
+	}
+
+	/// <summary>The centre of a cell of the crafting grid (5 x 3).</summary>
+	static Vector2 Grid(int cell)
+	{
+		Rect grid = InstanceFinder.Find<GUI_crafting>().rectWinBag;
+		float side = grid.width / 5;
+		return new Vector2(grid.x + (cell % 5 + 0.5f) * side, grid.y + (cell / 5 + 0.5f) * side);
+	}
+
+	/// <summary>The centre of a cell of the inventory's bag page.</summary>
+	static Vector2 Bag(int cell)
+	{
+		Rect bag = InstanceFinder.Find<GUI_Inventory>().rectWinBag;
+		float side = bag.width / 5;
+		return new Vector2(bag.x + (cell % 5 + 0.5f) * side, bag.y + (cell / 5 + 0.5f) * side);
+	}
+
+	static List<ItemClass> Carried()
+	{
+		GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+		return inventory.bag.SelectMany(page => page).Concat(inventory.body).Where(i => i != null).Distinct().ToList();
+	}
+
+	static int SavedItems(string name)
+	{
+		ArcadeData saved = FileIO.LoadArcadeGame(name);
+		return saved.inventoryItem.Sum(page => page.Select(i => i.serial).Distinct().Count()) + saved.bodyItem.Count;
+	}
+
+	[Fact]
+	public void ThreeGemsOfOneKindAndQualityBecomeOneGemOfTheNextQuality()
+	{
+		using (Play play = new Play()) {
+			Game_Control game = ToCrafter(play, "Gem");
+			Assert.True(game.guiInfo[(int)eGuiMode.crafting].on);
+			Assert.True(game.guiInfo[(int)eGuiMode.inventory].on);
+			for (int i = 0; i < 3; i++) {
+				Give(Gem(eSocketGemType.Amber, eSocketQuality.cracked));
+			}
+			for (int i = 0; i < 3; i++) {
+				Drag(play, "Gem_Amber_cracked", Grid(i));
+			}
+			Assert.True(play.Shows("Scratched Amber"));
+			play.Click("btCraft");
+			Assert.NotNull(play.Find("Gem_Amber_scratched"));
+			Assert.Null(play.Find("Gem_Amber_cracked"));
+
+			play.Click(640, 360);
+			Assert.False(game.guiInfo[(int)eGuiMode.crafting].on);
+			ItemClass gem = Assert.Single(Carried());
+			Assert.Equal(eSocketQuality.scratched, gem.socketQuality);
+			Assert.Equal(eSocketGemType.Amber, gem.gemType);
+			Assert.Equal(1, SavedItems("Gem"));
+		}
+	}
+
+	[Fact]
+	public void ThreePolishedGemsAddASocketToAMagicItem()
+	{
+		using (Play play = new Play()) {
+			ToCrafter(play, "Sock");
+			ItemClass armor = Give(MagicArmor());
+			int sockets = armor.socketCount;
+			for (int i = 0; i < 3; i++) {
+				Give(Gem(eSocketGemType.Amber, eSocketQuality.polished));
+			}
+			Drag(play, armor.icon.name, Grid(0));
+			for (int i = 0; i < 3; i++) {
+				Drag(play, "Gem_Amber_polished", Grid(1 + i));
+			}
+			play.Click("btCraft");
+			Assert.Equal(sockets + 1, armor.socketCount);
+			Assert.Null(play.Find("Gem_Amber_polished"));
+			Assert.NotNull(play.Find(armor.icon.name));
+		}
+	}
+
+	[Fact]
+	public void ThreePerfectSkullsClearTheSocketsOfAnItem()
+	{
+		using (Play play = new Play()) {
+			ToCrafter(play, "Clear");
+			// a magic armour found with one socket
+			ItemClass armor = MagicArmor();
+			armor.socketCount = 1;
+			Give(armor);
+			Give(Gem(eSocketGemType.Ruby, eSocketQuality.cracked));
+			// the gem goes into the armour's socket when it is let go on the armour in the bag
+			Drag(play, "Gem_Ruby_cracked", Bag(0));
+			Assert.Single(armor.insertedSocketItem);
+			Assert.NotEmpty(armor.propertyFromSocket);
+			for (int i = 0; i < 3; i++) {
+				Give(Gem(eSocketGemType.Skull, eSocketQuality.perfect));
+			}
+			Drag(play, armor.icon.name, Grid(0));
+			for (int i = 0; i < 3; i++) {
+				Drag(play, "Gem_Skull_perfect", Grid(1 + i));
+			}
+			play.Click("btCraft");
+			Assert.Empty(armor.insertedSocketItem);
+			Assert.Empty(armor.propertyFromSocket);
+			Assert.Equal(1, armor.socketCount);
+			Assert.Null(play.Find("Gem_Skull_perfect"));
+			Assert.NotNull(play.Find(armor.icon.name));
+		}
+	}
+
+	[Fact]
+	public void AnIngredientSetThatFitsNoRecipeIsRefusedAndNothingIsLost()
+	{
+		using (Play play = new Play()) {
+			Game_Control game = ToCrafter(play, "Miss");
+			ItemClass armor = Give(MagicArmor());
+			ItemClass gem = Give(Gem(eSocketGemType.Amber, eSocketQuality.cracked));
+			Drag(play, armor.icon.name, Grid(0));
+			Drag(play, "Gem_Amber_cracked", Grid(1));
+			Assert.Null(play.Find("btCraft"));
+			Assert.Empty(Carried());
+
+			play.Click(640, 360);
+			Assert.False(game.guiInfo[(int)eGuiMode.crafting].on);
+			Assert.Equal(new[] { armor, gem }.OrderBy(i => i.serial), Carried().OrderBy(i => i.serial));
+			Assert.Equal(2, SavedItems("Miss"));
+		}
+	}
+
+	[Fact]
+	public void AnIngredientTakenBackOutOfTheGridLeavesTheRecipe()
+	{
+		using (Play play = new Play()) {
+			ToCrafter(play, "Back");
+			for (int i = 0; i < 3; i++) {
+				Give(Gem(eSocketGemType.Amber, eSocketQuality.cracked));
+			}
+			for (int i = 0; i < 3; i++) {
+				Drag(play, "Gem_Amber_cracked", Grid(i));
+			}
+			Assert.NotNull(play.Find("btCraft"));
+			Drag(Grid(2), Bag(7));
+			Assert.Null(play.Find("btCraft"));
+			ItemClass gem = Assert.Single(Carried());
+			Assert.Equal(eSocketQuality.cracked, gem.socketQuality);
+		}
+	}
+
+	[Fact]
+	public void WhatTheFullBagCannotTakeBackGoesToTheFloor()
+	{
+		using (Play play = new Play()) {
+			Game_Control game = ToCrafter(play, "Full");
+			ItemClass gem = Give(Gem(eSocketGemType.Amber, eSocketQuality.cracked));
+			Drag(play, "Gem_Amber_cracked", Grid(0));
+			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			while (inventory.Drop2Bag(Gem(eSocketGemType.Ruby, eSocketQuality.cracked), Vector2.zero)) {
+			}
+			play.Click(640, 360);
+			play.Wait(1f);
+			Assert.False(game.guiInfo[(int)eGuiMode.crafting].on);
+			Assert.DoesNotContain(gem, Carried());
+			Assert.Contains(InstanceFinder.Find<floorLoot>().floorItems, loot => loot.Item == gem);
+		}
+	}
+
+	[Fact]
+	public void CraftingAMagicFindItemAtTheLastStageOpensTheShadowGate()
+	{
+		using (Play play = new Play()) {
+			Game_Control game = ToCrafter(play, "Shade", 15);
+			Assert.Equal(game.arcade.maxStage, game.arcade.stageIndex);
+			SwitchObjects gate = InstanceFinder.Find<SwitchObjects>();
+			Assert.False(gate.goSwitchOn.activeSelf);
+			// a magic armour that raises magic find
+			ItemClass armor = MagicArmor();
+			armor.property.Add(new PropertyClassNew(new BaseItemClass.strProp { property = Resources.Load<PropertyClass>("Data/PropertyClass/FindMagic"), value = 10 }));
+			Give(armor);
+			for (int i = 0; i < 3; i++) {
+				Give(Gem(eSocketGemType.Amber, eSocketQuality.polished));
+			}
+			Drag(play, armor.icon.name, Grid(0));
+			for (int i = 0; i < 3; i++) {
+				Drag(play, "Gem_Amber_polished", Grid(1 + i));
+			}
+			play.Click("btCraft");
+			Assert.True(game.arcade.sgOpen);
+			Assert.True(gate.goSwitchOn.activeSelf);
+			Assert.False(game.guiInfo[(int)eGuiMode.crafting].on);
+			Assert.Contains(armor, Carried());
+			Assert.True(FileIO.LoadArcadeGame("Shade").sgOpen);
+		}
+	}
+}
