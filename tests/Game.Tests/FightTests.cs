@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -156,6 +155,7 @@ public class FightTests
 			NewStage(play, "Sto");
 			Vector3 before = Hero.transform.position;
 			Vector2Int wall = new Vector2Int(Hero.movement.tile.x + 24, Hero.movement.tile.y + 7);
+			Assert.Equal(eTileType.wall, InstanceFinder.Find<Dungeon_Control>().activeTileMap[wall.x, wall.y].type);
 			Tap(play, Dungeon_Control.Tile2Pos(wall));
 			Engine.Frames(30);
 			Assert.Equal(ePlayerState.observe, Hero.AI.state);
