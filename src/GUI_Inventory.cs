@@ -667,7 +667,10 @@ public class GUI_Inventory : MonoBehaviour
 		return Mathf.Clamp(y, 0, 2) * 5 + Mathf.Clamp(x, 0, 4);
 	}
 
-	private Vector2 MousePosGUI()
+	/// <summary>
+	/// The mouse in GUI coordinates; the item windows on the left read it here too.
+	/// </summary>
+	public Vector2 MousePosGUI()
 	{
 		// Input has its origin at the bottom, IMGUI at the top.
 		return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
@@ -717,6 +720,20 @@ public class GUI_Inventory : MonoBehaviour
 		DrawSockets(item, item.invBig, rect, true);
 		if (!item.identified)
 			GUI.DrawTexture(new Rect(rect.x, rect.y + (rect.height - boxSide) / 2, boxSide, boxSide), tradeControl.texUnknown);
+	}
+
+	/// <summary>
+	/// Draws a dragged item under the mouse, at a lower depth, above the other windows; the item
+	/// windows on the left draw theirs with it too.
+	/// </summary>
+	public void DrawMouseItem(ItemClass item)
+	{
+		GUI.depth = 4;
+		Vector2 pos = MousePosGUI();
+		if (item.invBig)
+			GUI.DrawTexture(new Rect(pos.x - boxSide / 2, pos.y - boxSide, boxSide, boxSide * 2), item.icon);
+		else
+			GUI.DrawTexture(new Rect(pos.x - boxSide / 2, pos.y - boxSide / 2, boxSide, boxSide), item.icon);
 	}
 
 	void OnGUI()
@@ -778,15 +795,7 @@ public class GUI_Inventory : MonoBehaviour
 		}
 
 		if (mouseDrag)
-		{
-			// Drawn at a lower depth, above the other windows.
-			GUI.depth = 4;
-			Vector2 pos = MousePosGUI();
-			if (mouseItem.invBig)
-				GUI.DrawTexture(new Rect(pos.x - boxSide / 2, pos.y - boxSide, boxSide, boxSide * 2), mouseItem.icon);
-			else
-				GUI.DrawTexture(new Rect(pos.x - boxSide / 2, pos.y - boxSide / 2, boxSide, boxSide), mouseItem.icon);
-		}
+			DrawMouseItem(mouseItem);
 	}
 
     //------------------------------------------------------------------------

@@ -227,7 +227,7 @@ public class GUI_merchant : MonoBehaviour
 					infoControl.ShowItemInfo(mouseItem, ItemFrom(), true);
 					infoControl.toggleInfo(true);
 				}
-				if (Vector2.Distance(initMousePos, MousePosGUI()) > boxSide / 5)
+				if (Vector2.Distance(initMousePos, inventoryControl.MousePosGUI()) > boxSide / 5)
 				{
 					infoControl.toggleInfo(false);
 					gameControl.SfxPlay(eUIsoundType.itemPickup, eUIspeakerType.ambient);
@@ -239,7 +239,7 @@ public class GUI_merchant : MonoBehaviour
 			{
 				if (mouseDrag)
 				{
-					DropMouseItem(MousePosGUI());
+					DropMouseItem(inventoryControl.MousePosGUI());
 				} else
 				{
 					infoControl.ShowItemInfo(mouseItem, ItemFrom(), true);
@@ -251,7 +251,7 @@ public class GUI_merchant : MonoBehaviour
 			}
 		} else if (Input.GetMouseButtonDown(0))
 		{
-			Vector2 mousePos = MousePosGUI();
+			Vector2 mousePos = inventoryControl.MousePosGUI();
 			mouseDownStart = Time.time;
 			waitForMouseDownInfo = true;
 			initMousePos = mousePos;
@@ -327,12 +327,6 @@ public class GUI_merchant : MonoBehaviour
 		}
 	}
 
-	private Vector2 MousePosGUI()
-	{
-		// Input has its origin at the bottom, IMGUI at the top.
-		return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-	}
-
     //------------------------------------------------------------------------
 
 	void OnGUI()
@@ -388,15 +382,7 @@ public class GUI_merchant : MonoBehaviour
 		}
 
 		if (mouseDrag)
-		{
-			// Drawn at a lower depth, above the other windows.
-			GUI.depth = 4;
-			Vector2 pos = MousePosGUI();
-			if (mouseItem.invBig)
-				GUI.DrawTexture(new Rect(pos.x - boxSide / 2, pos.y - boxSide, boxSide, boxSide * 2), mouseItem.icon);
-			else
-				GUI.DrawTexture(new Rect(pos.x - boxSide / 2, pos.y - boxSide / 2, boxSide, boxSide), mouseItem.icon);
-		}
+			inventoryControl.DrawMouseItem(mouseItem);
 	}
 
 	/// <summary>

@@ -166,14 +166,14 @@ public class Input_Control : MonoBehaviour {
 			return;
 		}
 		Player_Control.strQueuedTarget target = new Player_Control.strQueuedTarget();
-		NPC npc = PickNPC(screenPos);
+		NPC npc = PickNearest<NPC>(screenPos);
 		if (npc != null) {
 			target.type = eQueuedTargetType.npc;
 			target.npc = npc;
 			playerControl.userGotoTarget(target);
 			return;
 		}
-		PortalClass portal = PickPortal(screenPos);
+		PortalClass portal = PickNearest<PortalClass>(screenPos);
 		if (portal != null) {
 			target.type = eQueuedTargetType.portal;
 			target.pos = Dungeon_Control.Pos2Tile(portal.transform.position);
@@ -226,27 +226,17 @@ public class Input_Control : MonoBehaviour {
 		return result;
 	}
 
-	private NPC PickNPC(Vector3 screenPos) {
-		NPC result = null;
+	/// <summary>
+	/// The live object of that type (an NPC, a portal) nearest to the tap on screen, within pickRadius.
+	/// </summary>
+	private T PickNearest<T>(Vector3 screenPos) where T : Component {
+		T result = null;
 		float bestDist = Screen.height * pickRadius;
-		foreach (NPC npc in FindObjectsOfType<NPC>()) {
-			float dist = ScreenDistance(npc.transform.position, screenPos);
+		foreach (T candidate in FindObjectsOfType<T>()) {
+			float dist = ScreenDistance(candidate.transform.position, screenPos);
 			if (dist < bestDist) {
 				bestDist = dist;
-				result = npc;
-			}
-		}
-		return result;
-	}
-
-	private PortalClass PickPortal(Vector3 screenPos) {
-		PortalClass result = null;
-		float bestDist = Screen.height * pickRadius;
-		foreach (PortalClass portal in FindObjectsOfType<PortalClass>()) {
-			float dist = ScreenDistance(portal.transform.position, screenPos);
-			if (dist < bestDist) {
-				bestDist = dist;
-				result = portal;
+				result = candidate;
 			}
 		}
 		return result;

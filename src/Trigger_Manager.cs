@@ -179,10 +179,25 @@ public class Trigger_Manager : MonoBehaviour {
 				player.StartPowerUp(ePowerUp.forceShield, 0f, new float[] { value, 0f, 0f, 0f, 0f, 0f });
 				break;
 			case eShrineType.repair:
-				player.StartPowerUp(ePowerUp.repair, 0f, new float[] { value });
+				// Every worn item that wears is repaired fully.
+				foreach (ItemClass item in InstanceFinder.Find<GUI_Inventory>().body) {
+					if (item != null && item.maxDurability > 0) {
+						item.durability = item.maxDurability;
+					}
+				}
 				break;
 			case eShrineType.identify:
-				player.StartPowerUp(ePowerUp.identify, 0f, new float[] { value });
+				// Every item the hero carries, worn or in the bag, is identified.
+				GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+				List<ItemClass> carried = new List<ItemClass>(inventory.body);
+				foreach (ItemClass[] page in inventory.bag) {
+					carried.AddRange(page);
+				}
+				foreach (ItemClass item in carried) {
+					if (item != null && !item.identified) {
+						InstanceFinder.Find<item_control>().IdentifyItem(item);
+					}
+				}
 				break;
 			case eShrineType.monster:
 				LevelClass dungeon = gameControl.dungeon;

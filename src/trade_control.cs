@@ -138,7 +138,7 @@ public class trade_control : MonoBehaviour
 					infoControl.ShowItemInfo(mouseItem, eItemFrom.loot, true);
 					infoControl.toggleInfo(true);
 				}
-				if (Vector2.Distance(initMousePos, MousePosGUI()) > boxSide / 5)
+				if (Vector2.Distance(initMousePos, inventoryControl.MousePosGUI()) > boxSide / 5)
 				{
 					infoControl.toggleInfo(false);
 					gameControl.SfxPlay(eUIsoundType.itemPickup, eUIspeakerType.ambient);
@@ -150,7 +150,7 @@ public class trade_control : MonoBehaviour
 			{
 				if (mouseDrag)
 				{
-					DropMouseItem(MousePosGUI());
+					DropMouseItem(inventoryControl.MousePosGUI());
 				} else if (mouseItem.type == eItemType.gold)
 				{
 					gameControl.AddGoldToPlayer(mouseItem.priceSell);
@@ -167,7 +167,7 @@ public class trade_control : MonoBehaviour
 			}
 		} else if (Input.GetMouseButtonDown(0))
 		{
-			Vector2 mousePos = MousePosGUI();
+			Vector2 mousePos = inventoryControl.MousePosGUI();
 			mouseDownStart = Time.time;
 			waitForMouseDownInfo = true;
 			initMousePos = mousePos;
@@ -240,12 +240,6 @@ public class trade_control : MonoBehaviour
 		}
 	}
 
-	private Vector2 MousePosGUI()
-	{
-		// Input has its origin at the bottom, IMGUI at the top.
-		return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-	}
-
     //------------------------------------------------------------------------
 
 	void OnGUI()
@@ -287,15 +281,7 @@ public class trade_control : MonoBehaviour
 		}
 
 		if (mouseDrag)
-		{
-			// Drawn at a lower depth, above the other windows.
-			GUI.depth = 4;
-			Vector2 pos = MousePosGUI();
-			if (mouseItem.invBig)
-				GUI.DrawTexture(new Rect(pos.x - boxSide / 2, pos.y - boxSide, boxSide, boxSide * 2), mouseItem.icon);
-			else
-				GUI.DrawTexture(new Rect(pos.x - boxSide / 2, pos.y - boxSide / 2, boxSide, boxSide), mouseItem.icon);
-		}
+			inventoryControl.DrawMouseItem(mouseItem);
 	}
 
 	/// <summary>

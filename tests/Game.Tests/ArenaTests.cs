@@ -45,15 +45,7 @@ public class ArenaTests
 		play.Click("pinup_" + name);
 		play.Click("btArenaOff");
 		play.Click("btStart");
-		Game_Control game = null;
-		for (int frame = 0; frame < 900; frame++) {
-			Engine.Frame();
-			game = game ?? InstanceFinder.Find<Game_Control>();
-			if (game != null && game.LevelLoadingEvent != null && game.LevelLoadingEvent.dungeonIsReadyToPlay) {
-				break;
-			}
-		}
-		return game;
+		return play.UntilReady();
 	}
 
 	/// <summary>Plays half seconds, confirming the tutorial hints as they come, until done or the time is up.</summary>
@@ -83,8 +75,7 @@ public class ArenaTests
 			// the player taps an enemy the hero is not fighting: the hero goes for it
 			PlayUntil(play, () => UnityEngine.Object.FindObjectsOfType<Enemy_Control>().Length > 1 && play.Find("btOk") == null, 30f);
 			Enemy_Control other = UnityEngine.Object.FindObjectsOfType<Enemy_Control>().First(e => e != hero.AI.targetEnemy);
-			Vector3 onScreen = game.gameCam.GetComponent<Camera>().WorldToScreenPoint(other.transform.position);
-			play.Click(onScreen.x, Screen.height - onScreen.y);
+			play.Tap(other.transform.position);
 			Assert.True(hero.AI.targetEnemy == other || hero.AI.nextTargetEnemy == other);
 
 			HashSet<eActionEventType> events = new HashSet<eActionEventType>();

@@ -16,29 +16,14 @@ public class CraftingTests
 	/// </summary>
 	static Game_Control ToCrafter(Play play, string name, int stage = 0)
 	{
-		ArcadeData hero = new ArcadeData();
-		hero.player_name = name;
-		hero.player_lvl = 1;
-		hero.stageIndex = stage;
+		ArcadeData hero = Play.SavedHero(name, 1, stage);
 		hero.deflowered = true;
 		FileIO.SaveArcadeGame(hero);
-		play.Start();
-		play.ToStartMenu();
-		play.Click("pinup_" + name);
-		play.Click("btStart");
-		Game_Control game = null;
-		for (int frame = 0; frame < 600; frame++) {
-			Engine.Frame();
-			game = game ?? InstanceFinder.Find<Game_Control>();
-			if (game != null && game.LevelLoadingEvent != null && game.LevelLoadingEvent.dungeonIsReadyToPlay) {
-				break;
-			}
-		}
+		Game_Control game = play.Continue(name);
 		play.Wait(1f);
 		Assert.Equal(eLevelType.hub, game.dungeon.type);
 		NPC crafter = Object.FindObjectsOfType<NPC>().First(n => n.function == eNPCFunction.crafter);
-		Vector3 screen = game.gameCam.GetComponent<Camera>().WorldToScreenPoint(crafter.transform.position);
-		play.Click(screen.x, Screen.height - screen.y);
+		play.Tap(crafter.transform.position);
 		for (int i = 0; i < 10 && !game.guiInfo[(int)eGuiMode.crafting].on; i++) {
 			play.Wait(0.5f);
 		}
@@ -80,6 +65,25 @@ public class CraftingTests
 		Engine.Frame();
 	}
 
+	/// <summary>
+	/// Three gems of that kind and quality into the bag, then into the grid: behind the item (in
+	/// cell 0) when there is one, else from cell 0.
+	/// </summary>
+	static void GemsToGrid(Play play, eSocketGemType type, eSocketQuality quality, ItemClass item = null)
+	{
+		for (int i = 0; i < 3; i++) {
+			Give(Gem(type, quality));
+		}
+		int first = 0;
+		if (item != null) {
+			Drag(play, item.icon.name, Grid(0));
+			first = 1;
+		}
+		for (int i = 0; i < 3; i++) {
+			Drag(play, "Gem_" + type + "_" + quality, Grid(first + i));
+		}
+	}
+
 	/// <summary>The centre of a cell of the crafting grid (5 x 3).</summary>
 	static Vector2 Grid(int cell)
 	{
@@ -115,12 +119,7 @@ public class CraftingTests
 			Game_Control game = ToCrafter(play, "Gem");
 			Assert.True(game.guiInfo[(int)eGuiMode.crafting].on);
 			Assert.True(game.guiInfo[(int)eGuiMode.inventory].on);
-			for (int i = 0; i < 3; i++) {
-				Give(Gem(eSocketGemType.Amber, eSocketQuality.cracked));
-			}
-			for (int i = 0; i < 3; i++) {
-				Drag(play, "Gem_Amber_cracked", Grid(i));
-			}
+			GemsToGrid(play, eSocketGemType.Amber, eSocketQuality.cracked);
 			Assert.True(play.Shows("Scratched Amber"));
 			play.Click("btCraft");
 			Assert.NotNull(play.Find("Gem_Amber_scratched"));
@@ -142,13 +141,7 @@ public class CraftingTests
 			ToCrafter(play, "Sock");
 			ItemClass armor = Give(MagicArmor());
 			int sockets = armor.socketCount;
-			for (int i = 0; i < 3; i++) {
-				Give(Gem(eSocketGemType.Amber, eSocketQuality.polished));
-			}
-			Drag(play, armor.icon.name, Grid(0));
-			for (int i = 0; i < 3; i++) {
-				Drag(play, "Gem_Amber_polished", Grid(1 + i));
-			}
+			GemsToGrid(play, eSocketGemType.Amber, eSocketQuality.polished, armor);
 			play.Click("btCraft");
 			Assert.Equal(sockets + 1, armor.socketCount);
 			Assert.Null(play.Find("Gem_Amber_polished"));
@@ -170,13 +163,7 @@ public class CraftingTests
 			Drag(play, "Gem_Ruby_cracked", Bag(0));
 			Assert.Single(armor.insertedSocketItem);
 			Assert.NotEmpty(armor.propertyFromSocket);
-			for (int i = 0; i < 3; i++) {
-				Give(Gem(eSocketGemType.Skull, eSocketQuality.perfect));
-			}
-			Drag(play, armor.icon.name, Grid(0));
-			for (int i = 0; i < 3; i++) {
-				Drag(play, "Gem_Skull_perfect", Grid(1 + i));
-			}
+			GemsToGrid(play, eSocketGemType.Skull, eSocketQuality.perfect, armor);
 			play.Click("btCraft");
 			Assert.Empty(armor.insertedSocketItem);
 			Assert.Empty(armor.propertyFromSocket);
@@ -210,12 +197,7 @@ public class CraftingTests
 	{
 		using (Play play = new Play()) {
 			ToCrafter(play, "Back");
-			for (int i = 0; i < 3; i++) {
-				Give(Gem(eSocketGemType.Amber, eSocketQuality.cracked));
-			}
-			for (int i = 0; i < 3; i++) {
-				Drag(play, "Gem_Amber_cracked", Grid(i));
-			}
+			GemsToGrid(play, eSocketGemType.Amber, eSocketQuality.cracked);
 			Assert.NotNull(play.Find("btCraft"));
 			Drag(Grid(2), Bag(7));
 			Assert.Null(play.Find("btCraft"));
@@ -254,13 +236,7 @@ public class CraftingTests
 			ItemClass armor = MagicArmor();
 			armor.property.Add(new PropertyClassNew(new BaseItemClass.strProp { property = Resources.Load<PropertyClass>("Data/PropertyClass/FindMagic"), value = 10 }));
 			Give(armor);
-			for (int i = 0; i < 3; i++) {
-				Give(Gem(eSocketGemType.Amber, eSocketQuality.polished));
-			}
-			Drag(play, armor.icon.name, Grid(0));
-			for (int i = 0; i < 3; i++) {
-				Drag(play, "Gem_Amber_polished", Grid(1 + i));
-			}
+			GemsToGrid(play, eSocketGemType.Amber, eSocketQuality.polished, armor);
 			play.Click("btCraft");
 			Assert.True(game.arcade.sgOpen);
 			Assert.True(gate.goSwitchOn.activeSelf);

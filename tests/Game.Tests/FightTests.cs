@@ -13,47 +13,6 @@ public class FightTests
 	static Game_Control Game => InstanceFinder.Find<Game_Control>();
 	static Player_Control Hero => InstanceFinder.Find<Player_Control>();
 
-	/// <summary>Where a point of the level is on screen, in GUI coordinates (top left is 0,0).</summary>
-	static Vector3 OnScreen(Vector3 world)
-	{
-		Vector3 sp = Game.gameCam.GetComponent<Camera>().WorldToScreenPoint(world);
-		return new Vector3(sp.x, 720f - sp.y, 0f);
-	}
-
-	static void Tap(Play play, Vector3 world)
-	{
-		Vector3 gui = OnScreen(world);
-		play.Click(gui.x, gui.y);
-	}
-
-	/// <summary>Taps OK on the tutorial hints that lock the screen.</summary>
-	static void ConfirmHints(Play play)
-	{
-		for (int i = 0; i < 40 && (Game.hintsLockScreenTouch || play.Find("btOk") != null); i++) {
-			if (play.Find("btOk") != null) {
-				play.Click("btOk");
-			} else {
-				Engine.Frames(10);
-			}
-		}
-	}
-
-	static void UntilReady()
-	{
-		for (int i = 0; i < 900 && (Game == null || Game.LevelLoadingEvent == null || !Game.LevelLoadingEvent.dungeonIsReadyToPlay); i++) {
-			Engine.Frame();
-		}
-		Assert.True(Game.LevelLoadingEvent.dungeonIsReadyToPlay);
-	}
-
-	/// <summary>A new hero on stage 1 of Atrium, the first hints confirmed.</summary>
-	static void NewStage(Play play, string name)
-	{
-		GameSceneTests.NewRush(play, name);
-		Engine.Frames(90);
-		ConfirmHints(play);
-	}
-
 	/// <summary>
 	/// A hero saved further on, continued from the start menu. One who never reached the hub
 	/// (deflowered false) starts that stage with a new hero's kit; one who did resumes in the hub.
@@ -61,23 +20,9 @@ public class FightTests
 	static void Continue(Play play, ArcadeData hero)
 	{
 		FileIO.SaveArcadeGame(hero);
-		play.Start();
-		play.ToStartMenu();
-		play.Click("pinup_" + hero.player_name);
-		play.Click("btStart");
-		UntilReady();
+		play.Continue(hero.player_name);
 		Engine.Frames(90);
-		ConfirmHints(play);
-	}
-
-	static ArcadeData Saved(string name, int stage, int level = 1)
-	{
-		ArcadeData hero = new ArcadeData();
-		hero.player_name = name;
-		hero.player_lvl = level;
-		hero.player_exp = 200 * (level - 1) * (level - 1);
-		hero.stageIndex = stage;
-		return hero;
+		play.ConfirmHints();
 	}
 
 	static Enemy_Control Nearest() =>
@@ -87,26 +32,18 @@ public class FightTests
 	/// <summary>Taps the enemy and plays until it is dead; true when the hero killed it.</summary>
 	static bool Kill(Play play, Enemy_Control enemy, Action everyFrame = null)
 	{
-		Tap(play, enemy.transform.position);
+		play.Tap(enemy.transform.position);
 		for (int i = 0; i < 1800 && enemy.AI.isAlive && !Hero.AI.dead; i++) {
 			Engine.Frame();
 			everyFrame?.Invoke();
 			if (Game.hintsLockScreenTouch) {
-				ConfirmHints(play);
+				play.ConfirmHints();
 			}
 			if (i % 90 == 89 && Hero.AI.state == ePlayerState.observe) {
-				Tap(play, enemy.transform.position);
+				play.Tap(enemy.transform.position);
 			}
 		}
 		return !enemy.AI.isAlive;
-	}
-
-	/// <summary>Enemies stop noticing the hero (what the console's "ghost on" does), so a walk is not a fight.</summary>
-	static void Calm()
-	{
-		foreach (Enemy_Control enemy in UnityEngine.Object.FindObjectsOfType<Enemy_Control>()) {
-			enemy.AI.blind = true;
-		}
 	}
 
 	/// <summary>Plays until the hero dies, his life held at a last breath so the enemies' blows end him.</summary>
@@ -124,8 +61,8 @@ public class FightTests
 	public void ATapOnTheFloorWalksTheHeroThereAroundTheWall()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Wal");
-			Calm();
+			play.NewStage("Wal");
+			play.Calm();
 			Dungeon_Control dungeon = InstanceFinder.Find<Dungeon_Control>();
 			Vector2Int start = Hero.movement.tile;
 			// 13 units east and 4.5 north: into the next room, behind the wall beside its doorway
@@ -134,7 +71,7 @@ public class FightTests
 			Assert.Equal(eTileType.empty, dungeon.activeTileMap[goal.x, goal.y].type);
 			Assert.Equal(eTileType.wall, dungeon.activeTileMap[wall.x, wall.y].type);
 
-			Tap(play, Dungeon_Control.Tile2Pos(goal));
+			play.Tap(Dungeon_Control.Tile2Pos(goal));
 			Assert.Equal(ePlayerState.walk, Hero.AI.state);
 			bool throughDoorway = false;
 			for (int i = 0; i < 600 && Hero.AI.state == ePlayerState.walk; i++) {
@@ -152,11 +89,11 @@ public class FightTests
 	public void ATapOnAWallLeavesTheHeroStanding()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Sto");
+			play.NewStage("Sto");
 			Vector3 before = Hero.transform.position;
 			Vector2Int wall = new Vector2Int(Hero.movement.tile.x + 24, Hero.movement.tile.y + 7);
 			Assert.Equal(eTileType.wall, InstanceFinder.Find<Dungeon_Control>().activeTileMap[wall.x, wall.y].type);
-			Tap(play, Dungeon_Control.Tile2Pos(wall));
+			play.Tap(Dungeon_Control.Tile2Pos(wall));
 			Engine.Frames(30);
 			Assert.Equal(ePlayerState.observe, Hero.AI.state);
 			Assert.Equal(before, Hero.transform.position);
@@ -167,7 +104,7 @@ public class FightTests
 	public void ATappedEnemyIsFoughtUntilItDiesWithDamageNumbersExperienceAndLoot()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Kil");
+			play.NewStage("Kil");
 			floorLoot loot = InstanceFinder.Find<floorLoot>();
 			Enemy_Control enemy = Nearest();
 			// out of the zombie's sight but on screen: the hero's arrows must reach it
@@ -188,27 +125,27 @@ public class FightTests
 	{
 		using (Play play = new Play()) {
 			// ten experience short of level 2, on to stage 2 from the hub
-			ArcadeData saved = Saved("Lev", 0);
+			ArcadeData saved = Play.SavedHero("Lev");
 			saved.player_exp = 190;
 			saved.deflowered = true;
 			Continue(play, saved);
 			TriggerClass entry = UnityEngine.Object.FindObjectsOfType<TriggerClass>().First(t => t.type == eTriggerType.arcadeEntry);
 			for (int i = 0; i < 10 && !(Game.message.showGUI && Game.message.type == eMessageType.enterStage); i++) {
-				Tap(play, entry.transform.position);
+				play.Tap(entry.transform.position);
 				Engine.Frames(60);
 			}
 			Engine.Frames(30);
 			play.Click("btContinue");
-			UntilReady();
+			play.UntilReady();
 			Engine.Frames(90);
-			ConfirmHints(play);
+			play.ConfirmHints();
 			Assert.Null(play.Find("btStats"));
 
 			Assert.True(Kill(play, Nearest()));
 			Assert.Equal(2, Hero.lvl);
 			Assert.True(play.Shows("Level up!"));
 			Engine.Frames(120);
-			ConfirmHints(play);
+			play.ConfirmHints();
 			play.Click("btStats");
 			Assert.True(Game.guiInfo[(int)eGuiMode.stats].on);
 			Assert.Equal(5, Hero.statPoints.avaliable);
@@ -231,7 +168,7 @@ public class FightTests
 			settings.spEarned.game.Add(0);
 			FileIO.SaveGameSettings(settings, true);
 			// five levels above the cap: the (cap - 1) * 5 points it allows are spent, 25 more wait
-			ArcadeData saved = Saved("Cap", 0, cap + 5);
+			ArcadeData saved = Play.SavedHero("Cap", cap + 5);
 			saved.deflowered = true;
 			saved.player_str = (cap - 1) * 5;
 			saved.player_statPointsAvaliable = 25;
@@ -251,7 +188,7 @@ public class FightTests
 	public void AnEnemysBlowsLowerTheHerosLifeAndThePotionButtonRestoresSome()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Pot");
+			play.NewStage("Pot");
 			float lowest = Hero.life;
 			Kill(play, Nearest(), () => lowest = Math.Min(lowest, Hero.life));
 			Assert.True(lowest < Hero.lifeMax);
@@ -269,7 +206,7 @@ public class FightTests
 	public void AtZeroLifeTheReviveDialogBringsTheHeroToTheHub()
 	{
 		using (Play play = new Play()) {
-			Continue(play, Saved("Rev", 1));
+			Continue(play, Play.SavedHero("Rev", stage: 1));
 			DieFighting(play);
 			Assert.True(play.Shows("You died"));
 			play.Click("btRevive");
@@ -287,7 +224,7 @@ public class FightTests
 	public void DeathOnTheFirstStageOfAtriumEndsTheGameAtTheStartMenu()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "End");
+			play.NewStage("End");
 			DieFighting(play);
 			Assert.Null(play.Find("btRevive"));
 			play.Click("btContinue");
@@ -302,7 +239,7 @@ public class FightTests
 	public void TheHudButtonsOpenTheInventoryTheOptionsAndTheLootWindow()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Hud");
+			play.NewStage("Hud");
 			play.Click("btInventory");
 			Assert.True(Game.guiInfo[(int)eGuiMode.inventory].on);
 			play.Click(640f, 300f);
@@ -324,7 +261,7 @@ public class FightTests
 	public void WithAutohealSetInTheOptionsALowLifeDrinksTheWholeFlask()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Hea");
+			play.NewStage("Hea");
 			play.Click("btOptions");
 			play.Click("Autoheal: off");
 			play.Click("Close");
@@ -348,13 +285,13 @@ public class FightTests
 	public void WithAutofightTheHeroAttacksAnEnemyThatComesNearWithoutATap()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Aut");
+			play.NewStage("Aut");
 			Assert.True(Game.gameSettings.autofight);
 			Enemy_Control enemy = Nearest();
 			float life = enemy.life;
 			// a tap on the floor a few steps short of the zombie
 			Vector3 toEnemy = enemy.transform.position - Hero.transform.position;
-			Tap(play, enemy.transform.position - toEnemy.normalized * 3f);
+			play.Tap(enemy.transform.position - toEnemy.normalized * 3f);
 			for (int i = 0; i < 300 && enemy.life == life; i++) {
 				Engine.Frame();
 			}

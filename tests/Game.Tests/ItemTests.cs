@@ -15,30 +15,17 @@ public class ItemTests
 	/// <summary>A hero that has cleared a stage starts again from the start menu in the hub.</summary>
 	static Game_Control ToHub(Play play, string name, int gold, int statPoints = 0)
 	{
-		ArcadeData hero = new ArcadeData();
-		hero.player_name = name;
-		hero.player_lvl = 1;
+		ArcadeData hero = Play.SavedHero(name);
 		hero.gold = gold;
 		hero.player_statPointsAvaliable = statPoints;
 		hero.deflowered = true;
 		FileIO.SaveArcadeGame(hero);
-		play.Start();
 		return Continue(play, name);
 	}
 
 	static Game_Control Continue(Play play, string name)
 	{
-		play.ToStartMenu();
-		play.Click("pinup_" + name);
-		play.Click("btStart");
-		Game_Control game = null;
-		for (int frame = 0; frame < 600; frame++) {
-			Engine.Frame();
-			game = game ?? InstanceFinder.Find<Game_Control>();
-			if (game != null && game.LevelLoadingEvent != null && game.LevelLoadingEvent.dungeonIsReadyToPlay) {
-				break;
-			}
-		}
+		Game_Control game = play.Continue(name);
 		play.Wait(1f);
 		return game;
 	}
@@ -89,8 +76,7 @@ public class ItemTests
 	static void Use(Play play, Game_Control game, eTriggerType type, eGuiMode window)
 	{
 		TriggerClass trigger = Object.FindObjectsOfType<TriggerClass>().First(t => t.type == type);
-		Vector3 screen = game.gameCam.GetComponent<Camera>().WorldToScreenPoint(trigger.transform.position);
-		play.Click(screen.x, Screen.height - screen.y);
+		play.Tap(trigger.transform.position);
 		for (int i = 0; i < 40 && !game.guiInfo[(int)window].on; i++) {
 			play.Wait(0.2f);
 		}
@@ -326,7 +312,6 @@ public class ItemTests
 			play.Click(640, 300);
 			Assert.False(game.guiInfo[(int)eGuiMode.stash].on);
 
-			play.Start();
 			game = Continue(play, "Sta");
 			Use(play, game, eTriggerType.stash, eGuiMode.stash);
 			stash = InstanceFinder.Find<GUI_stash>();
@@ -395,9 +380,8 @@ public class ItemTests
 		using (Play play = new Play()) {
 			Game_Control game = ToHub(play, "Tal", 0);
 			NPC merchant = Object.FindObjectsOfType<NPC>().First(n => n.function == eNPCFunction.merchant);
-			Vector3 screen = game.gameCam.GetComponent<Camera>().WorldToScreenPoint(merchant.transform.position);
 
-			play.Click(screen.x, Screen.height - screen.y);
+			play.Tap(merchant.transform.position);
 			play.Wait(3f);
 
 			Assert.True(game.guiInfo[(int)eGuiMode.merchant].on);

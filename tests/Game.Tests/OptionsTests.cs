@@ -16,38 +16,12 @@ public class OptionsTests
 	static GUI_Inventory Inventory => InstanceFinder.Find<GUI_Inventory>();
 	static MinimapControl Minimap => InstanceFinder.Find<MinimapControl>();
 
-	/// <summary>Taps OK on the tutorial hints that lock the screen.</summary>
-	static void ConfirmHints(Play play)
-	{
-		for (int i = 0; i < 40 && (Game.hintsLockScreenTouch || play.Find("btOk") != null); i++) {
-			if (play.Find("btOk") != null) {
-				play.Click("btOk");
-			} else {
-				Engine.Frames(10);
-			}
-		}
-	}
-
-	static void NewStage(Play play, string name)
-	{
-		GameSceneTests.NewRush(play, name);
-		Engine.Frames(90);
-		ConfirmHints(play);
-	}
-
 	/// <summary>Starts the app again and continues the hero from the start menu's hero list.</summary>
 	static void Resume(Play play, string name)
 	{
-		play.Start();
-		play.ToStartMenu();
-		play.Click("pinup_" + name);
-		play.Click("btStart");
-		for (int i = 0; i < 900 && (Game == null || Game.LevelLoadingEvent == null || !Game.LevelLoadingEvent.dungeonIsReadyToPlay); i++) {
-			Engine.Frame();
-		}
-		Assert.True(Game.LevelLoadingEvent.dungeonIsReadyToPlay);
+		play.Continue(name);
 		Engine.Frames(90);
-		ConfirmHints(play);
+		play.ConfirmHints();
 	}
 
 	/// <summary>The cheat console has no opener a player can reach (no caller of setGUI(cheat) in the
@@ -88,13 +62,12 @@ public class OptionsTests
 				}
 			}
 		}
-		Vector3 onScreen = cam.WorldToScreenPoint(Dungeon_Control.Tile2Pos(goal));
-		play.Click(onScreen.x, 720f - onScreen.y);
+		play.Tap(Dungeon_Control.Tile2Pos(goal));
 		for (int i = 0; i < 300 && Hero.movement.tile != goal; i++) {
 			Engine.Frame();
 		}
 		Assert.Equal(goal, Hero.movement.tile);
-		ConfirmHints(play);
+		play.ConfirmHints();
 		return goal;
 	}
 
@@ -102,7 +75,7 @@ public class OptionsTests
 	public void ASettingChangedInTheOptionsIsInEffectAndStillSetAfterStartingAgain()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Bob");
+			play.NewStage("Bob");
 			Assert.True(Hero.AI.autoFightModeOn);
 			Assert.Null(play.Find("black"));
 			play.Click("btOptions");
@@ -125,7 +98,7 @@ public class OptionsTests
 	public void TheMinimapClearsItsFogAroundTheHeroAsHeWalks()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Bob");
+			play.NewStage("Bob");
 			Assert.True(Minimap.GetComponent<Renderer>().enabled);
 			int before = Cleared();
 			Assert.True(before > 0);
@@ -156,11 +129,7 @@ public class OptionsTests
 	{
 		using (Play play = new Play()) {
 			// a hero further on: he has been to the hub, with gold and an amulet in his bag
-			ArcadeData kim = new ArcadeData();
-			kim.player_name = "Kim";
-			kim.player_lvl = 3;
-			kim.player_exp = 800;
-			kim.stageIndex = 1;
+			ArcadeData kim = Play.SavedHero("Kim", 3, 1);
 			kim.deflowered = true;
 			kim.gold = 300;
 			StoryData.ItemSave amulet = new StoryData.ItemSave();
@@ -198,7 +167,7 @@ public class OptionsTests
 	public void GoldInTheConsoleAddsGoldAndAnUnknownCommandIsAnsweredAsAMismatch()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Bob");
+			play.NewStage("Bob");
 			int gold = Inventory.gold;
 			Cheat(play, "gold 100");
 			Assert.Equal(gold + 100, Inventory.gold);
@@ -217,7 +186,7 @@ public class OptionsTests
 	public void AQualityChosenInTheOptionsIsAppliedOnCloseWithItsShadows()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Bob");
+			play.NewStage("Bob");
 			Assert.Equal(3, QualitySettings.GetQualityLevel());
 			play.Click("btOptions");
 			play.Click("Video");
@@ -234,7 +203,7 @@ public class OptionsTests
 	public void AMutedChannelIsSilentAndAVolumeStepSetsItsLevelInDecibels()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Bob");
+			play.NewStage("Bob");
 			UnityEngine.Audio.AudioMixer mixer = Game.mixerMaster.audioMixer;
 			float music = Game.gameSettings.audioVolume[(int)eAudioMixerType.Music];
 			play.Click("btOptions");
@@ -256,7 +225,7 @@ public class OptionsTests
 	public void AHiddenMinimapKeepsItsFogAndShowingItAgainClearsAroundTheHero()
 	{
 		using (Play play = new Play()) {
-			NewStage(play, "Bob");
+			play.NewStage("Bob");
 			play.Click("btOptions");
 			play.Click("Minimap: on");
 			play.Click("Close");

@@ -24,11 +24,9 @@ public class SkillTests
 		GameSettings settings = FileIO.LoadGameSettings();
 		settings.showHints = false;
 		FileIO.SaveGameSettings(settings, true);
-		play.Start();
-		play.ToStartMenu();
-		play.Click("pinup_" + name);
-		play.Click("btStart");
-		return Ready(null, eLevelType.hub);
+		Game_Control game = play.Continue(name);
+		Engine.Frames(10);
+		return game;
 	}
 
 	/// <summary>Plays frames until a level of that type is ready.</summary>
@@ -45,23 +43,16 @@ public class SkillTests
 		return game;
 	}
 
-	/// <summary>Where a world position shows on the screen, in GUI coordinates.</summary>
-	static Vector2 OnScreen(Game_Control game, Vector3 world)
-	{
-		Vector3 screen = game.gameCam.GetComponent<Camera>().WorldToScreenPoint(world);
-		return new Vector2(screen.x, Screen.height - screen.y);
-	}
-
 	/// <summary>
 	/// Taps an enemy as a player does: once it shows on the screen; until then taps the floor
 	/// toward it, as far as the screen reaches.
 	/// </summary>
-	static void TapEnemy(Play play, Game_Control game, Player_Control player, Enemy_Control enemy)
+	static void TapEnemy(Play play, Player_Control player, Enemy_Control enemy)
 	{
 		Dungeon_Control dungeon = InstanceFinder.Find<Dungeon_Control>();
 		Rect screen = new Rect(60f, 60f, Screen.width - 120f, Screen.height - 240f);
 		for (int walk = 0; walk < 10; walk++) {
-			Vector2 tap = OnScreen(game, enemy.transform.position);
+			Vector2 tap = Play.OnScreen(enemy.transform.position);
 			if (screen.Contains(tap)) {
 				play.Click(tap.x, tap.y);
 				return;
@@ -69,7 +60,7 @@ public class SkillTests
 			Vector3 way = enemy.transform.position - player.transform.position;
 			for (float d = Vector3.Distance(enemy.transform.position, player.transform.position); d > 1f; d -= 0.5f) {
 				Vector3 floor = player.transform.position + way.normalized * d;
-				tap = OnScreen(game, floor);
+				tap = Play.OnScreen(floor);
 				if (screen.Contains(tap) && dungeon.TileIsEmpty(Dungeon_Control.Pos2Tile(floor))) {
 					play.Click(tap.x, tap.y);
 					break;
@@ -141,15 +132,14 @@ public class SkillTests
 			});
 			Player_Control player = InstanceFinder.Find<Player_Control>();
 			TriggerClass entry = UnityEngine.Object.FindObjectsOfType<TriggerClass>().First(t => t.type == eTriggerType.arcadeEntry);
-			Vector2 tap = OnScreen(game, entry.transform.position);
-			play.Click(tap.x, tap.y);
+			play.Tap(entry.transform.position);
 			play.Wait(5f);
 			play.Click("btContinue");
 			Ready(game, eLevelType.standard);
 			Assert.Equal(eLevelType.standard, game.dungeon.type);
 
 			Enemy_Control enemy = UnityEngine.Object.FindObjectsOfType<Enemy_Control>().OrderBy(e => e.distanceToPlayer).First();
-			TapEnemy(play, game, player, enemy);
+			TapEnemy(play, player, enemy);
 			Assert.Equal(enemy, player.AI.targetEnemy);
 			float life = enemy.life;
 			play.Click("Hunter_Multishot");
@@ -167,7 +157,7 @@ public class SkillTests
 			// ready again after the cooldown
 			play.Wait(2f);
 			Assert.Null(Cooldown(play, "Hunter_Multishot"));
-			TapEnemy(play, game, player, UnityEngine.Object.FindObjectsOfType<Enemy_Control>().Where(e => e.AI.isAlive).OrderBy(e => e.distanceToPlayer).First());
+			TapEnemy(play, player, UnityEngine.Object.FindObjectsOfType<Enemy_Control>().Where(e => e.AI.isAlive).OrderBy(e => e.distanceToPlayer).First());
 			play.Click("Hunter_Multishot");
 			Assert.True(MostMissiles(30) >= 4);
 		}
@@ -241,7 +231,7 @@ public class SkillTests
 			Player_Control player = InstanceFinder.Find<Player_Control>();
 			Assert.Equal(0f, game.skillBoost.value);
 			Enemy_Control enemy = UnityEngine.Object.FindObjectsOfType<Enemy_Control>().OrderBy(e => e.distanceToPlayer).First();
-			TapEnemy(play, game, player, enemy);
+			TapEnemy(play, player, enemy);
 			for (int second = 0; second < 60 && enemy.AI.isAlive; second++) {
 				play.Wait(1f);
 			}

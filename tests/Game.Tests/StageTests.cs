@@ -18,58 +18,15 @@ public class StageTests
 		UnityEngine.Object.FindObjectsOfType<TriggerClass>().Where(t => t.type == type)
 			.OrderBy(t => Vector3.Distance(t.transform.position, Hero.transform.position)).ToList();
 
-	/// <summary>Where a point of the level is on screen, in GUI coordinates (top left is 0,0).</summary>
-	static Vector3 OnScreen(Vector3 world)
-	{
-		Vector3 sp = Game.gameCam.GetComponent<Camera>().WorldToScreenPoint(world);
-		return new Vector3(sp.x, 720f - sp.y, 0f);
-	}
-
-	/// <summary>Plays frames until the level being loaded is ready.</summary>
-	static void UntilReady()
-	{
-		for (int i = 0; i < 900 && (Game == null || Game.LevelLoadingEvent == null || !Game.LevelLoadingEvent.dungeonIsReadyToPlay); i++) {
-			Engine.Frame();
-		}
-		Assert.True(Game.LevelLoadingEvent.dungeonIsReadyToPlay);
-	}
-
 	/// <summary>A hero saved at a stage, continued from the start menu: the run resumes in the hub.</summary>
 	static void ContinueInHub(Play play, string name, int stage)
 	{
-		ArcadeData hero = new ArcadeData();
-		hero.player_name = name;
-		hero.player_lvl = 1;
-		hero.stageIndex = stage;
+		ArcadeData hero = Play.SavedHero(name, 1, stage);
 		hero.deflowered = true;
 		FileIO.SaveArcadeGame(hero);
-		play.Start();
-		play.ToStartMenu();
-		play.Click("pinup_" + name);
-		play.Click("btStart");
-		UntilReady();
+		play.Continue(name);
 		Engine.Frames(30);
 		Assert.Equal(eLevelType.hub, Game.dungeon.type);
-	}
-
-	/// <summary>Taps OK on the tutorial hints that lock the screen.</summary>
-	static void ConfirmHints(Play play)
-	{
-		for (int i = 0; i < 40 && (Game.hintsLockScreenTouch || play.Find("btOk") != null); i++) {
-			if (play.Find("btOk") != null) {
-				play.Click("btOk");
-			} else {
-				Engine.Frames(10);
-			}
-		}
-	}
-
-	/// <summary>Enemies stop noticing the hero (what the console's "ghost on" does), so walks are not fights.</summary>
-	static void Calm()
-	{
-		foreach (Enemy_Control enemy in UnityEngine.Object.FindObjectsOfType<Enemy_Control>()) {
-			enemy.AI.blind = true;
-		}
 	}
 
 	/// <summary>A point a player can tap: on screen, away from the edges, buttons and the HUD's icons.</summary>
@@ -83,18 +40,18 @@ public class StageTests
 	/// </summary>
 	static Vector3 TapToward(Vector3 goal)
 	{
-		Vector3 onScreen = OnScreen(goal);
+		Vector3 onScreen = Play.OnScreen(goal);
 		if (Tappable(onScreen)) {
 			return onScreen;
 		}
 		Dungeon_Control dungeon = InstanceFinder.Find<Dungeon_Control>();
-		Vector3 best = OnScreen(Hero.transform.position);
+		Vector3 best = Play.OnScreen(Hero.transform.position);
 		float bestDist = float.MaxValue;
 		for (int x = 0; x < dungeon.activeTileMap.GetLength(0); x++) {
 			for (int y = 0; y < dungeon.activeTileMap.GetLength(1); y++) {
 				Vector2Int tile = new Vector2Int(x, y);
 				Vector3 world = Dungeon_Control.Tile2Pos(tile);
-				Vector3 tap = OnScreen(world);
+				Vector3 tap = Play.OnScreen(world);
 				float dist = Vector3.Distance(world, goal);
 				if (dist < bestDist && dungeon.TileIsEmpty(tile) && Tappable(tap)) {
 					bestDist = dist;
@@ -109,8 +66,8 @@ public class StageTests
 	static void Use(Play play, TriggerClass trigger, Func<bool> done)
 	{
 		for (int i = 0; i < 30 && !done(); i++) {
-			ConfirmHints(play);
-			Calm();
+			play.ConfirmHints();
+			play.Calm();
 			Vector3 tap = TapToward(trigger.transform.position);
 			play.Click(tap.x, tap.y);
 			Engine.Frames(45);
@@ -134,10 +91,8 @@ public class StageTests
 
 	static Game_Control NewStage(Play play, string name)
 	{
-		Game_Control game = GameSceneTests.NewRush(play, name);
-		Engine.Frames(90);
-		ConfirmHints(play);
-		Calm();
+		Game_Control game = play.NewStage(name);
+		play.Calm();
 		return game;
 	}
 
@@ -156,9 +111,8 @@ public class StageTests
 			Assert.True(dropped > 0);
 			Assert.All(loot.floorItems, l => Assert.True(Vector3.Distance(l.pos, chest.transform.position) < 3f));
 
-			ConfirmHints(play);
-			Vector3 tap = OnScreen(chest.transform.position);
-			play.Click(tap.x, tap.y);
+			play.ConfirmHints();
+			play.Tap(chest.transform.position);
 			Engine.Frames(45);
 			Assert.Equal(dropped, loot.floorItems.Count);
 		}
@@ -314,7 +268,7 @@ public class StageTests
 			Engine.Frames(90);
 			Assert.True(game.hintsLockScreenTouch);
 			Vector3 start = hero.transform.position;
-			Vector3 floor = OnScreen(start) + new Vector3(160f, 0f, 0f);
+			Vector3 floor = Play.OnScreen(start) + new Vector3(160f, 0f, 0f);
 			play.Click(floor.x, floor.y);
 			Engine.Frames(30);
 			Assert.Equal(start, hero.transform.position);
@@ -342,7 +296,7 @@ public class StageTests
 		Spawn_Control spawn = InstanceFinder.Find<Spawn_Control>();
 		int killed = spawn.killedEnemies;
 		for (int i = 0; i < 120 && spawn.killedEnemies == killed; i++) {
-			ConfirmHints(play);
+			play.ConfirmHints();
 			Enemy_Control enemy = UnityEngine.Object.FindObjectsOfType<Enemy_Control>().Where(e => e.AI.isAlive)
 				.OrderBy(e => Vector3.Distance(e.transform.position, Hero.transform.position)).First();
 			Vector3 tap = TapToward(enemy.transform.position);
@@ -356,9 +310,7 @@ public class StageTests
 	public void AKillCountsForTheLevelsQuestAndTheLogShowsIt()
 	{
 		using (Play play = new Play()) {
-			Game_Control game = GameSceneTests.NewRush(play, "Qin");
-			Engine.Frames(90);
-			ConfirmHints(play);
+			Game_Control game = play.NewStage("Qin");
 			QuestClass quest = Assert.Single(InstanceFinder.Find<Quest_Manager>().quests);
 			Assert.Equal(0, quest.counter);
 
@@ -378,9 +330,7 @@ public class StageTests
 	public void TheThirdZombieFinishesTheQuestAndPaysItsGold()
 	{
 		using (Play play = new Play()) {
-			GameSceneTests.NewRush(play, "Qed");
-			Engine.Frames(90);
-			ConfirmHints(play);
+			play.NewStage("Qed");
 			QuestClass quest = InstanceFinder.Find<Quest_Manager>().quests[0];
 			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
 			KillOne(play);

@@ -14,11 +14,7 @@ public class StartSceneTests
 
 	static void SaveHero(Play play, string name, int level = 1, int stage = 0, string version = null)
 	{
-		ArcadeData hero = new ArcadeData();
-		hero.player_name = name;
-		hero.player_lvl = level;
-		hero.player_exp = 200 * (level - 1) * (level - 1);
-		hero.stageIndex = stage;
+		ArcadeData hero = Play.SavedHero(name, level, stage);
 		if (version != null) {
 			hero.version = version;
 		}
