@@ -141,6 +141,32 @@ public class StageTests
 	}
 
 	[Fact]
+	public void TheIdentifyShrineIdentifiesWhatTheHeroCarriesAndTheRepairShrineRepairsWhatHeWears()
+	{
+		using (Play play = new Play()) {
+			NewStage(play, "Ivo");
+			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			ItemClass found = InstanceFinder.Find<item_control>().GetItem(eItemType.helm, eItemQuality.magic, 1);
+			found.identified = false;
+			inventory.bag[0][0] = found;
+			ItemClass worn = inventory.body.First(i => i != null && i.maxDurability > 0);
+			worn.durability = 1;
+			TriggerClass shrine = Triggers(eTriggerType.shrine)[0];
+
+			shrine.shrineType = eShrineType.identify;
+			Use(play, shrine, () => shrine.activated);
+			Assert.True(found.identified);
+			Assert.Equal(1, worn.durability);
+
+			shrine.activated = false;
+			shrine.countTouch = 0;
+			shrine.shrineType = eShrineType.repair;
+			Use(play, shrine, () => shrine.activated);
+			Assert.Equal(worn.maxDurability, worn.durability);
+		}
+	}
+
+	[Fact]
 	public void TheHubEntryLeadsToTheNextStageWhoseHellgateLeadsToHellAndBackToTheHub()
 	{
 		using (Play play = new Play()) {
