@@ -36,6 +36,7 @@ static class Program {
 			if (StopForMissingScene ())
 				return 0;
 		}
+		Engine.Quit ();
 		return 0;
 	}
 

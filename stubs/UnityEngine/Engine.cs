@@ -131,6 +131,14 @@ namespace UnityEngine {
 			EndOfFrame ();
 		}
 
+		/// <summary>Ends the app as a player closing it: every running behaviour gets OnApplicationQuit.</summary>
+		public static void Quit () {
+			foreach (MonoBehaviour mb in behaviours.ToArray ()) {
+				if (IsRunning (mb))
+					Send (mb, "OnApplicationQuit");
+			}
+		}
+
 		public static void Frames (int n) {
 			for (int i = 0; i < n; i++)
 				Frame ();
