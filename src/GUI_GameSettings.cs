@@ -22,6 +22,10 @@ public class GUI_GameSettings : MonoBehaviour
 	/// The graphics quality when the window opened; a change is applied when it closes.
 	/// </summary>
 	public int				oldGraphicsQuality;
+	/// <summary>
+	/// The Fog setting when the window opened; the light changes only when it was switched.
+	/// </summary>
+	private bool			oldShowFogMesh;
 
 	private eOptionsMenu	menu = eOptionsMenu.Game;
 	private float			boxSide;
@@ -50,6 +54,7 @@ public class GUI_GameSettings : MonoBehaviour
 		boxSide = Screen.height / gameControl.boxSideDiv;
 		rectWindow = new Rect(0, 0, Screen.width, Screen.height);
 		oldGraphicsQuality = gameControl.gameSettings.graphicsQuality;
+		oldShowFogMesh = gameControl.gameSettings.showFogMesh;
 		ApplyAudio();
 	}
 
@@ -664,7 +669,11 @@ public class GUI_GameSettings : MonoBehaviour
 			oldGraphicsQuality = settings.graphicsQuality;
 		}
 		gameControl.UpdateGameSettings();
-		gameControl.EnableFogMesh(settings.showFogMesh);
+		if (settings.showFogMesh != oldShowFogMesh)
+		{
+			gameControl.EnableFogMesh(settings.showFogMesh);
+			oldShowFogMesh = settings.showFogMesh;
+		}
 		gameControl.EnableParticles(settings.showWeatherParticles);
 		gameControl.ShowFloorLoot(settings.showFloorLoot);
 		gameControl.SetShadowQuality(settings.renderShadows);

@@ -24,8 +24,8 @@ public class OptionsTests
 		play.ConfirmHints();
 	}
 
-	/// <summary>The cheat console has no opener a player can reach (no caller of setGUI(cheat) in the
-	/// code, presumably a developer's key); its own buttons are tapped.</summary>
+	/// <summary>The cheat console has no opener a player can reach (a developer sets the inspector value
+	/// guiCheatActive); it is opened as that value would, and its own buttons are tapped.</summary>
 	static void Cheat(Play play, string command, string button = "<ENTER>")
 	{
 		if (!Game.guiCheatActive) {
@@ -91,6 +91,33 @@ public class OptionsTests
 			Assert.NotNull(play.Find("black"));
 			play.Click("btOptions");
 			Assert.NotNull(play.Find("Autofight: off"));
+		}
+	}
+
+	[Fact]
+	public void WithFogOffClosingTheOptionsAgainLeavesTheLightAsItWas()
+	{
+		using (Play play = new Play()) {
+			play.NewStage("Bob");
+			Light light = Game.ambientLight;
+			float dark = light.intensity;
+			play.Click("btOptions");
+			play.Click("Video");
+			play.Click("Fog: on");
+			play.Click("Close");
+			float bright = light.intensity;
+			Assert.Equal(dark * 1.5f, bright, 3);
+			for (int i = 0; i < 2; i++) {
+				play.ConfirmHints();
+				play.Click("btOptions");
+				play.Click("Close");
+			}
+			Assert.Equal(bright, light.intensity, 3);
+			play.ConfirmHints();
+			play.Click("btOptions");
+			play.Click("Fog: off");
+			play.Click("Close");
+			Assert.Equal(dark, light.intensity, 3);
 		}
 	}
 
