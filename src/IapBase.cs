@@ -46,10 +46,6 @@ public abstract class IapBase : MonoBehaviour, IStoreListener {
 		storeController = controller;
 	}
 
-	public void OnInitializeFailed (InitializationFailureReason error) {
-		Debug.Log ("IAP    OnInitializeFailed " + error);
-	}
-
 	/// <summary>
 	/// Routes the bought product by its type, then hides the wait panel.
 	/// </summary>

@@ -214,7 +214,7 @@ public partial class Player_Control : MonoBehaviour
                                 {
                                     if (property.totalComponent[i] == component[e].type)
                                     {
-                                        // Changes to life max, dexterity or vitality can make
+                                        // Changes to strength, dexterity or vitality can make
                                         // other worn items fail their requirements, so they flag a
                                         // recheck.
                                         if (property.totalComponent[i] == eCompType.statStrength || property.totalComponent[i] == eCompType.statDexterity || property.totalComponent[i] == eCompType.statVitality)

@@ -35,7 +35,6 @@ namespace UnityEngine.Advertisements {
 
 	/// <summary>How a shown ad ended.</summary>
 	public enum ShowResult {
-		Failed,
 		Skipped,
 		Finished
 	}

@@ -1,6 +1,8 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames, GooglePlayGames.BasicApi,
 // GooglePlayGames.BasicApi.SavedGame), with only the members the game calls. Sign-in is one local user named
-// "Player"; saved games are files in the folder "cloud" beside the save folder; every callback is answered at the start of the next frame, as the real service answers later.
+// "Player"; saved games are files in the folder "cloud" beside the save folder; sign-in, open, commit and
+// fetch answer at the start of the next frame, as the real service answers later; ReadBinaryData answers at
+// once, on a file that an open already waited a frame for.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -22,10 +22,6 @@ namespace UnityEngine.Purchasing {
 		PaymentDeclined
 	}
 
-	/// <summary>Why initializing failed (the stand-in never fails).</summary>
-	public enum InitializationFailureReason {
-	}
-
 	/// <summary>A store module given to the configuration.</summary>
 	public interface IPurchasingModule {
 	}
@@ -85,7 +81,6 @@ namespace UnityEngine.Purchasing {
 	/// <summary>Gets the store's answers.</summary>
 	public interface IStoreListener {
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product i, PurchaseFailureReason p);
 	}

@@ -14,9 +14,7 @@ namespace UnityEngine {
 	}
 
 	public enum AudioRolloffMode {
-		Logarithmic = 0,
-		Linear = 1,
-		Custom = 2
+		Linear = 1
 	}
 
 	/// <summary>Plays a clip: keeps its settings and whether it is playing or paused.</summary>

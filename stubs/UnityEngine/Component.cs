@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Component (anything attached to a GameObject) and Behaviour
-// (a component that can be enabled and disabled).
+// (the base of MonoBehaviour and of the engine's audio, camera, light and animation components).
 using System;
 
 namespace UnityEngine {
@@ -31,27 +31,10 @@ namespace UnityEngine {
 		public T GetComponentInChildren<T> () {
 			return owner.GetComponentInChildren<T> ();
 		}
-
-		public T[] GetComponents<T> () {
-			return owner.GetComponents<T> ();
-		}
 	}
 
-	/// <summary>A component that can be enabled; an enabled MonoBehaviour on an active object gets OnEnable,
-	/// Update and the other messages.</summary>
+	/// <summary>The base of MonoBehaviour and the engine's behaviours; a MonoBehaviour on an active object
+	/// gets OnEnable, Update and the other messages.</summary>
 	public class Behaviour : Component {
-		internal bool m_Enabled = true;
-
-		public bool enabled {
-			get { return m_Enabled; }
-			set {
-				if (m_Enabled == value)
-					return;
-				m_Enabled = value;
-				MonoBehaviour mb = this as MonoBehaviour;
-				if ((object)mb != null)
-					Engine.EnabledChanged (mb);
-			}
-		}
 	}
 }

@@ -128,10 +128,6 @@ namespace UnityEngine {
 			get { return failure; }
 		}
 
-		public byte[] bytes {
-			get { return data ?? new byte[0]; }
-		}
-
 		/// <summary>The file as UTF-8 text, without a byte order mark.</summary>
 		public string text {
 			get {

@@ -19,13 +19,6 @@ namespace UnityEngine {
 			Application.RaiseLog (text, "", LogType.Error);
 		}
 
-		/// <summary>Printed with the prefix "WARNING: ".</summary>
-		public static void LogWarning (object message) {
-			string text = Text (message);
-			Console.Error.WriteLine ("WARNING: " + text);
-			Application.RaiseLog (text, "", LogType.Warning);
-		}
-
 		static string Text (object message) {
 			return message == null ? "Null" : message.ToString ();
 		}

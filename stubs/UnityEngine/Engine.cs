@@ -152,7 +152,7 @@ namespace UnityEngine {
 		// ---- the loop ----
 
 		static bool IsRunning (MonoBehaviour mb) {
-			return !mb.isDestroyed && mb.m_Enabled && mb.owner.activeInHierarchy;
+			return !mb.isDestroyed && mb.owner.activeInHierarchy;
 		}
 
 		static void RunCoroutines () {
@@ -311,7 +311,7 @@ namespace UnityEngine {
 				mb.awoken = true;
 				Send (mb, "Awake");
 			}
-			if (mb.m_Enabled && !mb.enabledState && !mb.isDestroyed && mb.owner.activeInHierarchy) {
+			if (!mb.enabledState && !mb.isDestroyed && mb.owner.activeInHierarchy) {
 				mb.enabledState = true;
 				Send (mb, "OnEnable");
 			}
@@ -341,15 +341,6 @@ namespace UnityEngine {
 					mb.StopAllCoroutines ();
 				}
 			}
-		}
-
-		internal static void EnabledChanged (MonoBehaviour mb) {
-			if (mb.isDestroyed || (object)mb.owner == null || !mb.owner.activeInHierarchy)
-				return;
-			if (mb.m_Enabled)
-				AwakeAndEnable (mb);
-			else
-				Disable (mb);
 		}
 
 		internal static Component CreateComponent (Type type, GameObject go) {

@@ -310,11 +310,7 @@ namespace UnityEngine {
 		GUIStyle m_textArea = new GUIStyle { name = "textarea" };
 		GUIStyle[] m_CustomStyles = new GUIStyle[0];
 
-		public GUIStyle label { get { return m_label; } set { m_label = value; } }
 		public GUIStyle button { get { return m_button; } set { m_button = value; } }
-		public GUIStyle box { get { return m_box; } set { m_box = value; } }
-		public GUIStyle textField { get { return m_textField; } set { m_textField = value; } }
-		public GUIStyle textArea { get { return m_textArea; } set { m_textArea = value; } }
 		public GUIStyle[] customStyles { get { return m_CustomStyles; } set { m_CustomStyles = value; } }
 
 		/// <summary>The style of that name (case ignored): a custom style first, then a built-in one. An unknown
@@ -362,21 +358,12 @@ namespace UnityEngine {
 
 	/// <summary>GUI event types (Unity's names and numbers).</summary>
 	public enum EventType {
-		MouseDown = 0,
-		MouseUp = 1,
-		MouseMove = 2,
-		MouseDrag = 3,
-		KeyDown = 4,
-		KeyUp = 5,
-		ScrollWheel = 6,
 		Repaint = 7,
 		Layout = 8
 	}
 
 	/// <summary>How a texture fills its rectangle.</summary>
 	public enum ScaleMode {
-		StretchToFill = 0,
-		ScaleAndCrop = 1,
-		ScaleToFit = 2
+		StretchToFill = 0
 	}
 }

@@ -82,15 +82,6 @@ namespace UnityEngine {
 			return null;
 		}
 
-		public T[] GetComponents<T> () {
-			List<T> found = new List<T> ();
-			foreach (Component c in components) {
-				if (c is T && !c.isDestroyed)
-					found.Add ((T)(object)c);
-			}
-			return found.ToArray ();
-		}
-
 		/// <summary>The first component of that type on this object or below it (depth first), on active
 		/// objects only.</summary>
 		public T GetComponentInChildren<T> () {

@@ -130,16 +130,8 @@ namespace UnityEngine {
 
 	/// <summary>Key codes (Unity's names and numbers).</summary>
 	public enum KeyCode {
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
 		Return = 13,
 		Escape = 27,
-		Space = 32,
-		KeypadEnter = 271,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276
+		UpArrow = 273
 	}
 }

@@ -67,18 +67,6 @@ namespace UnityEngine {
 			return (float)Math.Sqrt (dx * dx + dy * dy);
 		}
 
-		public static Vector2Int operator + (Vector2Int a, Vector2Int b) {
-			return new Vector2Int (a.x + b.x, a.y + b.y);
-		}
-
-		public static Vector2Int operator - (Vector2Int a, Vector2Int b) {
-			return new Vector2Int (a.x - b.x, a.y - b.y);
-		}
-
-		public static Vector2Int operator * (Vector2Int a, int b) {
-			return new Vector2Int (a.x * b, a.y * b);
-		}
-
 		public static bool operator == (Vector2Int lhs, Vector2Int rhs) {
 			return lhs.x == rhs.x && lhs.y == rhs.y;
 		}

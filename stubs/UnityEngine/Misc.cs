@@ -85,8 +85,6 @@ namespace UnityEngine {
 	/// <summary>Kinds of log message (Unity's numbers).</summary>
 	public enum LogType {
 		Error = 0,
-		Assert = 1,
-		Warning = 2,
 		Log = 3,
 		Exception = 4
 	}

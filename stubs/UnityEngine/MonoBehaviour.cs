@@ -31,18 +31,6 @@ namespace UnityEngine {
 			return c;
 		}
 
-		public void StopCoroutine (Coroutine routine) {
-			if (routine != null && (object)routine.owner == this)
-				routine.finished = true;
-		}
-
-		public void StopCoroutine (IEnumerator routine) {
-			foreach (Coroutine c in Engine.coroutines) {
-				if ((object)c.owner == this && c.routine == routine)
-					c.finished = true;
-			}
-		}
-
 		public void StopAllCoroutines () {
 			foreach (Coroutine c in Engine.coroutines) {
 				if ((object)c.owner == this)

@@ -47,7 +47,6 @@ namespace UnityEngine {
 	}
 
 	public enum LightRenderMode {
-		Auto = 0,
 		ForcePixel = 1,
 		ForceVertex = 2
 	}
@@ -258,8 +257,6 @@ namespace UnityEngine.Rendering {
 
 	public enum ShadowCastingMode {
 		Off = 0,
-		On = 1,
-		TwoSided = 2,
-		ShadowsOnly = 3
+		On = 1
 	}
 }

@@ -4,7 +4,7 @@
 // "@Name" = the object of that name in the same file (scene object or prefab), or its component of the
 // field's type; "res:Path" = Resources.Load(Path, field type); JSON objects fill structs and classes field by
 // field; JSON arrays make arrays and lists. Fields are the serialized ones (public or [SerializeField]);
-// on the engine's own types, properties with a setter too (GUIStyle.fontSize, Behaviour.enabled…).
+// on the engine's own types, properties with a setter too (GUIStyle.fontSize…).
 // What the file names but the code lacks is reported on standard error and skipped.
 using System;
 using System.Collections;

@@ -145,9 +145,6 @@ namespace UnityEngine {
 
 		/// <summary>Copies what Instantiate carries from one component to its copy.</summary>
 		internal static void CopyComponent (Component src, Component dst, Dictionary<object, object> map) {
-			Behaviour b = src as Behaviour;
-			if ((object)b != null)
-				((Behaviour)dst).m_Enabled = b.m_Enabled;
 			CopyFields (src, dst, map);
 		}
 

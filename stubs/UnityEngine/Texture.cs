@@ -319,7 +319,6 @@ namespace UnityEngine {
 	}
 
 	public enum TextureWrapMode {
-		Repeat = 0,
 		Clamp = 1
 	}
 
@@ -328,9 +327,7 @@ namespace UnityEngine {
 	}
 
 	public enum RenderTextureReadWrite {
-		Default = 0,
-		Linear = 1,
-		sRGB = 2
+		Default = 0
 	}
 
 	/// <summary>Low-level matrix state: nothing is rendered, so these keep nothing.</summary>

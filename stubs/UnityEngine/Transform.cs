@@ -53,10 +53,6 @@ namespace UnityEngine {
 			set { SetParent (value, true); }
 		}
 
-		public void SetParent (Transform p) {
-			SetParent (p, true);
-		}
-
 		public void SetParent (Transform p, bool worldPositionStays) {
 			if ((object)p == (object)parentT)
 				return;
@@ -82,10 +78,6 @@ namespace UnityEngine {
 
 		public int childCount {
 			get { return children.Count; }
-		}
-
-		public Transform GetChild (int index) {
-			return children [index];
 		}
 
 		/// <summary>The child of that name; "a/b" goes down one name a step.</summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Arena mode (job 25): a hero who has reached the last rush stage continues in the arena from the
+/// Arena mode: a hero who has reached the last rush stage continues in the arena from the
 /// start menu's mode dialog, fights its waves for score, and leaves through its dialogs. (The mode
 /// dialog refusing a hero below that stage is StartSceneTests' test.)
 /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Crafting at the crafter of the hub (job 18): the hero talks to the crafter, drags items from the bag
+/// Crafting at the crafter of the hub: the hero talks to the crafter, drags items from the bag
 /// into the grid, crafts, and a tap outside gives the grid back and saves.
 /// </summary>
 [Collection("engine")]

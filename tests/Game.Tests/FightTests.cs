@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The hero moves and fights, levels up, dies and revives (issue 4), played with taps on the 1280x720
+/// The hero moves and fights, levels up, dies and revives, played with taps on the 1280x720
 /// screen: on the floor, on an enemy, on the HUD's buttons, on a dialog's buttons.
 /// </summary>
 [Collection("engine")]

@@ -102,7 +102,7 @@ public class ItemTests
 		InstanceFinder.Find<item_control>().GetItem(type, quality, 1, weapon);
 
 	//------------------------------------------------------------------------
-	// job 15: loot from the floor
+	// loot from the floor
 
 	[Fact]
 	public void AnEnemysLootIsTakenFromTheFloorIntoTheBag()
@@ -168,7 +168,7 @@ public class ItemTests
 	}
 
 	//------------------------------------------------------------------------
-	// job 16: inventory
+	// inventory
 
 	[Fact]
 	public void AnItemIsEquippedAndItsStatsShowInTheStatsWindow()
@@ -293,7 +293,7 @@ public class ItemTests
 	}
 
 	//------------------------------------------------------------------------
-	// job 17: stash
+	// stash
 
 	[Fact]
 	public void AnItemMovedIntoTheStashIsStillThereAfterStartingAgain()
@@ -346,7 +346,7 @@ public class ItemTests
 	}
 
 	//------------------------------------------------------------------------
-	// job 19: merchant
+	// merchant
 
 	[Fact]
 	public void AnItemIsBoughtAndOneSoldAtTheHubsMerchant()

@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// The options window, the minimap, the on-screen messages, saving and resuming, and the cheat
-/// console (issue 10), played with taps on the 1280x720 screen.
+/// console, played with taps on the 1280x720 screen.
 /// </summary>
 [Collection("engine")]
 public class OptionsTests

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Skills (job 14): the skill tree window spends points and equips skills, the HUD's skill buttons
+/// Skills: the skill tree window spends points and equips skills, the HUD's skill buttons
 /// use them with their cooldowns, and kills fill the skill boost bar.
 /// </summary>
 [Collection("engine")]

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Triggers, stage navigation, the reward screen, tutorial hints and quests (issue 8), played with taps
+/// Triggers, stage navigation, the reward screen, tutorial hints and quests, played with taps
 /// on the 1280x720 screen: on a trigger, on the floor on the way to it, on a dialog's buttons.
 /// </summary>
 [Collection("engine")]

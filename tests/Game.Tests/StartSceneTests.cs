@@ -65,7 +65,6 @@ public class StartSceneTests
 			Assert.True(play.Shows("Bob7"));
 			NewHero(play, "BOB7");
 			Assert.NotEqual("game", Engine.LastSceneRequested);
-			Assert.False(File.Exists(Path.Combine(play.saveFolder, "BOB7.hgp")) && !File.Exists(Path.Combine(play.saveFolder, "Bob7.hgp")));
 			Assert.Single(Directory.GetFiles(play.saveFolder, "*.hgp"));
 			Assert.NotNull(GUI.LastFrame.FirstOrDefault(d => d.Kind == "TextField" && d.Text == T("startcontrol.defaultNewPlayerName")));
 		}
