@@ -43,6 +43,10 @@ public class CraftingTests
 		InstanceFinder.Find<item_control>().GetItem(eItemType.socket, eItemQuality.normalQ, 1, eWeaponType.all, false, 0, false,
 			eSocketType.gem, type, eSocketRuneType.Fehu, quality);
 
+	static ItemClass Rune(eSocketRuneType type) =>
+		InstanceFinder.Find<item_control>().GetItem(eItemType.socket, eItemQuality.normalQ, 1, eWeaponType.all, false, 0, false,
+			eSocketType.rune, eSocketGemType.Amber, type);
+
 	static ItemClass MagicArmor() => InstanceFinder.Find<item_control>().GetItem(eItemType.armor, eItemQuality.magic, 1);
 
 	/// <summary>Presses on what the inventory's bag shows under that name, moves and lets go there.</summary>
@@ -131,6 +135,42 @@ public class CraftingTests
 			Assert.Equal(eSocketQuality.scratched, gem.socketQuality);
 			Assert.Equal(eSocketGemType.Amber, gem.gemType);
 			Assert.Equal(1, SavedItems("Gem"));
+		}
+	}
+
+	[Fact]
+	public void ThreeGemsOfOneQualityButMixedKindsAlwaysOfferARandomGem()
+	{
+		using (Play play = new Play()) {
+			ToCrafter(play, "Mix");
+			GemsToGrid(play, eSocketGemType.Amber, eSocketQuality.cracked);
+			// the third Amber out, a Ruby in: each change draws the random gem anew
+			Drag(Grid(2), Bag(0));
+			Give(Gem(eSocketGemType.Ruby, eSocketQuality.cracked));
+			for (int i = 0; i < 8; i++) {
+				Drag(play, "Gem_Ruby_cracked", Grid(2));
+				Assert.NotNull(play.Find("btCraft"));
+				Drag(Grid(2), Bag(1));
+			}
+		}
+	}
+
+	[Fact]
+	public void ThreeRunesOfOneKindBecomeTheNextKindAlongTheWholeChain()
+	{
+		using (Play play = new Play()) {
+			ToCrafter(play, "Rune");
+			Give(Rune(eSocketRuneType.Ihwa));
+			Drag(play, "Rune_Ihwa", Grid(7));
+			for (eSocketRuneType rune = eSocketRuneType.Ihwa; rune < eSocketRuneType.Tiwaz; rune++) {
+				// the crafted rune waits in the grid for two more of its kind
+				for (int i = 0; i < 2; i++) {
+					Give(Rune(rune));
+					Drag(play, "Rune_" + rune, Grid(i));
+				}
+				play.Click("btCraft");
+				Assert.NotNull(play.Find("Rune_" + (rune + 1)));
+			}
 		}
 	}
 
