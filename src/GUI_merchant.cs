@@ -115,7 +115,7 @@ public class GUI_merchant : MonoBehaviour
 						continue;
 					item.fromMerchant = true;
 					if (!IsGambler())
-						itemControl.IdentifyItem(item);
+						itemControl.IdentifyItem(item, true);
 					AddToStore(item);
 				}
 			}

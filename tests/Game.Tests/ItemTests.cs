@@ -375,6 +375,18 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void TheMerchantsWaresAreFullyRepaired()
+	{
+		using (Play play = new Play()) {
+			Game_Control game = ToHub(play, "Rep", 0);
+			Use(play, game, eTriggerType.merchant, eGuiMode.merchant);
+			ItemClass[] wares = InstanceFinder.Find<GUI_merchant>().store.bag[0].Where(i => i != null && i.maxDurability > 0).ToArray();
+			Assert.NotEmpty(wares);
+			Assert.All(wares, ware => Assert.Equal(ware.maxDurability, ware.durability));
+		}
+	}
+
+	[Fact]
 	public void TalkingToTheMerchantOpensHisWindow()
 	{
 		using (Play play = new Play()) {
