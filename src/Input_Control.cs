@@ -76,12 +76,13 @@ public class Input_Control : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Taps reach the game only in game mode (no window, no shop, no locked hint) on a ready level
+	/// Taps reach the game only in game mode (no window, no shop, no locked hint, no asking dialog) on a ready level
 	/// with a living hero.
 	/// </summary>
 	private bool InputActive() {
 		return playerControl != null && !playerControl.AI.dead && gameControl.LevelLoadingEvent.dungeonIsReadyToPlay
-			&& gameControl.guiInfo[(int)eGuiMode.none].on && !shopControl.guiActive && !gameControl.hintsLockScreenTouch;
+			&& gameControl.guiInfo[(int)eGuiMode.none].on && !shopControl.guiActive && !gameControl.hintsLockScreenTouch
+			&& !gameControl.message.requestActive && !gameControl.message.arenaRequestActive;
 	}
 
 	/// <summary>

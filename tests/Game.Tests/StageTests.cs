@@ -252,6 +252,21 @@ public class StageTests
 	}
 
 	[Fact]
+	public void ATapOnADialogsCancelGivesTheHeroNoOrder()
+	{
+		using (Play play = new Play()) {
+			ContinueInHub(play, "Sta", 0);
+			Use(play, Triggers(eTriggerType.arcadeEntry)[0], Dialog(eMessageType.enterStage));
+			Engine.Frames(30);
+			Vector3 stand = Hero.transform.position;
+			// the floor under the button lies away from the hero: the tap only presses the button
+			play.Click("btCancel");
+			play.Wait(1f);
+			Assert.Equal(stand, Hero.transform.position);
+		}
+	}
+
+	[Fact]
 	public void TheStageExitLeadsThroughTheRewardScreenToTheHubWithTheRewardItem()
 	{
 		using (Play play = new Play()) {
