@@ -20,6 +20,7 @@ public class Skillbutton_Control : MonoBehaviour {
 	/// </summary>
 	public float[] cooldownEnd;
 	public bool locked;
+	public GUISkin guiSkinIblis;
 
 	private Rect[] rectButton;
 	private Game_Control gameControl;
@@ -193,12 +194,15 @@ public class Skillbutton_Control : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Each button shows its skill's button icon and, while it cools down, the seconds left.
+	/// Each button shows its skill's button icon and, while it cools down, the seconds left. The
+	/// buttons are hidden with the HUD (Game_Control.ShowHUD moves it up).
 	/// </summary>
 	void OnGUI() {
-		if (playerControl == null || !gameControl.LevelLoadingEvent.dungeonIsReadyToPlay || !gameControl.guiInfo[(int)eGuiMode.none].on || shopControl.guiActive) {
+		if (playerControl == null || !gameControl.LevelLoadingEvent.dungeonIsReadyToPlay || !gameControl.guiInfo[(int)eGuiMode.none].on || shopControl.guiActive
+			|| gameControl.HUD.transform.localPosition.y > 0f) {
 			return;
 		}
+		GUI.skin = guiSkinIblis;
 		GUI.depth = 1;
 		for (int i = 0; i < buttonCount; i++) {
 			SkillClass skill = skillTree.equipedSkill[i];
