@@ -92,6 +92,25 @@ public class ArenaTests
 	}
 
 	[Fact]
+	public void AutofightAloneFightsAWaveToItsEnd()
+	{
+		using (Play play = new Play()) {
+			VeteranHero(play, "Dan", 30, true);
+			Game_Control game = EnterArena(play, "Dan");
+			Player_Control hero = InstanceFinder.Find<Player_Control>();
+			// autofight is on by default; the player taps nothing but the hints' OK
+			Assert.True(hero.AI.autoFightModeOn);
+			float lowest = hero.lifeMax;
+			PlayUntil(play, () => game.arenaControl.waveIndex == 1, 120f, () => lowest = Mathf.Min(lowest, hero.life));
+			Assert.Equal(1, game.arenaControl.waveIndex);
+			Assert.False(hero.AI.dead);
+			// the enemies reached him and hit him, and he won the wave
+			Assert.True(lowest < hero.lifeMax);
+			Assert.True(game.arenaControl.score > 0);
+		}
+	}
+
+	[Fact]
 	public void CancelInTheStageFinishedDialogSavesTheStageAndTheHeroContinuesThere()
 	{
 		using (Play play = new Play()) {
