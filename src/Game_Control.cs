@@ -2364,6 +2364,9 @@ public class Game_Control : MonoBehaviour
     {
         message.type = newMessageType;
         message.pos = msgPos;
+        // A new message replaces a dialog that still asked; the dialog types below ask again.
+        message.requestActive = false;
+        message.arenaRequestActive = false;
         #region Check string for line-break and split
         // The caller's list is edited in place. A single entry that contains "\n" is split into
         // one entry per line, for example "a\nb\nc" becomes ["a","b","c"]. Callers that reuse a

@@ -260,9 +260,16 @@ public class StageTests
 			Engine.Frames(30);
 			Vector3 stand = Hero.transform.position;
 			// the floor under the button lies away from the hero: the tap only presses the button
+			Rect cancel = play.Find("btCancel").Rect;
 			play.Click("btCancel");
 			play.Wait(1f);
 			Assert.Equal(stand, Hero.transform.position);
+			// a notice that replaces the asking dialog gives taps back to the floor
+			Use(play, Triggers(eTriggerType.arcadeEntry)[0], Dialog(eMessageType.enterStage));
+			InstanceFinder.Find<Game_Control>().InitOnScreenMessage(eMessageType.center, new List<string> { "notice" });
+			play.Click(cancel.center.x, cancel.center.y);
+			play.Wait(1f);
+			Assert.NotEqual(stand, Hero.transform.position);
 		}
 	}
 
