@@ -1740,6 +1740,9 @@ public class Game_Control : MonoBehaviour
                     switch (message.type)
                     {
                         case eMessageType.center:
+                        case eMessageType.dungeonCleared:
+                        case eMessageType.creaturesLeft:
+                        case eMessageType.lowMemWarning:
                             if (Event.current.type == EventType.Repaint)
                             {
                                 GUI.color = Color.white * message.alphaCol;

@@ -19,9 +19,9 @@ public class StageTests
 			.OrderBy(t => Vector3.Distance(t.transform.position, Hero.transform.position)).ToList();
 
 	/// <summary>A hero saved at a stage, continued from the start menu: the run resumes in the hub.</summary>
-	static void ContinueInHub(Play play, string name, int stage)
+	static void ContinueInHub(Play play, string name, int stage, int level = 1)
 	{
-		ArcadeData hero = Play.SavedHero(name, 1, stage);
+		ArcadeData hero = Play.SavedHero(name, level, stage);
 		hero.deflowered = true;
 		FileIO.SaveArcadeGame(hero);
 		play.Continue(name);
@@ -367,6 +367,28 @@ public class StageTests
 			Assert.True(quest.completed);
 			Assert.True(inventory.gold >= gold + 50);
 			Assert.True(play.Shows("Quest done: three zombies slain"));
+		}
+	}
+
+	[Fact]
+	public void TheLastKillOfAtrium1ShowsTheStageClearedNotice()
+	{
+		using (Play play = new Play()) {
+			// level 2: these kills bring no level-up, whose message would replace the notice at once
+			ContinueInHub(play, "Clr", 0, 2);
+			Use(play, Triggers(eTriggerType.arcadeExit)[0], Dialog(eMessageType.repeatLastStage));
+			ContinueTo(play, eLevelType.standard);
+			Assert.Equal("Atrium 1", Game.dungeon.nameID);
+			play.Calm();
+			// all creatures but the one nearest the hero die at once (the console's "kill all"); he kills that one
+			foreach (Enemy_Control enemy in UnityEngine.Object.FindObjectsOfType<Enemy_Control>()
+				.OrderBy(e => Vector3.Distance(e.transform.position, Hero.transform.position)).Skip(1)) {
+				enemy.Kill();
+			}
+			Engine.Frames(90);
+			Assert.False(play.Shows("Stage cleared in"));
+			KillOne(play);
+			Assert.True(play.Shows("Stage cleared in " + Game.stats[0].clearedText));
 		}
 	}
 }
