@@ -723,6 +723,7 @@ public class GUI_DungeonReward : MonoBehaviour
 		tierUpRatingMax			= 0;
 		tierUpRating			= 0;
 		tierUpRatingOld			= 0;
+		tierUpRatingLastFrame	= 0;
 		CalculateTierupRating();
 		tierupPrepare			= true;
 		tierupStage				= eTierupType.prepare;

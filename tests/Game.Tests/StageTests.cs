@@ -391,4 +391,41 @@ public class StageTests
 			Assert.True(play.Shows("Stage cleared in " + Game.stats[0].clearedText));
 		}
 	}
+
+	/// <summary>
+	/// From the stage's exit through its reward screen and the shop to the hub. Answers the rating's
+	/// share that the screen's pointer stands at when the count ends (0 at the bar's left end, 1 at its right).
+	/// </summary>
+	static float Reward(Play play)
+	{
+		Use(play, Triggers(eTriggerType.exit)[0], Dialog(eMessageType.finishStage));
+		Engine.Frames(30);
+		play.Click("btContinue");
+		for (int i = 0; i < 600 && play.Find("rewardWin") == null; i++) {
+			Engine.Frame();
+		}
+		float boxSide = 720f / Game.boxSideDiv;
+		float share = (play.Find("rewardPointer").Rect.x - (640f - 3.5f * boxSide)) / (6f * boxSide);
+		play.Click("btContinue");
+		play.Click("btClose");
+		ContinueTo(play, eLevelType.hub);
+		return share;
+	}
+
+	[Fact]
+	public void TwoRewardScreensInARowEachAddTheirShareToTheSavedScore()
+	{
+		using (Play play = new Play()) {
+			NewStage(play, "Sco");
+			float first = Reward(play);
+			int score = FileIO.LoadArcadeGame("Sco").score;
+			Use(play, Triggers(eTriggerType.arcadeEntry)[0], Dialog(eMessageType.enterStage));
+			ContinueTo(play, eLevelType.standard);
+			float second = Reward(play);
+			int added = FileIO.LoadArcadeGame("Sco").score - score;
+			// the share x resultScoreScale (5000), less what is cut to an int each frame of the count (about a second of frames)
+			Assert.InRange(score, first * 5000f - 30f, first * 5000f);
+			Assert.InRange(added, second * 5000f - 30f, second * 5000f);
+		}
+	}
 }
