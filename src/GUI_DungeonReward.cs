@@ -201,9 +201,9 @@ public class GUI_DungeonReward : MonoBehaviour
             // add score
             if (tierupStage != eTierupType.prepare) {
                 // Score grows by this frame's rating gain as a share of the whole. Example: a gain
-                // of 2 with tierUpRatingMax 100 and resultScoreScale 5000 adds 100. Each frame's
-                // amount is cut to an int.
-                gameControl.arcade.score += (int)((tierUpRating - tierUpRatingLastFrame) / tierUpRatingMax * gameControl.arcade.resultScoreScale);
+                // of 2 with tierUpRatingMax 100 and resultScoreScale 5000 adds 100. The running
+                // share is cut to an int, so the frames add up to the whole share, not less.
+                gameControl.arcade.score += (int)(tierUpRating / tierUpRatingMax * gameControl.arcade.resultScoreScale) - (int)(tierUpRatingLastFrame / tierUpRatingMax * gameControl.arcade.resultScoreScale);
                 // Keeps the next frame's gain from counting the rating already turned into score.
                 tierUpRatingLastFrame = tierUpRating;
             }

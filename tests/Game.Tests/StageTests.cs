@@ -423,9 +423,9 @@ public class StageTests
 			ContinueTo(play, eLevelType.standard);
 			float second = Reward(play);
 			int added = FileIO.LoadArcadeGame("Sco").score - score;
-			// the share x resultScoreScale (5000), less what is cut to an int each frame of the count (about a second of frames)
-			Assert.InRange(score, first * 5000f - 30f, first * 5000f);
-			Assert.InRange(added, second * 5000f - 30f, second * 5000f);
+			// the share x resultScoreScale (5000), to a point
+			Assert.InRange(score, first * 5000f - 1f, first * 5000f + 1f);
+			Assert.InRange(added, second * 5000f - 1f, second * 5000f + 1f);
 		}
 	}
 }
