@@ -19,9 +19,9 @@ public class StageTests
 			.OrderBy(t => Vector3.Distance(t.transform.position, Hero.transform.position)).ToList();
 
 	/// <summary>A hero saved at a stage, continued from the start menu: the run resumes in the hub.</summary>
-	static void ContinueInHub(Play play, string name, int stage)
+	static void ContinueInHub(Play play, string name, int stage, int level = 1)
 	{
-		ArcadeData hero = Play.SavedHero(name, 1, stage);
+		ArcadeData hero = Play.SavedHero(name, level, stage);
 		hero.deflowered = true;
 		FileIO.SaveArcadeGame(hero);
 		play.Continue(name);
@@ -389,6 +389,65 @@ public class StageTests
 			Assert.True(quest.completed);
 			Assert.True(inventory.gold >= gold + 50);
 			Assert.True(play.Shows("Quest done: three zombies slain"));
+		}
+	}
+
+	[Fact]
+	public void TheLastKillOfAtrium1ShowsTheStageClearedNotice()
+	{
+		using (Play play = new Play()) {
+			// level 2: these kills bring no level-up, whose message would replace the notice at once
+			ContinueInHub(play, "Clr", 0, 2);
+			Use(play, Triggers(eTriggerType.arcadeExit)[0], Dialog(eMessageType.repeatLastStage));
+			ContinueTo(play, eLevelType.standard);
+			Assert.Equal("Atrium 1", Game.dungeon.nameID);
+			play.Calm();
+			// all creatures but the one nearest the hero die at once (the console's "kill all"); he kills that one
+			foreach (Enemy_Control enemy in UnityEngine.Object.FindObjectsOfType<Enemy_Control>()
+				.OrderBy(e => Vector3.Distance(e.transform.position, Hero.transform.position)).Skip(1)) {
+				enemy.Kill();
+			}
+			Engine.Frames(90);
+			Assert.False(play.Shows("Stage cleared in"));
+			KillOne(play);
+			Assert.True(play.Shows("Stage cleared in " + Game.stats[0].clearedText));
+		}
+	}
+
+	/// <summary>
+	/// From the stage's exit through its reward screen and the shop to the hub. Answers the rating's
+	/// share that the screen's pointer stands at when the count ends (0 at the bar's left end, 1 at its right).
+	/// </summary>
+	static float Reward(Play play)
+	{
+		Use(play, Triggers(eTriggerType.exit)[0], Dialog(eMessageType.finishStage));
+		Engine.Frames(30);
+		play.Click("btContinue");
+		for (int i = 0; i < 600 && play.Find("rewardWin") == null; i++) {
+			Engine.Frame();
+		}
+		float boxSide = 720f / Game.boxSideDiv;
+		float share = (play.Find("rewardPointer").Rect.x - (640f - 3.5f * boxSide)) / (6f * boxSide);
+		play.Click("btContinue");
+		play.Click("btClose");
+		ContinueTo(play, eLevelType.hub);
+		return share;
+	}
+
+	[Fact]
+	public void TwoRewardScreensInARowEachAddTheirShareToTheSavedScore()
+	{
+		using (Play play = new Play()) {
+			NewStage(play, "Sco");
+			float first = Reward(play);
+			int score = FileIO.LoadArcadeGame("Sco").score;
+			Use(play, Triggers(eTriggerType.arcadeEntry)[0], Dialog(eMessageType.enterStage));
+			ContinueTo(play, eLevelType.standard);
+			float second = Reward(play);
+			int added = FileIO.LoadArcadeGame("Sco").score - score;
+			// the share x resultScoreScale (5000), to a point
+			Assert.InRange(score, first * 5000f - 1f, first * 5000f + 1f);
+			Assert.InRange(added, second * 5000f - 1f, second * 5000f + 1f);
 		}
 	}
 }
