@@ -347,6 +347,7 @@ public class GUI_DungeonReward : MonoBehaviour
         // Rolls again until the item source returns an item, so this only ends once GetItem finds
         // a match for some roll.
         do {
+			isTwoHandedWeapon = false;
 		// type
 			if ( UnityEngine.Random.value < 0.33f) {	// weapon
 				// Weapon kind follows the damage style used more in this run. A tie goes to melee.

@@ -199,7 +199,6 @@ public class GUI_stash : MonoBehaviour
 						if (rectWindow.Contains(MousePosGUI()))
 						{
 							Drop2Bag(mouseItem, MousePosGUI());
-							gameControl.SfxPlay(eUIsoundType.user, eUIspeakerType.item, mouseItem.sfxDrop);
 							mouseDrag = false;
 							mouseDown = false;
 							infoControl.toggleInfo(false);

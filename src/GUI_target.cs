@@ -95,6 +95,7 @@ public class GUI_target : MonoBehaviour {
 				go.SetActive(false);
 			}
 			enemy = null;
+			lastEnemy = null;
 			return;
 		}
 		if ((newEnemy == lastEnemy)&&(newEnemy.life == oldLife))

@@ -2265,9 +2265,9 @@ public class Game_Control : MonoBehaviour
                 }
                 Event e = Event.current;
                 #region TouchScreenHandling
-                // The key code is checked on every GUI event, and the on-screen button covers
-                // touch screens.
-                if (e.keyCode == KeyCode.Return || GUI.Button(new Rect(Screen.width - boxSide * 4f, 0, boxSide * 2f, 0.5f * boxSide), "<ENTER>"))
+                // Return runs the command on its key-down event only (its key-up event carries
+                // the same key code), and the on-screen button covers touch screens.
+                if ((e.type == EventType.KeyDown && e.keyCode == KeyCode.Return) || GUI.Button(new Rect(Screen.width - boxSide * 4f, 0, boxSide * 2f, 0.5f * boxSide), "<ENTER>"))
                 {
                     lastCommand = command;
                     if(ExecCheat(command))
@@ -3628,6 +3628,7 @@ public class Game_Control : MonoBehaviour
         setGUI(eGuiMode.merchant, false);
         setGUI(eGuiMode.cheat, false);
         setGUI(eGuiMode.stash, false);
+        setGUI(eGuiMode.crafting, false);
         remote.itemInfoControl.toggleInfo(false);
     }
     /// <summary>
@@ -3668,7 +3669,6 @@ public class Game_Control : MonoBehaviour
             damageMessage.progress = 0;
             damageMessage.width = damageMessage.damage.Length * boxSide;
             damageMessage.pos.x = damageMessage.pos.x - damageMessage.width / 2;
-            damageMessage.scale = .8f;
             damageList.Add(damageMessage);
         }
     }

@@ -56,6 +56,8 @@ public class MinimapControl : MonoBehaviour
         texFoW = new Texture2D(mapRange.x / scaleFoW, mapRange.y / scaleFoW, TextureFormat.RGB24, false);
         texFoW.name = "texFoW";
 
+        if (rTexFoW != null)
+            rTexFoW.Release();
         rTexFoW = new RenderTexture(texFoW.width, texFoW.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default);
         // Clears the render target to black, meaning unexplored, before the first reveal.
         Graphics.Blit(Texture2D.blackTexture, rTexFoW);
@@ -200,7 +202,9 @@ public class MinimapControl : MonoBehaviour
     public void ResetTexFoW4newDungeon(Vector2Int mapRange, Texture2D newMinimap, Texture2D newFoWTex)
     {
         // Only the render target is rebuilt, and it starts uncleared. The saved fog is brought
-        // back into it by the first drawFog update, which copies texFoW in.
+        // back into it by the first drawFog update, which copies texFoW in. The old one is released.
+        if (rTexFoW != null)
+            rTexFoW.Release();
         rTexFoW = new RenderTexture(mapRange.x / scaleFoW, mapRange.y / scaleFoW, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default);
 
         texMinimap = newMinimap;

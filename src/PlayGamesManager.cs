@@ -111,12 +111,15 @@ public class PlayGamesManager : MonoBehaviour
         }
     }
     
-    public static void WriteCloudData(string fileName, object objectData)
+    /// <summary>
+    /// replacedFileName, an old-format file that this one replaces, is deleted once the write has succeeded.
+    /// </summary>
+    public static void WriteCloudData(string fileName, object objectData, string replacedFileName = null)
     {
         if (Social.localUser.authenticated)
         {
             Debug.Log("GPG.WriteCloudData("+objectData.GetType()+") .... initiated");
-            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(fileName, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, (status, game) => OnCloudDataOpenedForWrite(status, game, objectData));
+            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(fileName, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, (status, game) => OnCloudDataOpenedForWrite(status, game, objectData, replacedFileName));
         }
         else
         {
@@ -124,7 +127,7 @@ public class PlayGamesManager : MonoBehaviour
         }
     }
     
-    static private void OnCloudDataOpenedForWrite(SavedGameRequestStatus status, ISavedGameMetadata game, object objectData)
+    static private void OnCloudDataOpenedForWrite(SavedGameRequestStatus status, ISavedGameMetadata game, object objectData, string replacedFileName)
     {
         Debug.Log("GPG.OnCloudDataOpenedForWrite("+objectData.GetType()+") .... "+status.ToString());
         switch (status)
@@ -137,7 +140,7 @@ public class PlayGamesManager : MonoBehaviour
                 SavedGameMetadataUpdate.Builder builder;
                 builder = new SavedGameMetadataUpdate.Builder();
                 updateForMetadata = builder.Build ();
-                ((PlayGamesPlatform)Social.Active).SavedGame.CommitUpdate(game, updateForMetadata, dataToWrite, OnCloudDataWritten);
+                ((PlayGamesPlatform)Social.Active).SavedGame.CommitUpdate(game, updateForMetadata, dataToWrite, (writtenStatus, writtenGame) => OnCloudDataWritten(writtenStatus, writtenGame, replacedFileName));
                 break;
             case SavedGameRequestStatus.TimeoutError:
             case SavedGameRequestStatus.InternalError:
@@ -148,12 +151,14 @@ public class PlayGamesManager : MonoBehaviour
         }
     }
     
-    static private void OnCloudDataWritten(SavedGameRequestStatus status, ISavedGameMetadata game)
+    static private void OnCloudDataWritten(SavedGameRequestStatus status, ISavedGameMetadata game, string replacedFileName)
     {
         Debug.Log("GPG.OnCloudDataWritten"+game.Filename+" .... "+status.ToString());
         switch (status)
         {
             case SavedGameRequestStatus.Success:
+                if (replacedFileName != null)
+                    DeleteCloudData(replacedFileName);
                 break;
             case SavedGameRequestStatus.TimeoutError:
             case SavedGameRequestStatus.InternalError:
@@ -215,6 +220,8 @@ public class PlayGamesManager : MonoBehaviour
                 {
                     String cloudDataAsUtf8 = Encoding.UTF8.GetString(cloudData);
                     GameSettings cloudSettings = JsonConvert.DeserializeObject<GameSettings>(cloudDataAsUtf8);
+                    if(cloudSettings == null)
+                        throw new NullReferenceException("cloudSettings == null ["+cloudDataAsUtf8.Substring(0,Math.Min(100,cloudDataAsUtf8.Length))+"]");
                     Debug.Log("GPG.deserialize Json cloudSettings .... success");
                     if (startControl != null)
                     {
@@ -281,6 +288,7 @@ public class PlayGamesManager : MonoBehaviour
         {
             case SavedGameRequestStatus.Success:
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new SaveDataBinder();
                 MemoryStream memoryStream = new MemoryStream(cloudData);
                 
                 try
@@ -294,8 +302,7 @@ public class PlayGamesManager : MonoBehaviour
                         Debug.Log("GPG: loadDataSettingsCompleted set to "+startControl.loadDataSettingsCompleted);
                     }
                     
-                    WriteCloudData("settingsData.hgd", cloudSettings);
-                    DeleteCloudData("settings.igd");
+                    WriteCloudData("settingsData.hgd", cloudSettings, "settings.igd");
                 }
                 catch (Exception e)
                 {
@@ -371,6 +378,8 @@ public class PlayGamesManager : MonoBehaviour
                 {
                     String cloudDataAsUtf8 = Encoding.UTF8.GetString(cloudData);
                     StoryData cloudStashData = JsonConvert.DeserializeObject<StoryData>(cloudDataAsUtf8);
+                    if(cloudStashData == null)
+                        throw new NullReferenceException("cloudStashData == null ["+cloudDataAsUtf8.Substring(0,Math.Min(100,cloudDataAsUtf8.Length))+"]");
                     Debug.Log("GPG.deserialize Json stashData .... success");
                     if (startControl != null)
                     {
@@ -439,6 +448,7 @@ public class PlayGamesManager : MonoBehaviour
             case SavedGameRequestStatus.Success:
                 // handle processing the byte array data
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new SaveDataBinder();
 
                 MemoryStream memoryStream = new MemoryStream(cloudData);
                 try
@@ -452,8 +462,7 @@ public class PlayGamesManager : MonoBehaviour
                         Debug.Log("GPG: loadDataStashCompleted set to " + startControl.loadDataStashCompleted);
                     }
 
-                    WriteCloudData("StashData.hgd", cloudStashData);
-                    DeleteCloudData("Stash.igd");
+                    WriteCloudData("StashData.hgd", cloudStashData, "Stash.igd");
                 }
                 catch (Exception e)
                 {
@@ -598,6 +607,7 @@ public class PlayGamesManager : MonoBehaviour
             case SavedGameRequestStatus.Success:
                 // handle processing the byte array data
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new SaveDataBinder();
 
                 MemoryStream memoryStream = new MemoryStream(cloudData);
                 ArcadeData cloudPlayerData = new ArcadeData();
@@ -625,8 +635,7 @@ public class PlayGamesManager : MonoBehaviour
                         Debug.Log("GPG.decrease cloudPlayerDataCount to " + startControl.cloudPlayerDataCount);
                     }
                     
-                    WriteCloudData(cloudPlayerData.player_name+".hgp", cloudPlayerData);
-                    DeleteCloudData(cloudPlayerData.player_name+".agd");
+                    WriteCloudData(cloudPlayerData.player_name+".hgp", cloudPlayerData, cloudPlayerData.player_name+".agd");
                 }
                 catch (Exception e)
                 {

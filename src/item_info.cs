@@ -460,7 +460,7 @@ public class item_info : MonoBehaviour {
                     }
                     details[i].Add(string.Format(AddStringColor("{0:n0} " + keyword.gold, colorAttribute), itemPrice));
                 } else {
-                    details[i].Add("QuestItem");
+                    details[i].Add(keyword.questItem);
                 }
 
                 if (infoItem[i].identified == false) {

@@ -870,7 +870,7 @@ public class startManager : MonoBehaviour {
 				} else if (Input.GetMouseButtonDown (0) && guiStartMenuActive && guiButtonsActive) {
 					// Pressing starts the hold timer. The top-right boxSide square opens the info
 					// overlay, and any release closes it again.
-					if (rectDeleteButton.Contains(mousePosGUI())) {
+					if (rectDeleteButton.Contains(mousePosGUI()) && localPlayerData != null && localPlayerData.Count > 0) {
 						deleteModeActive = true;
 						deleteModeStartTime = Time.time;
 						texDelButton = texBtDeleteOn;
@@ -1173,12 +1173,14 @@ public class startManager : MonoBehaviour {
 		WWW www = new WWW(Localization.GetLanguagePath (selectedLanguage));
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error)){
+			www.Dispose();
 			www = new WWW(Localization.GetLanguagePath (SystemLanguage.English));
 			yield return www;
 		}
 		if(string.IsNullOrEmpty(www.error)){
 			Localization.ParseLocalization(www.text.Split(new char[]{'\n', '\r'}, StringSplitOptions.RemoveEmptyEntries));
 		}
+		www.Dispose();
 
 		SkipIntro();
 	}

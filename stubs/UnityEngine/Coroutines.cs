@@ -105,7 +105,7 @@ namespace UnityEngine {
 	}
 
 	/// <summary>Reads a local file (a plain path or a file:// URL) at once; no network.</summary>
-	public class WWW {
+	public class WWW : IDisposable {
 		readonly byte[] data;
 		readonly string failure;
 
@@ -136,6 +136,10 @@ namespace UnityEngine {
 				int skip = data.Length >= 3 && data [0] == 0xEF && data [1] == 0xBB && data [2] == 0xBF ? 3 : 0;
 				return Encoding.UTF8.GetString (data, skip, data.Length - skip);
 			}
+		}
+
+		/// <summary>Frees the request; the file was read whole, so nothing is held.</summary>
+		public void Dispose () {
 		}
 	}
 }

@@ -358,6 +358,7 @@ namespace UnityEngine {
 
 	/// <summary>GUI event types (Unity's names and numbers).</summary>
 	public enum EventType {
+		KeyDown = 4,
 		Repaint = 7,
 		Layout = 8
 	}

@@ -310,6 +310,10 @@ namespace UnityEngine {
 		public RenderTexture (int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) {
 			Allocate (width, height, new Color32 (0, 0, 0, 0));
 		}
+
+		/// <summary>Frees the texture on the graphics card; nothing to free here.</summary>
+		public void Release () {
+		}
 	}
 
 	public enum TextureFormat {

@@ -121,6 +121,24 @@ public class FightTests
 	}
 
 	[Fact]
+	public void TheTargetPanelShowsTheTappedEnemyAgainAfterTheOptionsHidIt()
+	{
+		using (Play play = new Play()) {
+			play.NewStage("Tgt");
+			play.Calm();
+			GameObject panel = InstanceFinder.Find<GUI_target>().goEnemyInfoBg;
+			Enemy_Control enemy = Nearest();
+			play.Tap(enemy.transform.position);
+			Assert.True(panel.activeSelf);
+			play.Click("btOptions");
+			Assert.False(panel.activeSelf);
+			play.Click("Close");
+			play.Tap(enemy.transform.position);
+			Assert.True(panel.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void EnoughKillsLevelTheHeroUpAndTheStatsButtonSpendsAPoint()
 	{
 		using (Play play = new Play()) {
