@@ -100,18 +100,16 @@ public class TreasureClass : ScriptableObject
                 if (Random.value > pick.chanceNodrop / 100)
                 {
 
-                    // Random.Range on ints excludes the max, so r falls in 0..weight; the +1 makes
-                    // the total weight itself reachable.
-                    int r = Random.Range(0, weight + 1);
+                    // Random.Range on ints excludes the max, so r falls in 0..weight-1.
+                    int r = Random.Range(0, weight);
                     float count = 0;
 
 
                     for (int index = 0; index < pick.treasure.Length; index++)
                     {
-                        // Both bounds are strict, so r equal to a running boundary (including 0)
-                        // matches no entry and this pass picks nothing; the loop then rerolls from
-                        // the same table.
-                        if (r < pick.chanceTreasure[index] + count && r > count)
+                        // The lower bound is inclusive, so each entry matches as many values of r
+                        // as its weight.
+                        if (r < pick.chanceTreasure[index] + count && r >= count)
                         {
                             pick = pick.treasure[index];
                             break;

@@ -167,6 +167,25 @@ public class ItemTests
 		}
 	}
 
+	[Fact]
+	public void ALootTableOfWeightOneEntriesDropsEachOfThem()
+	{
+		using (Play play = new Play()) {
+			GameSceneTests.NewRush(play, "Rol");
+			item_control items = InstanceFinder.Find<item_control>();
+			TreasureClass table = ScriptableObject.CreateInstance<TreasureClass>();
+			table.picks = 1;
+			table.treasure = new[] {Resources.Load<TreasureClass>("Data/TreasureItems/Ring"), Resources.Load<TreasureClass>("Data/TreasureItems/Amulet")};
+			table.chanceTreasure = new float[] {1, 1};
+			System.Collections.Generic.List<ItemClass> drops = new System.Collections.Generic.List<ItemClass>();
+			System.Threading.Thread roll = new System.Threading.Thread(() => { for (int i = 0; i < 20; i++) drops.AddRange(items.ItemDrop(table, 1)); }) {IsBackground = true};
+			roll.Start();
+			Assert.True(roll.Join(10000), "the roll hangs");
+			Assert.Contains(drops, i => i.type == eItemType.ring);
+			Assert.Contains(drops, i => i.type == eItemType.amulet);
+		}
+	}
+
 	//------------------------------------------------------------------------
 	// inventory
 
