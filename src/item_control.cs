@@ -1660,8 +1660,8 @@ public class item_control : MonoBehaviour {
 							float randomFactor = UnityEngine.Random.value;
 							newItem.property.Add(new PropertyClassNew()
 							                     {
-								value = (int) (tempList[i].min[0] + (tempList[i].max[0] - tempList[i].min[0]) * randomFactor),
-								value2 = (int) (tempList[i].secMin[0] + (tempList[i].secMax[0] - tempList[i].secMin[0]) * randomFactor),
+								value = (int) (tempList[i].min[j] + (tempList[i].max[j] - tempList[i].min[j]) * randomFactor),
+								value2 = (int) (tempList[i].secMin[j] + (tempList[i].secMax[j] - tempList[i].secMin[j]) * randomFactor),
 								chanceOnHit = tempList[i].prop[j].chanceOnHit,
 								chanceOnStrike = tempList[i].prop[j].chanceOnStrike,
 								powerUpEffect = tempList[i].prop[j].powerUpEffect,

@@ -186,6 +186,26 @@ public class ItemTests
 		}
 	}
 
+	[Fact]
+	public void EachPropertyOfAMagicItemsPrefixRollsInItsOwnRange()
+	{
+		using (Play play = new Play()) {
+			GameSceneTests.NewRush(play, "Pre");
+			// a prefix of two properties, the second with a range of its own
+			AffixClass sturdy = Resources.Load<AffixClass>("Data/Affix/Prefix/Sturdy");
+			PropertyClass findMagic = Resources.Load<PropertyClass>("Data/PropertyClass/FindMagic");
+			sturdy.prop = new[] {sturdy.prop[0], findMagic};
+			sturdy.min = new[] {10, 200};
+			sturdy.max = new[] {30, 300};
+			sturdy.secMin = sturdy.secMax = new[] {0, 0};
+			ItemClass helm = NewItem(eItemType.helm, eItemQuality.magic);
+			for (int i = 0; i < 100 && helm.key_prefix != sturdy.keyName; i++) {
+				helm = NewItem(eItemType.helm, eItemQuality.magic);
+			}
+			Assert.InRange(helm.property.Single(p => p.key_description == findMagic.keyName).value, 200, 300);
+		}
+	}
+
 	//------------------------------------------------------------------------
 	// inventory
 
