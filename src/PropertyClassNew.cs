@@ -94,6 +94,7 @@ public class PropertyClassNew {
 		totalComponent = template.totalComponent;
 		value = template.value;
 		value2 = template.value2;
+		valueMax = template.valueMax;
 	}
 
 	/// <summary>
