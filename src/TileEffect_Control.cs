@@ -60,8 +60,12 @@ public class TileEffect_Control : MonoBehaviour
 						{
 							Destroy(newTileEffect.particleAndSoundFX);
 						}
-						// Expired hazards clear their square so a new hazard can be placed there.
-						dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect = null;
+						// Expired hazards clear their square so a new hazard can be placed there,
+						// unless the square already points to a newer hazard.
+						if (dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect == newTileEffect)
+						{
+							dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect = null;
+						}
 						tileEffectList.RemoveAt(i);
 					}
 					else if (effectsUpdated > 0 && !newTileEffect.updated)

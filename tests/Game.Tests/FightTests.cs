@@ -121,6 +121,27 @@ public class FightTests
 	}
 
 	[Fact]
+	public void AHazardKeptBesideAnOlderOneOfAnotherTypeIsRefreshedAfterTheOlderExpires()
+	{
+		using (Play play = new Play()) {
+			play.NewStage("Haz");
+			play.Calm();
+			TileEffect_Control hazards = InstanceFinder.Find<TileEffect_Control>();
+			Vector2Int tile = new Vector2Int(Hero.movement.tile.x + 3, Hero.movement.tile.y);
+			Assert.True(InstanceFinder.Find<Dungeon_Control>().TileIsEmpty(tile));
+			hazards.AddTileEffect(tile, eDamageType.fire, 1f, 1f, true, true);
+			// this seed's first roll keeps the fire beside the poison
+			UnityEngine.Random.InitState(1);
+			hazards.AddTileEffect(tile, eDamageType.poison, 1f, 5f, true, true);
+			Assert.Equal(2, hazards.tileEffectList.Count(e => e.tile == tile));
+			play.Wait(1.5f);
+
+			hazards.AddTileEffect(tile, eDamageType.poison, 1f, 5f, true, true);
+			Assert.Single(hazards.tileEffectList, e => e.tile == tile);
+		}
+	}
+
+	[Fact]
 	public void EnoughKillsLevelTheHeroUpAndTheStatsButtonSpendsAPoint()
 	{
 		using (Play play = new Play()) {
