@@ -73,7 +73,7 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 					this.lootDrop [i] = structLootDrop;
 					this.thisAudioFlippy.Play ();
 				} else {
-					if (UnityEngine.Time.time - structLootDrop.startTime > structLootDrop.duration) {
+					if (structLootDrop.falling && UnityEngine.Time.time - structLootDrop.startTime > structLootDrop.duration) {
 						int num = i;
 						// Only ten drop audio sources exist, so every drop at index 9 or above
 						// shares the last source and may cut off its sound.

@@ -280,6 +280,9 @@ public class ItemTests
 			Hud(play, "btInventory");
 
 			Drag(BodyAt(inventory, 0, 3.5f), new Vector2(500, 360));
+			// it waits fallTime (0.3 s), then falls and lands
+			play.Wait(0.2f);
+			Assert.DoesNotContain(InstanceFinder.Find<floorLoot>().floorItems, l => l.Item == bow);
 			play.Wait(1f);
 
 			Assert.Null(inventory.body[(int)eInvBodyItem.ranged]);
