@@ -26,6 +26,9 @@ public class textureSheet_anim : MonoBehaviour {
 		// material are not animated.
 		mat = GetComponent<Renderer>().materials[materialIndex];
 		mat.mainTextureScale = new Vector2(1.0f/uTiles, 1.0f/vTiles);
+		// Starts at the left frame of the top row.
+		pos = new Vector2(0, 1.0f - 1.0f/vTiles);
+		mat.mainTextureOffset = pos;
 		lastFrame = Time.time;
 	}
 
@@ -37,8 +40,8 @@ public class textureSheet_anim : MonoBehaviour {
 			pos.x += 1.0f / uTiles;
 			if (pos.x >= 1.0f) {
 				pos.x = 0;
-				// y starts at 0, so the first row change gives a negative value and wraps to 1.
-				// With vTiles 4, the rows then go 1, 0.75, 0.5, 0.25.
+				// y starts at the top row and steps down; past the bottom row it wraps to 1, which
+				// shows the bottom row. With vTiles 4, the rows go 0.75, 0.5, 0.25, 1.
 				pos.y -= 1.0f / vTiles;
 				if (pos.y <= 0f) {
 					pos.y = 1f;
