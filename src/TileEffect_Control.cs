@@ -115,9 +115,9 @@ public class TileEffect_Control : MonoBehaviour
 								{
 									if (gameControl.gameSettings.arcadeMode == eArcadeMode.arena)
 									{
-										// Leaves the whole of Update, so the remaining hazards are
-										// skipped for this tick.
-										return;
+										// In arena, enemy hazards spare monsters; the loop goes on
+										// with the next hazard.
+										continue;
 									}
 									// Enemy hazards deal one fifth of their damage to monsters.
 									realDamage *= 0.2f;
