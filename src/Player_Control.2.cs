@@ -612,7 +612,7 @@ public partial class Player_Control : MonoBehaviour {
 							DisableBodyFX(DoT[i].type);
 						}
 						DoT.RemoveAt(i);
-						break; //avoid mutable collection
+						continue; //backward loop: removal is safe
 					}
 					if(DoT[i].type == eDamageType.poison) {
 						lifebarColor = new Color(0, 1, 0, 1);
