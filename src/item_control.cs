@@ -2403,7 +2403,7 @@ public class item_control : MonoBehaviour {
 			}
 			else if (newItem.wType == eWeaponType.dagger || newItem.wType == eWeaponType.spear)
 			{
-				newItem.sfxBlock = sfxBlockArrow;
+				newItem.sfxBlock = sfxBlockStab;
 				newItem.sfxImpact = sfxImpactStab;
 			}
 			else if (newItem.wType == eWeaponType.mace || newItem.wType == eWeaponType.scepter || newItem.wType == eWeaponType.staff)
