@@ -238,8 +238,8 @@ public class Grenade_Control : MonoBehaviour
 
                                 for (int e = 0; e < max; e++)
                                 {
-                                    vnewGrenadeDir.x = Mathf.Cos(360 / max * (e + 1) * Mathf.Deg2Rad);
-                                    vnewGrenadeDir.z = Mathf.Sin(360 / max * (e + 1) * Mathf.Deg2Rad);
+                                    vnewGrenadeDir.x = Mathf.Cos(360f / max * (e + 1) * Mathf.Deg2Rad);
+                                    vnewGrenadeDir.z = Mathf.Sin(360f / max * (e + 1) * Mathf.Deg2Rad);
 
                                     // Each child target lies 0.8 to 1.2 times newGrenadesRange
                                     // away along its direction and is snapped to a tile by the
