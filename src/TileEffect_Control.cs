@@ -60,8 +60,12 @@ public class TileEffect_Control : MonoBehaviour
 						{
 							Destroy(newTileEffect.particleAndSoundFX);
 						}
-						// Expired hazards clear their square so a new hazard can be placed there.
-						dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect = null;
+						// Expired hazards clear their square so a new hazard can be placed there,
+						// unless the square already points to a newer hazard.
+						if (dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect == newTileEffect)
+						{
+							dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect = null;
+						}
 						tileEffectList.RemoveAt(i);
 					}
 					else if (effectsUpdated > 0 && !newTileEffect.updated)
@@ -111,9 +115,9 @@ public class TileEffect_Control : MonoBehaviour
 								{
 									if (gameControl.gameSettings.arcadeMode == eArcadeMode.arena)
 									{
-										// Leaves the whole of Update, so the remaining hazards are
-										// skipped for this tick.
-										return;
+										// In arena, enemy hazards spare monsters; the loop goes on
+										// with the next hazard.
+										continue;
 									}
 									// Enemy hazards deal one fifth of their damage to monsters.
 									realDamage *= 0.2f;

@@ -167,6 +167,45 @@ public class ItemTests
 		}
 	}
 
+	[Fact]
+	public void ALootTableOfWeightOneEntriesDropsEachOfThem()
+	{
+		using (Play play = new Play()) {
+			GameSceneTests.NewRush(play, "Rol");
+			item_control items = InstanceFinder.Find<item_control>();
+			TreasureClass table = ScriptableObject.CreateInstance<TreasureClass>();
+			table.picks = 1;
+			table.treasure = new[] {Resources.Load<TreasureClass>("Data/TreasureItems/Ring"), Resources.Load<TreasureClass>("Data/TreasureItems/Amulet")};
+			table.chanceTreasure = new float[] {1, 1};
+			System.Collections.Generic.List<ItemClass> drops = new System.Collections.Generic.List<ItemClass>();
+			System.Threading.Thread roll = new System.Threading.Thread(() => { for (int i = 0; i < 20; i++) drops.AddRange(items.ItemDrop(table, 1)); }) {IsBackground = true};
+			roll.Start();
+			Assert.True(roll.Join(10000), "the roll hangs");
+			Assert.Contains(drops, i => i.type == eItemType.ring);
+			Assert.Contains(drops, i => i.type == eItemType.amulet);
+		}
+	}
+
+	[Fact]
+	public void EachPropertyOfAMagicItemsPrefixRollsInItsOwnRange()
+	{
+		using (Play play = new Play()) {
+			GameSceneTests.NewRush(play, "Pre");
+			// a prefix of two properties, the second with a range of its own
+			AffixClass sturdy = Resources.Load<AffixClass>("Data/Affix/Prefix/Sturdy");
+			PropertyClass findMagic = Resources.Load<PropertyClass>("Data/PropertyClass/FindMagic");
+			sturdy.prop = new[] {sturdy.prop[0], findMagic};
+			sturdy.min = new[] {10, 200};
+			sturdy.max = new[] {30, 300};
+			sturdy.secMin = sturdy.secMax = new[] {0, 0};
+			ItemClass helm = NewItem(eItemType.helm, eItemQuality.magic);
+			for (int i = 0; i < 100 && helm.key_prefix != sturdy.keyName; i++) {
+				helm = NewItem(eItemType.helm, eItemQuality.magic);
+			}
+			Assert.InRange(helm.property.Single(p => p.key_description == findMagic.keyName).value, 200, 300);
+		}
+	}
+
 	//------------------------------------------------------------------------
 	// inventory
 
@@ -241,6 +280,9 @@ public class ItemTests
 			Hud(play, "btInventory");
 
 			Drag(BodyAt(inventory, 0, 3.5f), new Vector2(500, 360));
+			// it waits fallTime (0.3 s), then falls and lands
+			play.Wait(0.2f);
+			Assert.DoesNotContain(InstanceFinder.Find<floorLoot>().floorItems, l => l.Item == bow);
 			play.Wait(1f);
 
 			Assert.Null(inventory.body[(int)eInvBodyItem.ranged]);
