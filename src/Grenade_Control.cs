@@ -219,8 +219,8 @@ public class Grenade_Control : MonoBehaviour
                             }
 
                             // Splits into newGrenades child grenades spread evenly around the
-                            // landing point. The children carry the newGrenades* values and never
-                            // split again.
+                            // landing point. The children carry the newGrenades* values and the
+                            // thrower's side, and never split again.
                             if (currentGrenade.newGrenades > 0)
                             {
                                 float currentNewGrenadeRange = currentGrenade.newGrenadesRange;
@@ -246,7 +246,7 @@ public class Grenade_Control : MonoBehaviour
                                     // player control.
                                     launchGrenade(newGrenadePos2d, Dungeon_Control.Tile2Pos(playerControl.GetGrenadeTarget(newGrenadePos2d + vnewGrenadeDir * currentNewGrenadeRange * UnityEngine.Random.Range(0.8f, 1.2f), newGrenadePos2d, 6), false),
                                         Quaternion.LookRotation(vnewGrenadeDir, Vector3.up), newGrenadeType, currentGrenade.newGrenadesDamage,
-                                        currentGrenade.newGrenadesDuration, currentNewGrenadeRange, false, 0f, currentGrenade.newGrenadesExplosion, 0, 0, 0, 0, 0, 0);
+                                        currentGrenade.newGrenadesDuration, currentNewGrenadeRange, currentGrenade.fromEnemy, 0f, currentGrenade.newGrenadesExplosion, 0, 0, 0, 0, 0, 0);
                                 }
 
                             }
