@@ -315,9 +315,7 @@ public class startManager : MonoBehaviour {
 
     }
 
-	private void SetGrapicsQuality (int quality){
-		string[] names = QualitySettings.names;
-
+	private void SetGraphicsQuality (int quality){
 		// The quality level is set only when it differs from the current one.
 		if(QualitySettings.GetQualityLevel() != quality){
 			QualitySettings.SetQualityLevel(quality,true);
@@ -407,7 +405,7 @@ public class startManager : MonoBehaviour {
 		}
 		selectedLanguage = gameSettings.selectedLanguage;
 		// The second argument to SetQualityLevel also applies the costly changes.
-		SetGrapicsQuality ((int)gameSettings.graphicsQuality);
+		SetGraphicsQuality (gameSettings.graphicsQuality);
 
 
 		texDelButton = texBtDeleteOff;
