@@ -573,12 +573,12 @@ public class startManager : MonoBehaviour {
 
 	private int GetIntFromVersion(string versionString){
 		versionString = versionString.Substring(2);
-		int nr1 = 10000*int.Parse(versionString.Substring(0,1));
+		int major = 10000*int.Parse(versionString.Substring(0,1));
 		versionString = versionString.Substring(2);
-		int nr2 = 100*int.Parse( versionString.Substring(0,versionString.IndexOf(".")));
+		int minor = 100*int.Parse( versionString.Substring(0,versionString.IndexOf(".")));
 		versionString = versionString.Substring(versionString.IndexOf(".")+1);
-		int nr3 = int.Parse(versionString);
-		return nr1 + nr2 + nr3;
+		int patch = int.Parse(versionString);
+		return major + minor + patch;
 	}
 
 	private void ComparePlayerData(){
@@ -1320,13 +1320,13 @@ public class startManager : MonoBehaviour {
 			GUI.skin.customStyles [7].fontSize = (int)(boxSide * fontSizeHeaderText);
 			GUI.color = colorStandardText;
 			float timeSince = Time.time - loadDataStartTime;
-			string simpleString = String.Format ("({0:0}) <color=#33ccff>{1}</color>", 10-timeSince, loadDataMessage);
-			GUI.Label (new Rect (Screen.width / 2, Screen.height / 2 - 0.7f * boxSide, 0, 0), simpleString,"bold_center");
+			string loadingText = String.Format ("({0:0}) <color=#33ccff>{1}</color>", 10-timeSince, loadDataMessage);
+			GUI.Label (new Rect (Screen.width / 2, Screen.height / 2 - 0.7f * boxSide, 0, 0), loadingText,"bold_center");
 
 
 			// sin in -1..1 gives 4 to 12 dots.
-			int spinnertester = (int)((Mathf.Sin (Time.time * 10) +2)*4);
-			string spinner = new string ('•', spinnertester);
+			int spinnerLength = (int)((Mathf.Sin (Time.time * 10) +2)*4);
+			string spinner = new string ('•', spinnerLength);
 			GUI.skin.customStyles [4].fontSize = (int)(boxSide * fontSizeStandardText);
 			GUI.Label(new Rect(Screen.width/2, Screen.height/2, 0, 0), spinner, "normal_center");
 			// The skip button appears only after 10 s and only while no load coroutine is running.
@@ -1474,16 +1474,16 @@ public class startManager : MonoBehaviour {
 					if(string.IsNullOrEmpty(localPlayerData[i].a_hSc)){
 						localPlayerData[i].a_hSc = Encrypt(0,1234,4321);
 					}
-					int hightScore = Decrypt(localPlayerData[i].a_hSc,1234,4321);					
+					int highScore = Decrypt(localPlayerData[i].a_hSc,1234,4321);					
 					if(string.IsNullOrEmpty(localPlayerData[i].a_hSt)){
 						localPlayerData[i].a_hSt = Encrypt(0,1253,1234);
 					}
-					int hightScoreStage = Decrypt(localPlayerData[i].a_hSt,1253,1234);
-					if (hightScore >0){
+					int highScoreStage = Decrypt(localPlayerData[i].a_hSt,1253,1234);
+					if (highScore >0){
 							GUI.color = Color.white;
 						// Only positive scores are shown, with a group separator and a 1-based
 						// stage. For example, 12345 at stage index 3 shows "12,345/4".
-						GUI.Label (new Rect (posArenaScore * boxSide, posHighScoreHeight * boxSide + posHighScoreLineHeight * i * boxSide, 0, 0), string.Format ("{0:##,#}/{1:0}", hightScore, hightScoreStage+1), "bold_right");
+						GUI.Label (new Rect (posArenaScore * boxSide, posHighScoreHeight * boxSide + posHighScoreLineHeight * i * boxSide, 0, 0), string.Format ("{0:##,#}/{1:0}", highScore, highScoreStage+1), "bold_right");
 					}
 					if (!deleteModeActive) {
 						if (guiButtonsActive && GUI.Button(new Rect(0, 
