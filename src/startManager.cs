@@ -1556,9 +1556,9 @@ public class startManager : MonoBehaviour {
 					GUI.SetNextControlName("arcadeInput");
 					// Input is capped at 12 characters and anything outside ASCII letters and
 					// digits is stripped. For example, "Bob_7!" becomes "Bob7".
-					string temp = GUI.TextField(rectArcadeNewGameEnter, selectedArcadePlayer, 12, "header_center");
-					if(temp != selectedArcadePlayer){
-						selectedArcadePlayer = selectedArcadeGameVerification.Replace (temp, string.Empty);
+					string enteredName = GUI.TextField(rectArcadeNewGameEnter, selectedArcadePlayer, 12, "header_center");
+					if(enteredName != selectedArcadePlayer){
+						selectedArcadePlayer = invalidNameCharacters.Replace (enteredName, string.Empty);
 					}
 				}else{
 					GUI.color = new Color (1, 1, 0,1);
@@ -1570,15 +1570,15 @@ public class startManager : MonoBehaviour {
 				// default placeholder name.
 				if (guiButtonsActive && !string.IsNullOrEmpty(selectedArcadePlayer) && selectedArcadePlayer!=keyword.defaultNewPlName) {
 					if (GUI.Button(rectArcadeNewGameButton,texBtStartNew,"button")) {	
-						bool check = true;
-						foreach(ArcadeData k in localPlayerData){
+						bool nameFree = true;
+						foreach(ArcadeData player in localPlayerData){
 							// Duplicate names are rejected ignoring case under the current
 							// culture, while the cloud merge matches names exactly.
-							if(string.Equals(selectedArcadePlayer,k.player_name,StringComparison.CurrentCultureIgnoreCase)){
-								check=false;
+							if(string.Equals(selectedArcadePlayer,player.player_name,StringComparison.CurrentCultureIgnoreCase)){
+								nameFree=false;
 							}
 						}	
-						if (! check){
+						if (! nameFree){
 							GUI.FocusControl("arcadeInput");
 							selectedArcadePlayer = keyword.defaultNewPlName;
 							PlaySfx ("negative");
@@ -1736,8 +1736,8 @@ public class startManager : MonoBehaviour {
 					PlaySfx ("start");			
 					switch (selectedArcadeMode) {
 					case eArcadeMode.rush:
-						var newGameEventKey = "continueGame";
-						var newGameEventArgs = new Dictionary<string, object>()
+						var rushEventKey = "continueGame";
+						var rushEventArgs = new Dictionary<string, object>()
 						{
 							{ "difficulty", localPlayerData [selectionIndexArcade].difficulty },
 							{ "level", localPlayerData [selectionIndexArcade].player_lvl },
@@ -1745,7 +1745,7 @@ public class startManager : MonoBehaviour {
 							{ "savedGames", localPlayerData.Count },
 							{ "firstSession", firstSession}
 						};
-						Analytics.CustomEvent(newGameEventKey,newGameEventArgs);
+						Analytics.CustomEvent(rushEventKey,rushEventArgs);
 						break;
 					case eArcadeMode.arena:
 						var arenaEventKey = "continueGame";
@@ -2008,16 +2008,16 @@ public class startManager : MonoBehaviour {
 			sortPlayerDataList(newPlayerData);
 			Color[] maskPixels = texArcadePortraitMask.GetPixels ();
 			Color keyPixel = new Color (1, 0, 1, 1);
-			foreach (ArcadeData test in newPlayerData) {
+			foreach (ArcadeData player in newPlayerData) {
 				Color[] pinupBgColor = texArcadePortraitWarrior.GetPixels ();
-				Texture2D buildPinUp = FileIO.LoadTextureFromPNG (Application.persistentDataPath +"/"+test.player_name+"_pinup.png");
+				Texture2D buildPinUp = FileIO.LoadTextureFromPNG (Application.persistentDataPath +"/"+player.player_name+"_pinup.png");
 				if (buildPinUp == null) {
 					buildPinUp = defaultPinup;
 				} else {
 					// The hunter background is used only for a saved portrait whose ranged damage
 					// exceeds melee damage. The default portrait always gets the warrior
 					// background.
-					if (test.damTotalRanged > test.damTotalMelee) {
+					if (player.damTotalRanged > player.damTotalMelee) {
 						pinupBgColor = texArcadePortraitHunter.GetPixels ();
 					}
 				}
@@ -2036,7 +2036,7 @@ public class startManager : MonoBehaviour {
 				}
 				newPinUp.SetPixels (pinupBgColor);
 				newPinUp.Apply ();
-				newPinUp.name = "pinup_" + test.player_name;
+				newPinUp.name = "pinup_" + player.player_name;
 				newPinUps.Add (newPinUp);
 			}
 		}
@@ -2066,7 +2066,7 @@ public class startManager : MonoBehaviour {
 	/// <summary>
 	/// Matches any character that is not an ASCII letter or digit.
 	/// </summary>
-	static readonly Regex selectedArcadeGameVerification = new Regex ("[^a-zA-Z0-9]");
+	static readonly Regex invalidNameCharacters = new Regex ("[^a-zA-Z0-9]");
 
 	public void sortPlayerDataList(List<ArcadeData> data){
 		data.Sort (ArcadeData.CompareScore);
