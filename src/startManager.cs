@@ -640,96 +640,96 @@ public class startManager : MonoBehaviour {
 		minLevelCap=0;
 		if (localPlayerData.Count > 0) {
 			sortPlayerDataList(localPlayerData);
-			bool savePlayerData = false;
-			foreach(ArcadeData x in localPlayerData){
+			bool saveSettings = false;
+			foreach(ArcadeData player in localPlayerData){
 				// A hero above the max level, above max gold, or with less experience than its
 				// level needs is overwritten with fixed low values. player_lvl must be at least 1,
 				// because a level of 0 would index experience[-1]. A level above the max
 				// short-circuits before that index is read.
-				if(x.player_lvl>basePlayerStats.PlayerMaxLevel ||
-					x.gold>basePlayerStats.maxGold ||
-					x.player_exp<basePlayerStats.experience[x.player_lvl-1]
+				if(player.player_lvl>basePlayerStats.PlayerMaxLevel ||
+					player.gold>basePlayerStats.maxGold ||
+					player.player_exp<basePlayerStats.experience[player.player_lvl-1]
 				){
-					x.setresHex=666.ToString("X");
-					x.difficulty=eGameDifficulty.Atrium;
-					x.stageIndex=2;
-					x.player_lvl=2;
-					x.player_exp=666;
-					x.player_statPointsAvaliable=0;
-					x.player_str=0;
-					x.player_dex=0;
-					x.player_vit=0;
-					x.player_spi=0;
-					x.player_skillPointsAvaliable=0;
-					x.player_skillPointsUsed=0;
-					x.gold=666;
+					player.setresHex=666.ToString("X");
+					player.difficulty=eGameDifficulty.Atrium;
+					player.stageIndex=2;
+					player.player_lvl=2;
+					player.player_exp=666;
+					player.player_statPointsAvaliable=0;
+					player.player_str=0;
+					player.player_dex=0;
+					player.player_vit=0;
+					player.player_spi=0;
+					player.player_skillPointsAvaliable=0;
+					player.player_skillPointsUsed=0;
+					player.gold=666;
 
 				
 					Debug.LogError("Invalid PlayerData.Exception: 666");
 				}
 				// The arrays are replaced when shorter than stageIndex+1, and every stage up to
 				// and including stageIndex is then marked cleared and its boss killed.
-				if(x.stageCleared==null || x.stageCleared.Length<x.stageIndex+1){
-					x.stageCleared = new bool[x.stageIndex +1];
+				if(player.stageCleared==null || player.stageCleared.Length<player.stageIndex+1){
+					player.stageCleared = new bool[player.stageIndex +1];
 				}
-				if(x.bossKilled==null || x.bossKilled.Length<x.stageIndex+1){
-					x.bossKilled = new bool[x.stageIndex +1];
+				if(player.bossKilled==null || player.bossKilled.Length<player.stageIndex+1){
+					player.bossKilled = new bool[player.stageIndex +1];
 				}
-				for(int i=0; i<= x.stageIndex; i++){					
-					x.stageCleared[i]=true;
-					x.bossKilled[i]=true;
+				for(int i=0; i<= player.stageIndex; i++){					
+					player.stageCleared[i]=true;
+					player.bossKilled[i]=true;
 				}
 				// difficultyLimit only ever rises here, to the highest difficulty found on any
 				// hero. Reaching stageIndex 11 on a difficulty unlocks the next one.
-				if(x.difficulty>gameSettings.difficultyLimit){
-					savePlayerData=true;
-					gameSettings.difficultyLimit=x.difficulty;
+				if(player.difficulty>gameSettings.difficultyLimit){
+					saveSettings=true;
+					gameSettings.difficultyLimit=player.difficulty;
 				}
-				if(x.stageIndex==11){
-					if(x.difficulty==eGameDifficulty.Atrium && gameSettings.difficultyLimit== eGameDifficulty.Atrium){
-						savePlayerData=true;
+				if(player.stageIndex==11){
+					if(player.difficulty==eGameDifficulty.Atrium && gameSettings.difficultyLimit== eGameDifficulty.Atrium){
+						saveSettings=true;
 						gameSettings.difficultyLimit= eGameDifficulty.Purgatory;
-					}else if(x.difficulty==eGameDifficulty.Purgatory && gameSettings.difficultyLimit< eGameDifficulty.Inferno){
-						savePlayerData=true;
+					}else if(player.difficulty==eGameDifficulty.Purgatory && gameSettings.difficultyLimit< eGameDifficulty.Inferno){
+						saveSettings=true;
 						gameSettings.difficultyLimit= eGameDifficulty.Inferno;
 					}
 				}
 				// Saves at or below 10820 get their arena score fields reset and are flagged
 				// getReset. guiButtonsActive stays false until the reset notice in OnGUI is
 				// acknowledged.
-				int playerVersion=GetIntFromVersion(x.version);
+				int playerVersion=GetIntFromVersion(player.version);
 				if(playerVersion <= 10820){					
 					versionReset = true;
 				}
 				if(playerVersion <= 10820){
-					x.getReset=true;
+					player.getReset=true;
 					guiButtonsActive=false;
 					Debug.Log("Reset Arena Scores");
-					x.a_hSc = Encrypt(0,1234,4321);
-					x.a_hSt = Encrypt(0,1253,1234);
-					x.a_sSc = Encrypt(0,2584,3698);
-					x.a_sSt = Encrypt(0,2814,6377);
-					savePlayerData=true;
+					player.a_hSc = Encrypt(0,1234,4321);
+					player.a_hSt = Encrypt(0,1253,1234);
+					player.a_sSc = Encrypt(0,2584,3698);
+					player.a_sSt = Encrypt(0,2814,6377);
+					saveSettings=true;
 				}else{
-					x.getReset=false;
+					player.getReset=false;
 				}
-				FileIO.SaveArcadeGame(x);
+				FileIO.SaveArcadeGame(player);
 				// minLevelCap is the largest value over all heroes of stat
 				// points/statPointPerLevel + 2, skill points used/skillPointPerLevel + 2, and
 				// player_lvl when within the max. Integer division applies, so 47 stat points at 5
 				// per level give 47/5+2 = 11.
-				int statPoints = x.player_str+x.player_dex+x.player_vit+x.player_spi;
+				int statPoints = player.player_str+player.player_dex+player.player_vit+player.player_spi;
 				if(minLevelCap<(statPoints/basePlayerStats.statPointPerLevel)+2){
 					minLevelCap=(statPoints/basePlayerStats.statPointPerLevel)+2;
 				}
-				if(minLevelCap<(x.player_skillPointsUsed/basePlayerStats.skillPointPerLevel)+2){
-					minLevelCap=(x.player_skillPointsUsed/basePlayerStats.skillPointPerLevel)+2;
+				if(minLevelCap<(player.player_skillPointsUsed/basePlayerStats.skillPointPerLevel)+2){
+					minLevelCap=(player.player_skillPointsUsed/basePlayerStats.skillPointPerLevel)+2;
 				}
-				if(minLevelCap<(x.player_lvl)&&x.player_lvl<=basePlayerStats.PlayerMaxLevel){
-					minLevelCap=x.player_lvl;
+				if(minLevelCap<(player.player_lvl)&&player.player_lvl<=basePlayerStats.PlayerMaxLevel){
+					minLevelCap=player.player_lvl;
 				}
 			}
-			if(savePlayerData){
+			if(saveSettings){
 				FileIO.SaveGameSettings (gameSettings);
 			}
 		}
