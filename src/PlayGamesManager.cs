@@ -176,7 +176,7 @@ public class PlayGamesManager : MonoBehaviour
         if (Social.localUser.authenticated)
         {
             Debug.Log("GPG.OpenSettings .... initiated");
-            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution("settingsData.hgd", DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, OnSettingsOpenedForRead);
+            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(FileNames.SETTINGS, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, OnSettingsOpenedForRead);
         }
         else
         {
@@ -203,7 +203,7 @@ public class PlayGamesManager : MonoBehaviour
             case SavedGameRequestStatus.BadInputError:
             default:
                 Debug.Log("GPG.OpenOldSettings .... initiated");
-                ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution("settings.igd", DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, OnOldSettingsOpenedForRead);
+                ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(FileNames.oldSETTINGS, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, OnOldSettingsOpenedForRead);
                 break;
         }
     }
@@ -302,7 +302,7 @@ public class PlayGamesManager : MonoBehaviour
                         Debug.Log("GPG: loadDataSettingsCompleted set to "+startControl.loadDataSettingsCompleted);
                     }
                     
-                    WriteCloudData("settingsData.hgd", cloudSettings, "settings.igd");
+                    WriteCloudData(FileNames.SETTINGS, cloudSettings, FileNames.oldSETTINGS);
                 }
                 catch (Exception e)
                 {
@@ -333,7 +333,7 @@ public class PlayGamesManager : MonoBehaviour
         if (Social.localUser.authenticated)
         {
             Debug.Log("GPG.OpenStash .... initiated");
-            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution("StashData.hgd", DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, OnStashOpenedForRead);
+            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(FileNames.STASH, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, OnStashOpenedForRead);
         }
         else
         {
@@ -361,7 +361,7 @@ public class PlayGamesManager : MonoBehaviour
             case SavedGameRequestStatus.BadInputError:
             default:
                 Debug.Log("GPG.OpenStash .... initiated");
-                ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution("Stash.igd", DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, OnOldStashOpenedForRead);
+                ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(FileNames.oldSTASH, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseMostRecentlySaved, OnOldStashOpenedForRead);
                 break;
         }
     }
@@ -462,7 +462,7 @@ public class PlayGamesManager : MonoBehaviour
                         Debug.Log("GPG: loadDataStashCompleted set to " + startControl.loadDataStashCompleted);
                     }
 
-                    WriteCloudData("StashData.hgd", cloudStashData, "Stash.igd");
+                    WriteCloudData(FileNames.STASH, cloudStashData, FileNames.oldSTASH);
                 }
                 catch (Exception e)
                 {
