@@ -696,22 +696,22 @@ public class PlayGamesManager : MonoBehaviour
                 {
                     
                     fileNames = String.Empty;
-                    List<string> openedPlayerDataList = new List<string>();
+                    List<string> playerNames = new List<string>();
                     foreach (var file in files)
                     {
                         fileNames += file.Filename + ", ";
                         if (file.Filename.EndsWith(".hgp") || file.Filename.EndsWith(".agd"))
                         {
                             String playerName = file.Filename.Substring(0,file.Filename.Length-4);
-                            if(!openedPlayerDataList.Contains(playerName))
-                                openedPlayerDataList.Add(playerName);
+                            if(!playerNames.Contains(playerName))
+                                playerNames.Add(playerName);
                         }
                     }
 
-                    foreach (var OpenNowPlayerName in openedPlayerDataList)
+                    foreach (var playerName in playerNames)
                     {
                         playerDataCount++;
-                        OpenPlayerData(OpenNowPlayerName);
+                        OpenPlayerData(playerName);
                     }
                 }
 
