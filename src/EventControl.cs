@@ -34,12 +34,12 @@ public class EventControl : MonoBehaviour {
 	/// Starts an event; strength is added to the factor of the damage types it raises, so 1
 	/// doubles them.
 	/// </summary>
-	public void StartEvent(eActionEventType tempEvent, float strength) {
+	public void StartEvent(eActionEventType eventType, float strength) {
 		StopEvent();
-		activeEvent.type = tempEvent;
+		activeEvent.type = eventType;
 		activeEvent.startTime = Time.time;
 		isActive = true;
-		switch (tempEvent) {
+		switch (eventType) {
 			case eActionEventType.damFire:
 				damageScale[(int)eDamageType.fire] += strength;
 				break;
@@ -58,7 +58,7 @@ public class EventControl : MonoBehaviour {
 				}
 				break;
 		}
-		Debug.Log("Action event started: " + tempEvent);
+		Debug.Log("Action event started: " + eventType);
 	}
 
 	public void StopEvent() {

@@ -58,8 +58,8 @@ public static class FileIO {
 		return Load(gameToPlay + ARCADE_EXTENSION) as ArcadeData;
 	}
 
-	public static void SaveArcadeGame(ArcadeData x) {
-		Save(x.player_name + ARCADE_EXTENSION, x, false);
+	public static void SaveArcadeGame(ArcadeData arcadeData) {
+		Save(arcadeData.player_name + ARCADE_EXTENSION, arcadeData, false);
 	}
 
 	/// <summary>
