@@ -428,7 +428,7 @@ public class startManager : MonoBehaviour {
 		thisAudioInterface.outputAudioMixerGroup.audioMixer.SetFloat ("VolumeUI", -10);
 
 		// Music stays paused if either of the first two mute flags is set.
-		if (gameSettings.audioMute [0] || gameSettings.audioMute [1]) {
+		if (gameSettings.audioMute [(int)eAudioMixerType.Master] || gameSettings.audioMute [(int)eAudioMixerType.Music]) {
 			thisAudioMusic.Pause ();
 			audioMuted = true;
 		}
@@ -1954,21 +1954,21 @@ public class startManager : MonoBehaviour {
 		newGameSettings.audioVolume=new float[typeCount];
 		newGameSettings.audioVolumeSave=new float[typeCount];
 		newGameSettings.audioMute=new bool[typeCount];
-		newGameSettings.audioVolume[0]=0.8f;
-		newGameSettings.audioVolumeSave[0]=0f;
-		newGameSettings.audioMute[0]=false;
-		newGameSettings.audioVolume[1]=0.58f;
-		newGameSettings.audioVolumeSave[1]=0f;
-		newGameSettings.audioMute[1]=false;
-		newGameSettings.audioVolume[3]=0.61f;
-		newGameSettings.audioVolumeSave[3]=0f;
-		newGameSettings.audioMute[3]=false;
-		newGameSettings.audioVolume[2]=0.72f;
-		newGameSettings.audioVolumeSave[2]=0f;
-		newGameSettings.audioMute[2]=false;
-		newGameSettings.audioVolume[4]=0.67f;
-		newGameSettings.audioVolumeSave[4]=0f;
-		newGameSettings.audioMute[4]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Master]=0.8f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Master]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Master]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Music]=0.58f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Music]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Music]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Interface]=0.61f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Interface]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Interface]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Ambient]=0.72f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Ambient]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Ambient]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Action]=0.67f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Action]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Action]=false;
 		newGameSettings.showMinimap = true;
 		newGameSettings.minimapValue = 0.75f;
 		newGameSettings.autofight = true;
