@@ -1622,8 +1622,8 @@ public class startManager : MonoBehaviour {
 				GUI.color = Color.white;
 				GUI.DrawTexture (new Rect (Screen.width - boxSide, 0, boxSide, boxSide), texBtInfo, ScaleMode.StretchToFill, true);
 			} else {
-				float tempColor = (Mathf.Sin (Time.time * 5) + 2) / 3;
-				GUI.color = new Color(tempColor,tempColor,tempColor,1);
+				float brightness = (Mathf.Sin (Time.time * 5) + 2) / 3;
+				GUI.color = new Color(brightness,brightness,brightness,1);
 				GUI.DrawTexture(new Rect(Screen.width-boxSide,0, boxSide,boxSide), texBtInfoStrong, ScaleMode.StretchToFill, true);
 			}
 
@@ -1660,7 +1660,7 @@ public class startManager : MonoBehaviour {
 			GUI.DrawTexture(new Rect(Screen.width / 2 - 3.5f * boxSide, Screen.height / 2 - 2 * boxSide, 8 * boxSide, 4 * boxSide), texDifficultyBG);
 
 			string infoText = string.Empty;
-			bool fullMode = false;
+			bool startAllowed = false;
 			// This assumes eArcadeMode values run 0..n-1 in declaration order, and the ON/OFF
 			// texture arrays are indexed by the same m.
 			for (int m = 0; m < Enum.GetNames (typeof(eArcadeMode)).Length; m++) {	
@@ -1684,27 +1684,27 @@ public class startManager : MonoBehaviour {
 					switch ((eArcadeMode)m) {
 					case eArcadeMode.rush:
 						infoText = keyword.modeArcadeStart + " " + keyword.rushName + "?";
-						fullMode = true;
+						startAllowed = true;
 						break;
 					case eArcadeMode.arena:
 						// Arena can start only at stageIndex 15 and only when the hero was not
 						// reset. Defend never enables the start button; rush always does.
 						if (localPlayerData [selectionIndexArcade].stageIndex == 15) {
 							if (localPlayerData [selectionIndexArcade].getReset) {
-								fullMode = false;
+								startAllowed = false;
 								infoText = keyword.modeArenaImpossibleReset;
 							}else{
-								fullMode = true;
+								startAllowed = true;
 								infoText = keyword.modeArcadeStart + " " + keyword.arenaName + "?";
 							}
 						} else {
-							fullMode = false;
+							startAllowed = false;
 							infoText = keyword.modeArenaImpossible;
 						}
 						break;
 					case eArcadeMode.defend:
 						infoText = keyword.modeDefendImpossible;
-						fullMode = false;
+						startAllowed = false;
 						break;
 					}	
 				} else {
@@ -1721,7 +1721,7 @@ public class startManager : MonoBehaviour {
 			GUI.color = colorDifficultyText;
 			GUI.skin.customStyles [1].fontSize = (int)(boxSide*fontsizeDifficulty);
 			GUI.Label (new Rect (Screen.width / 2, Screen.height / 2+0.3f*boxSide, 0, 0), infoText, "header_center");
-			if (fullMode) {				
+			if (startAllowed) {				
 				GUI.color = Color.white;
 				if (GUI.Button (new Rect (Screen.width / 2 - 2.5f * boxSide, Screen.height / 2 + 1 * boxSide, 2 * boxSide, 1 * boxSide), texBtStart, "button")) {
 					// Continuing keeps the hero's own difficulty and sets continueArcadeSession.
