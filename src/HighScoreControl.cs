@@ -58,16 +58,16 @@ public class HighScoreControl : MonoBehaviour {
 
         rankingList = new List<strRanking>();
         for ( int i = 0 ; i < 99 ; i++ ){
-            strRanking tempRank = new strRanking();
-            tempRank.name = string.Format("PlayerName{0:00}", (i+1));
+            strRanking entry = new strRanking();
+            entry.name = string.Format("PlayerName{0:00}", (i+1));
             // Scores fall with rank: entry 0 lands near 100*1000*12 = 1,200,000 and entry 98 near
             // 24,000, with a ±0.5% jitter that can swap nothing since neighbours differ by about
             // 1%.
-            tempRank.score = (int)((100-i)*UnityEngine.Random.Range(995f,1005f)*12);
+            entry.score = (int)((100-i)*UnityEngine.Random.Range(995f,1005f)*12);
             // The upper bound of the int Range is exclusive, so every enum index is reachable;
             // texBuild must hold one icon per enum value.
-            tempRank.build = (eSkillTreeType)UnityEngine.Random.Range(0,Enum.GetNames(typeof(eSkillTreeType)).Length);
-            rankingList.Add(tempRank);
+            entry.build = (eSkillTreeType)UnityEngine.Random.Range(0,Enum.GetNames(typeof(eSkillTreeType)).Length);
+            rankingList.Add(entry);
 
         }
     }
