@@ -315,9 +315,7 @@ public class startManager : MonoBehaviour {
 
     }
 
-	private void SetGrapicsQuality (int quality){
-		string[] names = QualitySettings.names;
-
+	private void SetGraphicsQuality (int quality){
 		// The quality level is set only when it differs from the current one.
 		if(QualitySettings.GetQualityLevel() != quality){
 			QualitySettings.SetQualityLevel(quality,true);
@@ -407,7 +405,7 @@ public class startManager : MonoBehaviour {
 		}
 		selectedLanguage = gameSettings.selectedLanguage;
 		// The second argument to SetQualityLevel also applies the costly changes.
-		SetGrapicsQuality ((int)gameSettings.graphicsQuality);
+		SetGraphicsQuality (gameSettings.graphicsQuality);
 
 
 		texDelButton = texBtDeleteOff;
@@ -430,7 +428,7 @@ public class startManager : MonoBehaviour {
 		thisAudioInterface.outputAudioMixerGroup.audioMixer.SetFloat ("VolumeUI", -10);
 
 		// Music stays paused if either of the first two mute flags is set.
-		if (gameSettings.audioMute [0] || gameSettings.audioMute [1]) {
+		if (gameSettings.audioMute [(int)eAudioMixerType.Master] || gameSettings.audioMute [(int)eAudioMixerType.Music]) {
 			thisAudioMusic.Pause ();
 			audioMuted = true;
 		}
@@ -575,12 +573,12 @@ public class startManager : MonoBehaviour {
 
 	private int GetIntFromVersion(string versionString){
 		versionString = versionString.Substring(2);
-		int nr1 = 10000*int.Parse(versionString.Substring(0,1));
+		int major = 10000*int.Parse(versionString.Substring(0,1));
 		versionString = versionString.Substring(2);
-		int nr2 = 100*int.Parse( versionString.Substring(0,versionString.IndexOf(".")));
+		int minor = 100*int.Parse( versionString.Substring(0,versionString.IndexOf(".")));
 		versionString = versionString.Substring(versionString.IndexOf(".")+1);
-		int nr3 = int.Parse(versionString);
-		return nr1 + nr2 + nr3;
+		int patch = int.Parse(versionString);
+		return major + minor + patch;
 	}
 
 	private void ComparePlayerData(){
@@ -642,96 +640,96 @@ public class startManager : MonoBehaviour {
 		minLevelCap=0;
 		if (localPlayerData.Count > 0) {
 			sortPlayerDataList(localPlayerData);
-			bool savePlayerData = false;
-			foreach(ArcadeData x in localPlayerData){
+			bool saveSettings = false;
+			foreach(ArcadeData player in localPlayerData){
 				// A hero above the max level, above max gold, or with less experience than its
 				// level needs is overwritten with fixed low values. player_lvl must be at least 1,
 				// because a level of 0 would index experience[-1]. A level above the max
 				// short-circuits before that index is read.
-				if(x.player_lvl>basePlayerStats.PlayerMaxLevel ||
-					x.gold>basePlayerStats.maxGold ||
-					x.player_exp<basePlayerStats.experience[x.player_lvl-1]
+				if(player.player_lvl>basePlayerStats.PlayerMaxLevel ||
+					player.gold>basePlayerStats.maxGold ||
+					player.player_exp<basePlayerStats.experience[player.player_lvl-1]
 				){
-					x.setresHex=666.ToString("X");
-					x.difficulty=eGameDifficulty.Atrium;
-					x.stageIndex=2;
-					x.player_lvl=2;
-					x.player_exp=666;
-					x.player_statPointsAvaliable=0;
-					x.player_str=0;
-					x.player_dex=0;
-					x.player_vit=0;
-					x.player_spi=0;
-					x.player_skillPointsAvaliable=0;
-					x.player_skillPointsUsed=0;
-					x.gold=666;
+					player.setresHex=666.ToString("X");
+					player.difficulty=eGameDifficulty.Atrium;
+					player.stageIndex=2;
+					player.player_lvl=2;
+					player.player_exp=666;
+					player.player_statPointsAvaliable=0;
+					player.player_str=0;
+					player.player_dex=0;
+					player.player_vit=0;
+					player.player_spi=0;
+					player.player_skillPointsAvaliable=0;
+					player.player_skillPointsUsed=0;
+					player.gold=666;
 
 				
 					Debug.LogError("Invalid PlayerData.Exception: 666");
 				}
 				// The arrays are replaced when shorter than stageIndex+1, and every stage up to
 				// and including stageIndex is then marked cleared and its boss killed.
-				if(x.stageCleared==null || x.stageCleared.Length<x.stageIndex+1){
-					x.stageCleared = new bool[x.stageIndex +1];
+				if(player.stageCleared==null || player.stageCleared.Length<player.stageIndex+1){
+					player.stageCleared = new bool[player.stageIndex +1];
 				}
-				if(x.bossKilled==null || x.bossKilled.Length<x.stageIndex+1){
-					x.bossKilled = new bool[x.stageIndex +1];
+				if(player.bossKilled==null || player.bossKilled.Length<player.stageIndex+1){
+					player.bossKilled = new bool[player.stageIndex +1];
 				}
-				for(int i=0; i<= x.stageIndex; i++){					
-					x.stageCleared[i]=true;
-					x.bossKilled[i]=true;
+				for(int i=0; i<= player.stageIndex; i++){					
+					player.stageCleared[i]=true;
+					player.bossKilled[i]=true;
 				}
 				// difficultyLimit only ever rises here, to the highest difficulty found on any
 				// hero. Reaching stageIndex 11 on a difficulty unlocks the next one.
-				if(x.difficulty>gameSettings.difficultyLimit){
-					savePlayerData=true;
-					gameSettings.difficultyLimit=x.difficulty;
+				if(player.difficulty>gameSettings.difficultyLimit){
+					saveSettings=true;
+					gameSettings.difficultyLimit=player.difficulty;
 				}
-				if(x.stageIndex==11){
-					if(x.difficulty==eGameDifficulty.Atrium && gameSettings.difficultyLimit== eGameDifficulty.Atrium){
-						savePlayerData=true;
+				if(player.stageIndex==11){
+					if(player.difficulty==eGameDifficulty.Atrium && gameSettings.difficultyLimit== eGameDifficulty.Atrium){
+						saveSettings=true;
 						gameSettings.difficultyLimit= eGameDifficulty.Purgatory;
-					}else if(x.difficulty==eGameDifficulty.Purgatory && gameSettings.difficultyLimit< eGameDifficulty.Inferno){
-						savePlayerData=true;
+					}else if(player.difficulty==eGameDifficulty.Purgatory && gameSettings.difficultyLimit< eGameDifficulty.Inferno){
+						saveSettings=true;
 						gameSettings.difficultyLimit= eGameDifficulty.Inferno;
 					}
 				}
 				// Saves at or below 10820 get their arena score fields reset and are flagged
 				// getReset. guiButtonsActive stays false until the reset notice in OnGUI is
 				// acknowledged.
-				int playerVersion=GetIntFromVersion(x.version);
+				int playerVersion=GetIntFromVersion(player.version);
 				if(playerVersion <= 10820){					
 					versionReset = true;
 				}
 				if(playerVersion <= 10820){
-					x.getReset=true;
+					player.getReset=true;
 					guiButtonsActive=false;
 					Debug.Log("Reset Arena Scores");
-					x.a_hSc = Encrypt(0,1234,4321);
-					x.a_hSt = Encrypt(0,1253,1234);
-					x.a_sSc = Encrypt(0,2584,3698);
-					x.a_sSt = Encrypt(0,2814,6377);
-					savePlayerData=true;
+					player.a_hSc = Encrypt(0,1234,4321);
+					player.a_hSt = Encrypt(0,1253,1234);
+					player.a_sSc = Encrypt(0,2584,3698);
+					player.a_sSt = Encrypt(0,2814,6377);
+					saveSettings=true;
 				}else{
-					x.getReset=false;
+					player.getReset=false;
 				}
-				FileIO.SaveArcadeGame(x);
+				FileIO.SaveArcadeGame(player);
 				// minLevelCap is the largest value over all heroes of stat
 				// points/statPointPerLevel + 2, skill points used/skillPointPerLevel + 2, and
 				// player_lvl when within the max. Integer division applies, so 47 stat points at 5
 				// per level give 47/5+2 = 11.
-				int statPoints = x.player_str+x.player_dex+x.player_vit+x.player_spi;
+				int statPoints = player.player_str+player.player_dex+player.player_vit+player.player_spi;
 				if(minLevelCap<(statPoints/basePlayerStats.statPointPerLevel)+2){
 					minLevelCap=(statPoints/basePlayerStats.statPointPerLevel)+2;
 				}
-				if(minLevelCap<(x.player_skillPointsUsed/basePlayerStats.skillPointPerLevel)+2){
-					minLevelCap=(x.player_skillPointsUsed/basePlayerStats.skillPointPerLevel)+2;
+				if(minLevelCap<(player.player_skillPointsUsed/basePlayerStats.skillPointPerLevel)+2){
+					minLevelCap=(player.player_skillPointsUsed/basePlayerStats.skillPointPerLevel)+2;
 				}
-				if(minLevelCap<(x.player_lvl)&&x.player_lvl<=basePlayerStats.PlayerMaxLevel){
-					minLevelCap=x.player_lvl;
+				if(minLevelCap<(player.player_lvl)&&player.player_lvl<=basePlayerStats.PlayerMaxLevel){
+					minLevelCap=player.player_lvl;
 				}
 			}
-			if(savePlayerData){
+			if(saveSettings){
 				FileIO.SaveGameSettings (gameSettings);
 			}
 		}
@@ -1322,13 +1320,13 @@ public class startManager : MonoBehaviour {
 			GUI.skin.customStyles [7].fontSize = (int)(boxSide * fontSizeHeaderText);
 			GUI.color = colorStandardText;
 			float timeSince = Time.time - loadDataStartTime;
-			string simpleString = String.Format ("({0:0}) <color=#33ccff>{1}</color>", 10-timeSince, loadDataMessage);
-			GUI.Label (new Rect (Screen.width / 2, Screen.height / 2 - 0.7f * boxSide, 0, 0), simpleString,"bold_center");
+			string loadingText = String.Format ("({0:0}) <color=#33ccff>{1}</color>", 10-timeSince, loadDataMessage);
+			GUI.Label (new Rect (Screen.width / 2, Screen.height / 2 - 0.7f * boxSide, 0, 0), loadingText,"bold_center");
 
 
 			// sin in -1..1 gives 4 to 12 dots.
-			int spinnertester = (int)((Mathf.Sin (Time.time * 10) +2)*4);
-			string spinner = new string ('•', spinnertester);
+			int spinnerLength = (int)((Mathf.Sin (Time.time * 10) +2)*4);
+			string spinner = new string ('•', spinnerLength);
 			GUI.skin.customStyles [4].fontSize = (int)(boxSide * fontSizeStandardText);
 			GUI.Label(new Rect(Screen.width/2, Screen.height/2, 0, 0), spinner, "normal_center");
 			// The skip button appears only after 10 s and only while no load coroutine is running.
@@ -1476,16 +1474,16 @@ public class startManager : MonoBehaviour {
 					if(string.IsNullOrEmpty(localPlayerData[i].a_hSc)){
 						localPlayerData[i].a_hSc = Encrypt(0,1234,4321);
 					}
-					int hightScore = Decrypt(localPlayerData[i].a_hSc,1234,4321);					
+					int highScore = Decrypt(localPlayerData[i].a_hSc,1234,4321);					
 					if(string.IsNullOrEmpty(localPlayerData[i].a_hSt)){
 						localPlayerData[i].a_hSt = Encrypt(0,1253,1234);
 					}
-					int hightScoreStage = Decrypt(localPlayerData[i].a_hSt,1253,1234);
-					if (hightScore >0){
+					int highScoreStage = Decrypt(localPlayerData[i].a_hSt,1253,1234);
+					if (highScore >0){
 							GUI.color = Color.white;
 						// Only positive scores are shown, with a group separator and a 1-based
 						// stage. For example, 12345 at stage index 3 shows "12,345/4".
-						GUI.Label (new Rect (posArenaScore * boxSide, posHighScoreHeight * boxSide + posHighScoreLineHeight * i * boxSide, 0, 0), string.Format ("{0:##,#}/{1:0}", hightScore, hightScoreStage+1), "bold_right");
+						GUI.Label (new Rect (posArenaScore * boxSide, posHighScoreHeight * boxSide + posHighScoreLineHeight * i * boxSide, 0, 0), string.Format ("{0:##,#}/{1:0}", highScore, highScoreStage+1), "bold_right");
 					}
 					if (!deleteModeActive) {
 						if (guiButtonsActive && GUI.Button(new Rect(0, 
@@ -1558,9 +1556,9 @@ public class startManager : MonoBehaviour {
 					GUI.SetNextControlName("arcadeInput");
 					// Input is capped at 12 characters and anything outside ASCII letters and
 					// digits is stripped. For example, "Bob_7!" becomes "Bob7".
-					string temp = GUI.TextField(rectArcadeNewGameEnter, selectedArcadePlayer, 12, "header_center");
-					if(temp != selectedArcadePlayer){
-						selectedArcadePlayer = selectedArcadeGameVerification.Replace (temp, string.Empty);
+					string enteredName = GUI.TextField(rectArcadeNewGameEnter, selectedArcadePlayer, 12, "header_center");
+					if(enteredName != selectedArcadePlayer){
+						selectedArcadePlayer = invalidNameCharacters.Replace (enteredName, string.Empty);
 					}
 				}else{
 					GUI.color = new Color (1, 1, 0,1);
@@ -1572,15 +1570,15 @@ public class startManager : MonoBehaviour {
 				// default placeholder name.
 				if (guiButtonsActive && !string.IsNullOrEmpty(selectedArcadePlayer) && selectedArcadePlayer!=keyword.defaultNewPlName) {
 					if (GUI.Button(rectArcadeNewGameButton,texBtStartNew,"button")) {	
-						bool check = true;
-						foreach(ArcadeData k in localPlayerData){
+						bool nameFree = true;
+						foreach(ArcadeData player in localPlayerData){
 							// Duplicate names are rejected ignoring case under the current
 							// culture, while the cloud merge matches names exactly.
-							if(string.Equals(selectedArcadePlayer,k.player_name,StringComparison.CurrentCultureIgnoreCase)){
-								check=false;
+							if(string.Equals(selectedArcadePlayer,player.player_name,StringComparison.CurrentCultureIgnoreCase)){
+								nameFree=false;
 							}
 						}	
-						if (! check){
+						if (! nameFree){
 							GUI.FocusControl("arcadeInput");
 							selectedArcadePlayer = keyword.defaultNewPlName;
 							PlaySfx ("negative");
@@ -1624,8 +1622,8 @@ public class startManager : MonoBehaviour {
 				GUI.color = Color.white;
 				GUI.DrawTexture (new Rect (Screen.width - boxSide, 0, boxSide, boxSide), texBtInfo, ScaleMode.StretchToFill, true);
 			} else {
-				float tempColor = (Mathf.Sin (Time.time * 5) + 2) / 3;
-				GUI.color = new Color(tempColor,tempColor,tempColor,1);
+				float brightness = (Mathf.Sin (Time.time * 5) + 2) / 3;
+				GUI.color = new Color(brightness,brightness,brightness,1);
 				GUI.DrawTexture(new Rect(Screen.width-boxSide,0, boxSide,boxSide), texBtInfoStrong, ScaleMode.StretchToFill, true);
 			}
 
@@ -1662,7 +1660,7 @@ public class startManager : MonoBehaviour {
 			GUI.DrawTexture(new Rect(Screen.width / 2 - 3.5f * boxSide, Screen.height / 2 - 2 * boxSide, 8 * boxSide, 4 * boxSide), texDifficultyBG);
 
 			string infoText = string.Empty;
-			bool fullMode = false;
+			bool startAllowed = false;
 			// This assumes eArcadeMode values run 0..n-1 in declaration order, and the ON/OFF
 			// texture arrays are indexed by the same m.
 			for (int m = 0; m < Enum.GetNames (typeof(eArcadeMode)).Length; m++) {	
@@ -1686,27 +1684,27 @@ public class startManager : MonoBehaviour {
 					switch ((eArcadeMode)m) {
 					case eArcadeMode.rush:
 						infoText = keyword.modeArcadeStart + " " + keyword.rushName + "?";
-						fullMode = true;
+						startAllowed = true;
 						break;
 					case eArcadeMode.arena:
 						// Arena can start only at stageIndex 15 and only when the hero was not
 						// reset. Defend never enables the start button; rush always does.
 						if (localPlayerData [selectionIndexArcade].stageIndex == 15) {
 							if (localPlayerData [selectionIndexArcade].getReset) {
-								fullMode = false;
+								startAllowed = false;
 								infoText = keyword.modeArenaImpossibleReset;
 							}else{
-								fullMode = true;
+								startAllowed = true;
 								infoText = keyword.modeArcadeStart + " " + keyword.arenaName + "?";
 							}
 						} else {
-							fullMode = false;
+							startAllowed = false;
 							infoText = keyword.modeArenaImpossible;
 						}
 						break;
 					case eArcadeMode.defend:
 						infoText = keyword.modeDefendImpossible;
-						fullMode = false;
+						startAllowed = false;
 						break;
 					}	
 				} else {
@@ -1723,7 +1721,7 @@ public class startManager : MonoBehaviour {
 			GUI.color = colorDifficultyText;
 			GUI.skin.customStyles [1].fontSize = (int)(boxSide*fontsizeDifficulty);
 			GUI.Label (new Rect (Screen.width / 2, Screen.height / 2+0.3f*boxSide, 0, 0), infoText, "header_center");
-			if (fullMode) {				
+			if (startAllowed) {				
 				GUI.color = Color.white;
 				if (GUI.Button (new Rect (Screen.width / 2 - 2.5f * boxSide, Screen.height / 2 + 1 * boxSide, 2 * boxSide, 1 * boxSide), texBtStart, "button")) {
 					// Continuing keeps the hero's own difficulty and sets continueArcadeSession.
@@ -1738,8 +1736,8 @@ public class startManager : MonoBehaviour {
 					PlaySfx ("start");			
 					switch (selectedArcadeMode) {
 					case eArcadeMode.rush:
-						var newGameEventKey = "continueGame";
-						var newGameEventArgs = new Dictionary<string, object>()
+						var rushEventKey = "continueGame";
+						var rushEventArgs = new Dictionary<string, object>()
 						{
 							{ "difficulty", localPlayerData [selectionIndexArcade].difficulty },
 							{ "level", localPlayerData [selectionIndexArcade].player_lvl },
@@ -1747,7 +1745,7 @@ public class startManager : MonoBehaviour {
 							{ "savedGames", localPlayerData.Count },
 							{ "firstSession", firstSession}
 						};
-						Analytics.CustomEvent(newGameEventKey,newGameEventArgs);
+						Analytics.CustomEvent(rushEventKey,rushEventArgs);
 						break;
 					case eArcadeMode.arena:
 						var arenaEventKey = "continueGame";
@@ -1956,21 +1954,21 @@ public class startManager : MonoBehaviour {
 		newGameSettings.audioVolume=new float[typeCount];
 		newGameSettings.audioVolumeSave=new float[typeCount];
 		newGameSettings.audioMute=new bool[typeCount];
-		newGameSettings.audioVolume[0]=0.8f;
-		newGameSettings.audioVolumeSave[0]=0f;
-		newGameSettings.audioMute[0]=false;
-		newGameSettings.audioVolume[1]=0.58f;
-		newGameSettings.audioVolumeSave[1]=0f;
-		newGameSettings.audioMute[1]=false;
-		newGameSettings.audioVolume[3]=0.61f;
-		newGameSettings.audioVolumeSave[3]=0f;
-		newGameSettings.audioMute[3]=false;
-		newGameSettings.audioVolume[2]=0.72f;
-		newGameSettings.audioVolumeSave[2]=0f;
-		newGameSettings.audioMute[2]=false;
-		newGameSettings.audioVolume[4]=0.67f;
-		newGameSettings.audioVolumeSave[4]=0f;
-		newGameSettings.audioMute[4]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Master]=0.8f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Master]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Master]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Music]=0.58f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Music]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Music]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Interface]=0.61f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Interface]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Interface]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Ambient]=0.72f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Ambient]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Ambient]=false;
+		newGameSettings.audioVolume[(int)eAudioMixerType.Action]=0.67f;
+		newGameSettings.audioVolumeSave[(int)eAudioMixerType.Action]=0f;
+		newGameSettings.audioMute[(int)eAudioMixerType.Action]=false;
 		newGameSettings.showMinimap = true;
 		newGameSettings.minimapValue = 0.75f;
 		newGameSettings.autofight = true;
@@ -2010,16 +2008,16 @@ public class startManager : MonoBehaviour {
 			sortPlayerDataList(newPlayerData);
 			Color[] maskPixels = texArcadePortraitMask.GetPixels ();
 			Color keyPixel = new Color (1, 0, 1, 1);
-			foreach (ArcadeData test in newPlayerData) {
+			foreach (ArcadeData player in newPlayerData) {
 				Color[] pinupBgColor = texArcadePortraitWarrior.GetPixels ();
-				Texture2D buildPinUp = FileIO.LoadTextureFromPNG (Application.persistentDataPath +"/"+test.player_name+"_pinup.png");
+				Texture2D buildPinUp = FileIO.LoadTextureFromPNG (Application.persistentDataPath +"/"+player.player_name+"_pinup.png");
 				if (buildPinUp == null) {
 					buildPinUp = defaultPinup;
 				} else {
 					// The hunter background is used only for a saved portrait whose ranged damage
 					// exceeds melee damage. The default portrait always gets the warrior
 					// background.
-					if (test.damTotalRanged > test.damTotalMelee) {
+					if (player.damTotalRanged > player.damTotalMelee) {
 						pinupBgColor = texArcadePortraitHunter.GetPixels ();
 					}
 				}
@@ -2038,7 +2036,7 @@ public class startManager : MonoBehaviour {
 				}
 				newPinUp.SetPixels (pinupBgColor);
 				newPinUp.Apply ();
-				newPinUp.name = "pinup_" + test.player_name;
+				newPinUp.name = "pinup_" + player.player_name;
 				newPinUps.Add (newPinUp);
 			}
 		}
@@ -2068,7 +2066,7 @@ public class startManager : MonoBehaviour {
 	/// <summary>
 	/// Matches any character that is not an ASCII letter or digit.
 	/// </summary>
-	static readonly Regex selectedArcadeGameVerification = new Regex ("[^a-zA-Z0-9]");
+	static readonly Regex invalidNameCharacters = new Regex ("[^a-zA-Z0-9]");
 
 	public void sortPlayerDataList(List<ArcadeData> data){
 		data.Sort (ArcadeData.CompareScore);
