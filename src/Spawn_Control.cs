@@ -157,7 +157,7 @@ public class Spawn_Control : MonoBehaviour
 	/// The comparison is cached once as a static delegate so that each sort does not build a new
 	/// one.
 	/// </summary>
-	private	static readonly Comparison<Enemy_Control>	aiDistSortType = (Comparison<Enemy_Control>)Enemy_Control.CompareAIDist;
+	private	static readonly Comparison<Enemy_Control>	aiDistSortType = Enemy_Control.CompareAIDist;
 	private static void sortAiDistance(List<Enemy_Control> aiList)
 	{
 		aiList.Sort(aiDistSortType);
@@ -365,7 +365,7 @@ public class Spawn_Control : MonoBehaviour
 	public Player_Control SpawnPlayer(int lvl, eSpawnType spawnType)
 	{
 		FindPlayerSpawn(spawnType);
-		GameObject tmpPlayer = (GameObject)Instantiate(prefabHero);
+		GameObject tmpPlayer = Instantiate(prefabHero);
 		tmpPlayer.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
 		
 		tmpPlayer.transform.position = (playerSpawnPos);
@@ -460,7 +460,7 @@ public class Spawn_Control : MonoBehaviour
 			}
 			tmpSpawn.lvl = lvl;
 			
-			GameObject tmp = (GameObject)Instantiate(tmpSpawn.monClass.body, Dungeon_Control.Tile2Pos(tmpSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+			GameObject tmp = Instantiate(tmpSpawn.monClass.body, Dungeon_Control.Tile2Pos(tmpSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
 			tmp.name = tmpSpawn.nameID;
 			tmp.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
 			tmp.transform.parent = dungeonControl.activeSectors[sector].LOGIC.transform;
@@ -528,7 +528,7 @@ public class Spawn_Control : MonoBehaviour
 			specialName = monClass.NameID;
 		}
 		
-		GameObject tmp = (GameObject)Instantiate(monClass.body, Dungeon_Control.Tile2Pos(spawnPos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+		GameObject tmp = Instantiate(monClass.body, Dungeon_Control.Tile2Pos(spawnPos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
 		tmp.name = specialName;
 		tmp.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
 		//---- AI "body"
@@ -585,7 +585,7 @@ public class Spawn_Control : MonoBehaviour
 				for(int i = 0; i <spawnSector.enemySpawn.Count; i++)
 				{
 					EnemySpawn	currSpawn = spawnSector.enemySpawn[i];
-					GameObject tmp = (GameObject)Instantiate(currSpawn.monClass.body, Dungeon_Control.Tile2Pos(currSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+					GameObject tmp = Instantiate(currSpawn.monClass.body, Dungeon_Control.Tile2Pos(currSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
 					tmp.name = currSpawn.nameID;
 					tmp.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
 					tmp.transform.parent = spawnSector.LOGIC.transform;
@@ -662,12 +662,12 @@ public class Spawn_Control : MonoBehaviour
 		if(gameControl.arcade.stageIndex > 1 || gameControl.gameSettings.arcadeMode == eArcadeMode.arena)
 		{
 			//---- ASSIGN AURA TYPE
-			if((int)aura == (int)eAuraType.none)
+			if(aura == eAuraType.none)
 			{
 				aura = tmpEnemy.auraType; // for arena monster
 			}
 			
-			if((int)aura == (int)eAuraType.none)
+			if(aura == eAuraType.none)
 			{
 				if(UnityEngine.Random.value < tmpEnemy.monClass.auraChance)
 				{
@@ -807,7 +807,7 @@ public class Spawn_Control : MonoBehaviour
 		
 		//---- INIT AURA BUFF (if aura set)
 		tmpEnemy.auraType = aura;
-		if((int)aura != (int)eAuraType.none)
+		if(aura != eAuraType.none)
 		{
 			tmpEnemy.InitAura(aura, auraValue, auraRange);
 		}
@@ -818,7 +818,7 @@ public class Spawn_Control : MonoBehaviour
 		if(tmpEnemy.quality == eEnemyQualityType.champion || tmpEnemy.quality == eEnemyQualityType.rare)
 		{
 			string monName = string.Empty;
-			if((int)aura != (int)eAuraType.none)
+			if(aura != eAuraType.none)
 			{
 				// The aura prefix table is indexed by the aura value, so it needs one entry per
 				// aura type.
@@ -867,7 +867,7 @@ public class Spawn_Control : MonoBehaviour
 			// bossKilled
 			if(enemy.quality == eEnemyQualityType.unique)
 			{
-				gameControl.arcade.bossKilled[(int)gameControl.arcade.stageIndex] = true;
+				gameControl.arcade.bossKilled[gameControl.arcade.stageIndex] = true;
 			}
 			// statisitcs
 			gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[(int)enemy.quality] += 1;
@@ -996,10 +996,10 @@ public class Spawn_Control : MonoBehaviour
 		}
 		//---------
 		
-		GameObject tmpLoot = (GameObject)Instantiate(lootPlane, pos , Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+		GameObject tmpLoot = Instantiate(lootPlane, pos , Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
 		if(quality == eItemQuality.unique)
 		{
-			GameObject fxTmp = (GameObject)Instantiate(uniqueItemBeam ,pos, Quaternion.identity);
+			GameObject fxTmp = Instantiate(uniqueItemBeam ,pos, Quaternion.identity);
 			fxTmp.transform.parent = tmpLoot.transform;
 		}
 		
