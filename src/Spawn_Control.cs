@@ -212,9 +212,9 @@ public class Spawn_Control : MonoBehaviour
 				
 				maxDistanceTargetable = deactivate_EnemyControl.distanceToPlayer;
 				
-				// In arcadeMode 0 the evicted enemy is put to sleep. In other modes it stays ready
+				// In rush mode the evicted enemy is put to sleep. In other modes it stays ready
 				// to fight but leaves both lists.
-				if((int)gameControl.gameSettings.arcadeMode == 0)
+				if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 				{
 					deactivate_EnemyControl.GetReadyToFight(false);
 				}
@@ -260,8 +260,8 @@ public class Spawn_Control : MonoBehaviour
 				else
 				{
 					// Leaving active puts the enemy to sleep and drops it from inFight only in
-					// arcadeMode 0.
-					if((int)gameControl.gameSettings.arcadeMode == 0)
+					// rush mode.
+					if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 					{
 						enemies[(int)eEnemyList.inFight].Remove(enemy);
 						enemy.GetReadyToFight(false);
@@ -500,7 +500,7 @@ public class Spawn_Control : MonoBehaviour
 			newEnemy.isEntity = tmpSpawn.isEntity;
 			newEnemy.entityID = tmpSpawn.entityID;
 			//--- statistics (sum up)
-			if((int)gameControl.gameSettings.arcadeMode == 0)
+			if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 			{
 				gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[(int)newEnemy.quality] += 1;
 			}
@@ -646,7 +646,7 @@ public class Spawn_Control : MonoBehaviour
 		{
 			return(tmpEnemy);
 		}
-		if((int)tmpEnemy.monClass.auraType == 0)
+		if(tmpEnemy.monClass.auraType == eAuraType.none)
 		{
 			if(tmpEnemy.quality == eEnemyQualityType.super || tmpEnemy.quality == eEnemyQualityType.unique)
 			{
@@ -712,7 +712,7 @@ public class Spawn_Control : MonoBehaviour
 						
 						//here i can restrict some types for some arcadeModes or check for things
 						// like thorns (for damage monsters only) 
-						if(aura == eAuraType.thorns && (int)gameControl.gameSettings.arcadeMode == 0)
+						if(aura == eAuraType.thorns && gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 						{
 							if(gameControl.arcade.difficulty != eGameDifficulty.Inferno || gameControl.dungeon.type != eLevelType.hell)
 							{
@@ -856,13 +856,13 @@ public class Spawn_Control : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Books a kill: boss flags and stage statistics in arcadeMode 0, score in the arena. It then
+	/// Books a kill: boss flags and stage statistics in rush mode, score in the arena. It then
 	/// removes the enemy from the lists and its sector, and outside the arena it notifies quests
 	/// and checks whether the stage is cleared.
 	/// </summary>
 	public void EnemyDied(Enemy_Control enemy)
 	{
-		if((int)gameControl.gameSettings.arcadeMode == 0)
+		if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 		{
 			// bossKilled
 			if(enemy.quality == eEnemyQualityType.unique)
