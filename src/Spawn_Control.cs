@@ -827,13 +827,11 @@ public class Spawn_Control : MonoBehaviour
 			switch(tmpEnemy.quality)
 			{
 				case eEnemyQualityType.champion:
-					// The champion and rare prefixes are read from enemyQuality[1] and [2], which
-					// assumes that quality order.
-					monName += enemyQuality[1].monPrefix[UnityEngine.Random.Range(0,enemyQuality[1].monPrefix.Length)];
+					monName += enemyQuality[(int)eEnemyQualityType.champion].monPrefix[UnityEngine.Random.Range(0,enemyQuality[(int)eEnemyQualityType.champion].monPrefix.Length)];
 					tmpEnemy.TCtype = eLootType.monChampion;
 					break;
 				case eEnemyQualityType.rare:
-					monName += enemyQuality[2].monPrefix[UnityEngine.Random.Range(0,enemyQuality[2].monPrefix.Length)];
+					monName += enemyQuality[(int)eEnemyQualityType.rare].monPrefix[UnityEngine.Random.Range(0,enemyQuality[(int)eEnemyQualityType.rare].monPrefix.Length)];
 					tmpEnemy.TCtype = eLootType.monRare;
 					break;
 			}
