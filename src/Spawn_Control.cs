@@ -673,19 +673,19 @@ public class Spawn_Control : MonoBehaviour
 				{
 					if(tmpEnemy.monClass.noDamageAura)
 					{
-						int tmpDmg = 0;
+						int auraPick = 0;
 						if(gameControl.arcade.difficulty == eGameDifficulty.Inferno && gameControl.dungeon.type == eLevelType.hell)
 						{
 							// Random.Range with integer bounds excludes the upper bound. So 0 to 4
 							// allows thorns (case 4) only in Inferno hell, and 0 to 3 never picks
 							// it.
-							tmpDmg = UnityEngine.Random.Range(0,5);
+							auraPick = UnityEngine.Random.Range(0,5);
 						}
 						else
 						{
-							tmpDmg = UnityEngine.Random.Range(0,4);
+							auraPick = UnityEngine.Random.Range(0,4);
 						}
-						switch(tmpDmg)
+						switch(auraPick)
 						{
 							case 0:
 								aura = eAuraType.defense;
