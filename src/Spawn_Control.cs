@@ -351,9 +351,9 @@ public class Spawn_Control : MonoBehaviour
 			}
 		}
 		
-		foreach(SpawnClass delTmp in spawnClass)
+		foreach(SpawnClass marker in spawnClass)
 		{
-			Destroy(delTmp.gameObject);
+			Destroy(marker.gameObject);
 		}
 		spawnClass = null;
 	}
@@ -365,13 +365,13 @@ public class Spawn_Control : MonoBehaviour
 	public Player_Control SpawnPlayer(int lvl, eSpawnType spawnType)
 	{
 		FindPlayerSpawn(spawnType);
-		GameObject tmpPlayer = Instantiate(prefabHero);
-		tmpPlayer.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
+		GameObject hero = Instantiate(prefabHero);
+		hero.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
 		
-		tmpPlayer.transform.position = (playerSpawnPos);
-		tmpPlayer.transform.rotation = (playerSpawnRot);
-		tmpPlayer.SetActive(true);
-		playerControl = tmpPlayer.GetComponent<Player_Control>();
+		hero.transform.position = (playerSpawnPos);
+		hero.transform.rotation = (playerSpawnRot);
+		hero.SetActive(true);
+		playerControl = hero.GetComponent<Player_Control>();
 		playerControl.Initialize(lvl);
 		return playerControl;
 	}
@@ -460,12 +460,12 @@ public class Spawn_Control : MonoBehaviour
 			}
 			tmpSpawn.lvl = lvl;
 			
-			GameObject tmp = Instantiate(tmpSpawn.monClass.body, Dungeon_Control.Tile2Pos(tmpSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
-			tmp.name = tmpSpawn.nameID;
-			tmp.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
-			tmp.transform.parent = dungeonControl.activeSectors[sector].LOGIC.transform;
+			GameObject body = Instantiate(tmpSpawn.monClass.body, Dungeon_Control.Tile2Pos(tmpSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+			body.name = tmpSpawn.nameID;
+			body.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
+			body.transform.parent = dungeonControl.activeSectors[sector].LOGIC.transform;
 			//---- AI "body"
-			Enemy_Control newEnemy = tmp.AddComponent<Enemy_Control>();
+			Enemy_Control newEnemy = body.AddComponent<Enemy_Control>();
 			totalEnemies++;
 			dungeonControl.activeSectors[sector].enemy.Add(newEnemy);
 			dungeonControl.activeTileMap[tmpSpawn.pos.x, tmpSpawn.pos.y].enemy = newEnemy;
@@ -528,11 +528,11 @@ public class Spawn_Control : MonoBehaviour
 			specialName = monClass.NameID;
 		}
 		
-		GameObject tmp = Instantiate(monClass.body, Dungeon_Control.Tile2Pos(spawnPos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
-		tmp.name = specialName;
-		tmp.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
+		GameObject body = Instantiate(monClass.body, Dungeon_Control.Tile2Pos(spawnPos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+		body.name = specialName;
+		body.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
 		//---- AI "body"
-		Enemy_Control newEnemy = tmp.AddComponent<Enemy_Control>();
+		Enemy_Control newEnemy = body.AddComponent<Enemy_Control>();
 		dungeonControl.activeTileMap[spawnPos.x, spawnPos.y].enemy = newEnemy;
 		dungeonControl.activeTileMap[spawnPos.x, spawnPos.y].entity = eTileEntity.enemy;
 		//---- init passed variables
@@ -585,12 +585,12 @@ public class Spawn_Control : MonoBehaviour
 				for(int i = 0; i <spawnSector.enemySpawn.Count; i++)
 				{
 					EnemySpawn	currSpawn = spawnSector.enemySpawn[i];
-					GameObject tmp = Instantiate(currSpawn.monClass.body, Dungeon_Control.Tile2Pos(currSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
-					tmp.name = currSpawn.nameID;
-					tmp.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
-					tmp.transform.parent = spawnSector.LOGIC.transform;
+					GameObject body = Instantiate(currSpawn.monClass.body, Dungeon_Control.Tile2Pos(currSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+					body.name = currSpawn.nameID;
+					body.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
+					body.transform.parent = spawnSector.LOGIC.transform;
 					//---- AI "body"
-					Enemy_Control newEnemy = tmp.AddComponent<Enemy_Control>();
+					Enemy_Control newEnemy = body.AddComponent<Enemy_Control>();
 					totalEnemies++;
 					spawnSector.enemy.Add(newEnemy);
 					dungeonControl.activeTileMap[currSpawn.pos.x, currSpawn.pos.y].enemy = newEnemy;
@@ -994,14 +994,14 @@ public class Spawn_Control : MonoBehaviour
 		}
 		//---------
 		
-		GameObject tmpLoot = Instantiate(lootPlane, pos , Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+		GameObject loot = Instantiate(lootPlane, pos , Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
 		if(quality == eItemQuality.unique)
 		{
-			GameObject fxTmp = Instantiate(uniqueItemBeam ,pos, Quaternion.identity);
-			fxTmp.transform.parent = tmpLoot.transform;
+			GameObject beam = Instantiate(uniqueItemBeam ,pos, Quaternion.identity);
+			beam.transform.parent = loot.transform;
 		}
 		
-		tmpLoot.transform.parent = dungeonControl.activeSectors[dungeonControl.Pos2Sector(tmpLoot.transform.position)].VIS.transform;
-		return(tmpLoot);
+		loot.transform.parent = dungeonControl.activeSectors[dungeonControl.Pos2Sector(loot.transform.position)].VIS.transform;
+		return(loot);
 	}
 }
