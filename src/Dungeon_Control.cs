@@ -1094,8 +1094,8 @@ public class Dungeon_Control : MonoBehaviour {
 	/// <summary>
 	/// Index into activeSectors of the sector holding a world position.
 	/// </summary>
-	public int Pos2Sector(Vector3 spawnPos) {
-		Vector2Int tile = Pos2Tile(spawnPos);
+	public int Pos2Sector(Vector3 position) {
+		Vector2Int tile = Pos2Tile(position);
 		int x = Mathf.Clamp(Mathf.FloorToInt((float)tile.x / sectorTiles), 0, gridSize.x - 1);
 		int y = Mathf.Clamp(Mathf.FloorToInt((float)tile.y / sectorTiles), 0, gridSize.y - 1);
 		return CellIndex(new Vector2Int(x, y));
@@ -1105,8 +1105,8 @@ public class Dungeon_Control : MonoBehaviour {
 	/// Floor height at a position (the floor is flat at 0), or -100 where there is no floor: off
 	/// the map or outside every sector.
 	/// </summary>
-	public static int GetHeight(Vector3 endPos) {
-		Vector2Int tile = Pos2Tile(endPos);
+	public static int GetHeight(Vector3 position) {
+		Vector2Int tile = Pos2Tile(position);
 		if (current == null || !current.TileInMap(tile) || current.activeTileMap[tile.x, tile.y].type == eTileType.none) {
 			return noFloor;
 		}
@@ -1116,8 +1116,8 @@ public class Dungeon_Control : MonoBehaviour {
 	/// <summary>
 	/// Like GetHeight, but only open floor counts: walls and obstacles give -100 as well.
 	/// </summary>
-	public static int GetHeightCheck(Vector3 posGoal) {
-		Vector2Int tile = Pos2Tile(posGoal);
+	public static int GetHeightCheck(Vector3 position) {
+		Vector2Int tile = Pos2Tile(position);
 		if (current == null || !current.TileInMap(tile) || current.activeTileMap[tile.x, tile.y].type != eTileType.empty) {
 			return noFloor;
 		}
@@ -1138,37 +1138,37 @@ public class Dungeon_Control : MonoBehaviour {
 	/// <summary>
 	/// Open floor with nobody and nothing on it.
 	/// </summary>
-	public bool TileIsEmpty(Vector2Int tmp) {
-		return TileInMap(tmp) && activeTileMap[tmp.x, tmp.y].type == eTileType.empty && activeTileMap[tmp.x, tmp.y].entity == eTileEntity.none;
+	public bool TileIsEmpty(Vector2Int tile) {
+		return TileInMap(tile) && activeTileMap[tile.x, tile.y].type == eTileType.empty && activeTileMap[tile.x, tile.y].entity == eTileEntity.none;
 	}
 
 	/// <summary>
 	/// A tile an enemy can be spawned on: on the map, open floor, nobody on it.
 	/// </summary>
-	public bool TileIsValidSpawn(Vector2Int tempTile) {
-		return TileIsEmpty(tempTile);
+	public bool TileIsValidSpawn(Vector2Int tile) {
+		return TileIsEmpty(tile);
 	}
 
 	/// <summary>
 	/// A free tile within range of a tile: a few random tries, then the nearest ring by ring.
 	/// Without one the tile itself is returned.
 	/// </summary>
-	public Vector2Int GetEmptyTile(Vector2Int tempTile, float range) {
+	public Vector2Int GetEmptyTile(Vector2Int center, float range) {
 		int r = Mathf.Max(1, (int)range);
 		for (int i = 0; i < 10; i++) {
-			Vector2Int tile = new Vector2Int(tempTile.x + Random.Range(-r, r + 1), tempTile.y + Random.Range(-r, r + 1));
+			Vector2Int tile = new Vector2Int(center.x + Random.Range(-r, r + 1), center.y + Random.Range(-r, r + 1));
 			if (TileIsValidSpawn(tile)) return tile;
 		}
 		for (int d = 0; d <= r; d++) {
 			for (int x = -d; x <= d; x++) {
 				for (int y = -d; y <= d; y++) {
 					if (System.Math.Abs(x) != d && System.Math.Abs(y) != d) continue;
-					Vector2Int tile = new Vector2Int(tempTile.x + x, tempTile.y + y);
+					Vector2Int tile = new Vector2Int(center.x + x, center.y + y);
 					if (TileIsValidSpawn(tile)) return tile;
 				}
 			}
 		}
-		return tempTile;
+		return center;
 	}
 
 	/// <summary>
