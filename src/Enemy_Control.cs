@@ -1318,7 +1318,7 @@ public class Enemy_Control : MonoBehaviour
 	{
 		if (spawnControl.buffFX != null && (int)fx < spawnControl.buffFX.Length && spawnControl.buffFX[(int)fx] != null)
 		{
-			GameObject go = (GameObject)Instantiate(spawnControl.buffFX[(int)fx], transform.position, transform.rotation);
+			GameObject go = Instantiate(spawnControl.buffFX[(int)fx], transform.position, transform.rotation);
 			go.transform.parent = transform;
 			Destroy(go, duration);
 		}
