@@ -34,7 +34,7 @@ public class PortalClass : MonoBehaviour
 		body.localScale = new Vector3(0, 1, 0);
 		// Source 0 plays the one-shot open and close sounds. Source 1 plays the looping sound.
 		thisAudio = new AudioSource[2];
-		for (int i = 0; i < 2; i++) {
+		for (int i = 0; i < thisAudio.Length; i++) {
 			thisAudio [i] = gameObject.AddComponent<AudioSource> ();
 			thisAudio[i].outputAudioMixerGroup = gameControl.mixerGame;
 			thisAudio [i].playOnAwake = false;
