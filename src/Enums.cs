@@ -242,10 +242,10 @@ public enum eSocketRuneType {Ihwa, Elhaz, Ehwaz, Berkano, Kenaz, Ingwaz, Isa, Ha
 	Gebo, Thurisaz, Uruz, Raidho, Ansuz, Fehu, Dagaz, Wunjo, Jera, Naudiz, Sowilo, Laguz, Tiwaz}
 public enum eSocketType {gem, rune}
 public enum eSpawnDistance2Goal {even, near2Goal, middle,	far2Goal}
+/// <summary>
+/// Describes how a player or portal arrives at a spawn point.
+/// </summary>
 public enum eSpawnType {	playerEntry,	playerExit,	playerPortal,	playerHellgate,	playerCheckpoint,
-	/// <summary>
-	/// Describes how a player or portal arrives at a spawn point.
-	/// </summary>
 	playerHubToD2,  playerHubToD3,  playerFromHub,  playerRevive} // spawntype of player or portal
 public enum eStatsInfoType {melee, ranged, cast, misc}
 
