@@ -208,20 +208,20 @@ public class Spawn_Control : MonoBehaviour
 			else if(enemy.distanceToPlayer < maxDistanceTargetable)
 			{
 				sortAiDistance(enemies[(int)eEnemyList.active]);
-				Enemy_Control deactivate_EnemyControl = enemies[(int)eEnemyList.active][enemies[(int)eEnemyList.active].Count-1];
+				Enemy_Control evicted = enemies[(int)eEnemyList.active][enemies[(int)eEnemyList.active].Count-1];
 				
-				maxDistanceTargetable = deactivate_EnemyControl.distanceToPlayer;
+				maxDistanceTargetable = evicted.distanceToPlayer;
 				
 				// In rush mode the evicted enemy is put to sleep. In other modes it stays ready
 				// to fight but leaves both lists.
 				if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 				{
-					deactivate_EnemyControl.GetReadyToFight(false);
+					evicted.GetReadyToFight(false);
 				}
-				deactivate_EnemyControl.SetDebugSphere(eEnemyList.active, true);
+				evicted.SetDebugSphere(eEnemyList.active, true);
 				
-				enemies[(int)eEnemyList.inFight].Remove(deactivate_EnemyControl);
-				enemies[(int)eEnemyList.active].Remove(deactivate_EnemyControl);
+				enemies[(int)eEnemyList.inFight].Remove(evicted);
+				enemies[(int)eEnemyList.active].Remove(evicted);
 				
 				enemies[(int)eEnemyList.active].Add(enemy);
 				enemy.GetReadyToFight(true);
