@@ -640,23 +640,22 @@ public class Spawn_Control : MonoBehaviour
 	/// </summary>
 	private Enemy_Control AdjustSpecialEnemy(Enemy_Control enemy)
 	{
-		Enemy_Control tmpEnemy = enemy;
 		// NORMAL DOESN'T GET SPECIAL!
-		if(tmpEnemy.quality == eEnemyQualityType.normal)
+		if(enemy.quality == eEnemyQualityType.normal)
 		{
-			return(tmpEnemy);
+			return(enemy);
 		}
-		if(tmpEnemy.monClass.auraType == eAuraType.none)
+		if(enemy.monClass.auraType == eAuraType.none)
 		{
-			if(tmpEnemy.quality == eEnemyQualityType.super || tmpEnemy.quality == eEnemyQualityType.unique)
+			if(enemy.quality == eEnemyQualityType.super || enemy.quality == eEnemyQualityType.unique)
 			{
-				return (tmpEnemy);
+				return (enemy);
 			}
 		}
 		//--------
-		eAuraType aura = tmpEnemy.monClass.auraType;
-		float auraRange = tmpEnemy.monClass.auraRange;
-		float auraValue = tmpEnemy.monClass.auraValue;
+		eAuraType aura = enemy.monClass.auraType;
+		float auraRange = enemy.monClass.auraRange;
+		float auraValue = enemy.monClass.auraValue;
 		
 		//--> SPAWN AURA MONSTER (if not in arcade 1 or 2)
 		if(gameControl.arcade.stageIndex > 1 || gameControl.gameSettings.arcadeMode == eArcadeMode.arena)
@@ -664,14 +663,14 @@ public class Spawn_Control : MonoBehaviour
 			//---- ASSIGN AURA TYPE
 			if(aura == eAuraType.none)
 			{
-				aura = tmpEnemy.auraType; // for arena monster
+				aura = enemy.auraType; // for arena monster
 			}
 			
 			if(aura == eAuraType.none)
 			{
-				if(UnityEngine.Random.value < tmpEnemy.monClass.auraChance)
+				if(UnityEngine.Random.value < enemy.monClass.auraChance)
 				{
-					if(tmpEnemy.monClass.noDamageAura)
+					if(enemy.monClass.noDamageAura)
 					{
 						int auraPick = 0;
 						if(gameControl.arcade.difficulty == eGameDifficulty.Inferno && gameControl.dungeon.type == eLevelType.hell)
@@ -732,10 +731,10 @@ public class Spawn_Control : MonoBehaviour
 					case eAuraType.heal:
 						// Heal is scaled by maximum life. For example, with lifeMax 1000 it gives
 						// 200 to 250, or 250 to 300 in Inferno.
-						auraValue = UnityEngine.Random.Range(0.2f * tmpEnemy.lifeMax ,0.25f * tmpEnemy.lifeMax);
+						auraValue = UnityEngine.Random.Range(0.2f * enemy.lifeMax ,0.25f * enemy.lifeMax);
 						if(gameControl.arcade.difficulty == eGameDifficulty.Inferno)
 						{
-							auraValue = UnityEngine.Random.Range(0.25f * tmpEnemy.lifeMax ,0.3f * tmpEnemy.lifeMax);
+							auraValue = UnityEngine.Random.Range(0.25f * enemy.lifeMax ,0.3f * enemy.lifeMax);
 						}
 						break;
 					case eAuraType.speed:
@@ -806,16 +805,16 @@ public class Spawn_Control : MonoBehaviour
 		}
 		
 		//---- INIT AURA BUFF (if aura set)
-		tmpEnemy.auraType = aura;
+		enemy.auraType = aura;
 		if(aura != eAuraType.none)
 		{
-			tmpEnemy.InitAura(aura, auraValue, auraRange);
+			enemy.InitAura(aura, auraValue, auraRange);
 		}
 		
 		//-----------------------
 		
 		//---- RENAMING
-		if(tmpEnemy.quality == eEnemyQualityType.champion || tmpEnemy.quality == eEnemyQualityType.rare)
+		if(enemy.quality == eEnemyQualityType.champion || enemy.quality == eEnemyQualityType.rare)
 		{
 			string monName = string.Empty;
 			if(aura != eAuraType.none)
@@ -824,33 +823,33 @@ public class Spawn_Control : MonoBehaviour
 				// aura type.
 				monName = enemyAuraPrefix.monSpecialStats[(int)aura].nameID[UnityEngine.Random.Range(0,enemyAuraPrefix.monSpecialStats[(int)aura].nameID.Length)];
 			}
-			switch(tmpEnemy.quality)
+			switch(enemy.quality)
 			{
 				case eEnemyQualityType.champion:
 					monName += enemyQuality[(int)eEnemyQualityType.champion].monPrefix[UnityEngine.Random.Range(0,enemyQuality[(int)eEnemyQualityType.champion].monPrefix.Length)];
-					tmpEnemy.TCtype = eLootType.monChampion;
+					enemy.TCtype = eLootType.monChampion;
 					break;
 				case eEnemyQualityType.rare:
 					monName += enemyQuality[(int)eEnemyQualityType.rare].monPrefix[UnityEngine.Random.Range(0,enemyQuality[(int)eEnemyQualityType.rare].monPrefix.Length)];
-					tmpEnemy.TCtype = eLootType.monRare;
+					enemy.TCtype = eLootType.monRare;
 					break;
 			}
 	
-			monName += " "+tmpEnemy.monClass.specialName[UnityEngine.Random.Range(0,tmpEnemy.monClass.specialName.Length)];
+			monName += " "+enemy.monClass.specialName[UnityEngine.Random.Range(0,enemy.monClass.specialName.Length)];
 			// monName always contains at least the space added above, so the NameError branch
 			// cannot be reached from here.
 			if(!string.IsNullOrEmpty(monName))
 			{
-				tmpEnemy.nameID = monName;
+				enemy.nameID = monName;
 			}
 			else
 			{
-				tmpEnemy.nameID = "NameError";
-				Debug.Log("no name constructed for: " + tmpEnemy.monClass.NameID+" "+tmpEnemy.quality.ToString());
+				enemy.nameID = "NameError";
+				Debug.Log("no name constructed for: " + enemy.monClass.NameID+" "+enemy.quality.ToString());
 			}
 		}
 		
-		return(tmpEnemy);
+		return(enemy);
 	}
 	
 	/// <summary>
