@@ -419,17 +419,17 @@ public class Spawn_Control : MonoBehaviour
 	
 	public void InitSpawnNewEnemy(Vector3 spawnPos, MonsterClass monClass, int lvl, eEnemyQualityType quality, float range = 1f, float timer = 1f)
 	{
-		StructSpawnQueue tmpSpawn;
-		tmpSpawn = new StructSpawnQueue();
-		tmpSpawn.centerPos 		= 	spawnPos;
-		tmpSpawn.monClass 		= 	monClass;
-		tmpSpawn.lvl 			= 	lvl;
-		tmpSpawn.qualityType 	= 	quality;
-		tmpSpawn.range 			= 	range;
+		StructSpawnQueue queued;
+		queued = new StructSpawnQueue();
+		queued.centerPos 		= 	spawnPos;
+		queued.monClass 		= 	monClass;
+		queued.lvl 			= 	lvl;
+		queued.qualityType 	= 	quality;
+		queued.range 			= 	range;
 		// The delay is stored as an absolute deadline. For example, with Time.time = 10 and timer
 		// = 1, the spawn fires on the first Update after 11.
-		tmpSpawn.timer 			= 	Time.time + timer;
-		spawnQueue.Add(tmpSpawn);
+		queued.timer 			= 	Time.time + timer;
+		spawnQueue.Add(queued);
 	}
 	
 	/// <summary>
@@ -441,39 +441,39 @@ public class Spawn_Control : MonoBehaviour
 		int sector = dungeonControl.Pos2Sector(spawnPos);
 		if(dungeonControl.activeSectors[sector] != null)
 		{
-			EnemySpawn tmpSpawn = new EnemySpawn();
-			tmpSpawn.monClass = monClass;
-			tmpSpawn.pos = dungeonControl.GetEmptyTile(Dungeon_Control.Pos2Tile(spawnPos), range);
+			EnemySpawn spawn = new EnemySpawn();
+			spawn.monClass = monClass;
+			spawn.pos = dungeonControl.GetEmptyTile(Dungeon_Control.Pos2Tile(spawnPos), range);
 			
 			//--- check for valid spawn (to prevent "index out of bounds")
-			if(!dungeonControl.TileIsValidSpawn(tmpSpawn.pos))
+			if(!dungeonControl.TileIsValidSpawn(spawn.pos))
 			{
-				Debug.LogError("Spawn Canceled -> SpawnTile not valid("+tmpSpawn.pos.x+","+tmpSpawn.pos.y+") NULL!");
+				Debug.LogError("Spawn Canceled -> SpawnTile not valid("+spawn.pos.x+","+spawn.pos.y+") NULL!");
 				return null;
 			}
 			//-----
-			tmpSpawn.quality = quality;
+			spawn.quality = quality;
 			// During an active spawnUpgrade event, any non-unique enemy is promoted to rare.
 			if(quality != eEnemyQualityType.unique && eventControl.isActive && eventControl.activeEvent.type == eActionEventType.spawnUpgrade)
 			{
-				tmpSpawn.quality = eEnemyQualityType.rare;
+				spawn.quality = eEnemyQualityType.rare;
 			}
-			tmpSpawn.lvl = lvl;
+			spawn.lvl = lvl;
 			
-			GameObject body = Instantiate(tmpSpawn.monClass.body, Dungeon_Control.Tile2Pos(tmpSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
-			body.name = tmpSpawn.nameID;
+			GameObject body = Instantiate(spawn.monClass.body, Dungeon_Control.Tile2Pos(spawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+			body.name = spawn.nameID;
 			body.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
 			body.transform.parent = dungeonControl.activeSectors[sector].LOGIC.transform;
 			//---- AI "body"
 			Enemy_Control newEnemy = body.AddComponent<Enemy_Control>();
 			totalEnemies++;
 			dungeonControl.activeSectors[sector].enemy.Add(newEnemy);
-			dungeonControl.activeTileMap[tmpSpawn.pos.x, tmpSpawn.pos.y].enemy = newEnemy;
-			dungeonControl.activeTileMap[tmpSpawn.pos.x, tmpSpawn.pos.y].entity = eTileEntity.enemy;
+			dungeonControl.activeTileMap[spawn.pos.x, spawn.pos.y].enemy = newEnemy;
+			dungeonControl.activeTileMap[spawn.pos.x, spawn.pos.y].entity = eTileEntity.enemy;
 			//---- init passed variables
-			newEnemy.monClass = tmpSpawn.monClass;
-			newEnemy.quality = tmpSpawn.quality;
-			newEnemy.lvl = tmpSpawn.lvl;
+			newEnemy.monClass = spawn.monClass;
+			newEnemy.quality = spawn.quality;
+			newEnemy.lvl = spawn.lvl;
 			newEnemy.TCtype = newEnemy.monClass.TCtype;
 			// A unique enemy outside the arena gets the monSupRep loot table if this stage's boss
 			// has already died or the level is hell.
@@ -484,21 +484,21 @@ public class Spawn_Control : MonoBehaviour
 					newEnemy.TCtype = eLootType.monSupRep;
 				}
 			}
-			newEnemy.auraType = tmpSpawn.auraType;
+			newEnemy.auraType = spawn.auraType;
 			//---- init main stats
-			newEnemy.xp = enemyStatTable.experience[tmpSpawn.lvl];
-			newEnemy.init.lifeMax = 		enemyStatTable.life[tmpSpawn.lvl] 				* 	enemyHpBonusOnDiff[(int)gameControl.arcade.difficulty];
-			newEnemy.init.damMin = 			enemyStatTable.damage[tmpSpawn.lvl] 			* 	enemyDamBonusOnDiff[(int)gameControl.arcade.difficulty];
-			newEnemy.init.damMax = 			enemyStatTable.damage[tmpSpawn.lvl] 			* 	enemyDamBonusOnDiff[(int)gameControl.arcade.difficulty];
-			newEnemy.init.attackRating = (int)(enemyStatTable.attackRating[tmpSpawn.lvl]	* 	enemyAttackBonusOnDiff[(int)gameControl.arcade.difficulty]);
-			newEnemy.init.defense= 		(int)(enemyStatTable.defense[tmpSpawn.lvl]		* 	enemyDefenseBonusOnDiff[(int)gameControl.arcade.difficulty]);
+			newEnemy.xp = enemyStatTable.experience[spawn.lvl];
+			newEnemy.init.lifeMax = 		enemyStatTable.life[spawn.lvl] 				* 	enemyHpBonusOnDiff[(int)gameControl.arcade.difficulty];
+			newEnemy.init.damMin = 			enemyStatTable.damage[spawn.lvl] 			* 	enemyDamBonusOnDiff[(int)gameControl.arcade.difficulty];
+			newEnemy.init.damMax = 			enemyStatTable.damage[spawn.lvl] 			* 	enemyDamBonusOnDiff[(int)gameControl.arcade.difficulty];
+			newEnemy.init.attackRating = (int)(enemyStatTable.attackRating[spawn.lvl]	* 	enemyAttackBonusOnDiff[(int)gameControl.arcade.difficulty]);
+			newEnemy.init.defense= 		(int)(enemyStatTable.defense[spawn.lvl]		* 	enemyDefenseBonusOnDiff[(int)gameControl.arcade.difficulty]);
 			newEnemy.resurrected = true;  // spawned enemies are already "resurrected" to true
 			newEnemy.Initialize(playerControl, missControl, enemyQuality[(int)newEnemy.quality]);
 			//---
 			newEnemy = AdjustSpecialEnemy(newEnemy);
 			// fill rest of special slots
-			newEnemy.isEntity = tmpSpawn.isEntity;
-			newEnemy.entityID = tmpSpawn.entityID;
+			newEnemy.isEntity = spawn.isEntity;
+			newEnemy.entityID = spawn.entityID;
 			//--- statistics (sum up)
 			if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 			{
