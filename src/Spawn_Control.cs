@@ -157,7 +157,7 @@ public class Spawn_Control : MonoBehaviour
 	/// The comparison is cached once as a static delegate so that each sort does not build a new
 	/// one.
 	/// </summary>
-	private	static readonly Comparison<Enemy_Control>	aiDistSortType = (Comparison<Enemy_Control>)Enemy_Control.CompareAIDist;
+	private	static readonly Comparison<Enemy_Control>	aiDistSortType = Enemy_Control.CompareAIDist;
 	private static void sortAiDistance(List<Enemy_Control> aiList)
 	{
 		aiList.Sort(aiDistSortType);
@@ -208,20 +208,20 @@ public class Spawn_Control : MonoBehaviour
 			else if(enemy.distanceToPlayer < maxDistanceTargetable)
 			{
 				sortAiDistance(enemies[(int)eEnemyList.active]);
-				Enemy_Control deactivate_EnemyControl = enemies[(int)eEnemyList.active][enemies[(int)eEnemyList.active].Count-1];
+				Enemy_Control evicted = enemies[(int)eEnemyList.active][enemies[(int)eEnemyList.active].Count-1];
 				
-				maxDistanceTargetable = deactivate_EnemyControl.distanceToPlayer;
+				maxDistanceTargetable = evicted.distanceToPlayer;
 				
-				// In arcadeMode 0 the evicted enemy is put to sleep. In other modes it stays ready
+				// In rush mode the evicted enemy is put to sleep. In other modes it stays ready
 				// to fight but leaves both lists.
-				if((int)gameControl.gameSettings.arcadeMode == 0)
+				if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 				{
-					deactivate_EnemyControl.GetReadyToFight(false);
+					evicted.GetReadyToFight(false);
 				}
-				deactivate_EnemyControl.SetDebugSphere(eEnemyList.active, true);
+				evicted.SetDebugSphere(eEnemyList.active, true);
 				
-				enemies[(int)eEnemyList.inFight].Remove(deactivate_EnemyControl);
-				enemies[(int)eEnemyList.active].Remove(deactivate_EnemyControl);
+				enemies[(int)eEnemyList.inFight].Remove(evicted);
+				enemies[(int)eEnemyList.active].Remove(evicted);
 				
 				enemies[(int)eEnemyList.active].Add(enemy);
 				enemy.GetReadyToFight(true);
@@ -260,8 +260,8 @@ public class Spawn_Control : MonoBehaviour
 				else
 				{
 					// Leaving active puts the enemy to sleep and drops it from inFight only in
-					// arcadeMode 0.
-					if((int)gameControl.gameSettings.arcadeMode == 0)
+					// rush mode.
+					if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 					{
 						enemies[(int)eEnemyList.inFight].Remove(enemy);
 						enemy.GetReadyToFight(false);
@@ -351,9 +351,9 @@ public class Spawn_Control : MonoBehaviour
 			}
 		}
 		
-		foreach(SpawnClass delTmp in spawnClass)
+		foreach(SpawnClass marker in spawnClass)
 		{
-			Destroy(delTmp.gameObject);
+			Destroy(marker.gameObject);
 		}
 		spawnClass = null;
 	}
@@ -365,13 +365,13 @@ public class Spawn_Control : MonoBehaviour
 	public Player_Control SpawnPlayer(int lvl, eSpawnType spawnType)
 	{
 		FindPlayerSpawn(spawnType);
-		GameObject tmpPlayer = (GameObject)Instantiate(prefabHero);
-		tmpPlayer.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
+		GameObject hero = Instantiate(prefabHero);
+		hero.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
 		
-		tmpPlayer.transform.position = (playerSpawnPos);
-		tmpPlayer.transform.rotation = (playerSpawnRot);
-		tmpPlayer.SetActive(true);
-		playerControl = tmpPlayer.GetComponent<Player_Control>();
+		hero.transform.position = (playerSpawnPos);
+		hero.transform.rotation = (playerSpawnRot);
+		hero.SetActive(true);
+		playerControl = hero.GetComponent<Player_Control>();
 		playerControl.Initialize(lvl);
 		return playerControl;
 	}
@@ -419,17 +419,17 @@ public class Spawn_Control : MonoBehaviour
 	
 	public void InitSpawnNewEnemy(Vector3 spawnPos, MonsterClass monClass, int lvl, eEnemyQualityType quality, float range = 1f, float timer = 1f)
 	{
-		StructSpawnQueue tmpSpawn;
-		tmpSpawn = new StructSpawnQueue();
-		tmpSpawn.centerPos 		= 	spawnPos;
-		tmpSpawn.monClass 		= 	monClass;
-		tmpSpawn.lvl 			= 	lvl;
-		tmpSpawn.qualityType 	= 	quality;
-		tmpSpawn.range 			= 	range;
+		StructSpawnQueue queued;
+		queued = new StructSpawnQueue();
+		queued.centerPos 		= 	spawnPos;
+		queued.monClass 		= 	monClass;
+		queued.lvl 			= 	lvl;
+		queued.qualityType 	= 	quality;
+		queued.range 			= 	range;
 		// The delay is stored as an absolute deadline. For example, with Time.time = 10 and timer
 		// = 1, the spawn fires on the first Update after 11.
-		tmpSpawn.timer 			= 	Time.time + timer;
-		spawnQueue.Add(tmpSpawn);
+		queued.timer 			= 	Time.time + timer;
+		spawnQueue.Add(queued);
 	}
 	
 	/// <summary>
@@ -441,39 +441,39 @@ public class Spawn_Control : MonoBehaviour
 		int sector = dungeonControl.Pos2Sector(spawnPos);
 		if(dungeonControl.activeSectors[sector] != null)
 		{
-			EnemySpawn tmpSpawn = new EnemySpawn();
-			tmpSpawn.monClass = monClass;
-			tmpSpawn.pos = dungeonControl.GetEmptyTile(Dungeon_Control.Pos2Tile(spawnPos), range);
+			EnemySpawn spawn = new EnemySpawn();
+			spawn.monClass = monClass;
+			spawn.pos = dungeonControl.GetEmptyTile(Dungeon_Control.Pos2Tile(spawnPos), range);
 			
 			//--- check for valid spawn (to prevent "index out of bounds")
-			if(!dungeonControl.TileIsValidSpawn(tmpSpawn.pos))
+			if(!dungeonControl.TileIsValidSpawn(spawn.pos))
 			{
-				Debug.LogError("Spawn Canceled -> SpawnTile not valid("+tmpSpawn.pos.x+","+tmpSpawn.pos.y+") NULL!");
+				Debug.LogError("Spawn Canceled -> SpawnTile not valid("+spawn.pos.x+","+spawn.pos.y+") NULL!");
 				return null;
 			}
 			//-----
-			tmpSpawn.quality = quality;
+			spawn.quality = quality;
 			// During an active spawnUpgrade event, any non-unique enemy is promoted to rare.
 			if(quality != eEnemyQualityType.unique && eventControl.isActive && eventControl.activeEvent.type == eActionEventType.spawnUpgrade)
 			{
-				tmpSpawn.quality = eEnemyQualityType.rare;
+				spawn.quality = eEnemyQualityType.rare;
 			}
-			tmpSpawn.lvl = lvl;
+			spawn.lvl = lvl;
 			
-			GameObject tmp = (GameObject)Instantiate(tmpSpawn.monClass.body, Dungeon_Control.Tile2Pos(tmpSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
-			tmp.name = tmpSpawn.nameID;
-			tmp.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
-			tmp.transform.parent = dungeonControl.activeSectors[sector].LOGIC.transform;
+			GameObject body = Instantiate(spawn.monClass.body, Dungeon_Control.Tile2Pos(spawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+			body.name = spawn.nameID;
+			body.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
+			body.transform.parent = dungeonControl.activeSectors[sector].LOGIC.transform;
 			//---- AI "body"
-			Enemy_Control newEnemy = tmp.AddComponent<Enemy_Control>();
+			Enemy_Control newEnemy = body.AddComponent<Enemy_Control>();
 			totalEnemies++;
 			dungeonControl.activeSectors[sector].enemy.Add(newEnemy);
-			dungeonControl.activeTileMap[tmpSpawn.pos.x, tmpSpawn.pos.y].enemy = newEnemy;
-			dungeonControl.activeTileMap[tmpSpawn.pos.x, tmpSpawn.pos.y].entity = eTileEntity.enemy;
+			dungeonControl.activeTileMap[spawn.pos.x, spawn.pos.y].enemy = newEnemy;
+			dungeonControl.activeTileMap[spawn.pos.x, spawn.pos.y].entity = eTileEntity.enemy;
 			//---- init passed variables
-			newEnemy.monClass = tmpSpawn.monClass;
-			newEnemy.quality = tmpSpawn.quality;
-			newEnemy.lvl = tmpSpawn.lvl;
+			newEnemy.monClass = spawn.monClass;
+			newEnemy.quality = spawn.quality;
+			newEnemy.lvl = spawn.lvl;
 			newEnemy.TCtype = newEnemy.monClass.TCtype;
 			// A unique enemy outside the arena gets the monSupRep loot table if this stage's boss
 			// has already died or the level is hell.
@@ -484,23 +484,23 @@ public class Spawn_Control : MonoBehaviour
 					newEnemy.TCtype = eLootType.monSupRep;
 				}
 			}
-			newEnemy.auraType = tmpSpawn.auraType;
+			newEnemy.auraType = spawn.auraType;
 			//---- init main stats
-			newEnemy.xp = enemyStatTable.experience[tmpSpawn.lvl];
-			newEnemy.init.lifeMax = 		enemyStatTable.life[tmpSpawn.lvl] 				* 	enemyHpBonusOnDiff[(int)gameControl.arcade.difficulty];
-			newEnemy.init.damMin = 			enemyStatTable.damage[tmpSpawn.lvl] 			* 	enemyDamBonusOnDiff[(int)gameControl.arcade.difficulty];
-			newEnemy.init.damMax = 			enemyStatTable.damage[tmpSpawn.lvl] 			* 	enemyDamBonusOnDiff[(int)gameControl.arcade.difficulty];
-			newEnemy.init.attackRating = (int)(enemyStatTable.attackRating[tmpSpawn.lvl]	* 	enemyAttackBonusOnDiff[(int)gameControl.arcade.difficulty]);
-			newEnemy.init.defense= 		(int)(enemyStatTable.defense[tmpSpawn.lvl]		* 	enemyDefenseBonusOnDiff[(int)gameControl.arcade.difficulty]);
+			newEnemy.xp = enemyStatTable.experience[spawn.lvl];
+			newEnemy.init.lifeMax = 		enemyStatTable.life[spawn.lvl] 				* 	enemyHpBonusOnDiff[(int)gameControl.arcade.difficulty];
+			newEnemy.init.damMin = 			enemyStatTable.damage[spawn.lvl] 			* 	enemyDamBonusOnDiff[(int)gameControl.arcade.difficulty];
+			newEnemy.init.damMax = 			enemyStatTable.damage[spawn.lvl] 			* 	enemyDamBonusOnDiff[(int)gameControl.arcade.difficulty];
+			newEnemy.init.attackRating = (int)(enemyStatTable.attackRating[spawn.lvl]	* 	enemyAttackBonusOnDiff[(int)gameControl.arcade.difficulty]);
+			newEnemy.init.defense= 		(int)(enemyStatTable.defense[spawn.lvl]		* 	enemyDefenseBonusOnDiff[(int)gameControl.arcade.difficulty]);
 			newEnemy.resurrected = true;  // spawned enemies are already "resurrected" to true
 			newEnemy.Initialize(playerControl, missControl, enemyQuality[(int)newEnemy.quality]);
 			//---
 			newEnemy = AdjustSpecialEnemy(newEnemy);
 			// fill rest of special slots
-			newEnemy.isEntity = tmpSpawn.isEntity;
-			newEnemy.entityID = tmpSpawn.entityID;
+			newEnemy.isEntity = spawn.isEntity;
+			newEnemy.entityID = spawn.entityID;
 			//--- statistics (sum up)
-			if((int)gameControl.gameSettings.arcadeMode == 0)
+			if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 			{
 				gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[(int)newEnemy.quality] += 1;
 			}
@@ -528,11 +528,11 @@ public class Spawn_Control : MonoBehaviour
 			specialName = monClass.NameID;
 		}
 		
-		GameObject tmp = (GameObject)Instantiate(monClass.body, Dungeon_Control.Tile2Pos(spawnPos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
-		tmp.name = specialName;
-		tmp.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
+		GameObject body = Instantiate(monClass.body, Dungeon_Control.Tile2Pos(spawnPos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+		body.name = specialName;
+		body.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
 		//---- AI "body"
-		Enemy_Control newEnemy = tmp.AddComponent<Enemy_Control>();
+		Enemy_Control newEnemy = body.AddComponent<Enemy_Control>();
 		dungeonControl.activeTileMap[spawnPos.x, spawnPos.y].enemy = newEnemy;
 		dungeonControl.activeTileMap[spawnPos.x, spawnPos.y].entity = eTileEntity.enemy;
 		//---- init passed variables
@@ -585,12 +585,12 @@ public class Spawn_Control : MonoBehaviour
 				for(int i = 0; i <spawnSector.enemySpawn.Count; i++)
 				{
 					EnemySpawn	currSpawn = spawnSector.enemySpawn[i];
-					GameObject tmp = (GameObject)Instantiate(currSpawn.monClass.body, Dungeon_Control.Tile2Pos(currSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
-					tmp.name = currSpawn.nameID;
-					tmp.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
-					tmp.transform.parent = spawnSector.LOGIC.transform;
+					GameObject body = Instantiate(currSpawn.monClass.body, Dungeon_Control.Tile2Pos(currSpawn.pos, true), Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+					body.name = currSpawn.nameID;
+					body.transform.localScale *= UnityEngine.Random.Range(1.1f,1.2f);
+					body.transform.parent = spawnSector.LOGIC.transform;
 					//---- AI "body"
-					Enemy_Control newEnemy = tmp.AddComponent<Enemy_Control>();
+					Enemy_Control newEnemy = body.AddComponent<Enemy_Control>();
 					totalEnemies++;
 					spawnSector.enemy.Add(newEnemy);
 					dungeonControl.activeTileMap[currSpawn.pos.x, currSpawn.pos.y].enemy = newEnemy;
@@ -640,52 +640,51 @@ public class Spawn_Control : MonoBehaviour
 	/// </summary>
 	private Enemy_Control AdjustSpecialEnemy(Enemy_Control enemy)
 	{
-		Enemy_Control tmpEnemy = enemy;
 		// NORMAL DOESN'T GET SPECIAL!
-		if(tmpEnemy.quality == eEnemyQualityType.normal)
+		if(enemy.quality == eEnemyQualityType.normal)
 		{
-			return(tmpEnemy);
+			return(enemy);
 		}
-		if((int)tmpEnemy.monClass.auraType == 0)
+		if(enemy.monClass.auraType == eAuraType.none)
 		{
-			if(tmpEnemy.quality == eEnemyQualityType.super || tmpEnemy.quality == eEnemyQualityType.unique)
+			if(enemy.quality == eEnemyQualityType.super || enemy.quality == eEnemyQualityType.unique)
 			{
-				return (tmpEnemy);
+				return (enemy);
 			}
 		}
 		//--------
-		eAuraType aura = tmpEnemy.monClass.auraType;
-		float auraRange = tmpEnemy.monClass.auraRange;
-		float auraValue = tmpEnemy.monClass.auraValue;
+		eAuraType aura = enemy.monClass.auraType;
+		float auraRange = enemy.monClass.auraRange;
+		float auraValue = enemy.monClass.auraValue;
 		
 		//--> SPAWN AURA MONSTER (if not in arcade 1 or 2)
 		if(gameControl.arcade.stageIndex > 1 || gameControl.gameSettings.arcadeMode == eArcadeMode.arena)
 		{
 			//---- ASSIGN AURA TYPE
-			if((int)aura == (int)eAuraType.none)
+			if(aura == eAuraType.none)
 			{
-				aura = tmpEnemy.auraType; // for arena monster
+				aura = enemy.auraType; // for arena monster
 			}
 			
-			if((int)aura == (int)eAuraType.none)
+			if(aura == eAuraType.none)
 			{
-				if(UnityEngine.Random.value < tmpEnemy.monClass.auraChance)
+				if(UnityEngine.Random.value < enemy.monClass.auraChance)
 				{
-					if(tmpEnemy.monClass.noDamageAura)
+					if(enemy.monClass.noDamageAura)
 					{
-						int tmpDmg = 0;
+						int auraPick = 0;
 						if(gameControl.arcade.difficulty == eGameDifficulty.Inferno && gameControl.dungeon.type == eLevelType.hell)
 						{
 							// Random.Range with integer bounds excludes the upper bound. So 0 to 4
 							// allows thorns (case 4) only in Inferno hell, and 0 to 3 never picks
 							// it.
-							tmpDmg = UnityEngine.Random.Range(0,5);
+							auraPick = UnityEngine.Random.Range(0,5);
 						}
 						else
 						{
-							tmpDmg = UnityEngine.Random.Range(0,4);
+							auraPick = UnityEngine.Random.Range(0,4);
 						}
-						switch(tmpDmg)
+						switch(auraPick)
 						{
 							case 0:
 								aura = eAuraType.defense;
@@ -712,7 +711,7 @@ public class Spawn_Control : MonoBehaviour
 						
 						//here i can restrict some types for some arcadeModes or check for things
 						// like thorns (for damage monsters only) 
-						if(aura == eAuraType.thorns && (int)gameControl.gameSettings.arcadeMode == 0)
+						if(aura == eAuraType.thorns && gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 						{
 							if(gameControl.arcade.difficulty != eGameDifficulty.Inferno || gameControl.dungeon.type != eLevelType.hell)
 							{
@@ -732,10 +731,10 @@ public class Spawn_Control : MonoBehaviour
 					case eAuraType.heal:
 						// Heal is scaled by maximum life. For example, with lifeMax 1000 it gives
 						// 200 to 250, or 250 to 300 in Inferno.
-						auraValue = UnityEngine.Random.Range(0.2f * tmpEnemy.lifeMax ,0.25f * tmpEnemy.lifeMax);
+						auraValue = UnityEngine.Random.Range(0.2f * enemy.lifeMax ,0.25f * enemy.lifeMax);
 						if(gameControl.arcade.difficulty == eGameDifficulty.Inferno)
 						{
-							auraValue = UnityEngine.Random.Range(0.25f * tmpEnemy.lifeMax ,0.3f * tmpEnemy.lifeMax);
+							auraValue = UnityEngine.Random.Range(0.25f * enemy.lifeMax ,0.3f * enemy.lifeMax);
 						}
 						break;
 					case eAuraType.speed:
@@ -806,68 +805,66 @@ public class Spawn_Control : MonoBehaviour
 		}
 		
 		//---- INIT AURA BUFF (if aura set)
-		tmpEnemy.auraType = aura;
-		if((int)aura != (int)eAuraType.none)
+		enemy.auraType = aura;
+		if(aura != eAuraType.none)
 		{
-			tmpEnemy.InitAura(aura, auraValue, auraRange);
+			enemy.InitAura(aura, auraValue, auraRange);
 		}
 		
 		//-----------------------
 		
 		//---- RENAMING
-		if(tmpEnemy.quality == eEnemyQualityType.champion || tmpEnemy.quality == eEnemyQualityType.rare)
+		if(enemy.quality == eEnemyQualityType.champion || enemy.quality == eEnemyQualityType.rare)
 		{
 			string monName = string.Empty;
-			if((int)aura != (int)eAuraType.none)
+			if(aura != eAuraType.none)
 			{
 				// The aura prefix table is indexed by the aura value, so it needs one entry per
 				// aura type.
 				monName = enemyAuraPrefix.monSpecialStats[(int)aura].nameID[UnityEngine.Random.Range(0,enemyAuraPrefix.monSpecialStats[(int)aura].nameID.Length)];
 			}
-			switch(tmpEnemy.quality)
+			switch(enemy.quality)
 			{
 				case eEnemyQualityType.champion:
-					// The champion and rare prefixes are read from enemyQuality[1] and [2], which
-					// assumes that quality order.
-					monName += enemyQuality[1].monPrefix[UnityEngine.Random.Range(0,enemyQuality[1].monPrefix.Length)];
-					tmpEnemy.TCtype = eLootType.monChampion;
+					monName += enemyQuality[(int)eEnemyQualityType.champion].monPrefix[UnityEngine.Random.Range(0,enemyQuality[(int)eEnemyQualityType.champion].monPrefix.Length)];
+					enemy.TCtype = eLootType.monChampion;
 					break;
 				case eEnemyQualityType.rare:
-					monName += enemyQuality[2].monPrefix[UnityEngine.Random.Range(0,enemyQuality[2].monPrefix.Length)];
-					tmpEnemy.TCtype = eLootType.monRare;
+					monName += enemyQuality[(int)eEnemyQualityType.rare].monPrefix[UnityEngine.Random.Range(0,enemyQuality[(int)eEnemyQualityType.rare].monPrefix.Length)];
+					enemy.TCtype = eLootType.monRare;
 					break;
 			}
 	
-			monName += " "+tmpEnemy.monClass.specialName[UnityEngine.Random.Range(0,tmpEnemy.monClass.specialName.Length)];
+			monName += " "+enemy.monClass.specialName[UnityEngine.Random.Range(0,enemy.monClass.specialName.Length)];
 			// monName always contains at least the space added above, so the NameError branch
 			// cannot be reached from here.
 			if(!string.IsNullOrEmpty(monName))
 			{
-				tmpEnemy.nameID = monName;
+				enemy.nameID = monName;
 			}
 			else
 			{
-				tmpEnemy.nameID = "NameError";
-				Debug.Log("no name constructed for: " + tmpEnemy.monClass.NameID+" "+tmpEnemy.quality.ToString());
+				enemy.nameID = "NameError";
+				Debug.Log("no name constructed for: " + enemy.monClass.NameID+" "+enemy.quality.ToString());
 			}
 		}
 		
-		return(tmpEnemy);
+		return(enemy);
 	}
 	
 	/// <summary>
-	/// Books a kill: boss flags and stage statistics in arcadeMode 0, score in the arena. It then
+	/// Books a kill: boss flags and stage statistics in rush mode, score in the arena. It then
 	/// removes the enemy from the lists and its sector, and outside the arena it notifies quests
 	/// and checks whether the stage is cleared.
 	/// </summary>
 	public void EnemyDied(Enemy_Control enemy)
 	{
-		if((int)gameControl.gameSettings.arcadeMode == 0)
+		if(gameControl.gameSettings.arcadeMode == eArcadeMode.rush)
 		{
 			// bossKilled
 			if(enemy.quality == eEnemyQualityType.unique)
 			{
-				gameControl.arcade.bossKilled[(int)gameControl.arcade.stageIndex] = true;
+				gameControl.arcade.bossKilled[gameControl.arcade.stageIndex] = true;
 			}
 			// statisitcs
 			gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[(int)enemy.quality] += 1;
@@ -996,14 +993,14 @@ public class Spawn_Control : MonoBehaviour
 		}
 		//---------
 		
-		GameObject tmpLoot = (GameObject)Instantiate(lootPlane, pos , Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
+		GameObject loot = Instantiate(lootPlane, pos , Quaternion.Euler(0,UnityEngine.Random.Range(0f,360f),0));
 		if(quality == eItemQuality.unique)
 		{
-			GameObject fxTmp = (GameObject)Instantiate(uniqueItemBeam ,pos, Quaternion.identity);
-			fxTmp.transform.parent = tmpLoot.transform;
+			GameObject beam = Instantiate(uniqueItemBeam ,pos, Quaternion.identity);
+			beam.transform.parent = loot.transform;
 		}
 		
-		tmpLoot.transform.parent = dungeonControl.activeSectors[dungeonControl.Pos2Sector(tmpLoot.transform.position)].VIS.transform;
-		return(tmpLoot);
+		loot.transform.parent = dungeonControl.activeSectors[dungeonControl.Pos2Sector(loot.transform.position)].VIS.transform;
+		return(loot);
 	}
 }
