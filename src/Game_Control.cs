@@ -4424,10 +4424,10 @@ public class Game_Control : MonoBehaviour
                     }
                 }
                 var monQuality = eEnemyQualityType.normal;
-                int tempQual = Array.IndexOf(eEnemyQualityTypeNames, qualStr);
-                if (tempQual >= 0)
+                int qualityIndex = Array.IndexOf(eEnemyQualityTypeNames, qualStr);
+                if (qualityIndex >= 0)
                 {
-                    monQuality = (eEnemyQualityType)tempQual;
+                    monQuality = (eEnemyQualityType)qualityIndex;
                 }
                 if (monClassSpecial != null)
                 {
@@ -4618,36 +4618,36 @@ public class Game_Control : MonoBehaviour
                 SaveGame();
                 break;
             case "setsavestage":
-                int stageFix = int.Parse(commandline);
+                int savedStage = int.Parse(commandline);
                 arenaControl.data_highScore = 0;
                 arenaControl.data_highStage = 0;
                 arenaControl.data_savedScore = 0;
                 // The argument is 1-based.
-                arenaControl.data_savedStage = stageFix-1;
+                arenaControl.data_savedStage = savedStage-1;
                 SaveGame();
                 break;
             case "chancetoblock":
             case "ctb":
-                int number5 = int.Parse(commandline);
-                remote.playerControl.setComp(remote.playerControl.component, eCompType.blockChance, number5, 0);
+                int blockChance = int.Parse(commandline);
+                remote.playerControl.setComp(remote.playerControl.component, eCompType.blockChance, blockChance, 0);
                 remote.playerControl.UpdateStats();
                 break;
             case "attackspeed":
             case "ias":
-                int number6 = int.Parse(commandline);
-                remote.playerControl.setComp(remote.playerControl.component, eCompType.aSpeedTotal, number6, 0);
+                int attackSpeed = int.Parse(commandline);
+                remote.playerControl.setComp(remote.playerControl.component, eCompType.aSpeedTotal, attackSpeed, 0);
                 remote.playerControl.UpdateStats();
                 break;
             case "ws":
             case "walkspeed":
-                int number7 = int.Parse(commandline);
-                remote.playerControl.setComp(remote.playerControl.component, eCompType.walkSpeed, number7, 0);
+                int walkSpeed = int.Parse(commandline);
+                remote.playerControl.setComp(remote.playerControl.component, eCompType.walkSpeed, walkSpeed, 0);
                 remote.playerControl.UpdateStats();
                 break;
             case "mf":
             case "magicfind":
-                int number8 = int.Parse(commandline);
-                remote.playerControl.setComp(remote.playerControl.component, eCompType.findMagic, number8, 0);
+                int magicFind = int.Parse(commandline);
+                remote.playerControl.setComp(remote.playerControl.component, eCompType.findMagic, magicFind, 0);
                 remote.playerControl.UpdateStats();
                 break;
             case "dropall":
