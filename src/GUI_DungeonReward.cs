@@ -307,7 +307,7 @@ public class GUI_DungeonReward : MonoBehaviour
                         tierupCountActive = false;
                         // The fraction is the earned rating over the sum of all weights. It sets
                         // gold, quality and item level.
-                        CreateRewardItem((float)tierUpRating / tierUpRatingMax);
+                        CreateRewardItem(tierUpRating / tierUpRatingMax);
                         itemRewardDone = true;
                         showRewardWin = true;
                     }

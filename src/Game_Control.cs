@@ -473,7 +473,7 @@ public class Game_Control : MonoBehaviour
         // × 0.75 ≈ 0.333 inward on both sides. It is 0 on 16:9, and wider screens give a negative
         // value that moves them outward.
         Vector2 res = new Vector2(Screen.width, Screen.height);
-        float ratio = (float)res.x / (float)res.y;
+        float ratio = res.x / res.y;
         float posXdiff = (1.777777f - ratio) * 0.75f;
 
         leftHudPos = new Vector3(posXdiff, 0f, 0f);
@@ -942,7 +942,7 @@ public class Game_Control : MonoBehaviour
                         var newSpawn = new ArenaControl.strArenaSpawn();
                         newSpawn.monClass = arenaControl.stage[arenaControl.stageIndex].endBoss.monsterClass;
                         newSpawn.spawnLvl = arenaControl.spawnLvl + arenaControl.stage[arenaControl.stageIndex].endBoss.levelAdd;
-                        newSpawn.spawnPos = (eArenaSpawnPos)((int)arenaControl.stage[arenaControl.stageIndex].endBoss.spawnPos);
+                        newSpawn.spawnPos = arenaControl.stage[arenaControl.stageIndex].endBoss.spawnPos;
                         newSpawn.quality = newSpawn.monClass.quality;
                         newSpawn.specialName = arenaControl.stage[arenaControl.stageIndex].endBoss.specialName;
                         arenaControl.spawnList.Add(newSpawn);
@@ -4403,7 +4403,7 @@ public class Game_Control : MonoBehaviour
                     qualStr = "normal";
                 }
                 if (spawnLvl > 50) { spawnLvl = 50; }
-                Debug.Log("command:" + cmdSt + " Monster-Type:" + monName.ToString() + " Level:" + spawnLvl + " Quality:" + qualStr.ToString());
+                Debug.Log("command:" + cmdSt + " Monster-Type:" + monName + " Level:" + spawnLvl + " Quality:" + qualStr);
                 MonsterClass monClassSpecial = null;
                 foreach (MonsterClass monType in remote.spawnControl.monClassStandard)
                 {
