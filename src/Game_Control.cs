@@ -1073,7 +1073,7 @@ public class Game_Control : MonoBehaviour
                         }
 
                         //set up pos
-                        var tempPointPos = UnityEngine.Random.Range(0, 5);
+                        var spawnPointIndex = UnityEngine.Random.Range(0, 5);
                         // The default spawn point is a random one of the five (Random.Range with
                         // int bounds excludes 5). The spawnPos cases below override it.
                         Vector2Int playerTile = remote.playerControl.movement.tile;
@@ -1084,60 +1084,60 @@ public class Game_Control : MonoBehaviour
                             // lower index is kept, because only a strictly smaller distance
                             // replaces it.
                             case eArenaSpawnPos.near2Player:
-                                tempPointPos = 0;
+                                spawnPointIndex = 0;
                                 for (int k = 1; k < arenaControl.spawnPoint.Length; k++)
                                 {
-                                    if (Vector2Int.Distance(playerTile, arenaControl.spawnPoint[k]) < Vector2Int.Distance(playerTile, arenaControl.spawnPoint[tempPointPos]))
+                                    if (Vector2Int.Distance(playerTile, arenaControl.spawnPoint[k]) < Vector2Int.Distance(playerTile, arenaControl.spawnPoint[spawnPointIndex]))
                                     {
-                                        tempPointPos = k;
+                                        spawnPointIndex = k;
                                     }
                                 }
                                 break;
                             // Picks the spawn point farthest from the player's tile. Ties keep the
                             // lower index.
                             case eArenaSpawnPos.far2Player:
-                                tempPointPos = 0;
+                                spawnPointIndex = 0;
                                 for (int k = 1; k < arenaControl.spawnPoint.Length; k++)
                                 {
-                                    if (Vector2Int.Distance(playerTile, arenaControl.spawnPoint[k]) > Vector2Int.Distance(playerTile, arenaControl.spawnPoint[tempPointPos]))
+                                    if (Vector2Int.Distance(playerTile, arenaControl.spawnPoint[k]) > Vector2Int.Distance(playerTile, arenaControl.spawnPoint[spawnPointIndex]))
                                     {
-                                        tempPointPos = k;
+                                        spawnPointIndex = k;
                                     }
                                 }
                                 break;
                             // door1 to door5 map directly to spawnPoint indices 0–4, which is why
                             // spawnPoint is allocated with exactly five entries.
                             case eArenaSpawnPos.door1:
-                                tempPointPos = 0;
+                                spawnPointIndex = 0;
                                 break;
                             case eArenaSpawnPos.door2:
-                                tempPointPos = 1;
+                                spawnPointIndex = 1;
                                 break;
                             case eArenaSpawnPos.door3:
-                                tempPointPos = 2;
+                                spawnPointIndex = 2;
                                 break;
                             case eArenaSpawnPos.door4:
-                                tempPointPos = 3;
+                                spawnPointIndex = 3;
                                 break;
                             case eArenaSpawnPos.door5:
-                                tempPointPos = 4;
+                                spawnPointIndex = 4;
                                 break;
                         }
-                        Vector2Int tempTile = arenaControl.spawnPoint[tempPointPos];
+                        Vector2Int spawnTile = arenaControl.spawnPoint[spawnPointIndex];
                         // A blocked spawn point falls back to an empty tile found around it with
                         // the value 5 passed to GetEmptyTile. If that tile is not valid either,
                         // this attempt is dropped and the entry stays in the list for the next
                         // gap.
-                        if (!remote.dungeonControl.TileIsValidSpawn(tempTile))
+                        if (!remote.dungeonControl.TileIsValidSpawn(spawnTile))
                         {
-                            tempTile = remote.dungeonControl.GetEmptyTile(tempTile, 5);
-                            if (!remote.dungeonControl.TileIsValidSpawn(tempTile))
+                            spawnTile = remote.dungeonControl.GetEmptyTile(spawnTile, 5);
+                            if (!remote.dungeonControl.TileIsValidSpawn(spawnTile))
                             {
                                 break;
                             }
                         }
 
-                        var newEnemy = remote.spawnControl.SpawnArenaEnemy(arenaControl.spawnList[pos].monClass, tempTile, arenaControl.spawnList[pos].spawnLvl, arenaControl.spawnList[pos].quality, arenaControl.spawnList[pos].specialName);
+                        var newEnemy = remote.spawnControl.SpawnArenaEnemy(arenaControl.spawnList[pos].monClass, spawnTile, arenaControl.spawnList[pos].spawnLvl, arenaControl.spawnList[pos].quality, arenaControl.spawnList[pos].specialName);
                         // The entry is counted and removed only when SpawnArenaEnemy returns an
                         // enemy. A failed spawn retries the same entry after the next gap.
                         if (newEnemy)
@@ -1276,21 +1276,21 @@ public class Game_Control : MonoBehaviour
         {
             if (remote.eventControl.activeEvent.type == eActionEventType.none && arenaControl.currentPlayTime > 10f && Time.time - arenaControl.eventStartTime > arenaControl.eventInterval)
             {
-                eActionEventType tempEvent = eActionEventType.none;
+                eActionEventType eventType = eActionEventType.none;
                 do
                 { 
                     // Random.Range with int bounds excludes the upper bound, and the extra −1
                     // leaves the last eActionEventType value out as well. The loop needs at least
                     // one value other than none, and other than spawnUpgrade when noSpawn is set,
                     // or it never ends.
-                    tempEvent = (eActionEventType)UnityEngine.Random.Range(0, Enum.GetNames(typeof(eActionEventType)).Length - 1);
-                    if (noSpawn && tempEvent == eActionEventType.spawnUpgrade)
+                    eventType = (eActionEventType)UnityEngine.Random.Range(0, Enum.GetNames(typeof(eActionEventType)).Length - 1);
+                    if (noSpawn && eventType == eActionEventType.spawnUpgrade)
                     {
-                        tempEvent = eActionEventType.none;
+                        eventType = eActionEventType.none;
                     }
-                } while (tempEvent == eActionEventType.none);
+                } while (eventType == eActionEventType.none);
 
-                remote.eventControl.StartEvent(tempEvent, 1f);
+                remote.eventControl.StartEvent(eventType, 1f);
                 arenaControl.eventStartTime = Time.time;
                 // The event cue reuses skillBoost.clip[3], so that array needs at least four
                 // clips.
@@ -1491,16 +1491,16 @@ public class Game_Control : MonoBehaviour
                         GUI.color = colorArcadeText;
                         if(arenaControl.controlStage == eArenaControlStage.waveSpawn || arenaControl.controlStage == eArenaControlStage.wavePlay) // bei idle o.ä keine Info
                         {
-                            var timeB = arenaControl.wavePlayGoalTime - arenaControl.currentPlayTime;
-                            if (timeB >= 0)
+                            var timeLeft = arenaControl.wavePlayGoalTime - arenaControl.currentPlayTime;
+                            if (timeLeft >= 0)
                             {
                                 // Under 10 s left, the timer pulses orange with alpha (sin + 3) /
                                 // 4, which ranges from 0.5 to 1.
-                                if (timeB < 10)
+                                if (timeLeft < 10)
                                 {
                                     GUI.color = new Color(1f, 0.5f, 0f, (Mathf.Sin(Time.time * 6f) + 3f) / 4f);
                                 }
-                                TimeSpan timeSpan = TimeSpan.FromSeconds(timeB);
+                                TimeSpan timeSpan = TimeSpan.FromSeconds(timeLeft);
                                 GUI.Label(rectArcadeInfo, string.Format("stage:{0:0} wave:{1:0} time:{2:D2}:{3:D2}", arenaControl.stageIndex + 1, arenaControl.waveIndex + 1, timeSpan.Minutes, timeSpan.Seconds), "bold_left");
                             }
                             else
