@@ -1577,8 +1577,8 @@ public class Game_Control : MonoBehaviour
                                 GUI.Label(tutorial[i].rectText, tutorial[i].text, "bold_left");
                                 // Brightness pulses between 1/3 and 1 at about one cycle per
                                 // second (6 rad/s).
-                                float blanker = (Mathf.Sin(Time.time * 6f) + 2f) / 3f;
-                                GUI.color = new Color(blanker, blanker, blanker, 1f);
+                                float brightness = (Mathf.Sin(Time.time * 6f) + 2f) / 3f;
+                                GUI.color = new Color(brightness, brightness, brightness, 1f);
                                 GUI.DrawTexture(tutorial[i].rectTexture, tutorial[i].texture, ScaleMode.StretchToFill);
                                 if (GUI.Button(tutorial[i].rectOK, texOkButton, "button"))
                                 {
@@ -2399,16 +2399,16 @@ public class Game_Control : MonoBehaviour
             // line breaks.
             case eMessageType.center:
                 message.stayTimer = true; //center-Messages shows just timed
-                float topDuration = 2 * boxSide;
-                if (message.pos == eMessagePos.center) topDuration = 3 * boxSide;
-                else if (message.pos == eMessagePos.down) topDuration = 5.5f * boxSide;
+                float centerY = 2 * boxSide;
+                if (message.pos == eMessagePos.center) centerY = 3 * boxSide;
+                else if (message.pos == eMessagePos.down) centerY = 5.5f * boxSide;
 
                 // Box height is (1 + lines / 2) boxSide with integer division: 1 line gives 1, 2–3
                 // lines give 2, and 4–5 lines give 3. The box is centred on the chosen height of
                 // 2, 3 or 5.5 boxSide.
-                float txtYoffset = (1 + myList.Count / 2) * boxSide;
-                message.rectTexture = new Rect(Screen.width / 2 - 4 * boxSide, topDuration - txtYoffset/2, 8 * boxSide, txtYoffset);
-                message.rectText = new Rect(Screen.width / 2, topDuration - txtYoffset/3, 0f, 0f);
+                float boxHeight = (1 + myList.Count / 2) * boxSide;
+                message.rectTexture = new Rect(Screen.width / 2 - 4 * boxSide, centerY - boxHeight/2, 8 * boxSide, boxHeight);
+                message.rectText = new Rect(Screen.width / 2, centerY - boxHeight/3, 0f, 0f);
                 message.text = myList[0];
                 myList.RemoveAt(0);
                 if (myList.Count>0)
@@ -3504,16 +3504,16 @@ public class Game_Control : MonoBehaviour
         {
             if (remote.dungeonControl.activeSectors[i] != null)
             {
-                bool visable = false;
+                bool visible = false;
                 foreach (var sector in remote.dungeonControl.activeSectors[remote.playerControl.movement.sectorNow].PVS)
                 {
                     if (i == sector)
                     {
-                        visable = true;
+                        visible = true;
                         break;
                     }
                 }
-                if (visable)
+                if (visible)
                 {
                     remote.dungeonControl.activeSectors[i].ROOT.SetActive(true);
                 }
@@ -3678,9 +3678,9 @@ public class Game_Control : MonoBehaviour
     /// </summary>
     public void AddArenaMultiplierPos(Vector3 pos)
     {
-        Vector2 temp = gameCamera.WorldToScreenPoint(pos);
-        temp.y = Screen.height - temp.y - 0.5f * boxSide;
-        arenaMultiplierPos.Add(temp);
+        Vector2 screenPos = gameCamera.WorldToScreenPoint(pos);
+        screenPos.y = Screen.height - screenPos.y - 0.5f * boxSide;
+        arenaMultiplierPos.Add(screenPos);
     }
     #endregion
     #region Management
@@ -4015,10 +4015,10 @@ public class Game_Control : MonoBehaviour
                 LevelLoadingEvent.progress = 0.94f;
                 break;
             case eLoadLevelStage.init_NPCs:
-                NPC[] tempNPCs = FindObjectsOfType<NPC>();
-                foreach (NPC tempNPC in tempNPCs)
+                NPC[] npcs = FindObjectsOfType<NPC>();
+                foreach (NPC npc in npcs)
                 {
-                    tempNPC.Initialize();
+                    npc.Initialize();
                 }
                 LevelLoadingEvent.stage = eLoadLevelStage.init_sound;
                 LevelLoadingEvent.progress = 0.99f;
@@ -4045,17 +4045,17 @@ public class Game_Control : MonoBehaviour
                 {
                     SfxPlay(eUIsoundType.user, eUIspeakerType.music, LevelLoadingEvent.levelToLoad.sfxAmbientMusic);
                 }
-                Placeholder[] tempPholder;
-                tempPholder = FindObjectsOfType<Placeholder>();
+                Placeholder[] placeholders;
+                placeholders = FindObjectsOfType<Placeholder>();
                 // Placeholders still in the scene after EditPlaceholder are logged and destroyed
                 // at once.
-                if (tempPholder.Length > 0)
+                if (placeholders.Length > 0)
                 {
-                    Debug.Log("there are still " + tempPholder.Length + " Placeholders left in the Level:");
-                    for (int i = 0; i < tempPholder.Length; i++)
+                    Debug.Log("there are still " + placeholders.Length + " Placeholders left in the Level:");
+                    for (int i = 0; i < placeholders.Length; i++)
                     {
-                        Debug.Log("destroyed :" + tempPholder[i].name);
-                        DestroyImmediate(tempPholder[i].gameObject);
+                        Debug.Log("destroyed :" + placeholders[i].name);
+                        DestroyImmediate(placeholders[i].gameObject);
                     }
                 }
 
