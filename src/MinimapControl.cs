@@ -79,10 +79,10 @@ public class MinimapControl : MonoBehaviour
         minimapMat.mainTexture = texMinimap;
         int width = texMinimap.width;
         int height = texMinimap.height;
-        Color32[] colors2 = new Color32[width * height];
-        Color32 col2 = (Color32)Color.black;
-        for (int i = 0; i < colors2.Length; i++)
-            colors2[i] = col2;
+        Color32[] mapColors = new Color32[width * height];
+        Color32 mapFill = (Color32)Color.black;
+        for (int i = 0; i < mapColors.Length; i++)
+            mapColors[i] = mapFill;
 
         Color32 entry = (Color32)colorEntry;
         Color32 exit = (Color32)colorExit;
@@ -109,37 +109,37 @@ public class MinimapControl : MonoBehaviour
                     case eMinimapType.entry:
                         // Pixel arrays are row-major, starting from the bottom row, with the index
                         // worked out as y * width + x.
-                        colors2[y * width + x] = entry;
+                        mapColors[y * width + x] = entry;
                         break;
                     case eMinimapType.exit:
-                        colors2[y * width + x] = exit;
+                        mapColors[y * width + x] = exit;
                         break;
                     case eMinimapType.exitHub:
-                        colors2[y * width + x] = exitHub;
+                        mapColors[y * width + x] = exitHub;
                         break;
                     case eMinimapType.hellgate:
-                        colors2[y * width + x] = hellgate;
+                        mapColors[y * width + x] = hellgate;
                         break;
                     case eMinimapType.checkpoint:
-                        colors2[y * width + x] = checkpoint;
+                        mapColors[y * width + x] = checkpoint;
                         break;
                     case eMinimapType.quest:
-                        colors2[y * width + x] = quest;
+                        mapColors[y * width + x] = quest;
                         break;
                     case eMinimapType.shrine:
-                        colors2[y * width + x] = shrine;
+                        mapColors[y * width + x] = shrine;
                         break;
                     default:
                         switch (tileMap[x, y].type)
                         {
                             case eTileType.wall:
-                                colors2[y * width + x] = wall;
+                                mapColors[y * width + x] = wall;
                                 break;
                             case eTileType.obstacle:
-                                colors2[y * width + x] = obstacle;
+                                mapColors[y * width + x] = obstacle;
                                 break;
                             case eTileType.empty:
-                                colors2[y * width + x] = empty;
+                                mapColors[y * width + x] = empty;
                                 break;
                         }
                         break;
@@ -148,7 +148,7 @@ public class MinimapControl : MonoBehaviour
             }
         }
 
-        texMinimap.SetPixels32(colors2);
+        texMinimap.SetPixels32(mapColors);
         texMinimap.wrapMode = TextureWrapMode.Clamp;
         texMinimap.Apply();
 
