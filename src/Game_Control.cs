@@ -664,7 +664,7 @@ public class Game_Control : MonoBehaviour
         {
             guiInfo[i].mode = (eGuiMode)i;
         }
-        guiInfo[0].on = true;
+        guiInfo[(int)eGuiMode.none].on = true;
         #endregion
         #region RemoteScript
         // playerControl is not looked up here. It is assigned when the player is spawned during
