@@ -633,13 +633,11 @@ public class GUI_DungeonReward : MonoBehaviour
 			if( backFromShop ){		// next level button
 				GUI.skin.customStyles[4].fontSize		= (int)(boxSide * fontSizeInfo);
 				GUI.color								= colorInfo;
-				Rect rectNextMsg = rectButtonCenter;
 				GUI.Label (new Rect(Screen.width/2,5.5f*boxSide,0,0), keyword.continueTo, "normal_center");
 				GUI.color = Color.white;                
-				if (GUI.Button (rectNextMsg, texBtContinue, "button")){
+				if (GUI.Button (rectButtonCenter, texBtContinue, "button")){
                         // STAGE COMPLETED
                         {
-						    string eventName = "stageCompleted";
 						    var table = new System.Collections.Generic.Dictionary<string, object>();
 						    // Stage is sent 1-based.
 						    table.Add("difficulty", gameControl.arcade.difficulty);
@@ -648,7 +646,7 @@ public class GUI_DungeonReward : MonoBehaviour
                             table.Add("result", tierUpRating / tierUpRatingMax);
 						    table.Add("level", playerControl.lvl);
 						    table.Add("levelCap", shopControl.shopInfo.levelCap);                    
-						    Analytics.CustomEvent(eventName, table);
+						    Analytics.CustomEvent("stageCompleted", table);
                     }
 
                         // unlock next stage
