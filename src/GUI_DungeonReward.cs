@@ -212,20 +212,20 @@ public class GUI_DungeonReward : MonoBehaviour
                 case eTierupType.prepare:
                     // Slot 7 is only a timer for the "completed" banner. InitTierup starts it at 4
                     // and counts it down at 2 per second, so the banner lasts about 2 seconds.
-                    if (dungeonRatingList[7].count <= dungeonRatingList[7].value) {
+                    if (dungeonRatingList[(int)eTierupType.prepare].count <= dungeonRatingList[(int)eTierupType.prepare].value) {
                         tierupPrepare = false;
                         gameControl.SfxPlay(eUIsoundType.countUp, eUIspeakerType.ambient);
                         tierupStage = eTierupType.playtime;
                     }
                     else {
                         // countSpeed is negative here, so count falls toward value.
-                        dungeonRatingList[7].count += dungeonRatingList[7].countSpeed*Time.deltaTime;
+                        dungeonRatingList[(int)eTierupType.prepare].count += dungeonRatingList[(int)eTierupType.prepare].countSpeed*Time.deltaTime;
                     }
                     break;
                 case eTierupType.playtime:
                     // A stat whose value is 0 meets this test at once, so its stage is skipped and
                     // the count/value division below never runs.
-                    if (dungeonRatingList[0].count >= dungeonRatingList[0].value) {
+                    if (dungeonRatingList[(int)eTierupType.playtime].count >= dungeonRatingList[(int)eTierupType.playtime].value) {
                         gameControl.SfxPlay(eUIsoundType.countUp, eUIspeakerType.ambient);
                         tierupStage = eTierupType.killNorm;
                         // Each stage adds its share on top of the rating reached so far, so the
@@ -235,70 +235,70 @@ public class GUI_DungeonReward : MonoBehaviour
                     else {
                         // For playtime countSpeed equals value, so this bar fills in about one
                         // second whatever the time was.
-                        dungeonRatingList[0].count += dungeonRatingList[0].countSpeed * Time.deltaTime;
-                        if (dungeonRatingList[0].count >= dungeonRatingList[0].value)
-                            dungeonRatingList[0].count = dungeonRatingList[0].value;
+                        dungeonRatingList[(int)eTierupType.playtime].count += dungeonRatingList[(int)eTierupType.playtime].countSpeed * Time.deltaTime;
+                        if (dungeonRatingList[(int)eTierupType.playtime].count >= dungeonRatingList[(int)eTierupType.playtime].value)
+                            dungeonRatingList[(int)eTierupType.playtime].count = dungeonRatingList[(int)eTierupType.playtime].value;
                         // The rating rises in step with the count and ends at exactly rating once
                         // count reaches value.
-                        tierUpRating = tierUpRatingOld + dungeonRatingList[0].rating * (dungeonRatingList[0].count / dungeonRatingList[0].value);
+                        tierUpRating = tierUpRatingOld + dungeonRatingList[(int)eTierupType.playtime].rating * (dungeonRatingList[(int)eTierupType.playtime].count / dungeonRatingList[(int)eTierupType.playtime].value);
                     }
                     break;
                 case eTierupType.killNorm:
-                    if (dungeonRatingList[1].count >= dungeonRatingList[1].value) {
+                    if (dungeonRatingList[(int)eTierupType.killNorm].count >= dungeonRatingList[(int)eTierupType.killNorm].value) {
                         gameControl.SfxPlay(eUIsoundType.countUp, eUIspeakerType.ambient);
                         // Snaps the kill count to the exact total before the next stage starts.
-                        dungeonRatingList[1].count = dungeonRatingList[1].value;
+                        dungeonRatingList[(int)eTierupType.killNorm].count = dungeonRatingList[(int)eTierupType.killNorm].value;
                         tierupStage = eTierupType.killChamp;
                         tierUpRatingOld = tierUpRating;
                     }
                     else {
-                        dungeonRatingList[1].count += dungeonRatingList[1].countSpeed * Time.deltaTime;
-                        if (dungeonRatingList[1].count >= dungeonRatingList[1].value)
-                            dungeonRatingList[1].count = dungeonRatingList[1].value;
-                        tierUpRating = tierUpRatingOld + dungeonRatingList[1].rating * (dungeonRatingList[1].count / dungeonRatingList[1].value);
+                        dungeonRatingList[(int)eTierupType.killNorm].count += dungeonRatingList[(int)eTierupType.killNorm].countSpeed * Time.deltaTime;
+                        if (dungeonRatingList[(int)eTierupType.killNorm].count >= dungeonRatingList[(int)eTierupType.killNorm].value)
+                            dungeonRatingList[(int)eTierupType.killNorm].count = dungeonRatingList[(int)eTierupType.killNorm].value;
+                        tierUpRating = tierUpRatingOld + dungeonRatingList[(int)eTierupType.killNorm].rating * (dungeonRatingList[(int)eTierupType.killNorm].count / dungeonRatingList[(int)eTierupType.killNorm].value);
                     }
                     break;
                 case eTierupType.killChamp:
-                    if (dungeonRatingList[2].count >= dungeonRatingList[2].value) {
+                    if (dungeonRatingList[(int)eTierupType.killChamp].count >= dungeonRatingList[(int)eTierupType.killChamp].value) {
                         gameControl.SfxPlay(eUIsoundType.countUp, eUIspeakerType.ambient);
                         tierupStage = eTierupType.killRare;
                         tierUpRatingOld = tierUpRating;
                     }
                     else {
-                        dungeonRatingList[2].count += dungeonRatingList[2].countSpeed * Time.deltaTime;
-                        if (dungeonRatingList[2].count >= dungeonRatingList[2].value)
-                            dungeonRatingList[2].count = dungeonRatingList[2].value;
-                        tierUpRating = tierUpRatingOld + dungeonRatingList[2].rating * (dungeonRatingList[2].count / dungeonRatingList[2].value);
+                        dungeonRatingList[(int)eTierupType.killChamp].count += dungeonRatingList[(int)eTierupType.killChamp].countSpeed * Time.deltaTime;
+                        if (dungeonRatingList[(int)eTierupType.killChamp].count >= dungeonRatingList[(int)eTierupType.killChamp].value)
+                            dungeonRatingList[(int)eTierupType.killChamp].count = dungeonRatingList[(int)eTierupType.killChamp].value;
+                        tierUpRating = tierUpRatingOld + dungeonRatingList[(int)eTierupType.killChamp].rating * (dungeonRatingList[(int)eTierupType.killChamp].count / dungeonRatingList[(int)eTierupType.killChamp].value);
                     }
                     break;
                 case eTierupType.killRare:
-                    if (dungeonRatingList[3].count >= dungeonRatingList[3].value) {
+                    if (dungeonRatingList[(int)eTierupType.killRare].count >= dungeonRatingList[(int)eTierupType.killRare].value) {
                         gameControl.SfxPlay(eUIsoundType.countUp, eUIspeakerType.ambient);
                         tierupStage = eTierupType.killBoss;
                         tierUpRatingOld = tierUpRating;
                     }
                     else {
-                        dungeonRatingList[3].count += dungeonRatingList[3].countSpeed * Time.deltaTime;
-                        if (dungeonRatingList[3].count >= dungeonRatingList[3].value)
-                            dungeonRatingList[3].count = dungeonRatingList[3].value;
-                        tierUpRating = tierUpRatingOld + dungeonRatingList[3].rating * (dungeonRatingList[3].count / dungeonRatingList[3].value);
+                        dungeonRatingList[(int)eTierupType.killRare].count += dungeonRatingList[(int)eTierupType.killRare].countSpeed * Time.deltaTime;
+                        if (dungeonRatingList[(int)eTierupType.killRare].count >= dungeonRatingList[(int)eTierupType.killRare].value)
+                            dungeonRatingList[(int)eTierupType.killRare].count = dungeonRatingList[(int)eTierupType.killRare].value;
+                        tierUpRating = tierUpRatingOld + dungeonRatingList[(int)eTierupType.killRare].rating * (dungeonRatingList[(int)eTierupType.killRare].count / dungeonRatingList[(int)eTierupType.killRare].value);
                     }
                     break;
                 case eTierupType.killBoss:
-                    if (dungeonRatingList[4].count >= dungeonRatingList[4].value) {
+                    if (dungeonRatingList[(int)eTierupType.killBoss].count >= dungeonRatingList[(int)eTierupType.killBoss].value) {
                         gameControl.SfxPlay(eUIsoundType.countUp, eUIspeakerType.ambient);
                         tierupStage = eTierupType.damage;
                         tierUpRatingOld = tierUpRating;
                     }
                     else {
-                        dungeonRatingList[4].count += dungeonRatingList[4].countSpeed * Time.deltaTime;
-                        if (dungeonRatingList[4].count >= dungeonRatingList[4].value)
-                            dungeonRatingList[4].count = dungeonRatingList[4].value;
-                        tierUpRating = tierUpRatingOld + dungeonRatingList[4].rating * (dungeonRatingList[4].count / dungeonRatingList[4].value);
+                        dungeonRatingList[(int)eTierupType.killBoss].count += dungeonRatingList[(int)eTierupType.killBoss].countSpeed * Time.deltaTime;
+                        if (dungeonRatingList[(int)eTierupType.killBoss].count >= dungeonRatingList[(int)eTierupType.killBoss].value)
+                            dungeonRatingList[(int)eTierupType.killBoss].count = dungeonRatingList[(int)eTierupType.killBoss].value;
+                        tierUpRating = tierUpRatingOld + dungeonRatingList[(int)eTierupType.killBoss].rating * (dungeonRatingList[(int)eTierupType.killBoss].count / dungeonRatingList[(int)eTierupType.killBoss].value);
                     }
                     break;
                 case eTierupType.damage:
-                    if (dungeonRatingList[5].count >= dungeonRatingList[5].value) {
+                    if (dungeonRatingList[(int)eTierupType.damage].count >= dungeonRatingList[(int)eTierupType.damage].value) {
                         gameControl.SfxPlay(eUIsoundType.countUp, eUIspeakerType.ambient);
                         gameControl.SfxPlay(eUIsoundType.countUp, eUIspeakerType.ambient);
                         // Damage is the last stage. Stopping the count here means the reward item
@@ -312,10 +312,10 @@ public class GUI_DungeonReward : MonoBehaviour
                         showRewardWin = true;
                     }
                     else {
-                        dungeonRatingList[5].count += dungeonRatingList[5].countSpeed * Time.deltaTime;
-                        if (dungeonRatingList[5].count >= dungeonRatingList[5].value)
-                            dungeonRatingList[5].count = dungeonRatingList[5].value;
-                        tierUpRating = tierUpRatingOld + dungeonRatingList[5].rating * (dungeonRatingList[5].count / dungeonRatingList[5].value);
+                        dungeonRatingList[(int)eTierupType.damage].count += dungeonRatingList[(int)eTierupType.damage].countSpeed * Time.deltaTime;
+                        if (dungeonRatingList[(int)eTierupType.damage].count >= dungeonRatingList[(int)eTierupType.damage].value)
+                            dungeonRatingList[(int)eTierupType.damage].count = dungeonRatingList[(int)eTierupType.damage].value;
+                        tierUpRating = tierUpRatingOld + dungeonRatingList[(int)eTierupType.damage].rating * (dungeonRatingList[(int)eTierupType.damage].count / dungeonRatingList[(int)eTierupType.damage].value);
                     }
                     break;
             }
@@ -433,7 +433,7 @@ public class GUI_DungeonReward : MonoBehaviour
 					GUI.depth = 2;
 					// The countdown in slot 7 serves as the banner alpha. It stays fully opaque
 					// until the count drops below 1, then fades out in the last half second.
-					GUI.color = new Color (1f, 1f, 1f, dungeonRatingList [7].count);
+					GUI.color = new Color (1f, 1f, 1f, dungeonRatingList [(int)eTierupType.prepare].count);
 					GUI.DrawTexture (rectCompleted, texWinInfoLvlUp, ScaleMode.StretchToFill, true);
 					GUI.DrawTexture (rectCompleted, texOvInfoCompleted, ScaleMode.StretchToFill, true);
 					// TEXT
@@ -489,8 +489,8 @@ public class GUI_DungeonReward : MonoBehaviour
 					GUI.color = colorRatingTitle;
 					GUI.Label (rectStatsTitle [0], keyword.playTime, "normal_left");
 					GUI.color = colorRatingResult;
-					TimeSpan ts = TimeSpan.FromSeconds ((double)(dungeonRatingList [0].count));
-					TimeSpan tsMax = TimeSpan.FromSeconds ((double)(dungeonRatingList [0].maxValue));
+					TimeSpan ts = TimeSpan.FromSeconds ((double)(dungeonRatingList [(int)eTierupType.playtime].count));
+					TimeSpan tsMax = TimeSpan.FromSeconds ((double)(dungeonRatingList [(int)eTierupType.playtime].maxValue));
 					string strPlaytime;
 					// If either the actual or the average time reaches an hour, hours are shown
 					// for both so the two halves line up.
@@ -505,23 +505,23 @@ public class GUI_DungeonReward : MonoBehaviour
 					GUI.color = colorRatingTitle;
 					GUI.Label (rectStatsTitle [1], keyword.kills, "normal_left");
 					GUI.color = colorRatingResult;
-					string strKills = string.Format ("{0:0}/{1:0}", (int)dungeonRatingList [1].count, (int)dungeonRatingList [1].maxValue);
+					string strKills = string.Format ("{0:0}/{1:0}", (int)dungeonRatingList [(int)eTierupType.killNorm].count, (int)dungeonRatingList [(int)eTierupType.killNorm].maxValue);
 					// Champion, rare and boss kill pairs are added only when the stage had such
 					// enemies. Each gets its own colour.
-					if (dungeonRatingList [2].maxValue > 0) {
-							strKills += string.Format (", <color=#3399ff>{0:0}/{1:0}</color>", (int)dungeonRatingList [2].count, (int)dungeonRatingList [2].maxValue);
+					if (dungeonRatingList [(int)eTierupType.killChamp].maxValue > 0) {
+							strKills += string.Format (", <color=#3399ff>{0:0}/{1:0}</color>", (int)dungeonRatingList [(int)eTierupType.killChamp].count, (int)dungeonRatingList [(int)eTierupType.killChamp].maxValue);
 					}
-					if (dungeonRatingList [3].maxValue > 0) {
-							strKills += string.Format (", <color=#ffcc00>{0:0}/{1:0}</color>", (int)dungeonRatingList [3].count, (int)dungeonRatingList [3].maxValue);
+					if (dungeonRatingList [(int)eTierupType.killRare].maxValue > 0) {
+							strKills += string.Format (", <color=#ffcc00>{0:0}/{1:0}</color>", (int)dungeonRatingList [(int)eTierupType.killRare].count, (int)dungeonRatingList [(int)eTierupType.killRare].maxValue);
 					}
-					if (dungeonRatingList [4].maxValue > 0) {
-							strKills += string.Format (", <color=#ff00ff>{0:0}/{1:0}</color>", (int)dungeonRatingList [4].count, (int)dungeonRatingList [4].maxValue);
+					if (dungeonRatingList [(int)eTierupType.killBoss].maxValue > 0) {
+							strKills += string.Format (", <color=#ff00ff>{0:0}/{1:0}</color>", (int)dungeonRatingList [(int)eTierupType.killBoss].count, (int)dungeonRatingList [(int)eTierupType.killBoss].maxValue);
 					}
 					GUI.Label (rectStatsResult [1], strKills, "normal_center");
 					GUI.color = colorRatingTitle;
 					GUI.Label (rectStatsTitle [2], keyword.damageRatio, "normal_left");
 					GUI.color = colorRatingResult;
-					GUI.Label (rectStatsResult [2], string.Format ("{0:0}/{1:0}", (int)dungeonRatingList [5].count, (int)dungeonRatingList [5].maxValue), "normal_center");
+					GUI.Label (rectStatsResult [2], string.Format ("{0:0}/{1:0}", (int)dungeonRatingList [(int)eTierupType.damage].count, (int)dungeonRatingList [(int)eTierupType.damage].maxValue), "normal_center");
 
 					// REWARD			
 					// WINDOW
@@ -589,7 +589,7 @@ public class GUI_DungeonReward : MonoBehaviour
 									// shown match what is paid.
 									if (gameControl.arcade.stageIndex == gameControl.arcade.maxStage && !gameControl.arcade.stageCleared [gameControl.arcade.stageIndex])
 											GUI.Label (new Rect (Screen.width / 2, 5.1f * boxSide, 0, 0), string.Format (keyword.finalStageSP, shopControl.soulPointFinalReward * (tierUpRating / tierUpRatingMax)), "normal_center");
-									else if ((int)dungeonRatingList [4].count > 0 && !gameControl.arcade.stageCleared [gameControl.arcade.stageIndex])
+									else if ((int)dungeonRatingList [(int)eTierupType.killBoss].count > 0 && !gameControl.arcade.stageCleared [gameControl.arcade.stageIndex])
 											GUI.Label (new Rect (Screen.width / 2, 5.1f * boxSide, 0, 0), string.Format (keyword.bossStageSP, shopControl.soulPointBossReward * (tierUpRating / tierUpRatingMax)), "normal_center");
 							}
 
@@ -618,7 +618,7 @@ public class GUI_DungeonReward : MonoBehaviour
 													inventoryControl.bagNumberMax = 6;
 													break;
 											}
-									} else if ((int)dungeonRatingList [4].count > 0 && !gameControl.arcade.stageCleared [gameControl.arcade.stageIndex]) {
+									} else if ((int)dungeonRatingList [(int)eTierupType.killBoss].count > 0 && !gameControl.arcade.stageCleared [gameControl.arcade.stageIndex]) {
 											soulpoints = shopControl.soulPointBossReward;
 									}
 									// The shop gets the rating fraction and the soul points. It is
@@ -728,9 +728,9 @@ public class GUI_DungeonReward : MonoBehaviour
 		tierupStage				= eTierupType.prepare;
 		// Starts the banner timer used by the prepare stage. The values are set after
 		// CalculateTierupRating so they stay as set here.
-		dungeonRatingList[7].count		= 4f;
-		dungeonRatingList[7].value		= 0;
-		dungeonRatingList[7].countSpeed	= -2.0f;
+		dungeonRatingList[(int)eTierupType.prepare].count		= 4f;
+		dungeonRatingList[(int)eTierupType.prepare].value		= 0;
+		dungeonRatingList[(int)eTierupType.prepare].countSpeed	= -2.0f;
 		itemRewardDone			= false;
 		backFromShop			= false;
 		StartRewardCount();
@@ -750,61 +750,61 @@ public class GUI_DungeonReward : MonoBehaviour
 		// winGold
 		winGoldMax				= gameControl.dungeon.gold;
         // TIME
-        dungeonRatingList[0].count				= 0;
-		dungeonRatingList[0].value				= gameControl.stats[gameControl.arcade.stageIndex].playtime;
-		dungeonRatingList[0].countSpeed			= dungeonRatingList[0].value;
+        dungeonRatingList[(int)eTierupType.playtime].count				= 0;
+		dungeonRatingList[(int)eTierupType.playtime].value				= gameControl.stats[gameControl.arcade.stageIndex].playtime;
+		dungeonRatingList[(int)eTierupType.playtime].countSpeed			= dungeonRatingList[(int)eTierupType.playtime].value;
 
-        dungeonRatingList[0].maxValue = gameControl.stats[gameControl.arcade.stageIndex].averagePlayTime;
+        dungeonRatingList[(int)eTierupType.playtime].maxValue = gameControl.stats[gameControl.arcade.stageIndex].averagePlayTime;
 		// Average over actual time, clamped to 0.01..1.99 and halved. Example: average 300 s and
 		// actual 200 s give 1.5 / 2 = 0.75 of the weight. Play at average pace earns half.
-		dungeonRatingList[0].rating				= (Mathf.Clamp(dungeonRatingList[0].maxValue / dungeonRatingList[0].value, 0.01f, 1.99f)/2f) * tierUpWeight[0].weight;
+		dungeonRatingList[(int)eTierupType.playtime].rating				= (Mathf.Clamp(dungeonRatingList[(int)eTierupType.playtime].maxValue / dungeonRatingList[(int)eTierupType.playtime].value, 0.01f, 1.99f)/2f) * tierUpWeight[0].weight;
 		
 		tierUpRatingMax							+= tierUpWeight[0].weight;
 		
 		// KILLS normal
-		dungeonRatingList[1].count				= 0;
-		dungeonRatingList[1].value				= gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[0];
-		dungeonRatingList[1].maxValue			= gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[0];
-		dungeonRatingList[1].countSpeed			= dungeonRatingList[1].value;
+		dungeonRatingList[(int)eTierupType.killNorm].count				= 0;
+		dungeonRatingList[(int)eTierupType.killNorm].value				= gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[0];
+		dungeonRatingList[(int)eTierupType.killNorm].maxValue			= gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[0];
+		dungeonRatingList[(int)eTierupType.killNorm].countSpeed			= dungeonRatingList[(int)eTierupType.killNorm].value;
 		// Kill bars count at least 10 per second, so small totals don't crawl.
-		if( dungeonRatingList[1].countSpeed < 10 )
-			dungeonRatingList[1].countSpeed		= 10;
+		if( dungeonRatingList[(int)eTierupType.killNorm].countSpeed < 10 )
+			dungeonRatingList[(int)eTierupType.killNorm].countSpeed		= 10;
 		tierUpRatingMax							+= tierUpWeight[1].weight;
 		// Share of enemies of this class killed, times its weight.
-		dungeonRatingList[1].rating				= dungeonRatingList[1].value/dungeonRatingList[1].maxValue * tierUpWeight[1].weight;
+		dungeonRatingList[(int)eTierupType.killNorm].rating				= dungeonRatingList[(int)eTierupType.killNorm].value/dungeonRatingList[(int)eTierupType.killNorm].maxValue * tierUpWeight[1].weight;
 
 		// KILLS champ
-		dungeonRatingList[2].count				= 0;
-		dungeonRatingList[2].value				= gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[1];
-		dungeonRatingList[2].maxValue			= gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[1];
-		dungeonRatingList[2].countSpeed			= dungeonRatingList[2].value;
-		if( dungeonRatingList[2].countSpeed < 10 )
-			dungeonRatingList[2].countSpeed		= 10;
+		dungeonRatingList[(int)eTierupType.killChamp].count				= 0;
+		dungeonRatingList[(int)eTierupType.killChamp].value				= gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[1];
+		dungeonRatingList[(int)eTierupType.killChamp].maxValue			= gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[1];
+		dungeonRatingList[(int)eTierupType.killChamp].countSpeed			= dungeonRatingList[(int)eTierupType.killChamp].value;
+		if( dungeonRatingList[(int)eTierupType.killChamp].countSpeed < 10 )
+			dungeonRatingList[(int)eTierupType.killChamp].countSpeed		= 10;
 		tierUpRatingMax							+= tierUpWeight[2].weight;
-		dungeonRatingList[2].rating				= dungeonRatingList[2].value/dungeonRatingList[2].maxValue * tierUpWeight[2].weight;
+		dungeonRatingList[(int)eTierupType.killChamp].rating				= dungeonRatingList[(int)eTierupType.killChamp].value/dungeonRatingList[(int)eTierupType.killChamp].maxValue * tierUpWeight[2].weight;
 	
 		// KILLS rare norm
-		dungeonRatingList[3].count		= 0;
-		dungeonRatingList[3].value		= gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[2];
-		dungeonRatingList[3].maxValue	= gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[2];
-		dungeonRatingList[3].countSpeed	= dungeonRatingList[3].value;
-		if( dungeonRatingList[3].countSpeed < 10 )
-			dungeonRatingList[3].countSpeed		= 10;
+		dungeonRatingList[(int)eTierupType.killRare].count		= 0;
+		dungeonRatingList[(int)eTierupType.killRare].value		= gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[2];
+		dungeonRatingList[(int)eTierupType.killRare].maxValue	= gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[2];
+		dungeonRatingList[(int)eTierupType.killRare].countSpeed	= dungeonRatingList[(int)eTierupType.killRare].value;
+		if( dungeonRatingList[(int)eTierupType.killRare].countSpeed < 10 )
+			dungeonRatingList[(int)eTierupType.killRare].countSpeed		= 10;
 		tierUpRatingMax					+= tierUpWeight[3].weight;
-		dungeonRatingList[3].rating		= dungeonRatingList[3].value/dungeonRatingList[3].maxValue * tierUpWeight[3].weight;
+		dungeonRatingList[(int)eTierupType.killRare].rating		= dungeonRatingList[(int)eTierupType.killRare].value/dungeonRatingList[(int)eTierupType.killRare].maxValue * tierUpWeight[3].weight;
 	
 		// champ rare npc
-		dungeonRatingList[4].count			= 0;
-		dungeonRatingList[4].value			= gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[3];
-		dungeonRatingList[4].maxValue		= gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[3];
-		dungeonRatingList[4].countSpeed		= dungeonRatingList[4].value;
-		if( dungeonRatingList[4].countSpeed < 10 )
-			dungeonRatingList[4].countSpeed		= 10;
+		dungeonRatingList[(int)eTierupType.killBoss].count			= 0;
+		dungeonRatingList[(int)eTierupType.killBoss].value			= gameControl.stats[gameControl.arcade.stageIndex].killedEnemies[3];
+		dungeonRatingList[(int)eTierupType.killBoss].maxValue		= gameControl.stats[gameControl.arcade.stageIndex].totalEnemies[3];
+		dungeonRatingList[(int)eTierupType.killBoss].countSpeed		= dungeonRatingList[(int)eTierupType.killBoss].value;
+		if( dungeonRatingList[(int)eTierupType.killBoss].countSpeed < 10 )
+			dungeonRatingList[(int)eTierupType.killBoss].countSpeed		= 10;
 		tierUpRatingMax						+= tierUpWeight[4].weight;
-		dungeonRatingList[4].rating			= dungeonRatingList[4].value/dungeonRatingList[4].maxValue * tierUpWeight[4].weight;
+		dungeonRatingList[(int)eTierupType.killBoss].rating			= dungeonRatingList[(int)eTierupType.killBoss].value/dungeonRatingList[(int)eTierupType.killBoss].maxValue * tierUpWeight[4].weight;
 
 		// DMG/ACC ratio
-		dungeonRatingList[5].count	= 0;
+		dungeonRatingList[(int)eTierupType.damage].count	= 0;
 		// The +1 keeps the divisor above 0 when nothing was attacked.
 		float totalRqDmg		= gameControl.stats[gameControl.arcade.stageIndex].attackMelee + gameControl.stats[gameControl.arcade.stageIndex].attackRanged + 1;
 		// Ranges from 0.5 (all melee) to just under 1 (all ranged). It scales the cost of hits
@@ -824,10 +824,10 @@ public class GUI_DungeonReward : MonoBehaviour
 		// ≈1.244 and a ratio of ≈0.43.
 		float damageRatio		= Mathf.Clamp(killTotal / totalRqDmg / gotHitPart, 0.1f, 2f);
 		// The ratio is clamped to 0.1..2, so the shown value runs from 5 to 100 out of 100.
-		dungeonRatingList[5].value			= damageRatio * 50;
-		dungeonRatingList[5].maxValue		= 100;
-		dungeonRatingList[5].countSpeed		= Mathf.Clamp(dungeonRatingList[5].value, 10, dungeonRatingList[5].value);
-		dungeonRatingList[5].rating			= dungeonRatingList[5].value/dungeonRatingList[5].maxValue * tierUpWeight[5].weight;
+		dungeonRatingList[(int)eTierupType.damage].value			= damageRatio * 50;
+		dungeonRatingList[(int)eTierupType.damage].maxValue		= 100;
+		dungeonRatingList[(int)eTierupType.damage].countSpeed		= Mathf.Clamp(dungeonRatingList[(int)eTierupType.damage].value, 10, dungeonRatingList[(int)eTierupType.damage].value);
+		dungeonRatingList[(int)eTierupType.damage].rating			= dungeonRatingList[(int)eTierupType.damage].value/dungeonRatingList[(int)eTierupType.damage].maxValue * tierUpWeight[5].weight;
 		tierUpRatingMax						+= tierUpWeight[5].weight;
 	}
 	
