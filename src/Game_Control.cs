@@ -3189,15 +3189,15 @@ public class Game_Control : MonoBehaviour
         ItemClass tempItem = new ItemClass();
         tempItem = remote.itemControl.GetItem(eItemType.ranged, eItemQuality.lowQ, 1, eWeaponType.bow, true, 1, false, eSocketType.gem, eSocketGemType.Amber, eSocketRuneType.Fehu, eSocketQuality.cracked);
         tempItem.priceSell = 1;
-        remote.inventoryControl.body[4] = tempItem;
+        remote.inventoryControl.body[(int)eInvBodyItem.ranged] = tempItem;
         remote.playerControl.AddItem(tempItem, true);
         tempItem = remote.itemControl.GetItem(eItemType.melee, eItemQuality.lowQ, 1, eWeaponType.scepter, false, 1, false, eSocketType.gem, eSocketGemType.Amber, eSocketRuneType.Fehu, eSocketQuality.cracked);
         tempItem.priceSell = 1;
-        remote.inventoryControl.body[5] = tempItem;
+        remote.inventoryControl.body[(int)eInvBodyItem.melee] = tempItem;
         remote.playerControl.AddItem(tempItem, true);
         tempItem = remote.itemControl.GetItem(eItemType.potion, eItemQuality.lowQ, 1, eWeaponType.all, false, 1, false, eSocketType.gem, eSocketGemType.Amber, eSocketRuneType.Fehu, eSocketQuality.cracked);
         tempItem.priceSell = 1;
-        remote.inventoryControl.body[3] = tempItem;
+        remote.inventoryControl.body[(int)eInvBodyItem.potion] = tempItem;
         remote.playerControl.AddItem(tempItem, true);
         remote.playerControl.potion.life = remote.playerControl.potion.lifeMax;
         remote.playerControl.updatePotionBar();
@@ -3977,13 +3977,13 @@ public class Game_Control : MonoBehaviour
                     // choice is kept.
                     if (remote.playerControl.AI.attackMode == eAttackMode.auto || remote.playerControl.AI.attackMode == eAttackMode.non)
                     {
-                        if (remote.playerControl.attEquip[1].weapon)
+                        if (remote.playerControl.attEquip[(int)eAttackMode.melee].weapon)
                         {
                             remote.playerControl.AI.attackMode = eAttackMode.melee;
                         }
                         else
                         {
-                            if (remote.playerControl.attEquip[2].weapon)
+                            if (remote.playerControl.attEquip[(int)eAttackMode.ranged].weapon)
                             {
                                 remote.playerControl.AI.attackMode = eAttackMode.ranged;
                             }
