@@ -55,7 +55,7 @@ public class GUI_Skilltree : MonoBehaviour
 	/// UpdateSkillButtonControl (null = empty slot), which Skillbutton_Control reads.
 	/// </summary>
 	public Vector2Int[]			skillsEquip;
-	public SkillClass[]			equipedSkill;
+	public SkillClass[]			equippedSkill;
 	public List<SkillClass>[]	skills;
 
 	[Header("GUI")]
@@ -89,7 +89,7 @@ public class GUI_Skilltree : MonoBehaviour
 		{
 			skillsEquip[i] = new Vector2Int(-1, -1);
 		}
-		equipedSkill = new SkillClass[skillsEquip.Length];
+		equippedSkill = new SkillClass[skillsEquip.Length];
 		LoadSkills();
 		InitGUI();
 	}
@@ -275,13 +275,13 @@ public class GUI_Skilltree : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Resolves the slots into equipedSkill for the skill buttons.
+	/// Resolves the slots into equippedSkill for the skill buttons.
 	/// </summary>
 	public void UpdateSkillButtonControl()
 	{
 		for (int i = 0; i < skillsEquip.Length; i++)
 		{
-			equipedSkill[i] = GetSkill(skillsEquip[i]);
+			equippedSkill[i] = GetSkill(skillsEquip[i]);
 		}
 	}
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The skill buttons of the HUD: one button per skill slot of the skill tree (GUI_Skilltree
-/// equipedSkill), one cooldown per button and a lock that holds every button (the wild blow locks
+/// equippedSkill), one cooldown per button and a lock that holds every button (the wild blow locks
 /// them while it spins). A press uses the button's skill at its level: an attack skill becomes a
 /// UserAttack the hero runs next (melee blow, missiles, a cast or its grenade), a tile effect skill
 /// plays the skill animation (Player_Control.InitSkill) and lays its hazard, the wild blow starts
@@ -92,7 +92,7 @@ public class Skillbutton_Control : MonoBehaviour {
 			if (!active || !Input.GetMouseButton(0)) {
 				inputControl.skillButtonPressed[i] = false;
 			}
-			else if (Input.GetMouseButtonDown(0) && rectButton[i].Contains(touch) && skillTree.equipedSkill[i] != null) {
+			else if (Input.GetMouseButtonDown(0) && rectButton[i].Contains(touch) && skillTree.equippedSkill[i] != null) {
 				inputControl.skillButtonPressed[i] = true;
 				inputControl.waitMouseUp = true;
 				UseSkill(i);
@@ -108,7 +108,7 @@ public class Skillbutton_Control : MonoBehaviour {
 	/// skill's parameters are read at its level (points plus item bonuses).
 	/// </summary>
 	public void UseSkill(int index) {
-		SkillClass skill = skillTree.equipedSkill[index];
+		SkillClass skill = skillTree.equippedSkill[index];
 		if (skill == null || locked || Time.time < cooldownEnd[index]) {
 			return;
 		}
@@ -205,7 +205,7 @@ public class Skillbutton_Control : MonoBehaviour {
 		GUI.skin = guiSkinIblis;
 		GUI.depth = 1;
 		for (int i = 0; i < buttonCount; i++) {
-			SkillClass skill = skillTree.equipedSkill[i];
+			SkillClass skill = skillTree.equippedSkill[i];
 			if (skill == null) {
 				continue;
 			}
