@@ -12,8 +12,7 @@ public class MessageClass
 	// timer
 	public float			startTime;			// time request timestamp is made
 	/// <summary>
-	/// Time.unscaledDeltaTime is added to this each frame, so message timing keeps running while
-	/// Time.timeScale is zero.
+	/// Seconds since startTime, set from Time.time on each repaint while the message shows.
 	/// </summary>
 	public float			deltaTime;			// pseudo timestamp checked with Time.unscaledDeltaTime
 
