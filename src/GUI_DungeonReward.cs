@@ -757,9 +757,9 @@ public class GUI_DungeonReward : MonoBehaviour
         dungeonRatingList[(int)eTierupType.playtime].maxValue = gameControl.stats[gameControl.arcade.stageIndex].averagePlayTime;
 		// Average over actual time, clamped to 0.01..1.99 and halved. Example: average 300 s and
 		// actual 200 s give 1.5 / 2 = 0.75 of the weight. Play at average pace earns half.
-		dungeonRatingList[(int)eTierupType.playtime].rating				= (Mathf.Clamp(dungeonRatingList[(int)eTierupType.playtime].maxValue / dungeonRatingList[(int)eTierupType.playtime].value, 0.01f, 1.99f)/2f) * tierUpWeight[0].weight;
+		dungeonRatingList[(int)eTierupType.playtime].rating				= (Mathf.Clamp(dungeonRatingList[(int)eTierupType.playtime].maxValue / dungeonRatingList[(int)eTierupType.playtime].value, 0.01f, 1.99f)/2f) * tierUpWeight[(int)eTierupType.playtime].weight;
 		
-		tierUpRatingMax							+= tierUpWeight[0].weight;
+		tierUpRatingMax							+= tierUpWeight[(int)eTierupType.playtime].weight;
 		
 		// KILLS normal
 		dungeonRatingList[(int)eTierupType.killNorm].count				= 0;
@@ -769,9 +769,9 @@ public class GUI_DungeonReward : MonoBehaviour
 		// Kill bars count at least 10 per second, so small totals don't crawl.
 		if( dungeonRatingList[(int)eTierupType.killNorm].countSpeed < 10 )
 			dungeonRatingList[(int)eTierupType.killNorm].countSpeed		= 10;
-		tierUpRatingMax							+= tierUpWeight[1].weight;
+		tierUpRatingMax							+= tierUpWeight[(int)eTierupType.killNorm].weight;
 		// Share of enemies of this class killed, times its weight.
-		dungeonRatingList[(int)eTierupType.killNorm].rating				= dungeonRatingList[(int)eTierupType.killNorm].value/dungeonRatingList[(int)eTierupType.killNorm].maxValue * tierUpWeight[1].weight;
+		dungeonRatingList[(int)eTierupType.killNorm].rating				= dungeonRatingList[(int)eTierupType.killNorm].value/dungeonRatingList[(int)eTierupType.killNorm].maxValue * tierUpWeight[(int)eTierupType.killNorm].weight;
 
 		// KILLS champ
 		dungeonRatingList[(int)eTierupType.killChamp].count				= 0;
@@ -780,8 +780,8 @@ public class GUI_DungeonReward : MonoBehaviour
 		dungeonRatingList[(int)eTierupType.killChamp].countSpeed			= dungeonRatingList[(int)eTierupType.killChamp].value;
 		if( dungeonRatingList[(int)eTierupType.killChamp].countSpeed < 10 )
 			dungeonRatingList[(int)eTierupType.killChamp].countSpeed		= 10;
-		tierUpRatingMax							+= tierUpWeight[2].weight;
-		dungeonRatingList[(int)eTierupType.killChamp].rating				= dungeonRatingList[(int)eTierupType.killChamp].value/dungeonRatingList[(int)eTierupType.killChamp].maxValue * tierUpWeight[2].weight;
+		tierUpRatingMax							+= tierUpWeight[(int)eTierupType.killChamp].weight;
+		dungeonRatingList[(int)eTierupType.killChamp].rating				= dungeonRatingList[(int)eTierupType.killChamp].value/dungeonRatingList[(int)eTierupType.killChamp].maxValue * tierUpWeight[(int)eTierupType.killChamp].weight;
 	
 		// KILLS rare norm
 		dungeonRatingList[(int)eTierupType.killRare].count		= 0;
@@ -790,8 +790,8 @@ public class GUI_DungeonReward : MonoBehaviour
 		dungeonRatingList[(int)eTierupType.killRare].countSpeed	= dungeonRatingList[(int)eTierupType.killRare].value;
 		if( dungeonRatingList[(int)eTierupType.killRare].countSpeed < 10 )
 			dungeonRatingList[(int)eTierupType.killRare].countSpeed		= 10;
-		tierUpRatingMax					+= tierUpWeight[3].weight;
-		dungeonRatingList[(int)eTierupType.killRare].rating		= dungeonRatingList[(int)eTierupType.killRare].value/dungeonRatingList[(int)eTierupType.killRare].maxValue * tierUpWeight[3].weight;
+		tierUpRatingMax					+= tierUpWeight[(int)eTierupType.killRare].weight;
+		dungeonRatingList[(int)eTierupType.killRare].rating		= dungeonRatingList[(int)eTierupType.killRare].value/dungeonRatingList[(int)eTierupType.killRare].maxValue * tierUpWeight[(int)eTierupType.killRare].weight;
 	
 		// champ rare npc
 		dungeonRatingList[(int)eTierupType.killBoss].count			= 0;
@@ -800,8 +800,8 @@ public class GUI_DungeonReward : MonoBehaviour
 		dungeonRatingList[(int)eTierupType.killBoss].countSpeed		= dungeonRatingList[(int)eTierupType.killBoss].value;
 		if( dungeonRatingList[(int)eTierupType.killBoss].countSpeed < 10 )
 			dungeonRatingList[(int)eTierupType.killBoss].countSpeed		= 10;
-		tierUpRatingMax						+= tierUpWeight[4].weight;
-		dungeonRatingList[(int)eTierupType.killBoss].rating			= dungeonRatingList[(int)eTierupType.killBoss].value/dungeonRatingList[(int)eTierupType.killBoss].maxValue * tierUpWeight[4].weight;
+		tierUpRatingMax						+= tierUpWeight[(int)eTierupType.killBoss].weight;
+		dungeonRatingList[(int)eTierupType.killBoss].rating			= dungeonRatingList[(int)eTierupType.killBoss].value/dungeonRatingList[(int)eTierupType.killBoss].maxValue * tierUpWeight[(int)eTierupType.killBoss].weight;
 
 		// DMG/ACC ratio
 		dungeonRatingList[(int)eTierupType.damage].count	= 0;
@@ -827,8 +827,8 @@ public class GUI_DungeonReward : MonoBehaviour
 		dungeonRatingList[(int)eTierupType.damage].value			= damageRatio * 50;
 		dungeonRatingList[(int)eTierupType.damage].maxValue		= 100;
 		dungeonRatingList[(int)eTierupType.damage].countSpeed		= Mathf.Clamp(dungeonRatingList[(int)eTierupType.damage].value, 10, dungeonRatingList[(int)eTierupType.damage].value);
-		dungeonRatingList[(int)eTierupType.damage].rating			= dungeonRatingList[(int)eTierupType.damage].value/dungeonRatingList[(int)eTierupType.damage].maxValue * tierUpWeight[5].weight;
-		tierUpRatingMax						+= tierUpWeight[5].weight;
+		dungeonRatingList[(int)eTierupType.damage].rating			= dungeonRatingList[(int)eTierupType.damage].value/dungeonRatingList[(int)eTierupType.damage].maxValue * tierUpWeight[(int)eTierupType.damage].weight;
+		tierUpRatingMax						+= tierUpWeight[(int)eTierupType.damage].weight;
 	}
 	
 	// -------------------------------------------------------------------------------
