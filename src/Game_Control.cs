@@ -2363,7 +2363,7 @@ public class Game_Control : MonoBehaviour
     /// Sets up the single shared on-screen message, so a new call replaces whatever is showing.
     /// Positions and sizes are in boxSide units.
     /// </summary>
-    public void InitOnScreenMessage(eMessageType newMessageType, List<string> newMessageTxt = null, eMessagePos msgPos = eMessagePos.up, float newDuration = 2f, int value1 = 0, int value2 = 0)
+    public void InitOnScreenMessage(eMessageType newMessageType, List<string> newMessageTxt = null, eMessagePos msgPos = eMessagePos.up, float newDuration = 2f, int lostGold = 0, int lostXP = 0)
     {
         message.type = newMessageType;
         message.pos = msgPos;
@@ -2606,11 +2606,11 @@ public class Game_Control : MonoBehaviour
                 message.text = string.Empty;
                 // The loss lines appear only when gold or XP was lost. msg_lostGold and msg_lostXP
                 // take the amount as {0}.
-                if (value1 + value2 > 0)
+                if (lostGold + lostXP > 0)
                 {
                     message.text = keyword.msg_youLost;
-                    if (value1 > 0) message.text = message.text + string.Format(keyword.msg_lostGold, value1);
-                    if (value2 > 0) message.text = message.text + string.Format(keyword.msg_lostXP, value2);
+                    if (lostGold > 0) message.text = message.text + string.Format(keyword.msg_lostGold, lostGold);
+                    if (lostXP > 0) message.text = message.text + string.Format(keyword.msg_lostXP, lostXP);
                 }
                 break;
         }
