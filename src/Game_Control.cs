@@ -473,7 +473,7 @@ public class Game_Control : MonoBehaviour
         // × 0.75 ≈ 0.333 inward on both sides. It is 0 on 16:9, and wider screens give a negative
         // value that moves them outward.
         Vector2 res = new Vector2(Screen.width, Screen.height);
-        float ratio = (float)res.x / (float)res.y;
+        float ratio = res.x / res.y;
         float posXdiff = (1.777777f - ratio) * 0.75f;
 
         leftHudPos = new Vector3(posXdiff, 0f, 0f);
@@ -664,7 +664,7 @@ public class Game_Control : MonoBehaviour
         {
             guiInfo[i].mode = (eGuiMode)i;
         }
-        guiInfo[0].on = true;
+        guiInfo[(int)eGuiMode.none].on = true;
         #endregion
         #region RemoteScript
         // playerControl is not looked up here. It is assigned when the player is spawned during
@@ -942,7 +942,7 @@ public class Game_Control : MonoBehaviour
                         var newSpawn = new ArenaControl.strArenaSpawn();
                         newSpawn.monClass = arenaControl.stage[arenaControl.stageIndex].endBoss.monsterClass;
                         newSpawn.spawnLvl = arenaControl.spawnLvl + arenaControl.stage[arenaControl.stageIndex].endBoss.levelAdd;
-                        newSpawn.spawnPos = (eArenaSpawnPos)((int)arenaControl.stage[arenaControl.stageIndex].endBoss.spawnPos);
+                        newSpawn.spawnPos = arenaControl.stage[arenaControl.stageIndex].endBoss.spawnPos;
                         newSpawn.quality = newSpawn.monClass.quality;
                         newSpawn.specialName = arenaControl.stage[arenaControl.stageIndex].endBoss.specialName;
                         arenaControl.spawnList.Add(newSpawn);
@@ -1073,7 +1073,7 @@ public class Game_Control : MonoBehaviour
                         }
 
                         //set up pos
-                        var tempPointPos = UnityEngine.Random.Range(0, 5);
+                        var spawnPointIndex = UnityEngine.Random.Range(0, 5);
                         // The default spawn point is a random one of the five (Random.Range with
                         // int bounds excludes 5). The spawnPos cases below override it.
                         Vector2Int playerTile = remote.playerControl.movement.tile;
@@ -1084,60 +1084,60 @@ public class Game_Control : MonoBehaviour
                             // lower index is kept, because only a strictly smaller distance
                             // replaces it.
                             case eArenaSpawnPos.near2Player:
-                                tempPointPos = 0;
+                                spawnPointIndex = 0;
                                 for (int k = 1; k < arenaControl.spawnPoint.Length; k++)
                                 {
-                                    if (Vector2Int.Distance(playerTile, arenaControl.spawnPoint[k]) < Vector2Int.Distance(playerTile, arenaControl.spawnPoint[tempPointPos]))
+                                    if (Vector2Int.Distance(playerTile, arenaControl.spawnPoint[k]) < Vector2Int.Distance(playerTile, arenaControl.spawnPoint[spawnPointIndex]))
                                     {
-                                        tempPointPos = k;
+                                        spawnPointIndex = k;
                                     }
                                 }
                                 break;
                             // Picks the spawn point farthest from the player's tile. Ties keep the
                             // lower index.
                             case eArenaSpawnPos.far2Player:
-                                tempPointPos = 0;
+                                spawnPointIndex = 0;
                                 for (int k = 1; k < arenaControl.spawnPoint.Length; k++)
                                 {
-                                    if (Vector2Int.Distance(playerTile, arenaControl.spawnPoint[k]) > Vector2Int.Distance(playerTile, arenaControl.spawnPoint[tempPointPos]))
+                                    if (Vector2Int.Distance(playerTile, arenaControl.spawnPoint[k]) > Vector2Int.Distance(playerTile, arenaControl.spawnPoint[spawnPointIndex]))
                                     {
-                                        tempPointPos = k;
+                                        spawnPointIndex = k;
                                     }
                                 }
                                 break;
                             // door1 to door5 map directly to spawnPoint indices 0–4, which is why
                             // spawnPoint is allocated with exactly five entries.
                             case eArenaSpawnPos.door1:
-                                tempPointPos = 0;
+                                spawnPointIndex = 0;
                                 break;
                             case eArenaSpawnPos.door2:
-                                tempPointPos = 1;
+                                spawnPointIndex = 1;
                                 break;
                             case eArenaSpawnPos.door3:
-                                tempPointPos = 2;
+                                spawnPointIndex = 2;
                                 break;
                             case eArenaSpawnPos.door4:
-                                tempPointPos = 3;
+                                spawnPointIndex = 3;
                                 break;
                             case eArenaSpawnPos.door5:
-                                tempPointPos = 4;
+                                spawnPointIndex = 4;
                                 break;
                         }
-                        Vector2Int tempTile = arenaControl.spawnPoint[tempPointPos];
+                        Vector2Int spawnTile = arenaControl.spawnPoint[spawnPointIndex];
                         // A blocked spawn point falls back to an empty tile found around it with
                         // the value 5 passed to GetEmptyTile. If that tile is not valid either,
                         // this attempt is dropped and the entry stays in the list for the next
                         // gap.
-                        if (!remote.dungeonControl.TileIsValidSpawn(tempTile))
+                        if (!remote.dungeonControl.TileIsValidSpawn(spawnTile))
                         {
-                            tempTile = remote.dungeonControl.GetEmptyTile(tempTile, 5);
-                            if (!remote.dungeonControl.TileIsValidSpawn(tempTile))
+                            spawnTile = remote.dungeonControl.GetEmptyTile(spawnTile, 5);
+                            if (!remote.dungeonControl.TileIsValidSpawn(spawnTile))
                             {
                                 break;
                             }
                         }
 
-                        var newEnemy = remote.spawnControl.SpawnArenaEnemy(arenaControl.spawnList[pos].monClass, tempTile, arenaControl.spawnList[pos].spawnLvl, arenaControl.spawnList[pos].quality, arenaControl.spawnList[pos].specialName);
+                        var newEnemy = remote.spawnControl.SpawnArenaEnemy(arenaControl.spawnList[pos].monClass, spawnTile, arenaControl.spawnList[pos].spawnLvl, arenaControl.spawnList[pos].quality, arenaControl.spawnList[pos].specialName);
                         // The entry is counted and removed only when SpawnArenaEnemy returns an
                         // enemy. A failed spawn retries the same entry after the next gap.
                         if (newEnemy)
@@ -1276,21 +1276,21 @@ public class Game_Control : MonoBehaviour
         {
             if (remote.eventControl.activeEvent.type == eActionEventType.none && arenaControl.currentPlayTime > 10f && Time.time - arenaControl.eventStartTime > arenaControl.eventInterval)
             {
-                eActionEventType tempEvent = eActionEventType.none;
+                eActionEventType eventType = eActionEventType.none;
                 do
                 { 
                     // Random.Range with int bounds excludes the upper bound, and the extra −1
                     // leaves the last eActionEventType value out as well. The loop needs at least
                     // one value other than none, and other than spawnUpgrade when noSpawn is set,
                     // or it never ends.
-                    tempEvent = (eActionEventType)UnityEngine.Random.Range(0, Enum.GetNames(typeof(eActionEventType)).Length - 1);
-                    if (noSpawn && tempEvent == eActionEventType.spawnUpgrade)
+                    eventType = (eActionEventType)UnityEngine.Random.Range(0, Enum.GetNames(typeof(eActionEventType)).Length - 1);
+                    if (noSpawn && eventType == eActionEventType.spawnUpgrade)
                     {
-                        tempEvent = eActionEventType.none;
+                        eventType = eActionEventType.none;
                     }
-                } while (tempEvent == eActionEventType.none);
+                } while (eventType == eActionEventType.none);
 
-                remote.eventControl.StartEvent(tempEvent, 1f);
+                remote.eventControl.StartEvent(eventType, 1f);
                 arenaControl.eventStartTime = Time.time;
                 // The event cue reuses skillBoost.clip[3], so that array needs at least four
                 // clips.
@@ -1491,16 +1491,16 @@ public class Game_Control : MonoBehaviour
                         GUI.color = colorArcadeText;
                         if(arenaControl.controlStage == eArenaControlStage.waveSpawn || arenaControl.controlStage == eArenaControlStage.wavePlay) // bei idle o.ä keine Info
                         {
-                            var timeB = arenaControl.wavePlayGoalTime - arenaControl.currentPlayTime;
-                            if (timeB >= 0)
+                            var timeLeft = arenaControl.wavePlayGoalTime - arenaControl.currentPlayTime;
+                            if (timeLeft >= 0)
                             {
                                 // Under 10 s left, the timer pulses orange with alpha (sin + 3) /
                                 // 4, which ranges from 0.5 to 1.
-                                if (timeB < 10)
+                                if (timeLeft < 10)
                                 {
                                     GUI.color = new Color(1f, 0.5f, 0f, (Mathf.Sin(Time.time * 6f) + 3f) / 4f);
                                 }
-                                TimeSpan timeSpan = TimeSpan.FromSeconds(timeB);
+                                TimeSpan timeSpan = TimeSpan.FromSeconds(timeLeft);
                                 GUI.Label(rectArcadeInfo, string.Format("stage:{0:0} wave:{1:0} time:{2:D2}:{3:D2}", arenaControl.stageIndex + 1, arenaControl.waveIndex + 1, timeSpan.Minutes, timeSpan.Seconds), "bold_left");
                             }
                             else
@@ -1577,8 +1577,8 @@ public class Game_Control : MonoBehaviour
                                 GUI.Label(tutorial[i].rectText, tutorial[i].text, "bold_left");
                                 // Brightness pulses between 1/3 and 1 at about one cycle per
                                 // second (6 rad/s).
-                                float blanker = (Mathf.Sin(Time.time * 6f) + 2f) / 3f;
-                                GUI.color = new Color(blanker, blanker, blanker, 1f);
+                                float brightness = (Mathf.Sin(Time.time * 6f) + 2f) / 3f;
+                                GUI.color = new Color(brightness, brightness, brightness, 1f);
                                 GUI.DrawTexture(tutorial[i].rectTexture, tutorial[i].texture, ScaleMode.StretchToFill);
                                 if (GUI.Button(tutorial[i].rectOK, texOkButton, "button"))
                                 {
@@ -2363,7 +2363,7 @@ public class Game_Control : MonoBehaviour
     /// Sets up the single shared on-screen message, so a new call replaces whatever is showing.
     /// Positions and sizes are in boxSide units.
     /// </summary>
-    public void InitOnScreenMessage(eMessageType newMessageType, List<string> newMessageTxt = null, eMessagePos msgPos = eMessagePos.up, float newDuration = 2f, int value1 = 0, int value2 = 0)
+    public void InitOnScreenMessage(eMessageType newMessageType, List<string> newMessageTxt = null, eMessagePos msgPos = eMessagePos.up, float newDuration = 2f, int lostGold = 0, int lostXP = 0)
     {
         message.type = newMessageType;
         message.pos = msgPos;
@@ -2399,16 +2399,16 @@ public class Game_Control : MonoBehaviour
             // line breaks.
             case eMessageType.center:
                 message.stayTimer = true; //center-Messages shows just timed
-                float topDuration = 2 * boxSide;
-                if (message.pos == eMessagePos.center) topDuration = 3 * boxSide;
-                else if (message.pos == eMessagePos.down) topDuration = 5.5f * boxSide;
+                float centerY = 2 * boxSide;
+                if (message.pos == eMessagePos.center) centerY = 3 * boxSide;
+                else if (message.pos == eMessagePos.down) centerY = 5.5f * boxSide;
 
                 // Box height is (1 + lines / 2) boxSide with integer division: 1 line gives 1, 2–3
                 // lines give 2, and 4–5 lines give 3. The box is centred on the chosen height of
                 // 2, 3 or 5.5 boxSide.
-                float txtYoffset = (1 + myList.Count / 2) * boxSide;
-                message.rectTexture = new Rect(Screen.width / 2 - 4 * boxSide, topDuration - txtYoffset/2, 8 * boxSide, txtYoffset);
-                message.rectText = new Rect(Screen.width / 2, topDuration - txtYoffset/3, 0f, 0f);
+                float boxHeight = (1 + myList.Count / 2) * boxSide;
+                message.rectTexture = new Rect(Screen.width / 2 - 4 * boxSide, centerY - boxHeight/2, 8 * boxSide, boxHeight);
+                message.rectText = new Rect(Screen.width / 2, centerY - boxHeight/3, 0f, 0f);
                 message.text = myList[0];
                 myList.RemoveAt(0);
                 if (myList.Count>0)
@@ -2606,11 +2606,11 @@ public class Game_Control : MonoBehaviour
                 message.text = string.Empty;
                 // The loss lines appear only when gold or XP was lost. msg_lostGold and msg_lostXP
                 // take the amount as {0}.
-                if (value1 + value2 > 0)
+                if (lostGold + lostXP > 0)
                 {
                     message.text = keyword.msg_youLost;
-                    if (value1 > 0) message.text = message.text + string.Format(keyword.msg_lostGold, value1);
-                    if (value2 > 0) message.text = message.text + string.Format(keyword.msg_lostXP, value2);
+                    if (lostGold > 0) message.text = message.text + string.Format(keyword.msg_lostGold, lostGold);
+                    if (lostXP > 0) message.text = message.text + string.Format(keyword.msg_lostXP, lostXP);
                 }
                 break;
         }
@@ -3189,15 +3189,15 @@ public class Game_Control : MonoBehaviour
         ItemClass tempItem = new ItemClass();
         tempItem = remote.itemControl.GetItem(eItemType.ranged, eItemQuality.lowQ, 1, eWeaponType.bow, true, 1, false, eSocketType.gem, eSocketGemType.Amber, eSocketRuneType.Fehu, eSocketQuality.cracked);
         tempItem.priceSell = 1;
-        remote.inventoryControl.body[4] = tempItem;
+        remote.inventoryControl.body[(int)eInvBodyItem.ranged] = tempItem;
         remote.playerControl.AddItem(tempItem, true);
         tempItem = remote.itemControl.GetItem(eItemType.melee, eItemQuality.lowQ, 1, eWeaponType.scepter, false, 1, false, eSocketType.gem, eSocketGemType.Amber, eSocketRuneType.Fehu, eSocketQuality.cracked);
         tempItem.priceSell = 1;
-        remote.inventoryControl.body[5] = tempItem;
+        remote.inventoryControl.body[(int)eInvBodyItem.melee] = tempItem;
         remote.playerControl.AddItem(tempItem, true);
         tempItem = remote.itemControl.GetItem(eItemType.potion, eItemQuality.lowQ, 1, eWeaponType.all, false, 1, false, eSocketType.gem, eSocketGemType.Amber, eSocketRuneType.Fehu, eSocketQuality.cracked);
         tempItem.priceSell = 1;
-        remote.inventoryControl.body[3] = tempItem;
+        remote.inventoryControl.body[(int)eInvBodyItem.potion] = tempItem;
         remote.playerControl.AddItem(tempItem, true);
         remote.playerControl.potion.life = remote.playerControl.potion.lifeMax;
         remote.playerControl.updatePotionBar();
@@ -3504,16 +3504,16 @@ public class Game_Control : MonoBehaviour
         {
             if (remote.dungeonControl.activeSectors[i] != null)
             {
-                bool visable = false;
+                bool visible = false;
                 foreach (var sector in remote.dungeonControl.activeSectors[remote.playerControl.movement.sectorNow].PVS)
                 {
                     if (i == sector)
                     {
-                        visable = true;
+                        visible = true;
                         break;
                     }
                 }
-                if (visable)
+                if (visible)
                 {
                     remote.dungeonControl.activeSectors[i].ROOT.SetActive(true);
                 }
@@ -3678,9 +3678,9 @@ public class Game_Control : MonoBehaviour
     /// </summary>
     public void AddArenaMultiplierPos(Vector3 pos)
     {
-        Vector2 temp = gameCamera.WorldToScreenPoint(pos);
-        temp.y = Screen.height - temp.y - 0.5f * boxSide;
-        arenaMultiplierPos.Add(temp);
+        Vector2 screenPos = gameCamera.WorldToScreenPoint(pos);
+        screenPos.y = Screen.height - screenPos.y - 0.5f * boxSide;
+        arenaMultiplierPos.Add(screenPos);
     }
     #endregion
     #region Management
@@ -3977,13 +3977,13 @@ public class Game_Control : MonoBehaviour
                     // choice is kept.
                     if (remote.playerControl.AI.attackMode == eAttackMode.auto || remote.playerControl.AI.attackMode == eAttackMode.non)
                     {
-                        if (remote.playerControl.attEquip[1].weapon)
+                        if (remote.playerControl.attEquip[(int)eAttackMode.melee].weapon)
                         {
                             remote.playerControl.AI.attackMode = eAttackMode.melee;
                         }
                         else
                         {
-                            if (remote.playerControl.attEquip[2].weapon)
+                            if (remote.playerControl.attEquip[(int)eAttackMode.ranged].weapon)
                             {
                                 remote.playerControl.AI.attackMode = eAttackMode.ranged;
                             }
@@ -4015,10 +4015,10 @@ public class Game_Control : MonoBehaviour
                 LevelLoadingEvent.progress = 0.94f;
                 break;
             case eLoadLevelStage.init_NPCs:
-                NPC[] tempNPCs = FindObjectsOfType<NPC>();
-                foreach (NPC tempNPC in tempNPCs)
+                NPC[] npcs = FindObjectsOfType<NPC>();
+                foreach (NPC npc in npcs)
                 {
-                    tempNPC.Initialize();
+                    npc.Initialize();
                 }
                 LevelLoadingEvent.stage = eLoadLevelStage.init_sound;
                 LevelLoadingEvent.progress = 0.99f;
@@ -4045,17 +4045,17 @@ public class Game_Control : MonoBehaviour
                 {
                     SfxPlay(eUIsoundType.user, eUIspeakerType.music, LevelLoadingEvent.levelToLoad.sfxAmbientMusic);
                 }
-                Placeholder[] tempPholder;
-                tempPholder = FindObjectsOfType<Placeholder>();
+                Placeholder[] placeholders;
+                placeholders = FindObjectsOfType<Placeholder>();
                 // Placeholders still in the scene after EditPlaceholder are logged and destroyed
                 // at once.
-                if (tempPholder.Length > 0)
+                if (placeholders.Length > 0)
                 {
-                    Debug.Log("there are still " + tempPholder.Length + " Placeholders left in the Level:");
-                    for (int i = 0; i < tempPholder.Length; i++)
+                    Debug.Log("there are still " + placeholders.Length + " Placeholders left in the Level:");
+                    for (int i = 0; i < placeholders.Length; i++)
                     {
-                        Debug.Log("destroyed :" + tempPholder[i].name);
-                        DestroyImmediate(tempPholder[i].gameObject);
+                        Debug.Log("destroyed :" + placeholders[i].name);
+                        DestroyImmediate(placeholders[i].gameObject);
                     }
                 }
 
@@ -4403,7 +4403,7 @@ public class Game_Control : MonoBehaviour
                     qualStr = "normal";
                 }
                 if (spawnLvl > 50) { spawnLvl = 50; }
-                Debug.Log("command:" + cmdSt + " Monster-Type:" + monName.ToString() + " Level:" + spawnLvl + " Quality:" + qualStr.ToString());
+                Debug.Log("command:" + cmdSt + " Monster-Type:" + monName + " Level:" + spawnLvl + " Quality:" + qualStr);
                 MonsterClass monClassSpecial = null;
                 foreach (MonsterClass monType in remote.spawnControl.monClassStandard)
                 {
@@ -4424,10 +4424,10 @@ public class Game_Control : MonoBehaviour
                     }
                 }
                 var monQuality = eEnemyQualityType.normal;
-                int tempQual = Array.IndexOf(eEnemyQualityTypeNames, qualStr);
-                if (tempQual >= 0)
+                int qualityIndex = Array.IndexOf(eEnemyQualityTypeNames, qualStr);
+                if (qualityIndex >= 0)
                 {
-                    monQuality = (eEnemyQualityType)tempQual;
+                    monQuality = (eEnemyQualityType)qualityIndex;
                 }
                 if (monClassSpecial != null)
                 {
@@ -4618,36 +4618,36 @@ public class Game_Control : MonoBehaviour
                 SaveGame();
                 break;
             case "setsavestage":
-                int stageFix = int.Parse(commandline);
+                int savedStage = int.Parse(commandline);
                 arenaControl.data_highScore = 0;
                 arenaControl.data_highStage = 0;
                 arenaControl.data_savedScore = 0;
                 // The argument is 1-based.
-                arenaControl.data_savedStage = stageFix-1;
+                arenaControl.data_savedStage = savedStage-1;
                 SaveGame();
                 break;
             case "chancetoblock":
             case "ctb":
-                int number5 = int.Parse(commandline);
-                remote.playerControl.setComp(remote.playerControl.component, eCompType.blockChance, number5, 0);
+                int blockChance = int.Parse(commandline);
+                remote.playerControl.setComp(remote.playerControl.component, eCompType.blockChance, blockChance, 0);
                 remote.playerControl.UpdateStats();
                 break;
             case "attackspeed":
             case "ias":
-                int number6 = int.Parse(commandline);
-                remote.playerControl.setComp(remote.playerControl.component, eCompType.aSpeedTotal, number6, 0);
+                int attackSpeed = int.Parse(commandline);
+                remote.playerControl.setComp(remote.playerControl.component, eCompType.aSpeedTotal, attackSpeed, 0);
                 remote.playerControl.UpdateStats();
                 break;
             case "ws":
             case "walkspeed":
-                int number7 = int.Parse(commandline);
-                remote.playerControl.setComp(remote.playerControl.component, eCompType.walkSpeed, number7, 0);
+                int walkSpeed = int.Parse(commandline);
+                remote.playerControl.setComp(remote.playerControl.component, eCompType.walkSpeed, walkSpeed, 0);
                 remote.playerControl.UpdateStats();
                 break;
             case "mf":
             case "magicfind":
-                int number8 = int.Parse(commandline);
-                remote.playerControl.setComp(remote.playerControl.component, eCompType.findMagic, number8, 0);
+                int magicFind = int.Parse(commandline);
+                remote.playerControl.setComp(remote.playerControl.component, eCompType.findMagic, magicFind, 0);
                 remote.playerControl.UpdateStats();
                 break;
             case "dropall":
