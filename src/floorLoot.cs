@@ -62,34 +62,34 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 			// Iterates backwards because landed drops are removed with RemoveAt inside the loop; a
 			// forward loop would skip the entry that shifts into the removed slot.
 			for (int i = this.lootDrop.Count - 1; i >= 0; i--) {
-				floorLoot.structLootDrop structLootDrop = this.lootDrop [i];
+				floorLoot.structLootDrop drop = this.lootDrop [i];
 				// A pending drop first waits fallTime in the not-falling phase, then restarts its
 				// clock and plays the falling sound; only after a further duration does it land.
 				// Removing the restart would make most drops land on the same frame they start
 				// falling.
-				if (!structLootDrop.falling && UnityEngine.Time.time - structLootDrop.startTime > this.fallTime) {
-					structLootDrop.falling = true;
-					structLootDrop.startTime = UnityEngine.Time.time;
-					this.lootDrop [i] = structLootDrop;
+				if (!drop.falling && UnityEngine.Time.time - drop.startTime > this.fallTime) {
+					drop.falling = true;
+					drop.startTime = UnityEngine.Time.time;
+					this.lootDrop [i] = drop;
 					this.thisAudioFlippy.Play ();
 				} else {
-					if (structLootDrop.falling && UnityEngine.Time.time - structLootDrop.startTime > structLootDrop.duration) {
-						int num = i;
+					if (drop.falling && UnityEngine.Time.time - drop.startTime > drop.duration) {
+						int audioIndex = i;
 						// Only ten drop audio sources exist, so every drop at index 9 or above
 						// shares the last source and may cut off its sound.
-						if (num > this.thisAudio.Length - 1) {
-							num = this.thisAudio.Length - 1;
+						if (audioIndex > this.thisAudio.Length - 1) {
+							audioIndex = this.thisAudio.Length - 1;
 						}
-						if (structLootDrop.item.quality == eItemQuality.unique) {
-							this.thisAudio [num].clip = this.sfxUnique;
+						if (drop.item.quality == eItemQuality.unique) {
+							this.thisAudio [audioIndex].clip = this.sfxUnique;
 						} else {
-							this.thisAudio [num].clip = structLootDrop.item.sfxDrop;
+							this.thisAudio [audioIndex].clip = drop.item.sfxDrop;
 						}
-						this.thisAudio [num].Play ();
-						this.InitLootButtonGlow (structLootDrop.item.quality);
+						this.thisAudio [audioIndex].Play ();
+						this.InitLootButtonGlow (drop.item.quality);
 						LootClass lootClass = new LootClass ();
-						lootClass.Item = structLootDrop.item;
-						lootClass.pos = structLootDrop.pos;
+						lootClass.Item = drop.item;
+						lootClass.pos = drop.pos;
 						lootClass.virgin = true;
 						lootClass.body = this.spawnControl.SpawnItem (lootClass.pos, lootClass.Item.quality);
 						lootClass.body.GetComponentInChildren<UnityEngine.Renderer> ().material.mainTexture = lootClass.Item.icon;
@@ -169,18 +169,18 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 			UnityEngine.Debug.LogError ("addToFloor.newItem " + newItem.key_nameID + " has no Icon");
 			return;
 		}
-		floorLoot.structLootDrop item = default(floorLoot.structLootDrop);
-		item.startTime = UnityEngine.Time.time;
+		floorLoot.structLootDrop drop = default(floorLoot.structLootDrop);
+		drop.startTime = UnityEngine.Time.time;
 		if (!delayed) {
 			// Immediate drops land within 0 to 0.2 s after falling starts, and delayed drops land
 			// within 0.3 to 0.7 s; the random part spreads the landing sounds of one batch.
-			item.duration = 0.2f * UnityEngine.Random.value;
+			drop.duration = 0.2f * UnityEngine.Random.value;
 		} else {
-			item.duration = 0.3f + 0.4f * UnityEngine.Random.value;
+			drop.duration = 0.3f + 0.4f * UnityEngine.Random.value;
 		}
-		item.pos = pos;
-		item.item = newItem;
-		this.lootDrop.Add (item);
+		drop.pos = pos;
+		drop.item = newItem;
+		this.lootDrop.Add (drop);
 	}
 	public void removeFromFloor (ItemClass delItem) {
 		// Returns right after Remove, because changing the list while the foreach continues would
