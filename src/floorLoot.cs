@@ -205,42 +205,42 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 		}
 	}
 	public void DropLoot (eLootType TCType, int lvl, UnityEngine.Vector3 pos) {
-		TreasureClass[] array = this.itemControl.treasureType [(int)TCType];
+		TreasureClass[] treasureClasses = this.itemControl.treasureType [(int)TCType];
 		// Picks a treasure class by level, with level 40 as the top; for example, lvl 20 with 8
 		// classes gives index 4. Higher levels clamp to the last class.
-		int num = UnityEngine.Mathf.Clamp (UnityEngine.Mathf.FloorToInt ((float)lvl / 40f * (float)array.Length), 0, array.Length - 1);
-		System.Collections.Generic.List<ItemClass> list = this.itemControl.ItemDrop (array [num], lvl, false, false);
-		if (list.Count > 0) {
-			for (int i = 0; i < list.Count; i++) {
-				bool flag = false;
+		int tcIndex = UnityEngine.Mathf.Clamp (UnityEngine.Mathf.FloorToInt ((float)lvl / 40f * (float)treasureClasses.Length), 0, treasureClasses.Length - 1);
+		System.Collections.Generic.List<ItemClass> drops = this.itemControl.ItemDrop (treasureClasses [tcIndex], lvl, false, false);
+		if (drops.Count > 0) {
+			for (int i = 0; i < drops.Count; i++) {
+				bool toFloor = false;
 				// In arena mode only rare, set and unique items and socket items reach the floor,
 				// and they are identified first. Gold is credited to the player directly;
 				// everything else is discarded.
 				if (this.gameControl.gameSettings.arcadeMode == eArcadeMode.arena) {
-					switch (list [i].quality) {
+					switch (drops [i].quality) {
 					case eItemQuality.unique:
 					case eItemQuality.@set:
 					case eItemQuality.rare:
-						flag = true;
+						toFloor = true;
 						break;
 					}
-					switch (list [i].type) {
+					switch (drops [i].type) {
 					case eItemType.socket:
-						flag = true;
+						toFloor = true;
 						break;
 					case eItemType.gold:
-						this.gameControl.AddGoldToPlayer (list [i].priceSell);
+						this.gameControl.AddGoldToPlayer (drops [i].priceSell);
 						break;
 					}
-					if (flag) {
-						this.itemControl.IdentifyItem (list [i], false);
+					if (toFloor) {
+						this.itemControl.IdentifyItem (drops [i], false);
 					}
 				} else {
-					flag = true;
+					toFloor = true;
 				}
-				if (flag) {
+				if (toFloor) {
 					// Scatters the item 0.25 to 1 unit in +x and -z from pos, on the ground plane.
-					this.addToFloor (list [i], new UnityEngine.Vector3 (UnityEngine.Random.Range (0.25f, 1f) + pos.x, 0f, UnityEngine.Random.Range (-1f, -0.25f) + pos.z), false);
+					this.addToFloor (drops [i], new UnityEngine.Vector3 (UnityEngine.Random.Range (0.25f, 1f) + pos.x, 0f, UnityEngine.Random.Range (-1f, -0.25f) + pos.z), false);
 				}
 			}
 		}
@@ -250,66 +250,65 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 	/// on the floor; otherwise every item is identified and dropped at dropPos.
 	/// </summary>
 	public void LootNow (UnityEngine.Vector3 dropPos, eLootType lootType, int monLvl = 1, int lootCount = 1, bool analize = true) {
-		int[] array = new int[eItemTypeNames.Length];
-		int[] array2 = new int[eSocketTypeNames.Length];
-		int[] array3 = new int[eGemTypeNames.Length];
-		int[] array4 = new int[eRuneTypeNames.Length];
-		int[] array5 = new int[eWeaponTypeNames.Length];
-		int[] array6 = new int[eItemQualityNames.Length];
-		int num = 0;
-		float num2 = 0f;
-		int num3 = 0;
-		float num4 = 0f;
-		float num5 = 0f;
-		TreasureClass[] array7 = this.itemControl.treasureType [(int)lootType];
+		int[] itemTypeCount = new int[eItemTypeNames.Length];
+		int[] socketTypeCount = new int[eSocketTypeNames.Length];
+		int[] gemTypeCount = new int[eGemTypeNames.Length];
+		int[] runeTypeCount = new int[eRuneTypeNames.Length];
+		int[] weaponTypeCount = new int[eWeaponTypeNames.Length];
+		int[] qualityCount = new int[eItemQualityNames.Length];
+		int itemTotal = 0;
+		float goldTotal = 0f;
+		int dropCount = 0;
+		float percent = 0f;
+		float dropsPerItem = 0f;
+		TreasureClass[] treasureClasses = this.itemControl.treasureType [(int)lootType];
 		// The level of the last treasure class serves as the top level for index selection, so
 		// this assumes the classes are ordered by level.
-		int num6 = array7 [array7.Length - 1].lvl;
+		int topLvl = treasureClasses [treasureClasses.Length - 1].lvl;
 		for (int i = 0; i < lootCount; i++) {
-			int num7 = UnityEngine.Mathf.Clamp (UnityEngine.Mathf.FloorToInt ((float)monLvl / (float)num6 * (float)array7.Length), 0, array7.Length - 1);
-			// num3 sums the picks of every roll and is used as the total number of drops for all
+			int tcIndex = UnityEngine.Mathf.Clamp (UnityEngine.Mathf.FloorToInt ((float)monLvl / (float)topLvl * (float)treasureClasses.Length), 0, treasureClasses.Length - 1);
+			// dropCount sums the picks of every roll and is used as the total number of drops for all
 			// rates below.
-			num3 += array7 [num7].picks;
-			System.Collections.Generic.List<ItemClass> list = new System.Collections.Generic.List<ItemClass> ();
-			list = this.itemControl.ItemDrop (array7 [num7], monLvl, false, analize);
-			if (list.Count > 0) {
-				for (int j = 0; j < list.Count; j++) {
-					if (list [j] == null) {
+			dropCount += treasureClasses [tcIndex].picks;
+			System.Collections.Generic.List<ItemClass> drops = this.itemControl.ItemDrop (treasureClasses [tcIndex], monLvl, false, analize);
+			if (drops.Count > 0) {
+				for (int j = 0; j < drops.Count; j++) {
+					if (drops [j] == null) {
 						UnityEngine.Debug.Log ("Item = null");
 					} else {
-						if (!list [j].identified) {
-							this.itemControl.IdentifyItem (list [j], false);
+						if (!drops [j].identified) {
+							this.itemControl.IdentifyItem (drops [j], false);
 						}
-						if (!list [j].examined) {
-							list [j].examined = true;
+						if (!drops [j].examined) {
+							drops [j].examined = true;
 						}
 						if (!analize) {
-							this.addToFloor (list [j], dropPos, false);
+							this.addToFloor (drops [j], dropPos, false);
 						} else {
-							array6 [(int)list [j].quality]++;
-							array [(int)list [j].type]++;
-							if (list [j].type == eItemType.melee || list [j].type == eItemType.ranged) {
-								array5 [(int)list [j].wType]++;
+							qualityCount [(int)drops [j].quality]++;
+							itemTypeCount [(int)drops [j].type]++;
+							if (drops [j].type == eItemType.melee || drops [j].type == eItemType.ranged) {
+								weaponTypeCount [(int)drops [j].wType]++;
 							} else {
-								if (list [j].type == eItemType.socket) {
-									array2 [(int)list [j].socketType]++;
-									if (list [j].socketType == eSocketType.gem) {
-										array3 [(int)list [j].gemType]++;
+								if (drops [j].type == eItemType.socket) {
+									socketTypeCount [(int)drops [j].socketType]++;
+									if (drops [j].socketType == eSocketType.gem) {
+										gemTypeCount [(int)drops [j].gemType]++;
 									} else {
-										if (list [j].socketType == eSocketType.rune) {
-											array4 [(int)list [j].runeType]++;
+										if (drops [j].socketType == eSocketType.rune) {
+											runeTypeCount [(int)drops [j].runeType]++;
 										} else {
-											array4 [(int)list [j].runeType]++;
+											runeTypeCount [(int)drops [j].runeType]++;
 										}
 									}
 								} else {
 									// Gold adds its sell price to the gold total, and every other
 									// non-weapon, non-socket item counts toward the item total
-									// num. Weapons count only in the type arrays.
-									if (list [j].type == eItemType.gold) {
-										num2 += list [j].priceSell;
+									// (itemTotal). Weapons count only in the type arrays.
+									if (drops [j].type == eItemType.gold) {
+										goldTotal += drops [j].priceSell;
 									} else {
-										num++;
+										itemTotal++;
 									}
 								}
 							}
@@ -323,79 +322,79 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 			// When no items were counted, the ratio divides by zero and the float result is logged
 			// as infinity or NaN rather than throwing; the same holds for each empty category
 			// below.
-			num4 = (float)num / (float)num3 * 100f;
-			num5 = (float)num3 / (float)num;
+			percent = (float)itemTotal / (float)dropCount * 100f;
+			dropsPerItem = (float)dropCount / (float)itemTotal;
 			UnityEngine.Debug.Log (string.Format (format, new object[]{
-				num3,
+				dropCount,
 				monLvl,
-				num,
-				num4,
-				num5,
-				num2
+				itemTotal,
+				percent,
+				dropsPerItem,
+				goldTotal
 			}));
 			// Array indexes are cast back to the enum values, which assumes each enum runs from 0
 			// without gaps.
-			for (int k = 0; k < array6.Length; k++) {
-				UnityEngine.Debug.Log (string.Format ("{0}: {1:0} Chance:{2:0.00}%\n", ((eItemQuality)k).ToString (), array6 [k], (float)array6 [k] / (float)num3 * 100f));
+			for (int k = 0; k < qualityCount.Length; k++) {
+				UnityEngine.Debug.Log (string.Format ("{0}: {1:0} Chance:{2:0.00}%\n", ((eItemQuality)k).ToString (), qualityCount [k], (float)qualityCount [k] / (float)dropCount * 100f));
 			}
-			for (int l = 0; l < array.Length; l++) {
-				eItemType eItemType = (eItemType)l;
+			for (int l = 0; l < itemTypeCount.Length; l++) {
+				eItemType itemType = (eItemType)l;
 				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
-				num4 = (float)array [l] / (float)num3 * 100f;
-				num5 = (float)num3 / (float)array [l];
+				percent = (float)itemTypeCount [l] / (float)dropCount * 100f;
+				dropsPerItem = (float)dropCount / (float)itemTypeCount [l];
 				UnityEngine.Debug.Log (string.Format (format, new object[]{
-					array [l],
-					eItemType,
-					num4,
-					num5
+					itemTypeCount [l],
+					itemType,
+					percent,
+					dropsPerItem
 				}));
 			}
-			for (int m = 0; m < array5.Length; m++) {
-				eWeaponType eWeaponType = (eWeaponType)m;
+			for (int m = 0; m < weaponTypeCount.Length; m++) {
+				eWeaponType weaponType = (eWeaponType)m;
 				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
-				num4 = (float)array5 [m] / (float)num3 * 100f;
-				num5 = (float)num3 / (float)array5 [m];
+				percent = (float)weaponTypeCount [m] / (float)dropCount * 100f;
+				dropsPerItem = (float)dropCount / (float)weaponTypeCount [m];
 				UnityEngine.Debug.Log (string.Format (format, new object[]{
-					array5 [m],
-					eWeaponType,
-					num4,
-					num5
+					weaponTypeCount [m],
+					weaponType,
+					percent,
+					dropsPerItem
 				}));
 			}
-			for (int n = 0; n < array2.Length; n++) {
-				eSocketType eSocketType = (eSocketType)n;
+			for (int n = 0; n < socketTypeCount.Length; n++) {
+				eSocketType socketType = (eSocketType)n;
 				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
-				num4 = (float)array2 [n] / (float)num3 * 100f;
-				num5 = (float)num3 / (float)array2 [n];
+				percent = (float)socketTypeCount [n] / (float)dropCount * 100f;
+				dropsPerItem = (float)dropCount / (float)socketTypeCount [n];
 				UnityEngine.Debug.Log (string.Format (format, new object[]{
-					array2 [n],
-					eSocketType,
-					num4,
-					num5
+					socketTypeCount [n],
+					socketType,
+					percent,
+					dropsPerItem
 				}));
 			}
-			for (int num8 = 0; num8 < array3.Length; num8++) {
-				eSocketGemType eSocketGemType = (eSocketGemType)num8;
+			for (int g = 0; g < gemTypeCount.Length; g++) {
+				eSocketGemType gemType = (eSocketGemType)g;
 				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
-				num4 = (float)array3 [num8] / (float)num3 * 100f;
-				num5 = (float)num3 / (float)array3 [num8];
+				percent = (float)gemTypeCount [g] / (float)dropCount * 100f;
+				dropsPerItem = (float)dropCount / (float)gemTypeCount [g];
 				UnityEngine.Debug.Log (string.Format (format, new object[]{
-					array3 [num8],
-					eSocketGemType,
-					num4,
-					num5
+					gemTypeCount [g],
+					gemType,
+					percent,
+					dropsPerItem
 				}));
 			}
-			for (int num9 = 0; num9 < array4.Length; num9++) {
-				eSocketRuneType eSocketRuneType = (eSocketRuneType)num9;
+			for (int r = 0; r < runeTypeCount.Length; r++) {
+				eSocketRuneType runeType = (eSocketRuneType)r;
 				format = "{0,6} x {1,-10} = {2:0.000}%, it needs {3:0} drops for 1 Item\n";
-				num4 = (float)array4 [num9] / (float)num3 * 100f;
-				num5 = (float)num3 / (float)array4 [num9];
+				percent = (float)runeTypeCount [r] / (float)dropCount * 100f;
+				dropsPerItem = (float)dropCount / (float)runeTypeCount [r];
 				UnityEngine.Debug.Log (string.Format (format, new object[]{
-					array4 [num9],
-					eSocketRuneType,
-					num4,
-					num5
+					runeTypeCount [r],
+					runeType,
+					percent,
+					dropsPerItem
 				}));
 			}
 		}
