@@ -246,10 +246,10 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// With analize set, the drops are only counted and logged as statistics and nothing is placed
+	/// With analyze set, the drops are only counted and logged as statistics and nothing is placed
 	/// on the floor; otherwise every item is identified and dropped at dropPos.
 	/// </summary>
-	public void LootNow (UnityEngine.Vector3 dropPos, eLootType lootType, int monLvl = 1, int lootCount = 1, bool analize = true) {
+	public void LootNow (UnityEngine.Vector3 dropPos, eLootType lootType, int monLvl = 1, int lootCount = 1, bool analyze = true) {
 		int[] itemTypeCount = new int[eItemTypeNames.Length];
 		int[] socketTypeCount = new int[eSocketTypeNames.Length];
 		int[] gemTypeCount = new int[eGemTypeNames.Length];
@@ -270,7 +270,7 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 			// dropCount sums the picks of every roll and is used as the total number of drops for all
 			// rates below.
 			dropCount += treasureClasses [tcIndex].picks;
-			System.Collections.Generic.List<ItemClass> drops = this.itemControl.ItemDrop (treasureClasses [tcIndex], monLvl, false, analize);
+			System.Collections.Generic.List<ItemClass> drops = this.itemControl.ItemDrop (treasureClasses [tcIndex], monLvl, false, analyze);
 			if (drops.Count > 0) {
 				for (int j = 0; j < drops.Count; j++) {
 					if (drops [j] == null) {
@@ -282,7 +282,7 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 						if (!drops [j].examined) {
 							drops [j].examined = true;
 						}
-						if (!analize) {
+						if (!analyze) {
 							this.addToFloor (drops [j], dropPos, false);
 						} else {
 							qualityCount [(int)drops [j].quality]++;
@@ -317,7 +317,7 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 				}
 			}
 		}
-		if (analize) {
+		if (analyze) {
 			string format = "Loot from {0:0} Drops lvl{1:0}: {2:0} Items({3}% = every {4:0}) and {5:0} Gold\n";
 			// When no items were counted, the ratio divides by zero and the float result is logged
 			// as infinity or NaN rather than throwing; the same holds for each empty category

@@ -350,14 +350,14 @@ public class item_control : MonoBehaviour {
 		return null;
 	}
 	#endregion
-	public List<ItemClass> ItemDrop(TreasureClass treasureClass, int mLvl, bool noCrap = false, bool analize = false)
+	public List<ItemClass> ItemDrop(TreasureClass treasureClass, int mLvl, bool noCrap = false, bool analyze = false)
 	{	
 		List<TreasureClass> TCToProcess = treasureClass.Get(treasureClass);
 		List<ItemClass> droppedItemList = new List<ItemClass>();
 		foreach (TreasureClass TC in TCToProcess)
 		{
 			ItemClass newItem = new ItemClass();
-			if (!analize)
+			if (!analyze)
 				newItem = GetItemFromTC(TC, mLvl, noCrap);
 			else
 				newItem = GetItemStatistics(TC, mLvl, noCrap);
