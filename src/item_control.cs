@@ -35,7 +35,7 @@ public class item_control : MonoBehaviour {
 	private AffixClass[] listPrefix = new AffixClass[0];
 	private AffixClass[] listSuffix = new AffixClass[0];
 
-	Comparison<AffixClass> sortType = new Comparison<AffixClass>(AffixClass.CompareAffixFrequency);
+	Comparison<AffixClass> byFrequency = new Comparison<AffixClass>(AffixClass.CompareAffixFrequency);
 	Comparison<AffixClass> byLvl = new Comparison<AffixClass>(AffixClass.CompareAffixLvl);
 	Comparison<PropertyClassNew> byCost = new Comparison<PropertyClassNew>(PropertyClassNew.ComparePropCostMulti);
 	#endregion
@@ -2824,7 +2824,7 @@ public class item_control : MonoBehaviour {
 	/// <param name="itemList">Item list.</param>
 	private void SortAffixFrequency(List<AffixClass> itemList)
 	{
-		itemList.Sort(sortType);
+		itemList.Sort(byFrequency);
 	}
 
 	private void SortAffixLvl(List<AffixClass> affixList)
