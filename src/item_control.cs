@@ -1025,7 +1025,7 @@ public class item_control : MonoBehaviour {
 		{
 			// Uniques qualify when their qLvl is at or below the base's and their type matches;
 			// weapons must also match the weapon type. The pick is uniform among them.
-			return uList[(int)(UnityEngine.Random.Range(0, uList.Count))];
+			return uList[UnityEngine.Random.Range(0, uList.Count)];
 		}
 		else
 			return null;
@@ -1417,7 +1417,7 @@ public class item_control : MonoBehaviour {
 		// generate sockets on Item
 		int socketCount = 0;
 
-		float random = (float)UnityEngine.Random.value;
+		float random = UnityEngine.Random.value;
 
 		// These are cumulative bands of a single roll: 5% for 6 sockets, then 5% each for 5 down
 		// to 1, and 70% for none. The count is then capped by maxSocketNum.
@@ -1647,7 +1647,7 @@ public class item_control : MonoBehaviour {
 					SortAffixLvl(tempList); // ascending
 					// The affix with the highest level names the prefix, since the list is sorted
 					// ascending first.
-					newItem.strPrefix = (string)tempList[tempList.Count-1].nameID; // short name of topmost affix in list
+					newItem.strPrefix = tempList[tempList.Count-1].nameID; // short name of topmost affix in list
 					newItem.key_prefix = tempList[tempList.Count-1].keyName;
 					for (int i = 0; i < tempList.Count; i++)
 					{
@@ -1705,7 +1705,7 @@ public class item_control : MonoBehaviour {
 					{
 						SortAffixLvl(tempList);
 						int suffixIndex = UnityEngine.Random.Range(0, tempList.Count);
-						newItem.strSuffix = (string)tempList[suffixIndex].nameID; //short name of random suffix in list
+						newItem.strSuffix = tempList[suffixIndex].nameID; //short name of random suffix in list
 						newItem.key_suffix = tempList[suffixIndex].keyName;
 					}
 					else
@@ -2623,7 +2623,7 @@ public class item_control : MonoBehaviour {
 						// Inventory rows are 5 wide. A large item fills slot j and j+5, and only
 						// the top cell (j < 10) whose lower neighbour holds the same object is
 						// counted. The stash uses j < 25 for its taller grid.
-						if (j < 10 && ((object)guiInv.bag[i][j+5] == (object)guiInv.bag[i][j]))
+						if (j < 10 && (guiInv.bag[i][j+5] == guiInv.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 							foundUniqueItems.Add(guiInv.bag[i][j].key_nameID);
 						}
@@ -2646,7 +2646,7 @@ public class item_control : MonoBehaviour {
 				{
 					if (stash.bag[i][j].invBig)
 					{ // invBig items occupy two bag places
-						if (j < 25 && ((object)stash.bag[i][j+5] == (object)stash.bag[i][j]))
+						if (j < 25 && (stash.bag[i][j+5] == stash.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 							foundUniqueItems.Add(stash.bag[i][j].key_nameID);
 						}
@@ -2694,7 +2694,7 @@ public class item_control : MonoBehaviour {
 				{
 					if (guiInv.bag[i][j].invBig)
 					{ // invBig items occupy two bag places
-						if (j < 10 && ((object)guiInv.bag[i][j+5] == (object)guiInv.bag[i][j]))
+						if (j < 10 && (guiInv.bag[i][j+5] == guiInv.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 							foundSetItems.Add(guiInv.bag[i][j].key_nameID);
 						}
@@ -2717,7 +2717,7 @@ public class item_control : MonoBehaviour {
 				{
 					if (stash.bag[i][j].invBig)
 					{ // invBig items occupy two bag places
-						if (j < 25 && ((object)stash.bag[i][j+5] == (object)stash.bag[i][j]))
+						if (j < 25 && (stash.bag[i][j+5] == stash.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 							foundSetItems.Add(stash.bag[i][j].key_nameID);
 						}
@@ -2764,7 +2764,7 @@ public class item_control : MonoBehaviour {
 					{
 						// The lower cell of a large item already seen through its upper cell is
 						// skipped, and so is not taken for a clone.
-						if (guiInv.bag[i][j].invBig && j > 4 && ((object)guiInv.bag[i][j-5] == (object)guiInv.bag[i][j]))
+						if (guiInv.bag[i][j].invBig && j > 4 && (guiInv.bag[i][j-5] == guiInv.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 						}
 						else
@@ -2796,7 +2796,7 @@ public class item_control : MonoBehaviour {
 				{ 
 					if (serials.Contains(stash.bag[i][j].serial))
 					{
-						if (stash.bag[i][j].invBig && j > 4 && ((object)stash.bag[i][j-5] == (object)stash.bag[i][j]))
+						if (stash.bag[i][j].invBig && j > 4 && (stash.bag[i][j-5] == stash.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 						}
 						else
