@@ -473,7 +473,7 @@ public class item_control : MonoBehaviour {
 		if (newItem.quality == eItemQuality.unique)
 		{
 			BaseItemClass tempItem = CheckForUnique(item);
-			if (tempItem != null && !UniqueItemAlreadyDroped(tempItem.keyName))
+			if (tempItem != null && !UniqueItemAlreadyDropped(tempItem.keyName))
 			{
 				item = tempItem;
 				newItem.property = GetFixedProperties(item);
@@ -487,7 +487,7 @@ public class item_control : MonoBehaviour {
 		if (newItem.quality == eItemQuality.set)
 		{
 			BaseItemClass tempItem = CheckForSetItem(item);
-			if (tempItem != null && !SetItemAlreadyDroped(tempItem.keyName))
+			if (tempItem != null && !SetItemAlreadyDropped(tempItem.keyName))
 			{
 				item = tempItem;
 				newItem.property = GetFixedProperties(item);
@@ -674,10 +674,10 @@ public class item_control : MonoBehaviour {
 		if (newItem.quality == eItemQuality.unique)
 		{
 			BaseItemClass tempItem = CheckForUnique(item);
-			// UniqueItemAlreadyDroped records the key as found when it returns false, so this call
+			// UniqueItemAlreadyDropped records the key as found when it returns false, so this call
 			// also reserves the unique. Swapping the operands of the && would skip that
 			// bookkeeping whenever tempItem is null.
-			if (tempItem != null && !UniqueItemAlreadyDroped(tempItem.keyName))
+			if (tempItem != null && !UniqueItemAlreadyDropped(tempItem.keyName))
 			{
 				item = tempItem;
 				newItem.property = GetFixedProperties(item);
@@ -691,7 +691,7 @@ public class item_control : MonoBehaviour {
 		if (newItem.quality == eItemQuality.set)
 		{
 			BaseItemClass tempItem = CheckForSetItem(item);
-			if (tempItem != null && !SetItemAlreadyDroped(tempItem.keyName))
+			if (tempItem != null && !SetItemAlreadyDropped(tempItem.keyName))
 			{
 				item = tempItem;
 				newItem.property = GetFixedProperties(item);
@@ -2300,7 +2300,7 @@ public class item_control : MonoBehaviour {
 					switch (prop.modType)
 					{
 					case ePropModType.add:
-						SubstractProp(newItem.component, prop);
+						SubtractProp(newItem.component, prop);
 						break;
 					case ePropModType.assign:
 						break;
@@ -2551,10 +2551,10 @@ public class item_control : MonoBehaviour {
 				// band as wide as its frequency. Both ends are inclusive, so a draw on a boundary
 				// picks the earlier affix.
 				int specialIdPermutation = (int)((UnityEngine.Random.value * maxPermutation));
-				int cummulativeFreq = 0;
+				int cumulativeFreq = 0;
 				for (int id = 0; id < possibleAffixes.Count; id++)
 				{
-					if((possibleAffixes[id].frequency + cummulativeFreq) >= specialIdPermutation && cummulativeFreq <= specialIdPermutation)
+					if((possibleAffixes[id].frequency + cumulativeFreq) >= specialIdPermutation && cumulativeFreq <= specialIdPermutation)
 					{
 						chosenAffixes.Add(possibleAffixes[id]);
 						// Removes every affix that shares either group of the chosen one, which
@@ -2570,7 +2570,7 @@ public class item_control : MonoBehaviour {
 						break;
 					}
 					else
-						cummulativeFreq += possibleAffixes[id].frequency;
+						cumulativeFreq += possibleAffixes[id].frequency;
 				}
 			}
 		}
@@ -2586,7 +2586,7 @@ public class item_control : MonoBehaviour {
 	/// Records newName as found whenever it is not already there. A check therefore also claims the
 	/// item.
 	/// </summary>
-	private bool UniqueItemAlreadyDroped(string newName)
+	private bool UniqueItemAlreadyDropped(string newName)
 	{
 		foreach(string itemName in foundUniqueItems)
 		{
@@ -2660,7 +2660,7 @@ public class item_control : MonoBehaviour {
 		}
 	}
 	
-	private bool SetItemAlreadyDroped(string newName)
+	private bool SetItemAlreadyDropped(string newName)
 	{
 		foreach(string itemName in foundSetItems)
 		{
@@ -2921,7 +2921,7 @@ public class item_control : MonoBehaviour {
 		}
 	}
 
-	private void SubstractProp(List<ItemComponent> comp, PropertyClassNew prop)
+	private void SubtractProp(List<ItemComponent> comp, PropertyClassNew prop)
 	{
 		for (int i = 0; i < comp.Count; i++)
 		{
