@@ -84,7 +84,6 @@ public class item_control : MonoBehaviour {
 
 	public void Initialize()
 	{
-		string[] eLootTypeNames = System.Enum.GetNames(typeof(eLootType));
 		treasureType = new TreasureClass[eLootTypeNames.Length][];
 
 		treasureType[(int)eLootType.monStandard] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Standard");
@@ -131,19 +130,19 @@ public class item_control : MonoBehaviour {
 		LoadSetClasses("Data/SetData");
 
 		keyword = new KeyWord();
-		int l = Enum.GetNames(typeof(eSocketGemType)).Length;
+		int l = EnumLength.eSocketGemType;
 		keyword.socketGemType = new string[l];
 		for (int i = 0; i < l; i++)
 		{
 			keyword.socketGemType[i] = Localization.Translate("enum.socket.gemType." + ((eSocketGemType)i).ToString());
 		}
-		l = Enum.GetNames(typeof(eSocketQuality)).Length;
+		l = EnumLength.eSocketQuality;
 		keyword.socketQuality = new string[l];
 		for (int i = 0; i < l; i++)
 		{
 			keyword.socketQuality[i] = Localization.Translate("enum.socket.quality." + ((eSocketQuality)i).ToString());
 		}
-		l = Enum.GetNames(typeof(eSocketRuneType)).Length;
+		l = EnumLength.eSocketRuneType;
 		keyword.socketRuneType = new string[l];
 		for (int i = 0; i < l; i++)
 		{
