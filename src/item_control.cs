@@ -1741,7 +1741,7 @@ public class item_control : MonoBehaviour {
 				}
 			} // END suffix
 		} // END if quality is magic or rare
-		// Properties are sorted ascending by cost multiplier, and this order decides the property
+		// Properties are sorted by cost multiplier, highest first, and this order decides the property
 		// list order from here on.
 		if (newItem.property.Count > 0)
 		{
@@ -2833,7 +2833,7 @@ public class item_control : MonoBehaviour {
 
 	private void SortPropByCost(List<PropertyClassNew> propList)
 	{
-		propList.Sort(byCost); // accending
+		propList.Sort(byCost); // descending
 	}
 	#region Get/Set/Add Fucntions for Components and Properies
 	public Vector2Int GetComp(List<ItemComponent> comp, eItemCompType type)
