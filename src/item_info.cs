@@ -216,45 +216,45 @@ public class item_info : MonoBehaviour {
     /// index is tied to the slot layout of inventoryControl.body.
     /// </summary>
     private ItemClass checkCompareItem() {
-        int equipedItemID = -1;
+        int bodySlot = -1;
         switch(infoItem[0].type) {
             case eItemType.amulet:
-                equipedItemID = 1;
+                bodySlot = (int)eInvBodyItem.amulet;
                 break;
             case eItemType.helm:
-                equipedItemID = 2;
+                bodySlot = (int)eInvBodyItem.helm;
                 break;
             case eItemType.ranged:
-                equipedItemID = 4;
+                bodySlot = (int)eInvBodyItem.ranged;
                 break;
             case eItemType.melee:
-                equipedItemID = 5;
+                bodySlot = (int)eInvBodyItem.melee;
                 break;
             case eItemType.armor:
-                equipedItemID = 6;
+                bodySlot = (int)eInvBodyItem.armor;
                 break;
             case eItemType.shield:
-                equipedItemID = 7;
+                bodySlot = (int)eInvBodyItem.shield;
                 break;
             case eItemType.relic:
-                equipedItemID = 0;
+                bodySlot = (int)eInvBodyItem.relic;
                 break;
             case eItemType.ring:
-                equipedItemID = 9;
+                bodySlot = (int)eInvBodyItem.ring1;
                 break;
             case eItemType.potion:
-                equipedItemID = 3;
+                bodySlot = (int)eInvBodyItem.potion;
                 break;
             case eItemType.boots:
-                equipedItemID = 10;
+                bodySlot = (int)eInvBodyItem.boots;
                 break;
             case eItemType.gloves:
-                equipedItemID = 8;
+                bodySlot = (int)eInvBodyItem.gloves;
                 break;
         }
         // The 0..11 check guards the array access for any slot value in the switch.
-        if (equipedItemID >= 0 && equipedItemID <= 11 && inventoryControl.body[equipedItemID] != null) {
-            return inventoryControl.body[equipedItemID];
+        if (bodySlot >= 0 && bodySlot <= (int)eInvBodyItem.ring2 && inventoryControl.body[bodySlot] != null) {
+            return inventoryControl.body[bodySlot];
         }
         return null;
     }
