@@ -693,29 +693,29 @@ public class item_info : MonoBehaviour {
                         if (infoItem[i].setData != null) {
                             GUI_Inventory.structEquipedSets presentSet;
                             presentSet = new GUI_Inventory.structEquipedSets();
-                            bool find = false;
+                            bool found = false;
                             // Looks up how many pieces of this item's set are equipped. Without a
                             // match, only an error line is shown and the set list is skipped.
                             foreach (GUI_Inventory.structEquipedSets y in inventoryControl.equipedSets) {
                                 if (y.set == infoItem[i].setData) {
                                     presentSet = y;
-                                    find = true;
+                                    found = true;
                                     break;
                                 }
                             }
-                            if (find == false) {
+                            if (found == false) {
                                 details[i].Add(string.Empty);
                                 details[i].Add(string.Format("<color=#cc9900ff>{0}</color>", "Set Error"));
                                 Debug.Log("Cannot find SetData for "+infoItem[i].nameID + "(" + infoItem[i].setData.setName + ")");
                             } else {
-                                // z is the number of equipped pieces of the set. Bonuses 0..z-1
+                                // equippedCount is the number of equipped pieces of the set. Bonuses 0..equippedCount-1
                                 // are listed only when at least two pieces are equipped, so
                                 // bonusProp must hold at least as many entries as pieces can be
                                 // equipped.
-                                int z = presentSet.setItemID.Count;
-                                if (z > 1) {
-                                    string abc = string.Empty;
-                                    for (int j = 0; j < z; j++) {
+                                int equippedCount = presentSet.setItemID.Count;
+                                if (equippedCount > 1) {
+                                    string bonusFormat = string.Empty;
+                                    for (int j = 0; j < equippedCount; j++) {
                                         if (presentSet.set.bonusProp[j].property.powerUpEffect != ePowerUp.none) {
                                             CreatePropertyReactText(i, presentSet.set.bonusProp[j].property, true);
                                         } else {
@@ -747,12 +747,12 @@ public class item_info : MonoBehaviour {
                                     }
                                     // With the full set equipped, the last bonusProp entry is the
                                     // full-set bonus and is added as well.
-                                    if (z == presentSet.set.items.Count) {
+                                    if (equippedCount == presentSet.set.items.Count) {
                                         if (presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property.powerUpEffect != ePowerUp.none) {
                                             CreatePropertyReactText(i, presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property, false);
                                         } else {
-                                            abc = string.Format(AddStringColor("{0}", colorSet), presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property.description);
-                                            details[i].Add(string.Format(abc, presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].value));
+                                            bonusFormat = string.Format(AddStringColor("{0}", colorSet), presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property.description);
+                                            details[i].Add(string.Format(bonusFormat, presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].value));
                                         }
                                     }
                                 }
