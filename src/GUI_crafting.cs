@@ -510,7 +510,7 @@ public class GUI_crafting : MonoBehaviour
     /// </summary>
     void EmptyBag(bool keepSocket = false, bool keepItem = false, bool drop = false)
     {
-        for (int i = 0; i < 15; i++)
+        for (int i = 0; i < bag.Length; i++)
         {
             if (bag[i] != null)
             {
@@ -685,17 +685,16 @@ public class GUI_crafting : MonoBehaviour
     /// </summary>
     public Vector2 Bag2Pos(int bagPos)
     {
-        Vector2 posBag = new Vector2(Screen.width - (5 - bagPos % 5) * boxSide, 5 * boxSide + bagPos / 5 * boxSide);
-        return posBag;
+        return new Vector2(Screen.width - (5 - bagPos % 5) * boxSide, 5 * boxSide + bagPos / 5 * boxSide);
     }
 
     /// <summary>
-    /// Inventory is opened alongside crafting unless guiInfo[1] is already on.
+    /// Inventory is opened alongside crafting unless it is already on.
     /// </summary>
     public void EnableGUI()
     {
         gameControl.setGUI(eGuiMode.crafting, true);
-        if (!gameControl.guiInfo[1].on)
+        if (!gameControl.guiInfo[(int)eGuiMode.inventory].on)
         {
             gameControl.setGUI(eGuiMode.inventory, true);
         }
@@ -998,7 +997,7 @@ public class GUI_crafting : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < 15; i++)
+        for (int i = 0; i < bag.Length; i++)
         {
             if (bag[i] != null)
             {
