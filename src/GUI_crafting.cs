@@ -1105,7 +1105,7 @@ public class GUI_crafting : MonoBehaviour
     void initGUI()
     {
 
-        boxSide = (float)Screen.height / gameControl.boxSideDiv;
+        boxSide = Screen.height / gameControl.boxSideDiv;
 
         rectWindow = new Rect(0, 0, 5 * boxSide, Screen.height);
         rectWinBag = new Rect(0, 2 * boxSide, 5 * boxSide, 3 * boxSide);
