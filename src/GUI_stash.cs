@@ -68,7 +68,7 @@ public class GUI_stash : MonoBehaviour
 		// Three pages are always allocated, but only bagNumberMax of them (1, or 2 for VIP) are
 		// reachable.
 		bag = new ItemClass[3][];
-		for(int i=0; i<3; i++)
+		for(int i=0; i<bag.Length; i++)
 			bag[i] = new ItemClass[30];
 		bagNumber = 0;
 		bagNumberMax = 1;
@@ -403,7 +403,7 @@ public class GUI_stash : MonoBehaviour
 					bagNumber = 0;
 			}
 			
-			for (int i = 0; i < 30; i++)
+			for (int i = 0; i < bag[bagNumber].Length; i++)
 			{
 				if (bag[bagNumber][i] != null)
 				{
