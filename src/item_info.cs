@@ -789,40 +789,40 @@ public class item_info : MonoBehaviour {
     /// the two chances is shown, and on-hit takes priority. Set bonuses use colorSetReaction.
     /// </summary>
     private void CreatePropertyReactText(int itemIndex, PropertyClassNew newProp, bool isSet = false) {
-        string projName= string.Empty;
-        Color projColor = colorReactionProp;
+        string lineFormat= string.Empty;
+        Color lineColor = colorReactionProp;
         if(isSet) {
-            projColor = colorSetReaction;
+            lineColor = colorSetReaction;
         }
         if (newProp.chanceOnHit > 0) {
-            projName = string.Format(AddStringColor("{0}", projColor), keyword.reactOnHit);
-            details[itemIndex].Add(string.Format(projName, newProp.chanceOnHit));
+            lineFormat = string.Format(AddStringColor("{0}", lineColor), keyword.reactOnHit);
+            details[itemIndex].Add(string.Format(lineFormat, newProp.chanceOnHit));
         } else if (newProp.chanceOnStrike > 0) {
-            projName = string.Format(AddStringColor("{0}", projColor), keyword.reactOnStrike);
-            details[itemIndex].Add(string.Format(projName, newProp.chanceOnStrike));
+            lineFormat = string.Format(AddStringColor("{0}", lineColor), keyword.reactOnStrike);
+            details[itemIndex].Add(string.Format(lineFormat, newProp.chanceOnStrike));
         }
         // Two formatting passes. The first places the description inside the colour tags. The
         // second fills the description's own placeholders with the value, so the description must
         // be a format string.
-        projName = string.Format(AddStringColor("{0}", projColor), newProp.description);
-        details[itemIndex].Add(string.Format(projName, newProp.value));
+        lineFormat = string.Format(AddStringColor("{0}", lineColor), newProp.description);
+        details[itemIndex].Add(string.Format(lineFormat, newProp.value));
     }
 
     private void CreatePropertyReactText(int itemIndex, PropertyClass newProp, bool isSet = false) {
-        string projName = string.Empty;
-        Color projColor = colorReactionProp;
+        string lineFormat = string.Empty;
+        Color lineColor = colorReactionProp;
         if(isSet) {
-            projColor = colorSetReaction;
+            lineColor = colorSetReaction;
         }
         if(newProp.chanceOnHit>0) {
-            projName = string.Format(AddStringColor("{0}", projColor), keyword.reactOnHit);
-            details[itemIndex].Add(string.Format(projName, newProp.chanceOnHit));
+            lineFormat = string.Format(AddStringColor("{0}", lineColor), keyword.reactOnHit);
+            details[itemIndex].Add(string.Format(lineFormat, newProp.chanceOnHit));
         } else if(newProp.chanceOnStrike>0) {
-            projName = string.Format(AddStringColor("{0}", projColor), keyword.reactOnStrike);
-            details[itemIndex].Add(string.Format(projName, newProp.chanceOnStrike));
+            lineFormat = string.Format(AddStringColor("{0}", lineColor), keyword.reactOnStrike);
+            details[itemIndex].Add(string.Format(lineFormat, newProp.chanceOnStrike));
         }
-        projName = string.Format(AddStringColor("{0}",projColor), newProp.description);
-        details[itemIndex].Add(string.Format(projName, newProp.value));
+        lineFormat = string.Format(AddStringColor("{0}",lineColor), newProp.description);
+        details[itemIndex].Add(string.Format(lineFormat, newProp.value));
     }
     /// <summary>
     /// Lists properties with their damage-type colour. The colorDamageType indices used here (1, 2,
@@ -831,7 +831,7 @@ public class item_info : MonoBehaviour {
     /// </summary>
     private void CreatePropertyInfoText(int itemIndex, List<PropertyClassNew> property, bool isSet = false) {
         if(property!= null && property.Count > 0) {
-            Color projColor;
+            Color lineColor;
             Color colorFire = colorDamageType[1];
             Color colorIce = colorDamageType[5];
             Color colorPoison = colorDamageType[2];
@@ -854,26 +854,26 @@ public class item_info : MonoBehaviour {
                 } else if (x.execMode == eExecMode.onItem) {
                         switch (x.itemComponent[0]) {
                         case eItemCompType.Item_damFire:
-                            projColor = colorFire;
+                            lineColor = colorFire;
                             // Fire, ice and lightning descriptions take both a min and a max
                             // value. Poison and magic take a single value.
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value, x.value2));
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value, x.value2));
                             break;
                         case eItemCompType.Item_damIce:
-                            projColor = colorIce;
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value, x.value2));
+                            lineColor = colorIce;
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value, x.value2));
                             break;
                         case eItemCompType.Item_DamPoison:
-                            projColor = colorPoison;
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value));
+                            lineColor = colorPoison;
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value));
                             break;
                         case eItemCompType.Item_damLightning:
-                            projColor = colorLightning;
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value, x.value2));
+                            lineColor = colorLightning;
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value, x.value2));
                             break;
                         case eItemCompType.Item_damMagic:
-                            projColor = colorMagic;
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value));
+                            lineColor = colorMagic;
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value));
                             break;
                         default:
                             details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", colorAttribute), x.description), x.value));
