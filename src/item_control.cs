@@ -2478,7 +2478,7 @@ public class item_control : MonoBehaviour {
 		{
 			//check if the item matches base-type and level
 			List<AffixClass> possibleAffixes = new List<AffixClass>();
-			int maxPermutation = 0;
+			int frequencySum = 0;
 			foreach (AffixClass affix in itemAffixes)
 			{
 				bool addAffix = false;
@@ -2540,7 +2540,7 @@ public class item_control : MonoBehaviour {
 				if(addAffix && affix.lvl <= maxItemLvl)
 				{
 					possibleAffixes.Add(affix);
-					maxPermutation += affix.frequency;
+					frequencySum += affix.frequency;
 				}
 			}
 			if (possibleAffixes.Count > 0)
@@ -2549,11 +2549,11 @@ public class item_control : MonoBehaviour {
 				// Weighted pick: the draw is in 0..sum of frequencies, and each affix covers a
 				// band as wide as its frequency. Both ends are inclusive, so a draw on a boundary
 				// picks the earlier affix.
-				int specialIdPermutation = (int)((UnityEngine.Random.value * maxPermutation));
+				int draw = (int)((UnityEngine.Random.value * frequencySum));
 				int cumulativeFreq = 0;
 				for (int id = 0; id < possibleAffixes.Count; id++)
 				{
-					if((possibleAffixes[id].frequency + cumulativeFreq) >= specialIdPermutation && cumulativeFreq <= specialIdPermutation)
+					if((possibleAffixes[id].frequency + cumulativeFreq) >= draw && cumulativeFreq <= draw)
 					{
 						chosenAffixes.Add(possibleAffixes[id]);
 						// Removes every affix that shares either group of the chosen one, which
