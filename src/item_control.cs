@@ -2166,23 +2166,23 @@ public class item_control : MonoBehaviour {
 		ResetItemProperties(newItem);
 		InsertedSocketItem temp = new InsertedSocketItem(socketItem);
 		newItem.insertedSocketItem.Add(temp);
-		RuneWordClass FoundRuneWord = CheckRuneWord(newItem);
+		RuneWordClass foundRuneWord = CheckRuneWord(newItem);
 		List<PropertyClassNew> propertyList = new List<PropertyClassNew>();
-		if (FoundRuneWord != null)
+		if (foundRuneWord != null)
 		{
 			// A completed runeword replaces all socket bonuses. Components are rebuilt from zero,
 			// which also drops component values added by affixes, and only the runeword bonus
 			// properties are applied.
 			newItem.propertyFromSocket.Clear();
 			newItem.component = GetComponents(newItem.type);
-			foreach (RuneWordClass.strProp prop in FoundRuneWord.bonusProp)
+			foreach (RuneWordClass.strProp prop in foundRuneWord.bonusProp)
 			{
 				PropertyClassNew newProp = new PropertyClassNew(prop);
 				propertyList.Add(newProp);
 			}
-			if (newItem.reqLevel < FoundRuneWord.requiredPlayerLvl)
+			if (newItem.reqLevel < foundRuneWord.requiredPlayerLvl)
 			{
-				newItem.reqLevel = FoundRuneWord.requiredPlayerLvl;
+				newItem.reqLevel = foundRuneWord.requiredPlayerLvl;
 			}
 		}
 		else
