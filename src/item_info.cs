@@ -359,14 +359,14 @@ public class item_info : MonoBehaviour {
             compare = true;
         }
 
-        // actualID is the index of the other item: panel 0 compares against 1 and panel 1 against
+        // otherID is the index of the other item: panel 0 compares against 1 and panel 1 against
         // 0. So the same stat gets opposite arrows on the two panels.
-        int actualID = 1;
+        int otherID = 1;
         for (int i = 0; i < infoItem.Count; i++) {
             if (i == 0) {
-                actualID = 1;
+                otherID = 1;
             } else {
-                actualID = 0;
+                otherID = 0;
             }
             header[i].Clear();
             if (infoItem[i].quality == eItemQuality.set || infoItem[i].quality == eItemQuality.unique) {
@@ -474,10 +474,10 @@ public class item_info : MonoBehaviour {
                             // Arrows are only added when both items share the same type. This also
                             // keeps the other item's weapon fields from being compared against a
                             // non-weapon.
-                            if(compare && infoItem[i].type == infoItem[actualID].type) { 
-                                if(infoItem[i].force > infoItem[actualID].force) {
+                            if(compare && infoItem[i].type == infoItem[otherID].type) { 
+                                if(infoItem[i].force > infoItem[otherID].force) {
                                     details[i][details[i].Count-1] += " <color=green>▲</color>";
-                                } else if(infoItem[i].force < infoItem[actualID].force) {
+                                } else if(infoItem[i].force < infoItem[otherID].force) {
                                     details[i][details[i].Count-1] += " <color=red>▼</color>";
                                 }
                             }
@@ -489,8 +489,8 @@ public class item_info : MonoBehaviour {
                         actDmg = infoItem[i].damMin + infoItem[i].fireDamage + infoItem[i].iceDamage + infoItem[i].lightningDamage + infoItem[i].magicDamage;
                         actDmg2 = infoItem[i].damMax + infoItem[i].fireDamageMax + infoItem[i].iceDamageMax + infoItem[i].lightningDamageMax + infoItem[i].magicDamage;
                         if (compare) {
-                            compDmg = infoItem[actualID].damMin + infoItem[actualID].fireDamage + infoItem[actualID].iceDamage + infoItem[actualID].lightningDamage + infoItem[actualID].magicDamage;
-                            compDmg2 = infoItem[actualID].damMax + infoItem[actualID].fireDamageMax + infoItem[actualID].iceDamageMax + infoItem[actualID].lightningDamageMax + infoItem[actualID].magicDamage;
+                            compDmg = infoItem[otherID].damMin + infoItem[otherID].fireDamage + infoItem[otherID].iceDamage + infoItem[otherID].lightningDamage + infoItem[otherID].magicDamage;
+                            compDmg2 = infoItem[otherID].damMax + infoItem[otherID].fireDamageMax + infoItem[otherID].iceDamageMax + infoItem[otherID].lightningDamageMax + infoItem[otherID].magicDamage;
                         }
 
                         float dmgFire = (infoItem[i].fireDamage + infoItem[i].fireDamageMax) / 2;
@@ -518,12 +518,12 @@ public class item_info : MonoBehaviour {
                         // attSpeed is the time per attack, so dividing by it gives damage per
                         // second. Example: 10-20 damage at attSpeed 0.5 shows 20-40.
                         details[i].Add(string.Format(AddStringColor(keyword.damagePerSecond, colorAttribute), actDmg / infoItem[i].attSpeed + plusDmgMin, actDmg2 / infoItem[i].attSpeed + plusDmgMin));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
                             // The arrow compares the average DPS of both items: (min + max) / 2 /
                             // attSpeed.
-                            if ((actDmg + actDmg2) / 2 / infoItem[i].attSpeed + plusDmgMin > (compDmg + compDmg2) / 2 / infoItem[actualID].attSpeed + plusDmgMax) {
+                            if ((actDmg + actDmg2) / 2 / infoItem[i].attSpeed + plusDmgMin > (compDmg + compDmg2) / 2 / infoItem[otherID].attSpeed + plusDmgMax) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if ((actDmg + actDmg2) / 2 / infoItem[i].attSpeed + plusDmgMin < (compDmg + compDmg2) / 2 / infoItem[actualID].attSpeed + plusDmgMax) {
+                            } else if ((actDmg + actDmg2) / 2 / infoItem[i].attSpeed + plusDmgMin < (compDmg + compDmg2) / 2 / infoItem[otherID].attSpeed + plusDmgMax) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
@@ -537,7 +537,7 @@ public class item_info : MonoBehaviour {
                         } else {
                             details[i].Add(string.Format(AddStringColor(keyword.rangedDamage, colorDamageType[(int)dmgType]), actDmg, actDmg2));
                         }
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
                             if ((actDmg + actDmg2) / 2 > (compDmg + compDmg2) / 2) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
                             } else if ((actDmg + actDmg2) / 2 < (compDmg + compDmg2) / 2) {
@@ -547,10 +547,10 @@ public class item_info : MonoBehaviour {
                         // Attacks per second is 1 / attSpeed, so attSpeed 0.8 shows 1.25. A higher
                         // value gets the up arrow.
                         details[i].Add(string.Format(AddStringColor(keyword.attacksPerSecond, colorAttribute), 1 / infoItem[i].attSpeed));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (1 / infoItem[i].attSpeed > 1 / infoItem[actualID].attSpeed) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (1 / infoItem[i].attSpeed > 1 / infoItem[otherID].attSpeed) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (1 / infoItem[i].attSpeed < 1 / infoItem[actualID].attSpeed) {
+                            } else if (1 / infoItem[i].attSpeed < 1 / infoItem[otherID].attSpeed) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
@@ -558,55 +558,55 @@ public class item_info : MonoBehaviour {
                     } else if (infoItem[i].type == eItemType.armor || infoItem[i].type == eItemType.helm || infoItem[i].type == eItemType.shield || infoItem[i].type == eItemType.gloves || infoItem[i].type == eItemType.boots) {
                         details[i].Add(string.Format(AddStringColor(keyword.defense, colorAttribute), infoItem[i].defense));
 
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (infoItem[i].defense > infoItem[actualID].defense) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (infoItem[i].defense > infoItem[otherID].defense) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (infoItem[i].defense < infoItem[actualID].defense) {
+                            } else if (infoItem[i].defense < infoItem[otherID].defense) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
                         if (infoItem[i].type == eItemType.shield) {
                             details[i].Add(string.Format(AddStringColor(keyword.blockChance, colorAttribute), infoItem[i].blockChance));
-                            if (compare && infoItem[i].type == infoItem[actualID].type) {
-                                if (infoItem[i].blockChance > infoItem[actualID].blockChance) {
+                            if (compare && infoItem[i].type == infoItem[otherID].type) {
+                                if (infoItem[i].blockChance > infoItem[otherID].blockChance) {
                                     details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                                } else if (infoItem[i].blockChance < infoItem[actualID].blockChance) {
+                                } else if (infoItem[i].blockChance < infoItem[otherID].blockChance) {
                                     details[i][details[i].Count - 1] += " <color=red>▼</color>";
                                 }
                             }
                             details[i].Add(string.Format(AddStringColor(keyword.blockRate, colorAttribute), infoItem[i].blockRate));
                             // For block rate a lower value is better, so the arrows are inverted
                             // compared with the other stats.
-                            if (compare && infoItem[i].type == infoItem[actualID].type) {
-                                if (infoItem[i].blockRate < infoItem[actualID].blockRate) {
+                            if (compare && infoItem[i].type == infoItem[otherID].type) {
+                                if (infoItem[i].blockRate < infoItem[otherID].blockRate) {
                                     details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                                } else if (infoItem[i].blockRate > infoItem[actualID].blockRate) {
+                                } else if (infoItem[i].blockRate > infoItem[otherID].blockRate) {
                                     details[i][details[i].Count - 1] += " <color=red>▼</color>";
                                 }
                             }
                         }
                     } else if (infoItem[i].type == eItemType.potion) {
                         details[i].Add(string.Format(AddStringColor(keyword.potionCapacity, colorAttribute), infoItem[i].potionLifeMax));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (infoItem[i].potionLifeMax > infoItem[actualID].potionLifeMax) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (infoItem[i].potionLifeMax > infoItem[otherID].potionLifeMax) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (infoItem[i].potionLifeMax < infoItem[actualID].potionLifeMax) {
+                            } else if (infoItem[i].potionLifeMax < infoItem[otherID].potionLifeMax) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
                         details[i].Add(string.Format(AddStringColor(keyword.potionSip, colorAttribute), infoItem[i].potionPullSize));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (infoItem[i].potionPullSize > infoItem[actualID].potionPullSize) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (infoItem[i].potionPullSize > infoItem[otherID].potionPullSize) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (infoItem[i].potionPullSize < infoItem[actualID].potionPullSize) {
+                            } else if (infoItem[i].potionPullSize < infoItem[otherID].potionPullSize) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
                         details[i].Add(string.Format(AddStringColor(keyword.potionRefill, colorAttribute), infoItem[i].potionLifeReg));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (infoItem[i].potionLifeReg > infoItem[actualID].potionLifeReg) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (infoItem[i].potionLifeReg > infoItem[otherID].potionLifeReg) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (infoItem[i].potionLifeReg < infoItem[actualID].potionLifeReg) {
+                            } else if (infoItem[i].potionLifeReg < infoItem[otherID].potionLifeReg) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
