@@ -348,11 +348,11 @@ public class GUI_Inventory : MonoBehaviour
 	/// </summary>
 	public void AddSetItem(ItemClass newItem)
 	{
-		foreach (structEquipedSets equiped in equipedSets)
+		foreach (structEquipedSets equipped in equipedSets)
 		{
-			if (equiped.set == newItem.setData)
+			if (equipped.set == newItem.setData)
 			{
-				equiped.setItemID.Add(newItem.setItemID);
+				equipped.setItemID.Add(newItem.setItemID);
 				return;
 			}
 		}
@@ -381,24 +381,24 @@ public class GUI_Inventory : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The bonuses of the worn sets, as item_info lists them: with z pieces worn (at least two),
-	/// the set's bonusProp entries 0 to z-1, and with the full set also its last entry.
+	/// The bonuses of the worn sets, as item_info lists them: with n pieces worn (at least two),
+	/// the set's bonusProp entries 0 to n-1, and with the full set also its last entry.
 	/// </summary>
 	public List<PropertyClassNew> GetSetProperties()
 	{
 		List<PropertyClassNew> properties = new List<PropertyClassNew>();
-		foreach (structEquipedSets equiped in equipedSets)
+		foreach (structEquipedSets equipped in equipedSets)
 		{
-			int z = equiped.setItemID.Count;
-			if (z > 1)
+			int equippedCount = equipped.setItemID.Count;
+			if (equippedCount > 1)
 			{
-				for (int j = 0; j < z; j++)
+				for (int j = 0; j < equippedCount; j++)
 				{
-					properties.Add(SetProperty(equiped.set.bonusProp[j]));
+					properties.Add(SetProperty(equipped.set.bonusProp[j]));
 				}
-				if (z == equiped.set.items.Count)
+				if (equippedCount == equipped.set.items.Count)
 				{
-					properties.Add(SetProperty(equiped.set.bonusProp[equiped.set.bonusProp.Count - 1]));
+					properties.Add(SetProperty(equipped.set.bonusProp[equipped.set.bonusProp.Count - 1]));
 				}
 			}
 		}
