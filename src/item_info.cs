@@ -696,9 +696,9 @@ public class item_info : MonoBehaviour {
                             bool found = false;
                             // Looks up how many pieces of this item's set are equipped. Without a
                             // match, only an error line is shown and the set list is skipped.
-                            foreach (GUI_Inventory.structEquipedSets y in inventoryControl.equipedSets) {
-                                if (y.set == infoItem[i].setData) {
-                                    presentSet = y;
+                            foreach (GUI_Inventory.structEquipedSets equipped in inventoryControl.equipedSets) {
+                                if (equipped.set == infoItem[i].setData) {
+                                    presentSet = equipped;
                                     found = true;
                                     break;
                                 }
