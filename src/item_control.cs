@@ -849,8 +849,7 @@ public class item_control : MonoBehaviour {
 			List<PropertyClassNew> fixedProperties = new List<PropertyClassNew>();
 			foreach (BaseItemClass.strProp prop in item.tempProp)
 			{
-				PropertyClassNew newProp = new PropertyClassNew(prop);
-				fixedProperties.Add(newProp);
+				fixedProperties.Add(new PropertyClassNew(prop));
 			}
 			return fixedProperties;
 		}
@@ -866,8 +865,7 @@ public class item_control : MonoBehaviour {
 			newItem.socketProperty[i] = new List<PropertyClassNew>();
 			foreach (BaseItemClass.strProp prop in item.socketComponent[i].propertyList)
 			{
-				PropertyClassNew newProp = new PropertyClassNew(prop);
-				newItem.socketProperty[i].Add(newProp);
+				newItem.socketProperty[i].Add(new PropertyClassNew(prop));
 			}
 		}
 	}
@@ -1055,8 +1053,7 @@ public class item_control : MonoBehaviour {
 
 		if (sList.Count > 0)
 		{
-			int randomSetId = UnityEngine.Random.Range(0, sList.Count);
-			return sList[randomSetId];
+			return sList[UnityEngine.Random.Range(0, sList.Count)];
 		}
 		else
 			return null;
@@ -1367,15 +1364,13 @@ public class item_control : MonoBehaviour {
 		// The serial is 18 digits in 2/2/4/2/4/2/2 fields. Values wider than their format, such as
 		// qLvl at 100 or more, lengthen the string. Serials are random, not unique, and
 		// CheckDupeItems removes any item whose serial repeats.
-		string serial = string.Format("{0:00}", 10 + UnityEngine.Random.value * 89) + //2
+		return string.Format("{0:00}", 10 + UnityEngine.Random.value * 89) + //2
 					string.Format("{0:00}", (int)newItem.type) + //2
 					string.Format("{0:0000}", dropDate) + //4
 					string.Format("{0:00}", newItem.qLvl) + //2
 					string.Format("{0:0000}", dropTime) + //4
 					string.Format("{0:00}", (int)newItem.weight) + //2
 					string.Format("{0:00}", 10 + UnityEngine.Random.value * 89); //2
-
-		return serial;
 	}
 
 	/// <summary>
@@ -2020,8 +2015,7 @@ public class item_control : MonoBehaviour {
 		}
 		// Returns null when the item cannot take another socket item; otherwise it returns the
 		// same item, changed in place.
-		SocketItemClass temp = new SocketItemClass(socketItem);
-		InsertSocketItem(newItem, temp);
+		InsertSocketItem(newItem, new SocketItemClass(socketItem));
 		return newItem;
 	}
 
@@ -2051,8 +2045,7 @@ public class item_control : MonoBehaviour {
 						temp.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
 						foreach (BaseItemClass.strProp prop in item.socketComponent[i].propertyList)
 						{
-							PropertyClassNew newProp = new PropertyClassNew(prop);
-							temp.property[i].Add(newProp);
+							temp.property[i].Add(new PropertyClassNew(prop));
 						}
 					}
 				}
@@ -2070,8 +2063,7 @@ public class item_control : MonoBehaviour {
 						temp.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
 						foreach (BaseItemClass.strProp prop in item.socketComponent[i].propertyList)
 						{
-							PropertyClassNew newProp = new PropertyClassNew(prop);
-							temp.property[i].Add(newProp);
+							temp.property[i].Add(new PropertyClassNew(prop));
 						}
 					}
 				}
@@ -2164,8 +2156,7 @@ public class item_control : MonoBehaviour {
 		// Derived stats are reset to base values before properties are applied again, so repeated
 		// insertions do not stack changes to the base.
 		ResetItemProperties(newItem);
-		InsertedSocketItem temp = new InsertedSocketItem(socketItem);
-		newItem.insertedSocketItem.Add(temp);
+		newItem.insertedSocketItem.Add(new InsertedSocketItem(socketItem));
 		RuneWordClass foundRuneWord = CheckRuneWord(newItem);
 		List<PropertyClassNew> propertyList = new List<PropertyClassNew>();
 		if (foundRuneWord != null)
@@ -2177,8 +2168,7 @@ public class item_control : MonoBehaviour {
 			newItem.component = GetComponents(newItem.type);
 			foreach (RuneWordClass.strProp prop in foundRuneWord.bonusProp)
 			{
-				PropertyClassNew newProp = new PropertyClassNew(prop);
-				propertyList.Add(newProp);
+				propertyList.Add(new PropertyClassNew(prop));
 			}
 			if (newItem.reqLevel < foundRuneWord.requiredPlayerLvl)
 			{
