@@ -801,11 +801,10 @@ public class GUI_crafting : MonoBehaviour
                     craftedItem.item.propertyFromSocket.Clear();
                 }
 
-                bool keepItem = craftedItem.keepItems;
                 // The bag is emptied without returning items; consumed ingredients are simply
                 // dropped from the grid. The lists are cleared only for the kinds that were not
                 // kept.
-                EmptyBag(craftedItem.keepSocketItems, keepItem, false);
+                EmptyBag(craftedItem.keepSocketItems, craftedItem.keepItems, false);
 
                 if (!craftedItem.keepItems)
                     bagItems.Clear();
