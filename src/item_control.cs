@@ -2025,51 +2025,51 @@ public class item_control : MonoBehaviour {
 		{
 			return;
 		}
-		SocketItemClass temp = new SocketItemClass();
-		temp.type = newInsertedSocketItem.type;
-		temp.gemType = newInsertedSocketItem.gemType;
-		temp.runeType = newInsertedSocketItem.runeType;
-		temp.quality = newInsertedSocketItem.quality;
+		SocketItemClass socketItem = new SocketItemClass();
+		socketItem.type = newInsertedSocketItem.type;
+		socketItem.gemType = newInsertedSocketItem.gemType;
+		socketItem.runeType = newInsertedSocketItem.runeType;
+		socketItem.quality = newInsertedSocketItem.quality;
 		// One property list per socket item type. Slots with no matching catalogue component stay
 		// null.
-		temp.property = new List<PropertyClassNew>[eSocketItemTypeNames.Length];
-		if (temp.type == eSocketType.gem)
+		socketItem.property = new List<PropertyClassNew>[eSocketItemTypeNames.Length];
+		if (socketItem.type == eSocketType.gem)
 		{
 			foreach (BaseItemClass item in gem)
 			{
-				if (item.gemType == temp.gemType && item.socketQuality == temp.quality)
+				if (item.gemType == socketItem.gemType && item.socketQuality == socketItem.quality)
 				{
-					temp.reqLevel = item.reqLevel;
+					socketItem.reqLevel = item.reqLevel;
 					for (int i = 0; i < item.socketComponent.Length; i++)
 					{
-						temp.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
+						socketItem.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
 						foreach (BaseItemClass.strProp prop in item.socketComponent[i].propertyList)
 						{
-							temp.property[i].Add(new PropertyClassNew(prop));
+							socketItem.property[i].Add(new PropertyClassNew(prop));
 						}
 					}
 				}
 			}
 		}
-		else if (temp.type == eSocketType.rune)
+		else if (socketItem.type == eSocketType.rune)
 		{
 			foreach (BaseItemClass item in rune)
 			{
-				if (item.runeType == temp.runeType)
+				if (item.runeType == socketItem.runeType)
 				{
-					temp.reqLevel = item.reqLevel;
+					socketItem.reqLevel = item.reqLevel;
 					for (int i = 0; i < item.socketComponent.Length; i++)
 					{
-						temp.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
+						socketItem.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
 						foreach (BaseItemClass.strProp prop in item.socketComponent[i].propertyList)
 						{
-							temp.property[i].Add(new PropertyClassNew(prop));
+							socketItem.property[i].Add(new PropertyClassNew(prop));
 						}
 					}
 				}
 			}
 		}
-		InsertSocketItem(newItem, temp);
+		InsertSocketItem(newItem, socketItem);
 	}
 
 	public RuneWordClass CheckRuneWord(ItemClass newItem)
