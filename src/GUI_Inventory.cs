@@ -183,33 +183,33 @@ public class GUI_Inventory : MonoBehaviour
 		if (bagNumber >= bagCount)
 			bagNumber = 0;
 
-		int hitItem = BagCellAt(pos);
-		if (hitItem >= 0)
+		int hitCell = BagCellAt(pos);
+		if (hitCell >= 0)
 		{
-			if (bag[bagNumber][hitItem] == null)
+			if (bag[bagNumber][hitCell] == null)
 			{
 				if (mouseItem.invBig)
 				{
 					// A big item takes the cell below, or above on the last row.
-					if (hitItem < 10 && bag[bagNumber][hitItem + 5] == null)
+					if (hitCell < 10 && bag[bagNumber][hitCell + 5] == null)
 					{
-						bag[bagNumber][hitItem] = mouseItem;
-						bag[bagNumber][hitItem + 5] = mouseItem;
+						bag[bagNumber][hitCell] = mouseItem;
+						bag[bagNumber][hitCell + 5] = mouseItem;
 						return true;
-					} else if (hitItem > 4 && bag[bagNumber][hitItem - 5] == null)
+					} else if (hitCell > 4 && bag[bagNumber][hitCell - 5] == null)
 					{
-						bag[bagNumber][hitItem] = mouseItem;
-						bag[bagNumber][hitItem - 5] = mouseItem;
+						bag[bagNumber][hitCell] = mouseItem;
+						bag[bagNumber][hitCell - 5] = mouseItem;
 						return true;
 					}
 				} else
 				{
-					bag[bagNumber][hitItem] = mouseItem;
+					bag[bagNumber][hitCell] = mouseItem;
 					return true;
 				}
-			} else if (mouseItem.type == eItemType.socket && bag[bagNumber][hitItem].canAddSocketItem)
+			} else if (mouseItem.type == eItemType.socket && bag[bagNumber][hitCell].canAddSocketItem)
 			{
-				itemControl.AddSocketItem(bag[bagNumber][hitItem], mouseItem);
+				itemControl.AddSocketItem(bag[bagNumber][hitCell], mouseItem);
 				return true;
 			}
 		}

@@ -248,10 +248,10 @@ public class GUI_stash : MonoBehaviour
 							// The bag grid starts two cells down; e.g. with boxSide 100, a click
 							// at (260, 430) maps to column 2, row 2, index 12.
 							Vector2 hitPos = new Vector2(mousePos.x, mousePos.y - 2*boxSide);
-							int	hitItem = Mathf.FloorToInt(hitPos.x/boxSide) + Mathf.FloorToInt(hitPos.y/boxSide)*5;
-							if (bag[bagNumber][hitItem]!=null)
+							int	hitCell = Mathf.FloorToInt(hitPos.x/boxSide) + Mathf.FloorToInt(hitPos.y/boxSide)*5;
+							if (bag[bagNumber][hitCell]!=null)
 							{	
-								mouseItem = bag[bagNumber][hitItem];
+								mouseItem = bag[bagNumber][hitCell];
 								initMousePos = mousePos;
 								mouseDown = true;
 							} else
@@ -307,41 +307,41 @@ public class GUI_stash : MonoBehaviour
 			
 		pos.y -= 2*boxSide;
 		
-		int hitItem = Mathf.FloorToInt(pos.x/boxSide) + Mathf.FloorToInt(pos.y/boxSide)*5;
+		int hitCell = Mathf.FloorToInt(pos.x/boxSide) + Mathf.FloorToInt(pos.y/boxSide)*5;
 
 		// An index outside the page (click above the grid or past its edge) skips straight to the
 		// first-free search.
-		if ((hitItem>=0)&&(hitItem<bag[bagNumber].Length))
+		if ((hitCell>=0)&&(hitCell<bag[bagNumber].Length))
 		{
-			if (bag[bagNumber][hitItem] == null)
+			if (bag[bagNumber][hitCell] == null)
 			{
 				if (newItem.invBig)
 				{
 					// A big item prefers the cell below; only row 6 (index 25 and up) or a taken
 					// cell below makes it try the cell above.
-					if ((hitItem<5*5) && (bag[bagNumber][hitItem+5] == null))
+					if ((hitCell<5*5) && (bag[bagNumber][hitCell+5] == null))
 					{
-						bag[bagNumber][hitItem] = newItem;
-						bag[bagNumber][hitItem + 5] = newItem;
+						bag[bagNumber][hitCell] = newItem;
+						bag[bagNumber][hitCell + 5] = newItem;
 						return(true);
 					} else
-					if (hitItem>4)
-					if (bag[bagNumber][hitItem-5] == null)
+					if (hitCell>4)
+					if (bag[bagNumber][hitCell-5] == null)
 					{
-						bag[bagNumber][hitItem] = newItem;
-						bag[bagNumber][hitItem - 5] = newItem;
+						bag[bagNumber][hitCell] = newItem;
+						bag[bagNumber][hitCell - 5] = newItem;
 						return(true);
 					}
 				} else
 				{
-					bag[bagNumber][hitItem] = newItem;
+					bag[bagNumber][hitCell] = newItem;
 					return(true);
 				}
 			} else
 			if (newItem.type == eItemType.socket)
-				if (bag[bagNumber][hitItem].canAddSocketItem)
+				if (bag[bagNumber][hitCell].canAddSocketItem)
 			{
-				itemControl.AddSocketItem(bag[bagNumber][hitItem], newItem);
+				itemControl.AddSocketItem(bag[bagNumber][hitCell], newItem);
 				return(true);
 			}
 		}
