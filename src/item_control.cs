@@ -35,7 +35,7 @@ public class item_control : MonoBehaviour {
 	private AffixClass[] listPrefix = new AffixClass[0];
 	private AffixClass[] listSuffix = new AffixClass[0];
 
-	Comparison<AffixClass> sortType = new Comparison<AffixClass>(AffixClass.CompareAffixFrequency);
+	Comparison<AffixClass> byFrequency = new Comparison<AffixClass>(AffixClass.CompareAffixFrequency);
 	Comparison<AffixClass> byLvl = new Comparison<AffixClass>(AffixClass.CompareAffixLvl);
 	Comparison<PropertyClassNew> byCost = new Comparison<PropertyClassNew>(PropertyClassNew.ComparePropCostMulti);
 	#endregion
@@ -84,7 +84,6 @@ public class item_control : MonoBehaviour {
 
 	public void Initialize()
 	{
-		string[] eLootTypeNames = System.Enum.GetNames(typeof(eLootType));
 		treasureType = new TreasureClass[eLootTypeNames.Length][];
 
 		treasureType[(int)eLootType.monStandard] = Resources.LoadAll<TreasureClass>("Data/TreasureClass/03_Mon_Standard");
@@ -131,19 +130,19 @@ public class item_control : MonoBehaviour {
 		LoadSetClasses("Data/SetData");
 
 		keyword = new KeyWord();
-		int l = Enum.GetNames(typeof(eSocketGemType)).Length;
+		int l = EnumLength.eSocketGemType;
 		keyword.socketGemType = new string[l];
 		for (int i = 0; i < l; i++)
 		{
 			keyword.socketGemType[i] = Localization.Translate("enum.socket.gemType." + ((eSocketGemType)i).ToString());
 		}
-		l = Enum.GetNames(typeof(eSocketQuality)).Length;
+		l = EnumLength.eSocketQuality;
 		keyword.socketQuality = new string[l];
 		for (int i = 0; i < l; i++)
 		{
 			keyword.socketQuality[i] = Localization.Translate("enum.socket.quality." + ((eSocketQuality)i).ToString());
 		}
-		l = Enum.GetNames(typeof(eSocketRuneType)).Length;
+		l = EnumLength.eSocketRuneType;
 		keyword.socketRuneType = new string[l];
 		for (int i = 0; i < l; i++)
 		{
@@ -350,14 +349,14 @@ public class item_control : MonoBehaviour {
 		return null;
 	}
 	#endregion
-	public List<ItemClass> ItemDrop(TreasureClass treasureClass, int mLvl, bool noCrap = false, bool analize = false)
+	public List<ItemClass> ItemDrop(TreasureClass treasureClass, int mLvl, bool noCrap = false, bool analyze = false)
 	{	
 		List<TreasureClass> TCToProcess = treasureClass.Get(treasureClass);
 		List<ItemClass> droppedItemList = new List<ItemClass>();
 		foreach (TreasureClass TC in TCToProcess)
 		{
 			ItemClass newItem = new ItemClass();
-			if (!analize)
+			if (!analyze)
 				newItem = GetItemFromTC(TC, mLvl, noCrap);
 			else
 				newItem = GetItemStatistics(TC, mLvl, noCrap);
@@ -473,7 +472,7 @@ public class item_control : MonoBehaviour {
 		if (newItem.quality == eItemQuality.unique)
 		{
 			BaseItemClass tempItem = CheckForUnique(item);
-			if (tempItem != null && !UniqueItemAlreadyDroped(tempItem.keyName))
+			if (tempItem != null && !UniqueItemAlreadyDropped(tempItem.keyName))
 			{
 				item = tempItem;
 				newItem.property = GetFixedProperties(item);
@@ -487,7 +486,7 @@ public class item_control : MonoBehaviour {
 		if (newItem.quality == eItemQuality.set)
 		{
 			BaseItemClass tempItem = CheckForSetItem(item);
-			if (tempItem != null && !SetItemAlreadyDroped(tempItem.keyName))
+			if (tempItem != null && !SetItemAlreadyDropped(tempItem.keyName))
 			{
 				item = tempItem;
 				newItem.property = GetFixedProperties(item);
@@ -674,10 +673,10 @@ public class item_control : MonoBehaviour {
 		if (newItem.quality == eItemQuality.unique)
 		{
 			BaseItemClass tempItem = CheckForUnique(item);
-			// UniqueItemAlreadyDroped records the key as found when it returns false, so this call
+			// UniqueItemAlreadyDropped records the key as found when it returns false, so this call
 			// also reserves the unique. Swapping the operands of the && would skip that
 			// bookkeeping whenever tempItem is null.
-			if (tempItem != null && !UniqueItemAlreadyDroped(tempItem.keyName))
+			if (tempItem != null && !UniqueItemAlreadyDropped(tempItem.keyName))
 			{
 				item = tempItem;
 				newItem.property = GetFixedProperties(item);
@@ -691,7 +690,7 @@ public class item_control : MonoBehaviour {
 		if (newItem.quality == eItemQuality.set)
 		{
 			BaseItemClass tempItem = CheckForSetItem(item);
-			if (tempItem != null && !SetItemAlreadyDroped(tempItem.keyName))
+			if (tempItem != null && !SetItemAlreadyDropped(tempItem.keyName))
 			{
 				item = tempItem;
 				newItem.property = GetFixedProperties(item);
@@ -850,8 +849,7 @@ public class item_control : MonoBehaviour {
 			List<PropertyClassNew> fixedProperties = new List<PropertyClassNew>();
 			foreach (BaseItemClass.strProp prop in item.tempProp)
 			{
-				PropertyClassNew newProp = new PropertyClassNew(prop);
-				fixedProperties.Add(newProp);
+				fixedProperties.Add(new PropertyClassNew(prop));
 			}
 			return fixedProperties;
 		}
@@ -867,8 +865,7 @@ public class item_control : MonoBehaviour {
 			newItem.socketProperty[i] = new List<PropertyClassNew>();
 			foreach (BaseItemClass.strProp prop in item.socketComponent[i].propertyList)
 			{
-				PropertyClassNew newProp = new PropertyClassNew(prop);
-				newItem.socketProperty[i].Add(newProp);
+				newItem.socketProperty[i].Add(new PropertyClassNew(prop));
 			}
 		}
 	}
@@ -1025,7 +1022,7 @@ public class item_control : MonoBehaviour {
 		{
 			// Uniques qualify when their qLvl is at or below the base's and their type matches;
 			// weapons must also match the weapon type. The pick is uniform among them.
-			return uList[(int)(UnityEngine.Random.Range(0, uList.Count))];
+			return uList[UnityEngine.Random.Range(0, uList.Count)];
 		}
 		else
 			return null;
@@ -1056,8 +1053,7 @@ public class item_control : MonoBehaviour {
 
 		if (sList.Count > 0)
 		{
-			int randomSetId = UnityEngine.Random.Range(0, sList.Count);
-			return sList[randomSetId];
+			return sList[UnityEngine.Random.Range(0, sList.Count)];
 		}
 		else
 			return null;
@@ -1368,15 +1364,13 @@ public class item_control : MonoBehaviour {
 		// The serial is 18 digits in 2/2/4/2/4/2/2 fields. Values wider than their format, such as
 		// qLvl at 100 or more, lengthen the string. Serials are random, not unique, and
 		// CheckDupeItems removes any item whose serial repeats.
-		string serial = string.Format("{0:00}", 10 + UnityEngine.Random.value * 89) + //2
+		return string.Format("{0:00}", 10 + UnityEngine.Random.value * 89) + //2
 					string.Format("{0:00}", (int)newItem.type) + //2
 					string.Format("{0:0000}", dropDate) + //4
 					string.Format("{0:00}", newItem.qLvl) + //2
 					string.Format("{0:0000}", dropTime) + //4
 					string.Format("{0:00}", (int)newItem.weight) + //2
 					string.Format("{0:00}", 10 + UnityEngine.Random.value * 89); //2
-
-		return serial;
 	}
 
 	/// <summary>
@@ -1417,7 +1411,7 @@ public class item_control : MonoBehaviour {
 		// generate sockets on Item
 		int socketCount = 0;
 
-		float random = (float)UnityEngine.Random.value;
+		float random = UnityEngine.Random.value;
 
 		// These are cumulative bands of a single roll: 5% for 6 sockets, then 5% each for 5 down
 		// to 1, and 70% for none. The count is then capped by maxSocketNum.
@@ -1647,7 +1641,7 @@ public class item_control : MonoBehaviour {
 					SortAffixLvl(tempList); // ascending
 					// The affix with the highest level names the prefix, since the list is sorted
 					// ascending first.
-					newItem.strPrefix = (string)tempList[tempList.Count-1].nameID; // short name of topmost affix in list
+					newItem.strPrefix = tempList[tempList.Count-1].nameID; // short name of topmost affix in list
 					newItem.key_prefix = tempList[tempList.Count-1].keyName;
 					for (int i = 0; i < tempList.Count; i++)
 					{
@@ -1705,7 +1699,7 @@ public class item_control : MonoBehaviour {
 					{
 						SortAffixLvl(tempList);
 						int suffixIndex = UnityEngine.Random.Range(0, tempList.Count);
-						newItem.strSuffix = (string)tempList[suffixIndex].nameID; //short name of random suffix in list
+						newItem.strSuffix = tempList[suffixIndex].nameID; //short name of random suffix in list
 						newItem.key_suffix = tempList[suffixIndex].keyName;
 					}
 					else
@@ -1742,7 +1736,7 @@ public class item_control : MonoBehaviour {
 				}
 			} // END suffix
 		} // END if quality is magic or rare
-		// Properties are sorted ascending by cost multiplier, and this order decides the property
+		// Properties are sorted by cost multiplier, highest first, and this order decides the property
 		// list order from here on.
 		if (newItem.property.Count > 0)
 		{
@@ -2021,8 +2015,7 @@ public class item_control : MonoBehaviour {
 		}
 		// Returns null when the item cannot take another socket item; otherwise it returns the
 		// same item, changed in place.
-		SocketItemClass temp = new SocketItemClass(socketItem);
-		InsertSocketItem(newItem, temp);
+		InsertSocketItem(newItem, new SocketItemClass(socketItem));
 		return newItem;
 	}
 
@@ -2032,53 +2025,51 @@ public class item_control : MonoBehaviour {
 		{
 			return;
 		}
-		SocketItemClass temp = new SocketItemClass();
-		temp.type = newInsertedSocketItem.type;
-		temp.gemType = newInsertedSocketItem.gemType;
-		temp.runeType = newInsertedSocketItem.runeType;
-		temp.quality = newInsertedSocketItem.quality;
+		SocketItemClass socketItem = new SocketItemClass();
+		socketItem.type = newInsertedSocketItem.type;
+		socketItem.gemType = newInsertedSocketItem.gemType;
+		socketItem.runeType = newInsertedSocketItem.runeType;
+		socketItem.quality = newInsertedSocketItem.quality;
 		// One property list per socket item type. Slots with no matching catalogue component stay
 		// null.
-		temp.property = new List<PropertyClassNew>[eSocketItemTypeNames.Length];
-		if (temp.type == eSocketType.gem)
+		socketItem.property = new List<PropertyClassNew>[eSocketItemTypeNames.Length];
+		if (socketItem.type == eSocketType.gem)
 		{
 			foreach (BaseItemClass item in gem)
 			{
-				if (item.gemType == temp.gemType && item.socketQuality == temp.quality)
+				if (item.gemType == socketItem.gemType && item.socketQuality == socketItem.quality)
 				{
-					temp.reqLevel = item.reqLevel;
+					socketItem.reqLevel = item.reqLevel;
 					for (int i = 0; i < item.socketComponent.Length; i++)
 					{
-						temp.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
+						socketItem.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
 						foreach (BaseItemClass.strProp prop in item.socketComponent[i].propertyList)
 						{
-							PropertyClassNew newProp = new PropertyClassNew(prop);
-							temp.property[i].Add(newProp);
+							socketItem.property[i].Add(new PropertyClassNew(prop));
 						}
 					}
 				}
 			}
 		}
-		else if (temp.type == eSocketType.rune)
+		else if (socketItem.type == eSocketType.rune)
 		{
 			foreach (BaseItemClass item in rune)
 			{
-				if (item.runeType == temp.runeType)
+				if (item.runeType == socketItem.runeType)
 				{
-					temp.reqLevel = item.reqLevel;
+					socketItem.reqLevel = item.reqLevel;
 					for (int i = 0; i < item.socketComponent.Length; i++)
 					{
-						temp.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
+						socketItem.property[i] = new List<PropertyClassNew>(item.socketComponent[i].propertyList.Count);
 						foreach (BaseItemClass.strProp prop in item.socketComponent[i].propertyList)
 						{
-							PropertyClassNew newProp = new PropertyClassNew(prop);
-							temp.property[i].Add(newProp);
+							socketItem.property[i].Add(new PropertyClassNew(prop));
 						}
 					}
 				}
 			}
 		}
-		InsertSocketItem(newItem, temp);
+		InsertSocketItem(newItem, socketItem);
 	}
 
 	public RuneWordClass CheckRuneWord(ItemClass newItem)
@@ -2165,25 +2156,23 @@ public class item_control : MonoBehaviour {
 		// Derived stats are reset to base values before properties are applied again, so repeated
 		// insertions do not stack changes to the base.
 		ResetItemProperties(newItem);
-		InsertedSocketItem temp = new InsertedSocketItem(socketItem);
-		newItem.insertedSocketItem.Add(temp);
-		RuneWordClass FoundRuneWord = CheckRuneWord(newItem);
+		newItem.insertedSocketItem.Add(new InsertedSocketItem(socketItem));
+		RuneWordClass foundRuneWord = CheckRuneWord(newItem);
 		List<PropertyClassNew> propertyList = new List<PropertyClassNew>();
-		if (FoundRuneWord != null)
+		if (foundRuneWord != null)
 		{
 			// A completed runeword replaces all socket bonuses. Components are rebuilt from zero,
 			// which also drops component values added by affixes, and only the runeword bonus
 			// properties are applied.
 			newItem.propertyFromSocket.Clear();
 			newItem.component = GetComponents(newItem.type);
-			foreach (RuneWordClass.strProp prop in FoundRuneWord.bonusProp)
+			foreach (RuneWordClass.strProp prop in foundRuneWord.bonusProp)
 			{
-				PropertyClassNew newProp = new PropertyClassNew(prop);
-				propertyList.Add(newProp);
+				propertyList.Add(new PropertyClassNew(prop));
 			}
-			if (newItem.reqLevel < FoundRuneWord.requiredPlayerLvl)
+			if (newItem.reqLevel < foundRuneWord.requiredPlayerLvl)
 			{
-				newItem.reqLevel = FoundRuneWord.requiredPlayerLvl;
+				newItem.reqLevel = foundRuneWord.requiredPlayerLvl;
 			}
 		}
 		else
@@ -2300,7 +2289,7 @@ public class item_control : MonoBehaviour {
 					switch (prop.modType)
 					{
 					case ePropModType.add:
-						SubstractProp(newItem.component, prop);
+						SubtractProp(newItem.component, prop);
 						break;
 					case ePropModType.assign:
 						break;
@@ -2479,7 +2468,7 @@ public class item_control : MonoBehaviour {
 		{
 			//check if the item matches base-type and level
 			List<AffixClass> possibleAffixes = new List<AffixClass>();
-			int maxPermutation = 0;
+			int frequencySum = 0;
 			foreach (AffixClass affix in itemAffixes)
 			{
 				bool addAffix = false;
@@ -2541,7 +2530,7 @@ public class item_control : MonoBehaviour {
 				if(addAffix && affix.lvl <= maxItemLvl)
 				{
 					possibleAffixes.Add(affix);
-					maxPermutation += affix.frequency;
+					frequencySum += affix.frequency;
 				}
 			}
 			if (possibleAffixes.Count > 0)
@@ -2550,11 +2539,11 @@ public class item_control : MonoBehaviour {
 				// Weighted pick: the draw is in 0..sum of frequencies, and each affix covers a
 				// band as wide as its frequency. Both ends are inclusive, so a draw on a boundary
 				// picks the earlier affix.
-				int specialIdPermutation = (int)((UnityEngine.Random.value * maxPermutation));
-				int cummulativeFreq = 0;
+				int draw = (int)((UnityEngine.Random.value * frequencySum));
+				int cumulativeFreq = 0;
 				for (int id = 0; id < possibleAffixes.Count; id++)
 				{
-					if((possibleAffixes[id].frequency + cummulativeFreq) >= specialIdPermutation && cummulativeFreq <= specialIdPermutation)
+					if((possibleAffixes[id].frequency + cumulativeFreq) >= draw && cumulativeFreq <= draw)
 					{
 						chosenAffixes.Add(possibleAffixes[id]);
 						// Removes every affix that shares either group of the chosen one, which
@@ -2570,7 +2559,7 @@ public class item_control : MonoBehaviour {
 						break;
 					}
 					else
-						cummulativeFreq += possibleAffixes[id].frequency;
+						cumulativeFreq += possibleAffixes[id].frequency;
 				}
 			}
 		}
@@ -2586,7 +2575,7 @@ public class item_control : MonoBehaviour {
 	/// Records newName as found whenever it is not already there. A check therefore also claims the
 	/// item.
 	/// </summary>
-	private bool UniqueItemAlreadyDroped(string newName)
+	private bool UniqueItemAlreadyDropped(string newName)
 	{
 		foreach(string itemName in foundUniqueItems)
 		{
@@ -2623,7 +2612,7 @@ public class item_control : MonoBehaviour {
 						// Inventory rows are 5 wide. A large item fills slot j and j+5, and only
 						// the top cell (j < 10) whose lower neighbour holds the same object is
 						// counted. The stash uses j < 25 for its taller grid.
-						if (j < 10 && ((object)guiInv.bag[i][j+5] == (object)guiInv.bag[i][j]))
+						if (j < 10 && (guiInv.bag[i][j+5] == guiInv.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 							foundUniqueItems.Add(guiInv.bag[i][j].key_nameID);
 						}
@@ -2646,7 +2635,7 @@ public class item_control : MonoBehaviour {
 				{
 					if (stash.bag[i][j].invBig)
 					{ // invBig items occupy two bag places
-						if (j < 25 && ((object)stash.bag[i][j+5] == (object)stash.bag[i][j]))
+						if (j < 25 && (stash.bag[i][j+5] == stash.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 							foundUniqueItems.Add(stash.bag[i][j].key_nameID);
 						}
@@ -2660,7 +2649,7 @@ public class item_control : MonoBehaviour {
 		}
 	}
 	
-	private bool SetItemAlreadyDroped(string newName)
+	private bool SetItemAlreadyDropped(string newName)
 	{
 		foreach(string itemName in foundSetItems)
 		{
@@ -2694,7 +2683,7 @@ public class item_control : MonoBehaviour {
 				{
 					if (guiInv.bag[i][j].invBig)
 					{ // invBig items occupy two bag places
-						if (j < 10 && ((object)guiInv.bag[i][j+5] == (object)guiInv.bag[i][j]))
+						if (j < 10 && (guiInv.bag[i][j+5] == guiInv.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 							foundSetItems.Add(guiInv.bag[i][j].key_nameID);
 						}
@@ -2717,7 +2706,7 @@ public class item_control : MonoBehaviour {
 				{
 					if (stash.bag[i][j].invBig)
 					{ // invBig items occupy two bag places
-						if (j < 25 && ((object)stash.bag[i][j+5] == (object)stash.bag[i][j]))
+						if (j < 25 && (stash.bag[i][j+5] == stash.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 							foundSetItems.Add(stash.bag[i][j].key_nameID);
 						}
@@ -2764,7 +2753,7 @@ public class item_control : MonoBehaviour {
 					{
 						// The lower cell of a large item already seen through its upper cell is
 						// skipped, and so is not taken for a clone.
-						if (guiInv.bag[i][j].invBig && j > 4 && ((object)guiInv.bag[i][j-5] == (object)guiInv.bag[i][j]))
+						if (guiInv.bag[i][j].invBig && j > 4 && (guiInv.bag[i][j-5] == guiInv.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 						}
 						else
@@ -2796,7 +2785,7 @@ public class item_control : MonoBehaviour {
 				{ 
 					if (serials.Contains(stash.bag[i][j].serial))
 					{
-						if (stash.bag[i][j].invBig && j > 4 && ((object)stash.bag[i][j-5] == (object)stash.bag[i][j]))
+						if (stash.bag[i][j].invBig && j > 4 && (stash.bag[i][j-5] == stash.bag[i][j]))
 						{ // do not add item of upper row of invBig item. It's the same as the empty place of the item from lower row
 						}
 						else
@@ -2824,7 +2813,7 @@ public class item_control : MonoBehaviour {
 	/// <param name="itemList">Item list.</param>
 	private void SortAffixFrequency(List<AffixClass> itemList)
 	{
-		itemList.Sort(sortType);
+		itemList.Sort(byFrequency);
 	}
 
 	private void SortAffixLvl(List<AffixClass> affixList)
@@ -2834,7 +2823,7 @@ public class item_control : MonoBehaviour {
 
 	private void SortPropByCost(List<PropertyClassNew> propList)
 	{
-		propList.Sort(byCost); // accending
+		propList.Sort(byCost); // descending
 	}
 	#region Get/Set/Add Fucntions for Components and Properies
 	public Vector2Int GetComp(List<ItemComponent> comp, eItemCompType type)
@@ -2921,7 +2910,7 @@ public class item_control : MonoBehaviour {
 		}
 	}
 
-	private void SubstractProp(List<ItemComponent> comp, PropertyClassNew prop)
+	private void SubtractProp(List<ItemComponent> comp, PropertyClassNew prop)
 	{
 		for (int i = 0; i < comp.Count; i++)
 		{

@@ -216,45 +216,45 @@ public class item_info : MonoBehaviour {
     /// index is tied to the slot layout of inventoryControl.body.
     /// </summary>
     private ItemClass checkCompareItem() {
-        int equipedItemID = -1;
+        int bodySlot = -1;
         switch(infoItem[0].type) {
             case eItemType.amulet:
-                equipedItemID = 1;
+                bodySlot = (int)eInvBodyItem.amulet;
                 break;
             case eItemType.helm:
-                equipedItemID = 2;
+                bodySlot = (int)eInvBodyItem.helm;
                 break;
             case eItemType.ranged:
-                equipedItemID = 4;
+                bodySlot = (int)eInvBodyItem.ranged;
                 break;
             case eItemType.melee:
-                equipedItemID = 5;
+                bodySlot = (int)eInvBodyItem.melee;
                 break;
             case eItemType.armor:
-                equipedItemID = 6;
+                bodySlot = (int)eInvBodyItem.armor;
                 break;
             case eItemType.shield:
-                equipedItemID = 7;
+                bodySlot = (int)eInvBodyItem.shield;
                 break;
             case eItemType.relic:
-                equipedItemID = 0;
+                bodySlot = (int)eInvBodyItem.relic;
                 break;
             case eItemType.ring:
-                equipedItemID = 9;
+                bodySlot = (int)eInvBodyItem.ring1;
                 break;
             case eItemType.potion:
-                equipedItemID = 3;
+                bodySlot = (int)eInvBodyItem.potion;
                 break;
             case eItemType.boots:
-                equipedItemID = 10;
+                bodySlot = (int)eInvBodyItem.boots;
                 break;
             case eItemType.gloves:
-                equipedItemID = 8;
+                bodySlot = (int)eInvBodyItem.gloves;
                 break;
         }
         // The 0..11 check guards the array access for any slot value in the switch.
-        if (equipedItemID >= 0 && equipedItemID <= 11 && inventoryControl.body[equipedItemID] != null) {
-            return inventoryControl.body[equipedItemID];
+        if (bodySlot >= 0 && bodySlot <= (int)eInvBodyItem.ring2 && inventoryControl.body[bodySlot] != null) {
+            return inventoryControl.body[bodySlot];
         }
         return null;
     }
@@ -359,14 +359,14 @@ public class item_info : MonoBehaviour {
             compare = true;
         }
 
-        // actualID is the index of the other item: panel 0 compares against 1 and panel 1 against
+        // otherID is the index of the other item: panel 0 compares against 1 and panel 1 against
         // 0. So the same stat gets opposite arrows on the two panels.
-        int actualID = 1;
+        int otherID = 1;
         for (int i = 0; i < infoItem.Count; i++) {
             if (i == 0) {
-                actualID = 1;
+                otherID = 1;
             } else {
-                actualID = 0;
+                otherID = 0;
             }
             header[i].Clear();
             if (infoItem[i].quality == eItemQuality.set || infoItem[i].quality == eItemQuality.unique) {
@@ -474,10 +474,10 @@ public class item_info : MonoBehaviour {
                             // Arrows are only added when both items share the same type. This also
                             // keeps the other item's weapon fields from being compared against a
                             // non-weapon.
-                            if(compare && infoItem[i].type == infoItem[actualID].type) { 
-                                if(infoItem[i].force > infoItem[actualID].force) {
+                            if(compare && infoItem[i].type == infoItem[otherID].type) { 
+                                if(infoItem[i].force > infoItem[otherID].force) {
                                     details[i][details[i].Count-1] += " <color=green>▲</color>";
-                                } else if(infoItem[i].force < infoItem[actualID].force) {
+                                } else if(infoItem[i].force < infoItem[otherID].force) {
                                     details[i][details[i].Count-1] += " <color=red>▼</color>";
                                 }
                             }
@@ -489,8 +489,8 @@ public class item_info : MonoBehaviour {
                         actDmg = infoItem[i].damMin + infoItem[i].fireDamage + infoItem[i].iceDamage + infoItem[i].lightningDamage + infoItem[i].magicDamage;
                         actDmg2 = infoItem[i].damMax + infoItem[i].fireDamageMax + infoItem[i].iceDamageMax + infoItem[i].lightningDamageMax + infoItem[i].magicDamage;
                         if (compare) {
-                            compDmg = infoItem[actualID].damMin + infoItem[actualID].fireDamage + infoItem[actualID].iceDamage + infoItem[actualID].lightningDamage + infoItem[actualID].magicDamage;
-                            compDmg2 = infoItem[actualID].damMax + infoItem[actualID].fireDamageMax + infoItem[actualID].iceDamageMax + infoItem[actualID].lightningDamageMax + infoItem[actualID].magicDamage;
+                            compDmg = infoItem[otherID].damMin + infoItem[otherID].fireDamage + infoItem[otherID].iceDamage + infoItem[otherID].lightningDamage + infoItem[otherID].magicDamage;
+                            compDmg2 = infoItem[otherID].damMax + infoItem[otherID].fireDamageMax + infoItem[otherID].iceDamageMax + infoItem[otherID].lightningDamageMax + infoItem[otherID].magicDamage;
                         }
 
                         float dmgFire = (infoItem[i].fireDamage + infoItem[i].fireDamageMax) / 2;
@@ -518,12 +518,12 @@ public class item_info : MonoBehaviour {
                         // attSpeed is the time per attack, so dividing by it gives damage per
                         // second. Example: 10-20 damage at attSpeed 0.5 shows 20-40.
                         details[i].Add(string.Format(AddStringColor(keyword.damagePerSecond, colorAttribute), actDmg / infoItem[i].attSpeed + plusDmgMin, actDmg2 / infoItem[i].attSpeed + plusDmgMin));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
                             // The arrow compares the average DPS of both items: (min + max) / 2 /
                             // attSpeed.
-                            if ((actDmg + actDmg2) / 2 / infoItem[i].attSpeed + plusDmgMin > (compDmg + compDmg2) / 2 / infoItem[actualID].attSpeed + plusDmgMax) {
+                            if ((actDmg + actDmg2) / 2 / infoItem[i].attSpeed + plusDmgMin > (compDmg + compDmg2) / 2 / infoItem[otherID].attSpeed + plusDmgMax) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if ((actDmg + actDmg2) / 2 / infoItem[i].attSpeed + plusDmgMin < (compDmg + compDmg2) / 2 / infoItem[actualID].attSpeed + plusDmgMax) {
+                            } else if ((actDmg + actDmg2) / 2 / infoItem[i].attSpeed + plusDmgMin < (compDmg + compDmg2) / 2 / infoItem[otherID].attSpeed + plusDmgMax) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
@@ -537,7 +537,7 @@ public class item_info : MonoBehaviour {
                         } else {
                             details[i].Add(string.Format(AddStringColor(keyword.rangedDamage, colorDamageType[(int)dmgType]), actDmg, actDmg2));
                         }
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
                             if ((actDmg + actDmg2) / 2 > (compDmg + compDmg2) / 2) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
                             } else if ((actDmg + actDmg2) / 2 < (compDmg + compDmg2) / 2) {
@@ -547,10 +547,10 @@ public class item_info : MonoBehaviour {
                         // Attacks per second is 1 / attSpeed, so attSpeed 0.8 shows 1.25. A higher
                         // value gets the up arrow.
                         details[i].Add(string.Format(AddStringColor(keyword.attacksPerSecond, colorAttribute), 1 / infoItem[i].attSpeed));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (1 / infoItem[i].attSpeed > 1 / infoItem[actualID].attSpeed) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (1 / infoItem[i].attSpeed > 1 / infoItem[otherID].attSpeed) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (1 / infoItem[i].attSpeed < 1 / infoItem[actualID].attSpeed) {
+                            } else if (1 / infoItem[i].attSpeed < 1 / infoItem[otherID].attSpeed) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
@@ -558,55 +558,55 @@ public class item_info : MonoBehaviour {
                     } else if (infoItem[i].type == eItemType.armor || infoItem[i].type == eItemType.helm || infoItem[i].type == eItemType.shield || infoItem[i].type == eItemType.gloves || infoItem[i].type == eItemType.boots) {
                         details[i].Add(string.Format(AddStringColor(keyword.defense, colorAttribute), infoItem[i].defense));
 
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (infoItem[i].defense > infoItem[actualID].defense) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (infoItem[i].defense > infoItem[otherID].defense) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (infoItem[i].defense < infoItem[actualID].defense) {
+                            } else if (infoItem[i].defense < infoItem[otherID].defense) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
                         if (infoItem[i].type == eItemType.shield) {
                             details[i].Add(string.Format(AddStringColor(keyword.blockChance, colorAttribute), infoItem[i].blockChance));
-                            if (compare && infoItem[i].type == infoItem[actualID].type) {
-                                if (infoItem[i].blockChance > infoItem[actualID].blockChance) {
+                            if (compare && infoItem[i].type == infoItem[otherID].type) {
+                                if (infoItem[i].blockChance > infoItem[otherID].blockChance) {
                                     details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                                } else if (infoItem[i].blockChance < infoItem[actualID].blockChance) {
+                                } else if (infoItem[i].blockChance < infoItem[otherID].blockChance) {
                                     details[i][details[i].Count - 1] += " <color=red>▼</color>";
                                 }
                             }
                             details[i].Add(string.Format(AddStringColor(keyword.blockRate, colorAttribute), infoItem[i].blockRate));
                             // For block rate a lower value is better, so the arrows are inverted
                             // compared with the other stats.
-                            if (compare && infoItem[i].type == infoItem[actualID].type) {
-                                if (infoItem[i].blockRate < infoItem[actualID].blockRate) {
+                            if (compare && infoItem[i].type == infoItem[otherID].type) {
+                                if (infoItem[i].blockRate < infoItem[otherID].blockRate) {
                                     details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                                } else if (infoItem[i].blockRate > infoItem[actualID].blockRate) {
+                                } else if (infoItem[i].blockRate > infoItem[otherID].blockRate) {
                                     details[i][details[i].Count - 1] += " <color=red>▼</color>";
                                 }
                             }
                         }
                     } else if (infoItem[i].type == eItemType.potion) {
                         details[i].Add(string.Format(AddStringColor(keyword.potionCapacity, colorAttribute), infoItem[i].potionLifeMax));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (infoItem[i].potionLifeMax > infoItem[actualID].potionLifeMax) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (infoItem[i].potionLifeMax > infoItem[otherID].potionLifeMax) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (infoItem[i].potionLifeMax < infoItem[actualID].potionLifeMax) {
+                            } else if (infoItem[i].potionLifeMax < infoItem[otherID].potionLifeMax) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
                         details[i].Add(string.Format(AddStringColor(keyword.potionSip, colorAttribute), infoItem[i].potionPullSize));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (infoItem[i].potionPullSize > infoItem[actualID].potionPullSize) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (infoItem[i].potionPullSize > infoItem[otherID].potionPullSize) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (infoItem[i].potionPullSize < infoItem[actualID].potionPullSize) {
+                            } else if (infoItem[i].potionPullSize < infoItem[otherID].potionPullSize) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
                         details[i].Add(string.Format(AddStringColor(keyword.potionRefill, colorAttribute), infoItem[i].potionLifeReg));
-                        if (compare && infoItem[i].type == infoItem[actualID].type) {
-                            if (infoItem[i].potionLifeReg > infoItem[actualID].potionLifeReg) {
+                        if (compare && infoItem[i].type == infoItem[otherID].type) {
+                            if (infoItem[i].potionLifeReg > infoItem[otherID].potionLifeReg) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
-                            } else if (infoItem[i].potionLifeReg < infoItem[actualID].potionLifeReg) {
+                            } else if (infoItem[i].potionLifeReg < infoItem[otherID].potionLifeReg) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
@@ -693,29 +693,29 @@ public class item_info : MonoBehaviour {
                         if (infoItem[i].setData != null) {
                             GUI_Inventory.structEquipedSets presentSet;
                             presentSet = new GUI_Inventory.structEquipedSets();
-                            bool find = false;
+                            bool found = false;
                             // Looks up how many pieces of this item's set are equipped. Without a
                             // match, only an error line is shown and the set list is skipped.
-                            foreach (GUI_Inventory.structEquipedSets y in inventoryControl.equipedSets) {
-                                if (y.set == infoItem[i].setData) {
-                                    presentSet = y;
-                                    find = true;
+                            foreach (GUI_Inventory.structEquipedSets equipped in inventoryControl.equipedSets) {
+                                if (equipped.set == infoItem[i].setData) {
+                                    presentSet = equipped;
+                                    found = true;
                                     break;
                                 }
                             }
-                            if (find == false) {
+                            if (found == false) {
                                 details[i].Add(string.Empty);
                                 details[i].Add(string.Format("<color=#cc9900ff>{0}</color>", "Set Error"));
                                 Debug.Log("Cannot find SetData for "+infoItem[i].nameID + "(" + infoItem[i].setData.setName + ")");
                             } else {
-                                // z is the number of equipped pieces of the set. Bonuses 0..z-1
+                                // equippedCount is the number of equipped pieces of the set. Bonuses 0..equippedCount-1
                                 // are listed only when at least two pieces are equipped, so
                                 // bonusProp must hold at least as many entries as pieces can be
                                 // equipped.
-                                int z = presentSet.setItemID.Count;
-                                if (z > 1) {
-                                    string abc = string.Empty;
-                                    for (int j = 0; j < z; j++) {
+                                int equippedCount = presentSet.setItemID.Count;
+                                if (equippedCount > 1) {
+                                    string bonusFormat = string.Empty;
+                                    for (int j = 0; j < equippedCount; j++) {
                                         if (presentSet.set.bonusProp[j].property.powerUpEffect != ePowerUp.none) {
                                             CreatePropertyReactText(i, presentSet.set.bonusProp[j].property, true);
                                         } else {
@@ -747,12 +747,12 @@ public class item_info : MonoBehaviour {
                                     }
                                     // With the full set equipped, the last bonusProp entry is the
                                     // full-set bonus and is added as well.
-                                    if (z == presentSet.set.items.Count) {
+                                    if (equippedCount == presentSet.set.items.Count) {
                                         if (presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property.powerUpEffect != ePowerUp.none) {
                                             CreatePropertyReactText(i, presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property, false);
                                         } else {
-                                            abc = string.Format(AddStringColor("{0}", colorSet), presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property.description);
-                                            details[i].Add(string.Format(abc, presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].value));
+                                            bonusFormat = string.Format(AddStringColor("{0}", colorSet), presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].property.description);
+                                            details[i].Add(string.Format(bonusFormat, presentSet.set.bonusProp[presentSet.set.bonusProp.Count - 1].value));
                                         }
                                     }
                                 }
@@ -789,40 +789,40 @@ public class item_info : MonoBehaviour {
     /// the two chances is shown, and on-hit takes priority. Set bonuses use colorSetReaction.
     /// </summary>
     private void CreatePropertyReactText(int itemIndex, PropertyClassNew newProp, bool isSet = false) {
-        string projName= string.Empty;
-        Color projColor = colorReactionProp;
+        string lineFormat= string.Empty;
+        Color lineColor = colorReactionProp;
         if(isSet) {
-            projColor = colorSetReaction;
+            lineColor = colorSetReaction;
         }
         if (newProp.chanceOnHit > 0) {
-            projName = string.Format(AddStringColor("{0}", projColor), keyword.reactOnHit);
-            details[itemIndex].Add(string.Format(projName, newProp.chanceOnHit));
+            lineFormat = string.Format(AddStringColor("{0}", lineColor), keyword.reactOnHit);
+            details[itemIndex].Add(string.Format(lineFormat, newProp.chanceOnHit));
         } else if (newProp.chanceOnStrike > 0) {
-            projName = string.Format(AddStringColor("{0}", projColor), keyword.reactOnStrike);
-            details[itemIndex].Add(string.Format(projName, newProp.chanceOnStrike));
+            lineFormat = string.Format(AddStringColor("{0}", lineColor), keyword.reactOnStrike);
+            details[itemIndex].Add(string.Format(lineFormat, newProp.chanceOnStrike));
         }
         // Two formatting passes. The first places the description inside the colour tags. The
         // second fills the description's own placeholders with the value, so the description must
         // be a format string.
-        projName = string.Format(AddStringColor("{0}", projColor), newProp.description);
-        details[itemIndex].Add(string.Format(projName, newProp.value));
+        lineFormat = string.Format(AddStringColor("{0}", lineColor), newProp.description);
+        details[itemIndex].Add(string.Format(lineFormat, newProp.value));
     }
 
     private void CreatePropertyReactText(int itemIndex, PropertyClass newProp, bool isSet = false) {
-        string projName = string.Empty;
-        Color projColor = colorReactionProp;
+        string lineFormat = string.Empty;
+        Color lineColor = colorReactionProp;
         if(isSet) {
-            projColor = colorSetReaction;
+            lineColor = colorSetReaction;
         }
         if(newProp.chanceOnHit>0) {
-            projName = string.Format(AddStringColor("{0}", projColor), keyword.reactOnHit);
-            details[itemIndex].Add(string.Format(projName, newProp.chanceOnHit));
+            lineFormat = string.Format(AddStringColor("{0}", lineColor), keyword.reactOnHit);
+            details[itemIndex].Add(string.Format(lineFormat, newProp.chanceOnHit));
         } else if(newProp.chanceOnStrike>0) {
-            projName = string.Format(AddStringColor("{0}", projColor), keyword.reactOnStrike);
-            details[itemIndex].Add(string.Format(projName, newProp.chanceOnStrike));
+            lineFormat = string.Format(AddStringColor("{0}", lineColor), keyword.reactOnStrike);
+            details[itemIndex].Add(string.Format(lineFormat, newProp.chanceOnStrike));
         }
-        projName = string.Format(AddStringColor("{0}",projColor), newProp.description);
-        details[itemIndex].Add(string.Format(projName, newProp.value));
+        lineFormat = string.Format(AddStringColor("{0}",lineColor), newProp.description);
+        details[itemIndex].Add(string.Format(lineFormat, newProp.value));
     }
     /// <summary>
     /// Lists properties with their damage-type colour. The colorDamageType indices used here (1, 2,
@@ -831,7 +831,7 @@ public class item_info : MonoBehaviour {
     /// </summary>
     private void CreatePropertyInfoText(int itemIndex, List<PropertyClassNew> property, bool isSet = false) {
         if(property!= null && property.Count > 0) {
-            Color projColor;
+            Color lineColor;
             Color colorFire = colorDamageType[1];
             Color colorIce = colorDamageType[5];
             Color colorPoison = colorDamageType[2];
@@ -854,26 +854,26 @@ public class item_info : MonoBehaviour {
                 } else if (x.execMode == eExecMode.onItem) {
                         switch (x.itemComponent[0]) {
                         case eItemCompType.Item_damFire:
-                            projColor = colorFire;
+                            lineColor = colorFire;
                             // Fire, ice and lightning descriptions take both a min and a max
                             // value. Poison and magic take a single value.
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value, x.value2));
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value, x.value2));
                             break;
                         case eItemCompType.Item_damIce:
-                            projColor = colorIce;
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value, x.value2));
+                            lineColor = colorIce;
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value, x.value2));
                             break;
                         case eItemCompType.Item_DamPoison:
-                            projColor = colorPoison;
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value));
+                            lineColor = colorPoison;
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value));
                             break;
                         case eItemCompType.Item_damLightning:
-                            projColor = colorLightning;
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value, x.value2));
+                            lineColor = colorLightning;
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value, x.value2));
                             break;
                         case eItemCompType.Item_damMagic:
-                            projColor = colorMagic;
-                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", projColor), x.description), x.value));
+                            lineColor = colorMagic;
+                            details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", lineColor), x.description), x.value));
                             break;
                         default:
                             details[itemIndex].Add(string.Format(string.Format(AddStringColor("{0}", colorAttribute), x.description), x.value));
