@@ -283,7 +283,7 @@ public partial class Player_Control : MonoBehaviour
         // --- END
 
         // --- prepare base damage --- //
-        float fireDamageValue = 1;
+        float physicDamageModifier = 1;
         List<DamageClass> enemyFinalDamageList = new List<DamageClass>();
 
 
@@ -302,10 +302,10 @@ public partial class Player_Control : MonoBehaviour
 
             // --- Modify on physical attack
             // ---- Damage Modifier
-            fireDamageValue = newUserAttack.damageModifierPhysic;
+            physicDamageModifier = newUserAttack.damageModifierPhysic;
             // This local holds the physical damage multiplier. A modifier of 0 is treated as
             // unchanged (x1).
-            if (fireDamageValue == 0) fireDamageValue = 1;
+            if (physicDamageModifier == 0) physicDamageModifier = 1;
 
 
             // ---- Check user attack effects which depends on other factors
@@ -345,7 +345,7 @@ public partial class Player_Control : MonoBehaviour
 
         // --- Get Player Damage --- //
         float physicalDamageValue = 0;
-        float fireDamageValueF = 0;
+        float fireDamageValue = 0;
         float magicDamageValue = 0;
         Vector3 iceDamageValue = Vector3.zero;
         Vector3 lightningDamageValue = Vector3.zero;
@@ -361,7 +361,7 @@ public partial class Player_Control : MonoBehaviour
             switch (forceDamageType)
             {
                 case eDamageType.physic: physicalDamageValue = forceDamage; break;
-                case eDamageType.fire: fireDamageValueF = forceDamage; break;
+                case eDamageType.fire: fireDamageValue = forceDamage; break;
                 case eDamageType.poison: poisonDamageValue = new Vector3(forceDamage, 6, 0); break;
                 case eDamageType.magic: magicDamageValue = forceDamage; break;
                 case eDamageType.ice: iceDamageValue = new Vector3(forceDamage, 3, 0); break;
@@ -380,7 +380,7 @@ public partial class Player_Control : MonoBehaviour
                 physicalDamageValue += GetDamageByType(enemyFinalDamageList, eDamageType.physic).x;
 
                 // ------- Damage Modifier
-                if (fireDamageValue != 0) physicalDamageValue *= fireDamageValue;
+                if (physicDamageModifier != 0) physicalDamageValue *= physicDamageModifier;
 
                 // ----- Calculate Critical Damage
                 critHappened = false;
@@ -410,7 +410,7 @@ public partial class Player_Control : MonoBehaviour
                 // ------ damage type 
                 if (newUserAttack.damageModifierPhysic > 0)
                 {
-                    physicalDamageValue += cast.force * fireDamageValue;
+                    physicalDamageValue += cast.force * physicDamageModifier;
                 }
 
                 if (newUserAttack.addPhysDam > 0)
@@ -440,23 +440,23 @@ public partial class Player_Control : MonoBehaviour
             // ----- Final Damage Value (Fire)
             if (newUserAttack == null || newUserAttack.isCast == false)
             {
-                fireDamageValueF = Random.Range(attack[(int)AI.attackMode].damFire, attack[(int)AI.attackMode].damFireMax);
+                fireDamageValue = Random.Range(attack[(int)AI.attackMode].damFire, attack[(int)AI.attackMode].damFireMax);
 
                 // ------- add special damage value
-                fireDamageValueF += GetDamageByType(enemyFinalDamageList, eDamageType.fire).x;
+                fireDamageValue += GetDamageByType(enemyFinalDamageList, eDamageType.fire).x;
 
                 // ------- damage type from physical damage
                 if (newUserAttack != null && newUserAttack.damageFireFromPhys > 0)
                 {
                     // Conversions read physical damage after the modifier and any crit. Physical
                     // must be final before the elements are computed.
-                    fireDamageValueF += physicalDamageValue * newUserAttack.damageFireFromPhys;
+                    fireDamageValue += physicalDamageValue * newUserAttack.damageFireFromPhys;
                 }
 
                 // ------- damage type from added damage
                 if (newUserAttack != null && newUserAttack.addFireDam > 0)
                 {
-                    fireDamageValueF += newUserAttack.addFireDam;
+                    fireDamageValue += newUserAttack.addFireDam;
                 }
             }
             else if (newUserAttack != null && newUserAttack.isCast == true)
@@ -466,20 +466,20 @@ public partial class Player_Control : MonoBehaviour
                 // ------ damage type added damage
                 if (newUserAttack.addFireDam > 0)
                 {
-                    fireDamageValueF += newUserAttack.addFireDam;
+                    fireDamageValue += newUserAttack.addFireDam;
                 }
 
 
                 // ------ damage type from force
                 if (newUserAttack.damageFireFromPhys > 0)
                 {
-                    fireDamageValueF += cast.force * newUserAttack.damageFireFromPhys;
+                    fireDamageValue += cast.force * newUserAttack.damageFireFromPhys;
                 }
 
 
                 // ------ add player cast damage
-                if (fireDamageValueF > 0)
-                    fireDamageValueF += Random.Range(getComp(component, eCompType.fireTotal).x, getComp(component, eCompType.fireTotal).y);
+                if (fireDamageValue > 0)
+                    fireDamageValue += Random.Range(getComp(component, eCompType.fireTotal).x, getComp(component, eCompType.fireTotal).y);
             }
 
 
@@ -734,12 +734,12 @@ public partial class Player_Control : MonoBehaviour
         {
             // --- Add Burning
 
-            if (fireDamageValueF > 0)
+            if (fireDamageValue > 0)
             {
                 // Fire only needs the hit not to be blocked, so it lands on a miss too. Physical
                 // and bleeding need both no block and no miss. Poison, ice, lightning and magic
                 // below ignore both.
-                damageToEnemyList.Add(new DamageClass(eDamageType.fire, fireDamageValueF, 0));
+                damageToEnemyList.Add(new DamageClass(eDamageType.fire, fireDamageValue, 0));
             }
 
 
