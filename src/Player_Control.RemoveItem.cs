@@ -12,7 +12,7 @@ public partial class Player_Control : MonoBehaviour
     /// </summary>
     public void RemoveItem(ItemClass removedItem, bool statsCheck = true)
     {
-        bool needsSkillTreeRecheck = false;
+        bool needsRequirementCheck = false;
         switch (removedItem.type)
         {
             case eItemType.melee:
@@ -120,9 +120,9 @@ public partial class Player_Control : MonoBehaviour
                 defEquip.rating -= removedItem.defense;
                 // Body armour hides every model in armorSlot. Gloves and boots change only the
                 // rating and hide no model.
-                foreach (var sloot in armorSlot)
+                foreach (var armorModel in armorSlot)
                 {
-                    sloot.SetActive(false);
+                    armorModel.SetActive(false);
                 }
                 break;
             case eItemType.helm:
@@ -170,12 +170,12 @@ public partial class Player_Control : MonoBehaviour
             // end.
             if (RemoveSetProperties())
             {
-                needsSkillTreeRecheck = true;
+                needsRequirementCheck = true;
             }
             remote.inventoryControl.RemoveSetItem(removedItem);
             if (AddSetProperties())
             {
-                needsSkillTreeRecheck = true;
+                needsRequirementCheck = true;
             }
         }
         // A null or empty property list is skipped.
@@ -219,7 +219,7 @@ public partial class Player_Control : MonoBehaviour
                                         // recheck.
                                         if (property.totalComponent[i] == eCompType.statStrength || property.totalComponent[i] == eCompType.statDexterity || property.totalComponent[i] == eCompType.statVitality)
                                         {
-                                            needsSkillTreeRecheck = true;
+                                            needsRequirementCheck = true;
                                             component[e].value -= property.value;
                                             component[e].value2 -= property.value2;
                                         }
@@ -373,7 +373,7 @@ public partial class Player_Control : MonoBehaviour
                                     {
                                         if (property.totalComponent[i] == eCompType.statStrength || property.totalComponent[i] == eCompType.statDexterity || property.totalComponent[i] == eCompType.statVitality)
                                         {
-                                            needsSkillTreeRecheck = true;
+                                            needsRequirementCheck = true;
                                             component[e].value -= property.value;
                                             component[e].value2 -= property.value2;
                                         }
@@ -492,7 +492,7 @@ public partial class Player_Control : MonoBehaviour
         UpdateStats();
         // Requirements are rechecked only when a stat or set change flagged it and the caller
         // allowed it.
-        if (needsSkillTreeRecheck && statsCheck)
+        if (needsRequirementCheck && statsCheck)
         {
             remote.inventoryControl.CheckEquipRequirements();
         }
