@@ -185,19 +185,19 @@ public class Grenade_Control : MonoBehaviour
                                 }
                                 else
                                 {
-                                    for (int y = pos.x - currentGrenade.range; y <= pos.x + currentGrenade.range; y++)
+                                    for (int x = pos.x - currentGrenade.range; x <= pos.x + currentGrenade.range; x++)
                                     {
-                                        for (int x = pos.y - currentGrenade.range; x <= pos.y + currentGrenade.range; x++)
+                                        for (int y = pos.y - currentGrenade.range; y <= pos.y + currentGrenade.range; y++)
                                         {
 
                                             // Strict comparison against range squared. With range
                                             // 2, offset (1,1) gives 2 < 4 and is included, while
                                             // (2,0) gives 4 and is left out. With range 0, no tile
                                             // qualifies.
-                                            bool inRange = (x - pos.y) * (x - pos.y) + (y - pos.x) * (y - pos.x) < currentGrenade.range * currentGrenade.range;
+                                            bool inRange = (y - pos.y) * (y - pos.y) + (x - pos.x) * (x - pos.x) < currentGrenade.range * currentGrenade.range;
                                             bool setVisible = false;
 
-                                            if (inRange && dungeonControl.TileIsEmpty(new Vector2Int(y, x)))
+                                            if (inRange && dungeonControl.TileIsEmpty(new Vector2Int(x, y)))
                                             {
                                                 setVisible = true;
 
@@ -207,11 +207,11 @@ public class Grenade_Control : MonoBehaviour
                                                 {
                                                     setVisible = false;
                                                 }
-                                                else if (y == pos.x && x == pos.y)
+                                                else if (x == pos.x && y == pos.y)
                                                 {
                                                     setVisible = false;
                                                 }
-                                                tileEffectControl.AddTileEffect(new Vector2Int(y, x), currentGrenade.damageType, currentGrenade.damage, currentGrenade.duration, setVisible, grenadeList[i].fromEnemy);
+                                                tileEffectControl.AddTileEffect(new Vector2Int(x, y), currentGrenade.damageType, currentGrenade.damage, currentGrenade.duration, setVisible, grenadeList[i].fromEnemy);
                                             }
                                         }
                                     }
@@ -225,8 +225,8 @@ public class Grenade_Control : MonoBehaviour
                             {
                                 float currentNewGrenadeRange = currentGrenade.newGrenadesRange;
                                 int max = currentGrenade.newGrenades;
-                                Vector3 newGrenadePos2d = currentGrenade.body.transform.position;
-                                Vector3 vnewGrenadeDir = Vector3.zero;
+                                Vector3 newGrenadePos = currentGrenade.body.transform.position;
+                                Vector3 newGrenadeDir = Vector3.zero;
                                 eGrenadeType newGrenadeType = currentGrenade.type;
 
                                 // Fireballs split into small fireballs; every other type splits
@@ -238,14 +238,14 @@ public class Grenade_Control : MonoBehaviour
 
                                 for (int e = 0; e < max; e++)
                                 {
-                                    vnewGrenadeDir.x = Mathf.Cos(360f / max * (e + 1) * Mathf.Deg2Rad);
-                                    vnewGrenadeDir.z = Mathf.Sin(360f / max * (e + 1) * Mathf.Deg2Rad);
+                                    newGrenadeDir.x = Mathf.Cos(360f / max * (e + 1) * Mathf.Deg2Rad);
+                                    newGrenadeDir.z = Mathf.Sin(360f / max * (e + 1) * Mathf.Deg2Rad);
 
                                     // Each child target lies 0.8 to 1.2 times newGrenadesRange
                                     // away along its direction and is snapped to a tile by the
                                     // player control.
-                                    launchGrenade(newGrenadePos2d, Dungeon_Control.Tile2Pos(playerControl.GetGrenadeTarget(newGrenadePos2d + vnewGrenadeDir * currentNewGrenadeRange * UnityEngine.Random.Range(0.8f, 1.2f), newGrenadePos2d, 6), false),
-                                        Quaternion.LookRotation(vnewGrenadeDir, Vector3.up), newGrenadeType, currentGrenade.newGrenadesDamage,
+                                    launchGrenade(newGrenadePos, Dungeon_Control.Tile2Pos(playerControl.GetGrenadeTarget(newGrenadePos + newGrenadeDir * currentNewGrenadeRange * UnityEngine.Random.Range(0.8f, 1.2f), newGrenadePos, 6), false),
+                                        Quaternion.LookRotation(newGrenadeDir, Vector3.up), newGrenadeType, currentGrenade.newGrenadesDamage,
                                         currentGrenade.newGrenadesDuration, currentNewGrenadeRange, currentGrenade.fromEnemy, 0f, currentGrenade.newGrenadesExplosion, 0, 0, 0, 0, 0, 0);
                                 }
 
