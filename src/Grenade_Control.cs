@@ -51,12 +51,12 @@ public class Grenade_Control : MonoBehaviour
     {  
         grenadesGO = new GameObject("Grenades");
 
-        thisAudio = gameObject.AddComponent<AudioSource>() as AudioSource;
-        thisAudio.outputAudioMixerGroup = InstanceFinder.Find<Game_Control>().mixerGame as AudioMixerGroup;
+        thisAudio = gameObject.AddComponent<AudioSource>();
+        thisAudio.outputAudioMixerGroup = InstanceFinder.Find<Game_Control>().mixerGame;
 
-        tileEffectControl = InstanceFinder.Find<TileEffect_Control>() as TileEffect_Control;
-        dungeonControl = InstanceFinder.Find<Dungeon_Control>() as Dungeon_Control;
-        spawnControl = InstanceFinder.Find<Spawn_Control>() as Spawn_Control;
+        tileEffectControl = InstanceFinder.Find<TileEffect_Control>();
+        dungeonControl = InstanceFinder.Find<Dungeon_Control>();
+        spawnControl = InstanceFinder.Find<Spawn_Control>();
 
         // One pool and one base speed per grenade type, indexed by the enum value.
         grenadeStack = new List<GrenadeClass>[eGrenadeTypeNames.Length];
@@ -380,7 +380,7 @@ public class Grenade_Control : MonoBehaviour
     private void EnlargeGrenadeStack(eGrenadeType type)
     {
         grenadeStack[(int)type].Add(new GrenadeClass());
-        grenadeStack[(int)type][0].body = Instantiate(grenadeBody[(int)type]) as GameObject;
+        grenadeStack[(int)type][0].body = Instantiate(grenadeBody[(int)type]);
         grenadeStack[(int)type][0].type = type;
         grenadeStack[(int)type][0].body.transform.parent = grenadesGO.transform;
         grenadeStack[(int)type][0].body.SetActive(false);    

@@ -305,8 +305,8 @@ public partial class Player_Control : MonoBehaviour
 	private static readonly string[] ePlayerSpeakerTypeNames = Enum.GetNames(typeof(ePlayerSpeakerType));
 	private static readonly string[] eTargetingWeightNames = Enum.GetNames(typeof(eTargetingWeight));
 
-	private static readonly Comparison<Enemy_Control> aiLowLifeSortType = (Comparison<Enemy_Control>)CompareAILowLife;
-	private static readonly Comparison<Enemy_Control> aiWeightSortType = (Comparison<Enemy_Control>)CompareAIWeight;
+	private static readonly Comparison<Enemy_Control> aiLowLifeSortType = CompareAILowLife;
+	private static readonly Comparison<Enemy_Control> aiWeightSortType = CompareAIWeight;
 
 	// Weapon clips per attack mode (index by eAttackMode): what updateAttackSound puts into the
 	// weapon, impact and block sound slots. Slot 0 (fist) keeps the hero's own clips.

@@ -374,7 +374,7 @@ public partial class Player_Control : MonoBehaviour {
 					case eDamageType.lightning:
 						if(forceShield.life <= 0) {
 							//can loose item durability only if no forceShield was active -> no dura loss for forceShield absorption
-							remote.inventoryControl.UpdateDurability(eAttackMode.ranged, Mathf.Clamp01((float)d.scale / (float)defense.rating), 1);
+							remote.inventoryControl.UpdateDurability(eAttackMode.ranged, Mathf.Clamp01(d.scale / defense.rating), 1);
 						}
 						dot.duration = 0.5f;
 						DoT.Add(dot);
@@ -796,19 +796,19 @@ public partial class Player_Control : MonoBehaviour {
 		eMissFX missFX = eMissFX.physic;
 		float maxDam = 0;
 		//set type for auto arrow - find highest stat
-		if((float)((float)attack[(int)(eAttackMode.ranged)].damFire + (float)attack[(int)(eAttackMode.ranged)].damFireMax) / 2f > maxDam) {
+		if((attack[(int)(eAttackMode.ranged)].damFire + attack[(int)(eAttackMode.ranged)].damFireMax) / 2f > maxDam) {
 			maxDam = (attack[(int)(eAttackMode.ranged)].damFire + attack[(int)(eAttackMode.ranged)].damFireMax) / 2f;
 			missFX = eMissFX.fire;
 		}
 		if(attack[(int)(eAttackMode.ranged)].damPoison / 6f > maxDam) {
-			maxDam = (float)attack[(int)(eAttackMode.ranged)].damPoison / 6f;
+			maxDam = attack[(int)(eAttackMode.ranged)].damPoison / 6f;
 			missFX = eMissFX.poison;
 		}
-		if(((float)attack[(int)(eAttackMode.ranged)].damIce + (float)attack[(int)(eAttackMode.ranged)].damIceMax) / 2f > maxDam) {
-			maxDam = ((float)attack[(int)(eAttackMode.ranged)].damIce + (float)attack[(int)(eAttackMode.ranged)].damIceMax) / 2f;
+		if((attack[(int)(eAttackMode.ranged)].damIce + attack[(int)(eAttackMode.ranged)].damIceMax) / 2f > maxDam) {
+			maxDam = (attack[(int)(eAttackMode.ranged)].damIce + attack[(int)(eAttackMode.ranged)].damIceMax) / 2f;
 			missFX = eMissFX.ice;
 		}
-		if(((float)attack[(int)(eAttackMode.ranged)].damLightning + (float)attack[(int)(eAttackMode.ranged)].damLightningMax) / 2f > maxDam) {
+		if((attack[(int)(eAttackMode.ranged)].damLightning + attack[(int)(eAttackMode.ranged)].damLightningMax) / 2f > maxDam) {
 			missFX = eMissFX.lightning;
 		}
 		Vector3 startPos = transform.position + addHeight;

@@ -949,40 +949,34 @@ public partial class Player_Control : MonoBehaviour
                 // oneHand, twoHand, spear and bow index handWeapon by their enum value. KillEquip
                 // clears slots 0 to 2 and slot 3 by number, so the enum must keep the three melee
                 // types at 0 to 2 and bow at 3.
-                newObj = Instantiate (newItem, handWeapon[(int)type].transform.position, handWeapon[(int)type].transform.rotation)
-					as GameObject;
+                newObj = Instantiate (newItem, handWeapon[(int)type].transform.position, handWeapon[(int)type].transform.rotation);
 				newObj.transform.parent = handWeapon[(int)type].transform;
 
                 // A second copy is parented to the holster. Switching between drawn and holstered
                 // is then only SetActive on the slot parents.
-                holsterObj = Instantiate(newItem, holsterWeapon[(int)type].transform.position, holsterWeapon[(int)type].transform.rotation)
-                    as GameObject;
+                holsterObj = Instantiate(newItem, holsterWeapon[(int)type].transform.position, holsterWeapon[(int)type].transform.rotation);
                 holsterObj.transform.parent = holsterWeapon[(int)type].transform;
                 break;
 
             case eEquipType.bow:
-                newObj = Instantiate(newItem, handWeapon[(int)type].transform.position, handWeapon[(int)type].transform.rotation)
-                    as GameObject;
+                newObj = Instantiate(newItem, handWeapon[(int)type].transform.position, handWeapon[(int)type].transform.rotation);
                 newObj.transform.parent = handWeapon[(int)type].transform;
 
-                holsterObj = Instantiate(newItem, holsterWeapon[(int)type].transform.position, holsterWeapon[(int)type].transform.rotation)
-                    as GameObject;
+                holsterObj = Instantiate(newItem, holsterWeapon[(int)type].transform.position, holsterWeapon[(int)type].transform.rotation);
                 holsterObj.transform.parent = holsterWeapon[(int)type].transform;
                 break;
 
             case eEquipType.shield:
-				newObj = Instantiate (newItem, handShield.transform.position, handShield.transform.rotation)
-					as GameObject;
+				newObj = Instantiate (newItem, handShield.transform.position, handShield.transform.rotation);
 				newObj.transform.parent = handShield.transform;
 
-                holsterObj = Instantiate (newItem, holsterShield.transform.position, holsterShield.transform.rotation)
-                    as GameObject;
+                holsterObj = Instantiate (newItem, holsterShield.transform.position, holsterShield.transform.rotation);
                 holsterObj.transform.parent = holsterShield.transform;
                 break;
 
             // The helmet gets a single copy; HolsterAllEquip and the hand helpers never touch it.
             case eEquipType.helmet:
-				newObj = Instantiate (newItem, helmet.transform.position, helmet.transform.rotation) as GameObject;
+				newObj = Instantiate (newItem, helmet.transform.position, helmet.transform.rotation);
 				newObj.transform.parent = helmet.transform;
 				break;
 		}

@@ -203,7 +203,7 @@ public class TileEffect_Control : MonoBehaviour
 			{
 				// tileEffectFX is indexed by the damage type's numeric value, so it needs one
 				// entry per type in enum order.
-				newTileEffect.particleAndSoundFX = Instantiate(tileEffectFX[(int)damageType]) as GameObject;
+				newTileEffect.particleAndSoundFX = Instantiate(tileEffectFX[(int)damageType]);
 				
 				Vector3 position = Dungeon_Control.Tile2Pos(tilePos, true);
 				// A small random height and spin keep overlapping effects from looking identical.

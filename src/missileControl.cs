@@ -104,7 +104,7 @@ public class missileControl : MonoBehaviour
 		newMissile.fx = missFX;
 		newMissile.speed = missileSpeed;
 		newMissile.hitRadius = hitRadius;
-		newMissile.body = (GameObject)Instantiate(missileBody[(int)missFX], startPos, rotation);
+		newMissile.body = Instantiate(missileBody[(int)missFX], startPos, rotation);
 		newMissile.body.transform.parent = missilesGO.transform;
 		newMissile.audioSource = newMissile.body.GetComponent<AudioSource>();
 		if (newMissile.audioSource != null)
