@@ -138,13 +138,13 @@ public class Grenade_Control : MonoBehaviour
                                 }
                                 List<Enemy_Control> explosionTargets = new List<Enemy_Control>();
 
-                                // Only the first enemy list is scanned for blast targets. Range
+                                // Only the active enemy list is scanned for blast targets. Range
                                 // here is a 3D distance from the landing point.
-                                for (int e = 0; e < spawnControl.enemies[0].Count; e++)
+                                for (int e = 0; e < spawnControl.enemies[(int)eEnemyList.active].Count; e++)
                                 {
-                                    if (Vector3.Distance(spawnControl.enemies[0][e].transform.position, explosionPos) < currentGrenade.range)
+                                    if (Vector3.Distance(spawnControl.enemies[(int)eEnemyList.active][e].transform.position, explosionPos) < currentGrenade.range)
                                     {
-                                        explosionTargets.Add(spawnControl.enemies[0][e]);
+                                        explosionTargets.Add(spawnControl.enemies[(int)eEnemyList.active][e]);
                                     }
                                 }
 

@@ -1257,7 +1257,7 @@ public partial class Player_Control : MonoBehaviour
 			if (Time.time - wildblow.startTime > wildblow.duration) {
 				StopWildblow();
 			}
-			else if (Time.time - wildblow.lastAttack >= attack[1].speed) {
+			else if (Time.time - wildblow.lastAttack >= attack[(int)eAttackMode.melee].speed) {
 				UpdateWildBlow();
 			}
 		}

@@ -106,7 +106,7 @@ public partial class Player_Control : MonoBehaviour {
 				}
 				//play soundFX
 				if(curUA.soundFXStartSkill != null) {
-					soundClip[9].clip[0] = curUA.soundFXStartSkill;
+					soundClip[(int)ePlayerSoundType.skill].clip[0] = curUA.soundFXStartSkill;
 					SfxPlay(ePlayerSoundType.skill);
 				}
 				//play particleFX
@@ -116,7 +116,7 @@ public partial class Player_Control : MonoBehaviour {
 				if(curUA.enableMoveFX) {
 					moveFX.SetActive(true);
 					movement.speed = init.rushSpeed;
-					attack[1].speed = 0.2f;
+					attack[(int)eAttackMode.melee].speed = 0.2f;
 				}
 			}
 			else {
@@ -828,7 +828,7 @@ public partial class Player_Control : MonoBehaviour {
 					missFX = curUA.missileFX;
 				}
 				if(curUA.soundFXStartAttack != null) {
-					soundClip[9].clip[0] = curUA.soundFXStartAttack;
+					soundClip[(int)ePlayerSoundType.skill].clip[0] = curUA.soundFXStartAttack;
 					SfxPlay(ePlayerSoundType.skill);
 				}
 				else {
@@ -852,7 +852,7 @@ public partial class Player_Control : MonoBehaviour {
 					missFX = curUA.missileFX;
 				}
 				if(curUA.soundFXStartAttack != null) {
-					soundClip[9].clip[0] = curUA.soundFXStartAttack;
+					soundClip[(int)ePlayerSoundType.skill].clip[0] = curUA.soundFXStartAttack;
 					SfxPlay(ePlayerSoundType.skill);
 				}
 				else {

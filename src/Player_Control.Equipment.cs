@@ -66,31 +66,31 @@ public partial class Player_Control : MonoBehaviour
         // Without an enemy, ranged wins whenever slot 2 holds a weapon. AddItem fills slot 1 with
         // melee weapons and slot 2 with ranged ones.
         if (enemy == null) {
-            if (attEquip[2].weapon) {
+            if (attEquip[(int)eAttackMode.ranged].weapon) {
                 _attackMode = eAttackMode.ranged;
             }
-            else if (attEquip[1].weapon) {
+            else if (attEquip[(int)eAttackMode.melee].weapon) {
                 _attackMode = eAttackMode.melee;
             } else {
                 _attackMode = eAttackMode.fist;
             }
         }
         else {
-            if (attEquip[2].weapon)
+            if (attEquip[(int)eAttackMode.ranged].weapon)
             {
                 // The test reduces to distance × (1 − autofightStyle) > meleeRange. Style 0 always
                 // picks ranged. Style 1 or more, with a non-negative melee range, never does.
                 if (AI.autofightStyle == 0 || enemy.distanceToPlayer > (AI.meleeRange+ (enemy.distanceToPlayer * AI.autofightStyle)))
                 {
                     _attackMode = eAttackMode.ranged;
-                } else if (attEquip[1].weapon)
+                } else if (attEquip[(int)eAttackMode.melee].weapon)
                 {
                     _attackMode = eAttackMode.melee;
                 } else
                 {
                     _attackMode = eAttackMode.fist;
                 }
-            } else if (attEquip[1].weapon)
+            } else if (attEquip[(int)eAttackMode.melee].weapon)
             {
                 _attackMode = eAttackMode.melee;
             } else
@@ -327,9 +327,9 @@ public partial class Player_Control : MonoBehaviour
             case eItemType.ranged:
                 // Slot 1 holds the melee weapon and slot 2 the ranged one; GetAttackMode reads
                 // them by these numbers.
-                int weaponType = 1;
+                int weaponType = (int)eAttackMode.melee;
                 if (newItem.type == eItemType.ranged) {
-                    weaponType = 2;
+                    weaponType = (int)eAttackMode.ranged;
                 }
 
                 //Player therefore uses an attack component
@@ -876,7 +876,7 @@ public partial class Player_Control : MonoBehaviour
         holsterWeapon[3].SetActive(true);
 
         // A one-handed weapon brings the shield to hand; two-handed weapons and spears holster it.
-        if (!attEquip[1].twoHand)
+        if (!attEquip[(int)eAttackMode.melee].twoHand)
         {
             handShield.SetActive(true);
             holsterShield.SetActive(false);
@@ -884,7 +884,7 @@ public partial class Player_Control : MonoBehaviour
         }
         else
         {
-            if(attEquip[1].weaponType == eWeaponType.spear)
+            if(attEquip[(int)eAttackMode.melee].weaponType == eWeaponType.spear)
             {
                 animator.SetFloat("attackMode", 3);
             }

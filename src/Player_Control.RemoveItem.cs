@@ -19,8 +19,8 @@ public partial class Player_Control : MonoBehaviour
             case eItemType.ranged:
                 // attEquip index 1 holds the melee weapon and index 2 the ranged one. This method
                 // never touches other indexes.
-                int slot = 1;
-                if (removedItem.type == eItemType.ranged) { slot = 2; }
+                int slot = (int)eAttackMode.melee;
+                if (removedItem.type == eItemType.ranged) { slot = (int)eAttackMode.ranged; }
                 attEquip[slot].weapon = false;
                 attEquip[slot].damMax = 0;
                 attEquip[slot].damMin = 0;
@@ -81,7 +81,7 @@ public partial class Player_Control : MonoBehaviour
 
                     // If a ranged weapon is still worn, the hands switch to it. Otherwise the fist
                     // range and attack mode 0 apply.
-                    if (attEquip[2].weapon) //ranged equiped
+                    if (attEquip[(int)eAttackMode.ranged].weapon) //ranged equiped
                     {
                         activateHandRanged();
                     }
@@ -95,10 +95,10 @@ public partial class Player_Control : MonoBehaviour
                 {
                     KillEquip(eEquipType.bow);
                     // If a melee weapon is still worn, the attack range takes its melee range.
-                    if (attEquip[1].weapon) //melee equiped
+                    if (attEquip[(int)eAttackMode.melee].weapon) //melee equiped
                     {
                         AI.attackRange = AI.meleeRange;
-                        if (attEquip[1].twoHand)
+                        if (attEquip[(int)eAttackMode.melee].twoHand)
                         {
                             activateHandMelee();
                         }

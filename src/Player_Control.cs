@@ -313,14 +313,14 @@ public partial class Player_Control : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This only scans enemies[1]. The count is checked after each add, so a maxTarget of 0 or 1
+	/// This only scans the targetable enemies. The count is checked after each add, so a maxTarget of 0 or 1
 	/// still returns up to one enemy.
 	/// </summary>
 	private List<Enemy_Control> GetEnemiesInRange(float range = 0f, int maxTarget = 0)
 	{
 		int count = 0;
 		List<Enemy_Control> result = new List<Enemy_Control>();
-		foreach (Enemy_Control enemy in this.remote.spawnControl.enemies[1])
+		foreach (Enemy_Control enemy in this.remote.spawnControl.enemies[(int)eEnemyList.targetable])
 		{
 			if (enemy.AI.isAlive && enemy.life > 0f && Vector3.Distance(enemy.transform.position, base.transform.position) <= range)
 			{
@@ -460,7 +460,7 @@ public partial class Player_Control : MonoBehaviour
 		// The tick time is stamped even when no enemy is in reach.
 		this.wildblow.lastAttack = Time.time;
 		this.wildblow.target.Clear();
-		foreach (Enemy_Control enemy in this.remote.spawnControl.enemies[1])
+		foreach (Enemy_Control enemy in this.remote.spawnControl.enemies[(int)eEnemyList.targetable])
 		{
 			// Enemies already being knocked back are left out of the spin.
 			if (enemy != null && enemy.AI.isAlive && enemy.distanceToPlayer <= this.AI.meleeRange && enemy.AI.state != eEnemyState.knockBack)
@@ -473,48 +473,48 @@ public partial class Player_Control : MonoBehaviour
 			return;
 		}
 		this.wildblow.damage.Clear();
-		// The spin always uses attack slot 1, whatever the current attack mode.
-		this.physDamage = UnityEngine.Random.Range(this.attack[1].damMin, this.attack[1].damMax);
+		// The spin always uses the melee attack slot, whatever the current attack mode.
+		this.physDamage = UnityEngine.Random.Range(this.attack[(int)eAttackMode.melee].damMin, this.attack[(int)eAttackMode.melee].damMax);
 		this.physDamage *= this.wildblow.damMultiplier;
 		// Durability is charged once per tick that has targets, not once per enemy hit.
 		this.remote.inventoryControl.UpdateDurability(eAttackMode.melee, 0f, 1f);
 		this.critHappened = false;
-		if (UnityEngine.Random.value < this.attack[1].critChance / 100f)
+		if (UnityEngine.Random.value < this.attack[(int)eAttackMode.melee].critChance / 100f)
 		{
 			this.critHappened = true;
 			// critDamage is a bonus percent: 50 makes the hit deal 1.5 times damage.
-			this.physDamage *= (this.attack[1].critDamage + 100f) / 100f;
+			this.physDamage *= (this.attack[(int)eAttackMode.melee].critDamage + 100f) / 100f;
 		}
 		if (this.physDamage > 0f)
 		{
 			this.wildblow.damage.Add(new DamageClass(eDamageType.physic, this.physDamage, 0f, 0f, 0f));
 		}
 		Vector3 range = Vector3.zero;
-		range.y = this.attack[1].damFireMax;
+		range.y = this.attack[(int)eAttackMode.melee].damFireMax;
 		if (range.y > 0f)
 		{
-			range.x = this.attack[1].damFire;
+			range.x = this.attack[(int)eAttackMode.melee].damFire;
 			this.wildblow.damage.Add(new DamageClass(eDamageType.fire, UnityEngine.Random.Range(range.x, range.y) * this.wildblow.damMultiplier, 0f, 0f, 0f));
 		}
-		range.y = this.attack[1].damIceMax;
+		range.y = this.attack[(int)eAttackMode.melee].damIceMax;
 		if (range.y > 0f)
 		{
-			range.x = this.attack[1].damIce;
+			range.x = this.attack[(int)eAttackMode.melee].damIce;
 			this.wildblow.damage.Add(new DamageClass(eDamageType.ice, UnityEngine.Random.Range(range.x, range.y) * this.wildblow.damMultiplier, 3f, 0f, 0f));
 		}
-		range.y = this.attack[1].damLightningMax;
+		range.y = this.attack[(int)eAttackMode.melee].damLightningMax;
 		if (range.y > 0f)
 		{
 			this.wildblow.damage.Add(new DamageClass(eDamageType.lightning, UnityEngine.Random.Range(1f, range.y) * this.wildblow.damMultiplier, 0f, 0f, 0f));
 		}
-		range.x = this.attack[1].damPoison;
+		range.x = this.attack[(int)eAttackMode.melee].damPoison;
 		if (range.x > 0f)
 		{
 			// Poison is a flat amount with no random roll.
 			this.wildblow.damage.Add(new DamageClass(eDamageType.poison, range.x * this.wildblow.damMultiplier, 6f, 0f, 0f));
 		}
-		this.wildblow.stunChance = this.attack[1].stunChance;
-		this.wildblow.knockBackChance = this.attack[1].knockBack;
+		this.wildblow.stunChance = this.attack[(int)eAttackMode.melee].stunChance;
+		this.wildblow.knockBackChance = this.attack[(int)eAttackMode.melee].knockBack;
 		Vector2 hitResult = new Vector2(0f, 0f);
 		// One damage list and one crit result are shared by every target in this tick.
 		for (int i = 0; i < this.wildblow.target.Count; i++)
@@ -540,7 +540,7 @@ public partial class Player_Control : MonoBehaviour
 			}
 			else if (i == 1)
 			{
-				switch (this.attEquip[1].weaponType)
+				switch (this.attEquip[(int)eAttackMode.melee].weaponType)
 				{
 				case eWeaponType.sword:
 				case eWeaponType.axe:

@@ -205,7 +205,7 @@ public class playerStats : MonoBehaviour{
 		GUI.depth = 5;
 
 		//Always Open inventory in Background
-		if (!gameControl.guiInfo[1].on) gameControl.setGUI(eGuiMode.inventory, true);
+		if (!gameControl.guiInfo[(int)eGuiMode.inventory].on) gameControl.setGUI(eGuiMode.inventory, true);
 
 		//Draw Black Background
 		GUI.DrawTexture(rectCover, texBlack, ScaleMode.StretchToFill, true);
