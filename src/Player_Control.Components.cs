@@ -679,10 +679,10 @@ public partial class Player_Control : MonoBehaviour
 	/// <summary>
 	/// Keeps the clips of a newly equipped weapon for its attack mode (1 melee, 2 ranged).
 	/// </summary>
-	public void updateItemSound(ItemClass newItem, int weaponType) {
-		sfxAttackSlot[weaponType] = newItem.sfxAttack;
-		sfxImpactSlot[weaponType] = newItem.sfxImpact;
-		sfxBlockSlot[weaponType] = newItem.sfxBlock;
+	public void updateItemSound(ItemClass newItem, int slot) {
+		sfxAttackSlot[slot] = newItem.sfxAttack;
+		sfxImpactSlot[slot] = newItem.sfxImpact;
+		sfxBlockSlot[slot] = newItem.sfxBlock;
 	}
 	#endregion
 

@@ -327,43 +327,43 @@ public partial class Player_Control : MonoBehaviour
             case eItemType.ranged:
                 // Slot 1 holds the melee weapon and slot 2 the ranged one; GetAttackMode reads
                 // them by these numbers.
-                int weaponType = (int)eAttackMode.melee;
+                int slot = (int)eAttackMode.melee;
                 if (newItem.type == eItemType.ranged) {
-                    weaponType = (int)eAttackMode.ranged;
+                    slot = (int)eAttackMode.ranged;
                 }
 
                 //Player therefore uses an attack component
-                attEquip[weaponType].weapon = true;
+                attEquip[slot].weapon = true;
 
                 //Apply the necessary variables
-                attEquip[weaponType].twoHand = newItem.twoHand;
+                attEquip[slot].twoHand = newItem.twoHand;
                 // Weapon values are assigned, not summed, so equipping replaces whatever that slot
                 // held.
-                attEquip[weaponType].weaponType = newItem.wType;
-                attEquip[weaponType].damMax = newItem.damMax;
-                attEquip[weaponType].damMin = newItem.damMin;
-                attEquip[weaponType].strDamBonus = newItem.strDamBonus;
-                attEquip[weaponType].dexDamBonus = newItem.dexDamBonus;
-                attEquip[weaponType].range = newItem.attackRange;
-                attEquip[weaponType].speed = newItem.attSpeed;
-                attEquip[weaponType].damFire = newItem.fireDamage;
-                attEquip[weaponType].damFireMax = newItem.fireDamageMax;
-                attEquip[weaponType].damIce = newItem.iceDamage;
-                attEquip[weaponType].damIceMax = newItem.iceDamageMax;
-                attEquip[weaponType].damPoison = newItem.poisonDamage;
-                attEquip[weaponType].damLightning = newItem.lightningDamage;
-                attEquip[weaponType].damLightningMax = newItem.lightningDamageMax;
-                attEquip[weaponType].damMagic = newItem.magicDamage;
-                attEquip[weaponType].chanceBleeding = newItem.bleedChance + getItemComp(newItem.component, eItemCompType.Item_bleedChance).x;
-                attEquip[weaponType].rating = newItem.attackRating;
+                attEquip[slot].weaponType = newItem.wType;
+                attEquip[slot].damMax = newItem.damMax;
+                attEquip[slot].damMin = newItem.damMin;
+                attEquip[slot].strDamBonus = newItem.strDamBonus;
+                attEquip[slot].dexDamBonus = newItem.dexDamBonus;
+                attEquip[slot].range = newItem.attackRange;
+                attEquip[slot].speed = newItem.attSpeed;
+                attEquip[slot].damFire = newItem.fireDamage;
+                attEquip[slot].damFireMax = newItem.fireDamageMax;
+                attEquip[slot].damIce = newItem.iceDamage;
+                attEquip[slot].damIceMax = newItem.iceDamageMax;
+                attEquip[slot].damPoison = newItem.poisonDamage;
+                attEquip[slot].damLightning = newItem.lightningDamage;
+                attEquip[slot].damLightningMax = newItem.lightningDamageMax;
+                attEquip[slot].damMagic = newItem.magicDamage;
+                attEquip[slot].chanceBleeding = newItem.bleedChance + getItemComp(newItem.component, eItemCompType.Item_bleedChance).x;
+                attEquip[slot].rating = newItem.attackRating;
 
-                attEquip[weaponType].critChance = getItemComp(newItem.component, eItemCompType.Item_critChance).x;
-                attEquip[weaponType].critDamage = getItemComp(newItem.component, eItemCompType.Item_critDamage).x;
-                attEquip[weaponType].stunChance = getItemComp(newItem.component, eItemCompType.Item_stunChance).x;
-                attEquip[weaponType].knockBack = getItemComp(newItem.component, eItemCompType.Item_knockBackChance).x;
-                attEquip[weaponType].lifeLeech = getItemComp(newItem.component, eItemCompType.Item_lifeLeech).x;
+                attEquip[slot].critChance = getItemComp(newItem.component, eItemCompType.Item_critChance).x;
+                attEquip[slot].critDamage = getItemComp(newItem.component, eItemCompType.Item_critDamage).x;
+                attEquip[slot].stunChance = getItemComp(newItem.component, eItemCompType.Item_stunChance).x;
+                attEquip[slot].knockBack = getItemComp(newItem.component, eItemCompType.Item_knockBackChance).x;
+                attEquip[slot].lifeLeech = getItemComp(newItem.component, eItemCompType.Item_lifeLeech).x;
 
-                updateItemSound(newItem, weaponType);                
+                updateItemSound(newItem, slot);                
 
                 if (newItem.type == eItemType.melee)
                 {
