@@ -79,61 +79,61 @@ public partial class Player_Control : MonoBehaviour
 		AI.splinterDamage = init.splinterDamage + getComp(component, eCompType.splinterDamage).x;
 
 		//attack[0]
-		attack[0].damMin = 1 * (((getComp(component, eCompType.damageTotal).x + str) + getComp(component, eCompType.damageMelee).x + 100) / 100);
-		attack[0].damMax = 2 * (((getComp(component, eCompType.damageTotal).x + str) + getComp(component, eCompType.damageMelee).x + 100) / 100);
-		attack[0].rating = init.attackRating + dex * init.dexBonAttRating;
-		attack[0].rating += getComp(component, eCompType.attackRatingAdd).x;
-		attack[0].rating *= (getComp(component, eCompType.attackTotal).x + 100) / 100;
+		attack[(int)eAttackMode.fist].damMin = 1 * (((getComp(component, eCompType.damageTotal).x + str) + getComp(component, eCompType.damageMelee).x + 100) / 100);
+		attack[(int)eAttackMode.fist].damMax = 2 * (((getComp(component, eCompType.damageTotal).x + str) + getComp(component, eCompType.damageMelee).x + 100) / 100);
+		attack[(int)eAttackMode.fist].rating = init.attackRating + dex * init.dexBonAttRating;
+		attack[(int)eAttackMode.fist].rating += getComp(component, eCompType.attackRatingAdd).x;
+		attack[(int)eAttackMode.fist].rating *= (getComp(component, eCompType.attackTotal).x + 100) / 100;
 		
 		//hand to hand speed
-		attack[0].range = attEquip[0].range;
+		attack[(int)eAttackMode.fist].range = attEquip[(int)eAttackMode.fist].range;
 
 		// A range of 0 falls back to 1.
-		if (attEquip[0].range == 0)
+		if (attEquip[(int)eAttackMode.fist].range == 0)
 		{
-			attack[0].range = 1f;
+			attack[(int)eAttackMode.fist].range = 1f;
 		}
 
 		// Speed is a delay, so a positive percent shortens it, e.g. 1.0 at 20% becomes 0.8.
 		// attackSpeedMeleeMax is the shortest delay allowed.
-		attack[0].speed = init.attackSpeedFist - (init.attackSpeedFist * (getComp(component, eCompType.aSpeedTotal).x) / 100);
+		attack[(int)eAttackMode.fist].speed = init.attackSpeedFist - (init.attackSpeedFist * (getComp(component, eCompType.aSpeedTotal).x) / 100);
 
-		if (attack[0].speed < init.attackSpeedMeleeMax)
+		if (attack[(int)eAttackMode.fist].speed < init.attackSpeedMeleeMax)
         {
-			attack[0].speed = init.attackSpeedMeleeMax;
+			attack[(int)eAttackMode.fist].speed = init.attackSpeedMeleeMax;
         }
 
-		attack[0].lifeLeech = getComp(component, eCompType.lDrainTotal).x;
+		attack[(int)eAttackMode.fist].lifeLeech = getComp(component, eCompType.lDrainTotal).x;
 
-		if (attack[0].lifeLeech > init.lifeDrainMax)
+		if (attack[(int)eAttackMode.fist].lifeLeech > init.lifeDrainMax)
 		{
-			attack[0].lifeLeech = init.lifeDrainMax;
+			attack[(int)eAttackMode.fist].lifeLeech = init.lifeDrainMax;
 		}
 
 		// Fists carry no fire, bleeding or poison, and these are reset on every call.
-		attack[0].damFire = 0;
-		attack[0].chanceBleeding = 0;
-		attack[0].damPoison = 0;
+		attack[(int)eAttackMode.fist].damFire = 0;
+		attack[(int)eAttackMode.fist].chanceBleeding = 0;
+		attack[(int)eAttackMode.fist].damPoison = 0;
 	
 		//towards target
-		attack[0].knockBack = getComp(component, eCompType.knBackTotal).x;
+		attack[(int)eAttackMode.fist].knockBack = getComp(component, eCompType.knBackTotal).x;
 
-		if (attack[0].knockBack > init.knockBackChanceMax)
+		if (attack[(int)eAttackMode.fist].knockBack > init.knockBackChanceMax)
 		{
-			attack[0].knockBack = init.knockBackChanceMax;
+			attack[(int)eAttackMode.fist].knockBack = init.knockBackChanceMax;
 		}
 
-		attack[0].stunChance = getComp(component, eCompType.stunChTotal).x;
+		attack[(int)eAttackMode.fist].stunChance = getComp(component, eCompType.stunChTotal).x;
 
-		if (attack[0].stunChance > init.stunChanceMax)
+		if (attack[(int)eAttackMode.fist].stunChance > init.stunChanceMax)
 		{
-			attack[0].stunChance = init.stunChanceMax;
+			attack[(int)eAttackMode.fist].stunChance = init.stunChanceMax;
 		}
 
 		// Half of dex as crit chance, held between 5 and 25, e.g. dex 30 gives 15. Crit damage is
 		// str held between 100 and 200.
-		attack[0].critChance = Mathf.Clamp(dex  * 0.5f, 5f, 25f);
-		attack[0].critDamage = Mathf.Clamp(str, 100, 200);
+		attack[(int)eAttackMode.fist].critChance = Mathf.Clamp(dex  * 0.5f, 5f, 25f);
+		attack[(int)eAttackMode.fist].critDamage = Mathf.Clamp(str, 100, 200);
 		
 		//melee weapon bonuses
 		float attDamage = (getComp(component, eCompType.damageTotal).x + getComp(component, eCompType.damageMelee).x + warriorTier * init.damMeleePerWarriorTier);
@@ -148,7 +148,7 @@ public partial class Player_Control : MonoBehaviour
 
 		// Mace, staff and scepter share the mace components. Any other weapon type gets no class
 		// bonus, and no class has a knockback component.
-		switch (attEquip[1].weaponType)
+		switch (attEquip[(int)eAttackMode.melee].weaponType)
 		{
 			case eWeaponType.axe:
 				attDamage += getComp(component, eCompType.damageAxe).x;
@@ -191,7 +191,7 @@ public partial class Player_Control : MonoBehaviour
 		}
 
 		// Two-hand bonuses stack on top of the class bonus.
-		if (attEquip[1].twoHand)
+		if (attEquip[(int)eAttackMode.melee].twoHand)
 		{
 			attDamage += getComp(component, eCompType.damage2Hand).x;
 			attRating += getComp(component, eCompType.attack2Hand).x;
@@ -204,75 +204,75 @@ public partial class Player_Control : MonoBehaviour
 
 		// Weapon scaling turns str and dex into extra damage percent, e.g. strDamBonus 0.5 at str
 		// 20 adds 10.
-		attDamage += attEquip[1].strDamBonus * str + attEquip[1].dexDamBonus * dex;
+		attDamage += attEquip[(int)eAttackMode.melee].strDamBonus * str + attEquip[(int)eAttackMode.melee].dexDamBonus * dex;
 
-		attack[1].damMin = attEquip[1].damMin;
+		attack[(int)eAttackMode.melee].damMin = attEquip[(int)eAttackMode.melee].damMin;
 		// Example: a weapon minimum of 10 with attDamage 50 becomes 15.
-		attack[1].damMin *= (attDamage + 100) / 100;
+		attack[(int)eAttackMode.melee].damMin *= (attDamage + 100) / 100;
 
-		attack[1].damMax = attEquip[1].damMax;
-		attack[1].damMax *= (attDamage + 100) / 100;
+		attack[(int)eAttackMode.melee].damMax = attEquip[(int)eAttackMode.melee].damMax;
+		attack[(int)eAttackMode.melee].damMax *= (attDamage + 100) / 100;
 
-		attack[1].rating = init.attackRating  + dex * init.dexBonAttRating;
-		attack[1].rating += (attEquip[1].rating + getComp(component, eCompType.attackRatingAdd).x);
-		attack[1].rating *= (attRating + 100) / 100;
+		attack[(int)eAttackMode.melee].rating = init.attackRating  + dex * init.dexBonAttRating;
+		attack[(int)eAttackMode.melee].rating += (attEquip[(int)eAttackMode.melee].rating + getComp(component, eCompType.attackRatingAdd).x);
+		attack[(int)eAttackMode.melee].rating *= (attRating + 100) / 100;
 
-		attack[1].speed = attEquip[1].speed;
-		attack[1].speed -= attack[1].speed * attSpeed / 100;
+		attack[(int)eAttackMode.melee].speed = attEquip[(int)eAttackMode.melee].speed;
+		attack[(int)eAttackMode.melee].speed -= attack[(int)eAttackMode.melee].speed * attSpeed / 100;
 		// Clamping with the value itself as the upper bound acts only as a floor: a longer delay
 		// is kept, and a delay pushed under attackSpeedMeleeMax, or to zero or below when attSpeed
 		// reaches 100, is raised to it.
-		attack[1].speed = Mathf.Clamp(attack[1].speed, init.attackSpeedMeleeMax, attack[1].speed);
+		attack[(int)eAttackMode.melee].speed = Mathf.Clamp(attack[(int)eAttackMode.melee].speed, init.attackSpeedMeleeMax, attack[(int)eAttackMode.melee].speed);
 
-		attack[1].chanceBleeding = attEquip[1].chanceBleeding;
-		attack[1].chanceBleeding += attBleeding;
+		attack[(int)eAttackMode.melee].chanceBleeding = attEquip[(int)eAttackMode.melee].chanceBleeding;
+		attack[(int)eAttackMode.melee].chanceBleeding += attBleeding;
 
-		attack[1].stunChance = attEquip[1].stunChance + attStun;
-		attack[1].stunChance = Mathf.Clamp(attack[1].stunChance, 0, init.stunChanceMax);
+		attack[(int)eAttackMode.melee].stunChance = attEquip[(int)eAttackMode.melee].stunChance + attStun;
+		attack[(int)eAttackMode.melee].stunChance = Mathf.Clamp(attack[(int)eAttackMode.melee].stunChance, 0, init.stunChanceMax);
 
-		attack[1].knockBack = attEquip[1].knockBack + attKBack;
-		attack[1].knockBack = Mathf.Clamp(attack[1].knockBack, 0f, init.knockBackChanceMax);
+		attack[(int)eAttackMode.melee].knockBack = attEquip[(int)eAttackMode.melee].knockBack + attKBack;
+		attack[(int)eAttackMode.melee].knockBack = Mathf.Clamp(attack[(int)eAttackMode.melee].knockBack, 0f, init.knockBackChanceMax);
 
-		attack[1].critChance = init.chanceToCritMelee + attEquip[1].critChance + attCritChance;
-		attack[1].critChance = Mathf.Clamp(attack[1].critChance, 0f, init.chanceToCritMeleeMax);
+		attack[(int)eAttackMode.melee].critChance = init.chanceToCritMelee + attEquip[(int)eAttackMode.melee].critChance + attCritChance;
+		attack[(int)eAttackMode.melee].critChance = Mathf.Clamp(attack[(int)eAttackMode.melee].critChance, 0f, init.chanceToCritMeleeMax);
 
-		attack[1].critDamage = init.critDamageMelee + attEquip[1].critDamage + attCritDam;
+		attack[(int)eAttackMode.melee].critDamage = init.critDamageMelee + attEquip[(int)eAttackMode.melee].critDamage + attCritDam;
 
-		attack[1].range = attEquip[1].range;
+		attack[(int)eAttackMode.melee].range = attEquip[(int)eAttackMode.melee].range;
 
-		attack[1].lifeLeech = attEquip[1].lifeLeech + attLDrain;
-		attack[1].lifeLeech = Mathf.Clamp(attack[1].lifeLeech, 0f, init.lifeDrainMax);
+		attack[(int)eAttackMode.melee].lifeLeech = attEquip[(int)eAttackMode.melee].lifeLeech + attLDrain;
+		attack[(int)eAttackMode.melee].lifeLeech = Mathf.Clamp(attack[(int)eAttackMode.melee].lifeLeech, 0f, init.lifeDrainMax);
 
 		// In the element components x holds the minimum and y the maximum.
-		attack[1].damFire = attEquip[1].damFire + getComp(component, eCompType.fireTotal).x + getComp(component, eCompType.fireMelee).x;
-		attack[1].damFireMax = attEquip[1].damFireMax + getComp(component, eCompType.fireTotal).y + getComp(component, eCompType.fireMelee).y;
+		attack[(int)eAttackMode.melee].damFire = attEquip[(int)eAttackMode.melee].damFire + getComp(component, eCompType.fireTotal).x + getComp(component, eCompType.fireMelee).x;
+		attack[(int)eAttackMode.melee].damFireMax = attEquip[(int)eAttackMode.melee].damFireMax + getComp(component, eCompType.fireTotal).y + getComp(component, eCompType.fireMelee).y;
 
-		attack[1].damIce = attEquip[1].damIce + getComp(component, eCompType.iceTotal).x + getComp(component, eCompType.iceMelee).x;
-		attack[1].damIceMax = attEquip[1].damIceMax + getComp(component, eCompType.iceTotal).y + getComp(component, eCompType.iceMelee).y;
+		attack[(int)eAttackMode.melee].damIce = attEquip[(int)eAttackMode.melee].damIce + getComp(component, eCompType.iceTotal).x + getComp(component, eCompType.iceMelee).x;
+		attack[(int)eAttackMode.melee].damIceMax = attEquip[(int)eAttackMode.melee].damIceMax + getComp(component, eCompType.iceTotal).y + getComp(component, eCompType.iceMelee).y;
 		
-		attack[1].damPoison = attEquip[1].damPoison + getComp(component, eCompType.poisonTotal).x + getComp(component, eCompType.poisonMelee).x;
-		attack[1].damLightning = attEquip[1].damLightning + getComp(component, eCompType.lightningTotal).x + getComp(component, eCompType.lightningMelee).x;
+		attack[(int)eAttackMode.melee].damPoison = attEquip[(int)eAttackMode.melee].damPoison + getComp(component, eCompType.poisonTotal).x + getComp(component, eCompType.poisonMelee).x;
+		attack[(int)eAttackMode.melee].damLightning = attEquip[(int)eAttackMode.melee].damLightning + getComp(component, eCompType.lightningTotal).x + getComp(component, eCompType.lightningMelee).x;
 
 		// Any positive lightning minimum is forced to 1, so lightning always rolls from 1 up to
 		// damLightningMax. Zero or negative values are left as they are.
-		if (attack[1].damLightning > 0)
+		if (attack[(int)eAttackMode.melee].damLightning > 0)
 		{
-			attack[1].damLightning = 1;
+			attack[(int)eAttackMode.melee].damLightning = 1;
 		}
 
-		attack[1].damLightningMax = attEquip[1].damLightningMax + getComp(component, eCompType.lightningTotal).y + getComp(component, eCompType.lightningMelee).y;
+		attack[(int)eAttackMode.melee].damLightningMax = attEquip[(int)eAttackMode.melee].damLightningMax + getComp(component, eCompType.lightningTotal).y + getComp(component, eCompType.lightningMelee).y;
 
-		attack[1].damMagic = attEquip[1].damMagic + getComp(component, eCompType.magicTotal).x + getComp(component, eCompType.magicMelee).x;
+		attack[(int)eAttackMode.melee].damMagic = attEquip[(int)eAttackMode.melee].damMagic + getComp(component, eCompType.magicTotal).x + getComp(component, eCompType.magicMelee).x;
 
-		if (attack[1].damMagic > 0)
+		if (attack[(int)eAttackMode.melee].damMagic > 0)
 		{
-			Debug.Log("stats magic damage: " + attack[1].damMagic);
+			Debug.Log("stats magic damage: " + attack[(int)eAttackMode.melee].damMagic);
 		}
 
 		// Melee splinter chance uses only the melee component, while ranged sums the ranged and
 		// melee components.
-		attack[1].splinterChance = getComp(component, eCompType.splinterChanceMelee).x;
-		attack[1].splinterChance = Mathf.Clamp(attack[1].splinterChance, 0f, init.splinterChanceMax);
+		attack[(int)eAttackMode.melee].splinterChance = getComp(component, eCompType.splinterChanceMelee).x;
+		attack[(int)eAttackMode.melee].splinterChance = Mathf.Clamp(attack[(int)eAttackMode.melee].splinterChance, 0f, init.splinterChanceMax);
 
 		//attack[2] ranged
 		attDamage = (getComp(component, eCompType.damageTotal).x) + getComp(component, eCompType.damageRanged).x + hunterTier * init.damRangedPerHunterTier;
@@ -286,7 +286,7 @@ public partial class Player_Control : MonoBehaviour
 		attLDrain = (getComp(component, eCompType.lDrainTotal).x) + getComp(component, eCompType.lDrainRanged).x;
 		
 		// bow attack bonus
-		if (attEquip[2].weaponType == eWeaponType.bow)
+		if (attEquip[(int)eAttackMode.ranged].weaponType == eWeaponType.bow)
 		{
 			attDamage += getComp(component, eCompType.damageBow).x;
 			attRating += getComp(component, eCompType.attackBow).x;
@@ -307,63 +307,63 @@ public partial class Player_Control : MonoBehaviour
 			attCritDam += getComp(component, eCompType.critDmXbow).x;
 		}
 
-		attDamage += attEquip[2].strDamBonus * str + attEquip[2].dexDamBonus * dex;
+		attDamage += attEquip[(int)eAttackMode.ranged].strDamBonus * str + attEquip[(int)eAttackMode.ranged].dexDamBonus * dex;
 
-		attack[2].damMin = attEquip[2].damMin;
-		attack[2].damMin *= (attDamage + 100) / 100;
+		attack[(int)eAttackMode.ranged].damMin = attEquip[(int)eAttackMode.ranged].damMin;
+		attack[(int)eAttackMode.ranged].damMin *= (attDamage + 100) / 100;
 
-		attack[2].damMax = attEquip[2].damMax;
-		attack[2].damMax *= (attDamage + 100) / 100;
+		attack[(int)eAttackMode.ranged].damMax = attEquip[(int)eAttackMode.ranged].damMax;
+		attack[(int)eAttackMode.ranged].damMax *= (attDamage + 100) / 100;
 
-		attack[2].rating = init.attackRating + dex * init.dexBonAttRating;
-		attack[2].rating += (attEquip[2].rating + getComp(component, eCompType.attackRatingAdd).x);
-		attack[2].rating *= (attRating + 100) / 100;
+		attack[(int)eAttackMode.ranged].rating = init.attackRating + dex * init.dexBonAttRating;
+		attack[(int)eAttackMode.ranged].rating += (attEquip[(int)eAttackMode.ranged].rating + getComp(component, eCompType.attackRatingAdd).x);
+		attack[(int)eAttackMode.ranged].rating *= (attRating + 100) / 100;
 
-		attack[2].range = attEquip[2].range;
+		attack[(int)eAttackMode.ranged].range = attEquip[(int)eAttackMode.ranged].range;
 
-		attack[2].speed = attEquip[2].speed;
-		attack[2].speed -= attack[2].speed * attSpeed / 100;
+		attack[(int)eAttackMode.ranged].speed = attEquip[(int)eAttackMode.ranged].speed;
+		attack[(int)eAttackMode.ranged].speed -= attack[(int)eAttackMode.ranged].speed * attSpeed / 100;
 		// Only a floor, as for melee, but at attackSpeedRangedMax.
-		attack[2].speed = Mathf.Clamp(attack[2].speed, init.attackSpeedRangedMax, attack[2].speed);
+		attack[(int)eAttackMode.ranged].speed = Mathf.Clamp(attack[(int)eAttackMode.ranged].speed, init.attackSpeedRangedMax, attack[(int)eAttackMode.ranged].speed);
 
-		attack[2].chanceBleeding = attEquip[2].chanceBleeding;
-		attack[2].chanceBleeding += attBleeding;
+		attack[(int)eAttackMode.ranged].chanceBleeding = attEquip[(int)eAttackMode.ranged].chanceBleeding;
+		attack[(int)eAttackMode.ranged].chanceBleeding += attBleeding;
 
-		attack[2].lifeLeech = attEquip[2].lifeLeech + attLDrain;
-		attack[2].lifeLeech = Mathf.Clamp(attack[2].lifeLeech, 0f, init.lifeDrainMax);
+		attack[(int)eAttackMode.ranged].lifeLeech = attEquip[(int)eAttackMode.ranged].lifeLeech + attLDrain;
+		attack[(int)eAttackMode.ranged].lifeLeech = Mathf.Clamp(attack[(int)eAttackMode.ranged].lifeLeech, 0f, init.lifeDrainMax);
 
-		attack[2].damFire = attEquip[2].damFire + getComp(component, eCompType.fireTotal).x + getComp(component, eCompType.fireRanged).x;
-		attack[2].damFireMax = attEquip[2].damFireMax + getComp(component, eCompType.fireTotal).y + getComp(component, eCompType.fireRanged).y;
+		attack[(int)eAttackMode.ranged].damFire = attEquip[(int)eAttackMode.ranged].damFire + getComp(component, eCompType.fireTotal).x + getComp(component, eCompType.fireRanged).x;
+		attack[(int)eAttackMode.ranged].damFireMax = attEquip[(int)eAttackMode.ranged].damFireMax + getComp(component, eCompType.fireTotal).y + getComp(component, eCompType.fireRanged).y;
 
-		attack[2].damIce = attEquip[2].damIce + getComp(component, eCompType.iceTotal).x + getComp(component, eCompType.iceRanged).x;
-		attack[2].damIceMax = attEquip[2].damIceMax + getComp(component, eCompType.iceTotal).y + getComp(component, eCompType.iceRanged).y;
+		attack[(int)eAttackMode.ranged].damIce = attEquip[(int)eAttackMode.ranged].damIce + getComp(component, eCompType.iceTotal).x + getComp(component, eCompType.iceRanged).x;
+		attack[(int)eAttackMode.ranged].damIceMax = attEquip[(int)eAttackMode.ranged].damIceMax + getComp(component, eCompType.iceTotal).y + getComp(component, eCompType.iceRanged).y;
 
-		attack[2].damPoison = attEquip[2].damPoison + getComp(component, eCompType.poisonTotal).x + getComp(component, eCompType.poisonRanged).x;
+		attack[(int)eAttackMode.ranged].damPoison = attEquip[(int)eAttackMode.ranged].damPoison + getComp(component, eCompType.poisonTotal).x + getComp(component, eCompType.poisonRanged).x;
 
-		attack[2].damLightning = attEquip[2].damLightning + getComp(component, eCompType.lightningTotal).x + getComp(component, eCompType.lightningRanged).x;
+		attack[(int)eAttackMode.ranged].damLightning = attEquip[(int)eAttackMode.ranged].damLightning + getComp(component, eCompType.lightningTotal).x + getComp(component, eCompType.lightningRanged).x;
 
-		if (attack[2].damLightning > 0)
+		if (attack[(int)eAttackMode.ranged].damLightning > 0)
 		{
-			attack[2].damLightning = 1;
+			attack[(int)eAttackMode.ranged].damLightning = 1;
 		}
 
-		attack[2].damLightningMax = attEquip[2].damLightningMax + getComp(component, eCompType.lightningTotal).y + getComp(component, eCompType.lightningRanged).y;
+		attack[(int)eAttackMode.ranged].damLightningMax = attEquip[(int)eAttackMode.ranged].damLightningMax + getComp(component, eCompType.lightningTotal).y + getComp(component, eCompType.lightningRanged).y;
 
-		attack[2].damMagic = attEquip[2].damMagic + getComp(component, eCompType.magicTotal).x + getComp(component, eCompType.magicRanged).x;
+		attack[(int)eAttackMode.ranged].damMagic = attEquip[(int)eAttackMode.ranged].damMagic + getComp(component, eCompType.magicTotal).x + getComp(component, eCompType.magicRanged).x;
 
-		attack[2].knockBack = attEquip[2].knockBack + attKBack;
-		attack[2].knockBack = Mathf.Clamp(attack[2].knockBack, 0f, init.knockBackChanceMax);
+		attack[(int)eAttackMode.ranged].knockBack = attEquip[(int)eAttackMode.ranged].knockBack + attKBack;
+		attack[(int)eAttackMode.ranged].knockBack = Mathf.Clamp(attack[(int)eAttackMode.ranged].knockBack, 0f, init.knockBackChanceMax);
 
-		attack[2].stunChance = attEquip[2].stunChance + attStun;
-		attack[2].stunChance = Mathf.Clamp(attack[2].stunChance, 0f, init.stunChanceMax);
+		attack[(int)eAttackMode.ranged].stunChance = attEquip[(int)eAttackMode.ranged].stunChance + attStun;
+		attack[(int)eAttackMode.ranged].stunChance = Mathf.Clamp(attack[(int)eAttackMode.ranged].stunChance, 0f, init.stunChanceMax);
 
-		attack[2].critChance = init.chanceToCritRanged + attEquip[2].critChance + attCritChance;
-		attack[2].critChance = Mathf.Clamp(attack[2].critChance, 0f, init.chanceToCritRangedMax);
+		attack[(int)eAttackMode.ranged].critChance = init.chanceToCritRanged + attEquip[(int)eAttackMode.ranged].critChance + attCritChance;
+		attack[(int)eAttackMode.ranged].critChance = Mathf.Clamp(attack[(int)eAttackMode.ranged].critChance, 0f, init.chanceToCritRangedMax);
 
-		attack[2].critDamage = init.critDamageRanged + attEquip[2].critDamage + attCritDam;
+		attack[(int)eAttackMode.ranged].critDamage = init.critDamageRanged + attEquip[(int)eAttackMode.ranged].critDamage + attCritDam;
 
-		attack[2].splinterChance = getComp(component, eCompType.splinterChanceRanged).x + getComp(component, eCompType.splinterChanceMelee).x;
-		attack[2].splinterChance = Mathf.Clamp(attack[2].splinterChance, 0f, init.splinterChanceMax);
+		attack[(int)eAttackMode.ranged].splinterChance = getComp(component, eCompType.splinterChanceRanged).x + getComp(component, eCompType.splinterChanceMelee).x;
+		attack[(int)eAttackMode.ranged].splinterChance = Mathf.Clamp(attack[(int)eAttackMode.ranged].splinterChance, 0f, init.splinterChanceMax);
 
 
 		//cast
@@ -450,7 +450,7 @@ public partial class Player_Control : MonoBehaviour
 		float additionalMeleeAttDecrease = 0;
 
 		// Spears alone add their own melee attack decrease.
-		if (attEquip[1].weaponType == eWeaponType.spear)
+		if (attEquip[(int)eAttackMode.melee].weaponType == eWeaponType.spear)
 		{
 			additionalMeleeAttDecrease += getComp(component, eCompType.spearAttDecMelee).x;
 		}
