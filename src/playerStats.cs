@@ -464,10 +464,10 @@ public class playerStats : MonoBehaviour{
 			strInfoTitle = keyword.meleeAttack;
 			// Attack slot 1 is melee and 2 is ranged. With no melee weapon, slot 0 is used and its
 			// values are still listed under the no-weapon title.
-			int att = 1;																											//Melee attack type
+			int att = (int)eAttackMode.melee;																											//Melee attack type
 			if (index == 1) {
 				strInfoTitle = keyword.rangedAttack;
-				att = 2;
+				att = (int)eAttackMode.ranged;
 				if (!playerControl.attEquip [att].weapon) {
 					strInfoTitle = keyword.noWeapon;
 					// With no ranged weapon only the title is set, so the value columns stay
@@ -476,7 +476,7 @@ public class playerStats : MonoBehaviour{
 				}																		//Ranged attack type
 			} else 	if (!playerControl.attEquip [att].weapon) {
 				strInfoTitle = keyword.noWeapon;
-				att = 0;
+				att = (int)eAttackMode.fist;
 			}
 
 			//dps
@@ -542,7 +542,7 @@ public class playerStats : MonoBehaviour{
 			strInfoValues += string.Format ("{0:0}%", playerControl.attack [att].lifeLeech)+ "\n";
 			
 			//Check splinter
-			if (att == 2) {
+			if (att == (int)eAttackMode.ranged) {
 				strInfoText += keyword.splinter + "\n";
 				if (playerControl.attack[att].splinterChance == playerControl.init.splinterChanceMax)	strInfoValues += "✠";
 				strInfoValues += string.Format ("{0:0}%/{1:0}/{2:0}%", playerControl.attack[att].splinterChance,
