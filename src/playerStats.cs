@@ -35,7 +35,7 @@ public class playerStats : MonoBehaviour{
 	Rect				rectVitality;
 	Rect				rectSpirituality;
 
-	Rect				rectPointsAvaliable;
+	Rect				rectPointsAvailable;
 	Rect				rectName;
 	Rect				rectLevel;
 	Rect				rectStatPoints;
@@ -319,7 +319,7 @@ public class playerStats : MonoBehaviour{
 			//Statpoints avaliable
 			GUI.skin.customStyles[8].fontSize = (int)(boxSide*fontsizeInfoText);
 			GUI.color = colorInfoText;		
-			GUI.Label(rectPointsAvaliable, keyword.avaliable, "bold_right");
+			GUI.Label(rectPointsAvailable, keyword.available, "bold_right");
 			
 			//Stats descriptions static
 			GUI.skin.customStyles[7].fontSize = (int)(boxSide*fontsizeStatsText);
@@ -734,7 +734,7 @@ public class playerStats : MonoBehaviour{
 		rectCover 			= new Rect(0, 8 * boxSide, 5 * boxSide, 5 * boxSide);
 		rectStatsBG 		= new Rect(0, 0, 5 * boxSide, 8 * boxSide);						//sets the size of the bg of statspage
 
-		rectPointsAvaliable	= new Rect(posPointsAvaliable.x * boxSide, posPointsAvaliable.y * boxSide, 0, 0);
+		rectPointsAvailable	= new Rect(posPointsAvaliable.x * boxSide, posPointsAvaliable.y * boxSide, 0, 0);
 		rectStrength 		= new Rect (posStrength.x * boxSide, posStrength.y * boxSide,0,0);
 		rectDexterity 		= new Rect (posDexterity.x * boxSide, posDexterity.y * boxSide,0,0);
 		rectVitality 		= new Rect (posVitality.x * boxSide, posVitality.y * boxSide,0,0);
@@ -772,7 +772,7 @@ public class playerStats : MonoBehaviour{
 		public string levelCap			= Localization.Translate("gui.playerstats.levelCap");
 		public string increaseLevelCap 	= Localization.Translate("gui.playerstats.increaseLevelCap");
 				
-		public string avaliable 		= Localization.Translate("gui.playerstats.avaliable");
+		public string available 		= Localization.Translate("gui.playerstats.avaliable");
 		public string meleeAttack 		= Localization.Translate("gui.playerstats.meleeAttack");
 		public string rangedAttack 		= Localization.Translate("gui.playerstats.rangedAttack");
 		public string castAttack 		= Localization.Translate("gui.playerstats.castAttack");
