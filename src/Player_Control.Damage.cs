@@ -8,21 +8,21 @@ using UnityEngine.Advertisements;
 public partial class Player_Control : MonoBehaviour {
 	private Vector2Int getNpcTalkPos(Vector3 goalPos) {
 		Vector2Int result = Dungeon_Control.Pos2Tile(goalPos);
-		List<Vector2Int> cand = new List<Vector2Int>();
+		List<Vector2Int> candidates = new List<Vector2Int>();
 		for(int x = -1; x < 2; x++) {
 			for(int y = -1; y < 2; y++) {
-				Vector2Int tmp = new Vector2Int(result.x + x, result.y + y);
-				if(tmp != result) {
-					if(remote.dungeonControl.TileIsEmpty(tmp) == true) {
-						cand.Add(tmp);
+				Vector2Int neighbour = new Vector2Int(result.x + x, result.y + y);
+				if(neighbour != result) {
+					if(remote.dungeonControl.TileIsEmpty(neighbour) == true) {
+						candidates.Add(neighbour);
 					}
 				}
 			}
 		}
-		if(cand.Count > 0) {
-			result = cand[0];
+		if(candidates.Count > 0) {
+			result = candidates[0];
 			//check for shortest path to npc
-			foreach(Vector2Int c in cand) {
+			foreach(Vector2Int c in candidates) {
 				if(Vector2Int.Distance(movement.tile, c) < Vector2Int.Distance(movement.tile, result)) {
 					result = c;
 				}
@@ -860,18 +860,18 @@ public partial class Player_Control : MonoBehaviour {
 				}
 				//multiShot
 				if(curUA.multiShotArrowCount > 0) {
-					float multiRot2 = AI.attackRange / dist * 4f;
-					if(multiRot2 > 10) {
-						multiRot2 = 10;
+					float multiRot = AI.attackRange / dist * 4f;
+					if(multiRot > 10) {
+						multiRot = 10;
 					}
-					if(multiRot2 < 2) {
-						multiRot2 = 2;
+					if(multiRot < 2) {
+						multiRot = 2;
 					}
 					
 					for(int i = 1; i < curUA.multiShotArrowCount + 1; i++) {
-						multiRot2 *= -1;
+						multiRot *= -1;
 						dir = (lookAtPos - startPos).normalized;
-						dir = Quaternion.AngleAxis(multiRot2 * Mathf.CeilToInt((float)i / 2f), Vector3.up) * dir;
+						dir = Quaternion.AngleAxis(multiRot * Mathf.CeilToInt((float)i / 2f), Vector3.up) * dir;
 						remote.missControl.InitLaunchMissilePlayer(startPos, Quaternion.LookRotation(dir), AI.pierceChance / 100f, curUA, missFX);
 					}
 				}
