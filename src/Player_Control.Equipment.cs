@@ -787,10 +787,10 @@ public partial class Player_Control : MonoBehaviour
         // Applies the current set properties. Returns true when a strength, dexterity or vitality
         // component changed.
         bool retval = false;
-        List<PropertyClassNew> tempPropertyRemove = remote.inventoryControl.GetSetProperties();
-        if (tempPropertyRemove != null && tempPropertyRemove.Count > 0)
+        List<PropertyClassNew> tempPropertyAdd = remote.inventoryControl.GetSetProperties();
+        if (tempPropertyAdd != null && tempPropertyAdd.Count > 0)
         {
-            foreach (PropertyClassNew _propertyEffects in tempPropertyRemove)
+            foreach (PropertyClassNew _propertyEffects in tempPropertyAdd)
             {
                 //If there's a power up
                 if (_propertyEffects.powerUpEffect != ePowerUp.none)
