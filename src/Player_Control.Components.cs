@@ -1255,7 +1255,7 @@ public partial class Player_Control : MonoBehaviour
 		}
 		if (wildblow.active) {
 			if (Time.time - wildblow.startTime > wildblow.duration) {
-				StopWildblow();
+				StopWildBlow();
 			}
 			else if (Time.time - wildblow.lastAttack >= attack[(int)eAttackMode.melee].speed) {
 				UpdateWildBlow();

@@ -45,7 +45,7 @@ public partial class Player_Control : MonoBehaviour
                     // An active wildblow is stopped whenever a melee weapon comes off.
                     if (wildblow.active == true)
                     {
-                        StopWildblow();
+                        StopWildBlow();
                     }
                     // Scepters and staffs also fill the casting stats, so removing one clears
                     // castEquip as well.

@@ -451,7 +451,7 @@ public partial class Player_Control : MonoBehaviour
 		this.animator.SetFloat("attackMode", 6f);
 		this.meshWildBlow.SetActive(true);
 		this.SfxPlay(ePlayerSoundType.wildBlow, false);
-		// This stays locked until StopWildblow unlocks it.
+		// This stays locked until StopWildBlow unlocks it.
 		this.remote.skillButtonControl.LockSkillButtons();
 	}
 
@@ -562,7 +562,7 @@ public partial class Player_Control : MonoBehaviour
 		}
 	}
 
-	private void StopWildblow()
+	private void StopWildBlow()
 	{
 		this.wildblow.active = false;
 		this.activateHandMelee();
