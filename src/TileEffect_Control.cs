@@ -19,7 +19,7 @@ public class TileEffect_Control : MonoBehaviour
 	Game_Control gameControl;
 	
 	GameObject tileEffectsGO;
-	TileEffectClass newTileEffect;
+	TileEffectClass effect;
 	
 	public void Initialize()
 	{
@@ -53,47 +53,47 @@ public class TileEffect_Control : MonoBehaviour
 				// visited.
 				for (int i = tileEffectList.Count-1; i >= 0; i--)
 				{
-					newTileEffect = tileEffectList[i];
-					if (Time.time - newTileEffect.startTime > newTileEffect.duration)
+					effect = tileEffectList[i];
+					if (Time.time - effect.startTime > effect.duration)
 					{
-						if (newTileEffect.particleAndSoundFX != null)
+						if (effect.particleAndSoundFX != null)
 						{
-							Destroy(newTileEffect.particleAndSoundFX);
+							Destroy(effect.particleAndSoundFX);
 						}
 						// Expired hazards clear their square so a new hazard can be placed there,
 						// unless the square already points to a newer hazard.
-						if (dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect == newTileEffect)
+						if (dungeonControl.activeTileMap[effect.tile.x, effect.tile.y].tileEffect == effect)
 						{
-							dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect = null;
+							dungeonControl.activeTileMap[effect.tile.x, effect.tile.y].tileEffect = null;
 						}
 						tileEffectList.RemoveAt(i);
 					}
-					else if (effectsUpdated > 0 && !newTileEffect.updated)
+					else if (effectsUpdated > 0 && !effect.updated)
 					{
 						effectsUpdated--;
-						newTileEffect.updated = true;
-						eTileEntity entity = dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].entity;
+						effect.updated = true;
+						eTileEntity entity = dungeonControl.activeTileMap[effect.tile.x, effect.tile.y].entity;
 						if (entity == eTileEntity.player)
 						{
 							if (!playerControl.AI.dead)
 							{
-								float realDamage = newTileEffect.damage;
+								float realDamage = effect.damage;
 								// Poison and bleeding deal their full amount per hit; other types
 								// scale by elapsed time.
-								if (newTileEffect.type != eDamageType.poison && newTileEffect.type != eDamageType.bleeding)
+								if (effect.type != eDamageType.poison && effect.type != eDamageType.bleeding)
 								{
 									realDamage *= delta;
 								}
-								if (!newTileEffect.fromEnemy)
+								if (!effect.fromEnemy)
 								{
 									// The player's own hazards deal half damage to the player.
 									realDamage *= 0.5f;
 								}
 								List<DamageClass> dcList = new List<DamageClass>();
 								dcList.Add(new DamageClass(
-									newTileEffect.type,
+									effect.type,
 									realDamage,
-									newTileEffect.duration,
+									effect.duration,
 									0,
 									0
 								));
@@ -107,11 +107,11 @@ public class TileEffect_Control : MonoBehaviour
 						else
 						{
 							
-							Enemy_Control enemy = dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].enemy;
+							Enemy_Control enemy = dungeonControl.activeTileMap[effect.tile.x, effect.tile.y].enemy;
 							if (enemy != null && enemy.AI.isAlive)
 							{
-								float realDamage = newTileEffect.damage * delta;
-								if (newTileEffect.fromEnemy)
+								float realDamage = effect.damage * delta;
+								if (effect.fromEnemy)
 								{
 									if (gameControl.gameSettings.arcadeMode == eArcadeMode.arena)
 									{
@@ -125,9 +125,9 @@ public class TileEffect_Control : MonoBehaviour
 								
 								List<DamageClass> dcList = new List<DamageClass>();
 								dcList.Add(new DamageClass(
-									newTileEffect.type,
+									effect.type,
 									realDamage,
-									newTileEffect.duration,
+									effect.duration,
 									0,
 									0
 								));
@@ -136,11 +136,11 @@ public class TileEffect_Control : MonoBehaviour
 							}
 						}
 					}
-					else if (i == 0 && newTileEffect.updated)
+					else if (i == 0 && effect.updated)
 					{
-						foreach (var effectAtPos in tileEffectList)
+						foreach (var entry in tileEffectList)
 						{
-							effectAtPos.updated = false;
+							entry.updated = false;
 						}
 					}
 				}
@@ -150,32 +150,32 @@ public class TileEffect_Control : MonoBehaviour
 	
 	public void AddTileEffect(Vector2Int tilePos, eDamageType damageType, float damage, float duration, bool invisible, bool fromEnemy)
 	{
-		newTileEffect = new TileEffectClass();
+		effect = new TileEffectClass();
 		
-		newTileEffect.tile = tilePos;
-		newTileEffect.type = damageType;
-		newTileEffect.damage = damage;
-		newTileEffect.duration = duration;
-		newTileEffect.startTime = Time.time;
-		newTileEffect.particleAndSoundFX = null;
-		newTileEffect.fromEnemy = fromEnemy;
+		effect.tile = tilePos;
+		effect.type = damageType;
+		effect.damage = damage;
+		effect.duration = duration;
+		effect.startTime = Time.time;
+		effect.particleAndSoundFX = null;
+		effect.fromEnemy = fromEnemy;
 				
 		bool createNew = true;
 		// The same type on a square refreshes the existing hazard; a different type replaces it
 		// with a one-in-two chance, otherwise both stay in the list and the square points to the
 		// new one.
-		if (dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect != null)
+		if (dungeonControl.activeTileMap[effect.tile.x, effect.tile.y].tileEffect != null)
 		{
-			TileEffectClass existingEffect = dungeonControl.activeTileMap[newTileEffect.tile.x, newTileEffect.tile.y].tileEffect;
+			TileEffectClass existingEffect = dungeonControl.activeTileMap[effect.tile.x, effect.tile.y].tileEffect;
 			if (existingEffect.type == damageType)
 			{
-				if (newTileEffect.particleAndSoundFX != null && existingEffect.particleAndSoundFX == null)
+				if (effect.particleAndSoundFX != null && existingEffect.particleAndSoundFX == null)
 				{
-					existingEffect.particleAndSoundFX = newTileEffect.particleAndSoundFX;
+					existingEffect.particleAndSoundFX = effect.particleAndSoundFX;
 				}
 				else
 				{
-					Destroy(newTileEffect.particleAndSoundFX);
+					Destroy(effect.particleAndSoundFX);
 				}
 				existingEffect.damage = damage;
 				existingEffect.duration = duration;
@@ -196,24 +196,24 @@ public class TileEffect_Control : MonoBehaviour
 		}
 		if (createNew)
 		{
-			tileEffectList.Add(newTileEffect);
-			dungeonControl.activeTileMap[newTileEffect.tile.x,newTileEffect.tile.y].tileEffect = newTileEffect;
+			tileEffectList.Add(effect);
+			dungeonControl.activeTileMap[effect.tile.x,effect.tile.y].tileEffect = effect;
 
 			if (!invisible)
 			{
 				// tileEffectFX is indexed by the damage type's numeric value, so it needs one
 				// entry per type in enum order.
-				newTileEffect.particleAndSoundFX = Instantiate(tileEffectFX[(int)damageType]);
+				effect.particleAndSoundFX = Instantiate(tileEffectFX[(int)damageType]);
 				
 				Vector3 position = Dungeon_Control.Tile2Pos(tilePos, true);
 				// A small random height and spin keep overlapping effects from looking identical.
 				position.y += UnityEngine.Random.Range(0.01f,0.05f);
-				newTileEffect.particleAndSoundFX.transform.position = position;
-				Vector3 angles = newTileEffect.particleAndSoundFX.transform.eulerAngles;
+				effect.particleAndSoundFX.transform.position = position;
+				Vector3 angles = effect.particleAndSoundFX.transform.eulerAngles;
 				angles.y = UnityEngine.Random.Range(0,360f);
-				newTileEffect.particleAndSoundFX.transform.eulerAngles = angles;
-				newTileEffect.particleAndSoundFX.GetComponent<AudioSource>().Play();
-				newTileEffect.particleAndSoundFX.transform.parent = tileEffectsGO.transform;
+				effect.particleAndSoundFX.transform.eulerAngles = angles;
+				effect.particleAndSoundFX.GetComponent<AudioSource>().Play();
+				effect.particleAndSoundFX.transform.parent = tileEffectsGO.transform;
 			}
 		}
 	}
