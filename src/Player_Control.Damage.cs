@@ -291,8 +291,7 @@ public partial class Player_Control : MonoBehaviour {
 		for(int i = 0; i < incomingDamage.Count; i++) {
 			//check for events
 			if(remote.eventControl.isActive == true) {
-				int dInt = (int)(incomingDamage[i].type);
-				float curScale = remote.eventControl.damageScale[dInt];
+				float curScale = remote.eventControl.damageScale[(int)incomingDamage[i].type];
 				if(curScale != 1) {
 					incomingDamage[i] = new DamageClass(incomingDamage[i].type, incomingDamage[i].scale * curScale, incomingDamage[i].duration, incomingDamage[i].infectOther, incomingDamage[i].stunChance);
 				}
