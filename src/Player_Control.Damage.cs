@@ -546,14 +546,14 @@ public partial class Player_Control : MonoBehaviour {
             remote.inventoryControl.gold = ginit;
             if (lvl < init.PlayerMaxLevel)
             {
-                float curExp, nextExpGap, expGap;
+                float curExp, expIntoLevel, expGap;
                 float pc;
                 float xPLossP;
 
                 curExp = exp;
                 expGap = init.experience[lvl] - init.experience[lvl - 1];
-                nextExpGap = exp - init.experience[lvl - 1];
-                pc = nextExpGap / expGap;
+                expIntoLevel = exp - init.experience[lvl - 1];
+                pc = expIntoLevel / expGap;
                 xPLossP = 0;
                 if (lvl == init.PlayerMaxLevel - 1)
                 {

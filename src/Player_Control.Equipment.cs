@@ -206,9 +206,9 @@ public partial class Player_Control : MonoBehaviour
         // experience[lvl - 1] is the current level's base, so lvl must be at least 1. Example:
         // base 1000, next 2000, exp 1500 gives offset 0.5 − 0.25 = 0.25; an empty bar is 0.5 and a
         // full one 0.
-        float num = exp - init.experience[lvl - 1];
-        float den = init.experience[lvl] - init.experience[lvl - 1];
-        xpBarMaterial.SetFloat("_uOffset", 0.5f - (num / den / 2));
+        float gained = exp - init.experience[lvl - 1];
+        float needed = init.experience[lvl] - init.experience[lvl - 1];
+        xpBarMaterial.SetFloat("_uOffset", 0.5f - (gained / needed / 2));
     }
 
     /// <summary>
