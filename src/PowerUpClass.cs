@@ -25,10 +25,10 @@ public class PowerUpClass
         /// <summary>
         /// Pairs one effect kind with its strength.
         /// </summary>
-        public structComponent(eCompType p1, float p2)
+        public structComponent(eCompType type, float value)
         {
-            type = p1;
-            value = p2;
+            this.type = type;
+            this.value = value;
     	}
         
     }
