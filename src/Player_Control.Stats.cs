@@ -9,11 +9,11 @@ public partial class Player_Control : MonoBehaviour
 	/// </summary>
 	public void UpdateStats()
 	{
-		// Tier slots 0 to 3 are read by fixed index, so the tree needs at least four tiers.
-		int warriorTier = remote.skillTreeControl.tier[0].lvl;
-		int hunterTier = remote.skillTreeControl.tier[1].lvl;
-		int exorcistTier = remote.skillTreeControl.tier[2].lvl;
-		int magusTier = remote.skillTreeControl.tier[3].lvl;
+		// One tier per eSkillTreeType, read by its value, so the tree needs all four tiers.
+		int warriorTier = remote.skillTreeControl.tier[(int)eSkillTreeType.Warrior].lvl;
+		int hunterTier = remote.skillTreeControl.tier[(int)eSkillTreeType.Hunter].lvl;
+		int exorcistTier = remote.skillTreeControl.tier[(int)eSkillTreeType.Exorcist].lvl;
+		int magusTier = remote.skillTreeControl.tier[(int)eSkillTreeType.Magus].lvl;
 		
 		
 		//bare combat bonuses
