@@ -71,7 +71,7 @@ public partial class Player_Control : MonoBehaviour
 	public int resistLightning = 0;
 	public int resistLightningMax;
 	[Header("Enemy Resistance Decrease")]
-	public float[] pierceEnemyRes = new float[7];
+	public float[] pierceEnemyRes = new float[eDamageTypeNames.Length];
 	[Header("Audio")]
 	private SoundPlayer[] soundPlayer;
 	public SoundClip[] soundClip;
