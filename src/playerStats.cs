@@ -16,7 +16,7 @@ public class playerStats : MonoBehaviour{
 	public Texture2D	texBtClose;
 	public Texture2D	texBtShop;
 	public Texture2D	texBlack;
-	bool				infoActive = false;					//if user ma	de an click on info button
+	bool				infoActive = false;					//if user made a click on info button
 	public bool			showLevelCapIsLow = false;			//if blocked from using statpoints due to levelCap
 
 	//Settings
