@@ -21,17 +21,17 @@ public class TileEffectClass {
 	/// Copy constructor. The FX GameObject is copied as a reference, so the copy and the original
 	/// point to the same object.
 	/// </summary>
-	public TileEffectClass(TileEffectClass newTileEffect) {
-		tile = newTileEffect.tile;
-		type = newTileEffect.type;
-		spawnRange = newTileEffect.spawnRange;
-		chance = newTileEffect.chance;
-		damage = newTileEffect.damage;
-		duration = newTileEffect.duration;
-		startTime = newTileEffect.startTime;
-		particleAndSoundFX = newTileEffect.particleAndSoundFX;
-		fromEnemy = newTileEffect.fromEnemy;
+	public TileEffectClass(TileEffectClass original) {
+		tile = original.tile;
+		type = original.type;
+		spawnRange = original.spawnRange;
+		chance = original.chance;
+		damage = original.damage;
+		duration = original.duration;
+		startTime = original.startTime;
+		particleAndSoundFX = original.particleAndSoundFX;
+		fromEnemy = original.fromEnemy;
 		// updated is copied too. Reset it on the copy if it must be processed again.
-		updated = newTileEffect.updated;
+		updated = original.updated;
 	}
 }
