@@ -787,8 +787,8 @@ public partial class Player_Control : MonoBehaviour {
 		SfxPlay(ePlayerSoundType.walk);
 	}
 	
-	Vector3 getLookAtPos(float Distance) {
-		return transform.position + Distance * transform.forward;
+	Vector3 getLookAtPos(float distance) {
+		return transform.position + distance * transform.forward;
 	}
 	
 	void LaunchMissile() {
