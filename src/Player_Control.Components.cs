@@ -305,8 +305,8 @@ public partial class Player_Control : MonoBehaviour
 	private static readonly string[] ePlayerSpeakerTypeNames = Enum.GetNames(typeof(ePlayerSpeakerType));
 	private static readonly string[] eTargetingWeightNames = Enum.GetNames(typeof(eTargetingWeight));
 
-	private static readonly Comparison<Enemy_Control> aiLowLifeSortType = (Comparison<Enemy_Control>)CompareAILowLife;
-	private static readonly Comparison<Enemy_Control> aiWeightSortType = (Comparison<Enemy_Control>)CompareAIWeight;
+	private static readonly Comparison<Enemy_Control> aiLowLifeSortType = CompareAILowLife;
+	private static readonly Comparison<Enemy_Control> aiWeightSortType = CompareAIWeight;
 
 	// Weapon clips per attack mode (index by eAttackMode): what updateAttackSound puts into the
 	// weapon, impact and block sound slots. Slot 0 (fist) keeps the hero's own clips.
@@ -679,10 +679,10 @@ public partial class Player_Control : MonoBehaviour
 	/// <summary>
 	/// Keeps the clips of a newly equipped weapon for its attack mode (1 melee, 2 ranged).
 	/// </summary>
-	public void updateItemSound(ItemClass newItem, int weaponType) {
-		sfxAttackSlot[weaponType] = newItem.sfxAttack;
-		sfxImpactSlot[weaponType] = newItem.sfxImpact;
-		sfxBlockSlot[weaponType] = newItem.sfxBlock;
+	public void updateItemSound(ItemClass newItem, int slot) {
+		sfxAttackSlot[slot] = newItem.sfxAttack;
+		sfxImpactSlot[slot] = newItem.sfxImpact;
+		sfxBlockSlot[slot] = newItem.sfxBlock;
 	}
 	#endregion
 
@@ -1255,9 +1255,9 @@ public partial class Player_Control : MonoBehaviour
 		}
 		if (wildblow.active) {
 			if (Time.time - wildblow.startTime > wildblow.duration) {
-				StopWildblow();
+				StopWildBlow();
 			}
-			else if (Time.time - wildblow.lastAttack >= attack[1].speed) {
+			else if (Time.time - wildblow.lastAttack >= attack[(int)eAttackMode.melee].speed) {
 				UpdateWildBlow();
 			}
 		}

@@ -16,7 +16,7 @@ public class playerStats : MonoBehaviour{
 	public Texture2D	texBtClose;
 	public Texture2D	texBtShop;
 	public Texture2D	texBlack;
-	bool				infoActive = false;					//if user ma	de an click on info button
+	bool				infoActive = false;					//if user made a click on info button
 	public bool			showLevelCapIsLow = false;			//if blocked from using statpoints due to levelCap
 
 	//Settings
@@ -35,7 +35,7 @@ public class playerStats : MonoBehaviour{
 	Rect				rectVitality;
 	Rect				rectSpirituality;
 
-	Rect				rectPointsAvaliable;
+	Rect				rectPointsAvailable;
 	Rect				rectName;
 	Rect				rectLevel;
 	Rect				rectStatPoints;
@@ -205,7 +205,7 @@ public class playerStats : MonoBehaviour{
 		GUI.depth = 5;
 
 		//Always Open inventory in Background
-		if (!gameControl.guiInfo[1].on) gameControl.setGUI(eGuiMode.inventory, true);
+		if (!gameControl.guiInfo[(int)eGuiMode.inventory].on) gameControl.setGUI(eGuiMode.inventory, true);
 
 		//Draw Black Background
 		GUI.DrawTexture(rectCover, texBlack, ScaleMode.StretchToFill, true);
@@ -319,7 +319,7 @@ public class playerStats : MonoBehaviour{
 			//Statpoints avaliable
 			GUI.skin.customStyles[8].fontSize = (int)(boxSide*fontsizeInfoText);
 			GUI.color = colorInfoText;		
-			GUI.Label(rectPointsAvaliable, keyword.avaliable, "bold_right");
+			GUI.Label(rectPointsAvailable, keyword.available, "bold_right");
 			
 			//Stats descriptions static
 			GUI.skin.customStyles[7].fontSize = (int)(boxSide*fontsizeStatsText);
@@ -464,10 +464,10 @@ public class playerStats : MonoBehaviour{
 			strInfoTitle = keyword.meleeAttack;
 			// Attack slot 1 is melee and 2 is ranged. With no melee weapon, slot 0 is used and its
 			// values are still listed under the no-weapon title.
-			int att = 1;																											//Melee attack type
+			int att = (int)eAttackMode.melee;																											//Melee attack type
 			if (index == 1) {
 				strInfoTitle = keyword.rangedAttack;
-				att = 2;
+				att = (int)eAttackMode.ranged;
 				if (!playerControl.attEquip [att].weapon) {
 					strInfoTitle = keyword.noWeapon;
 					// With no ranged weapon only the title is set, so the value columns stay
@@ -476,7 +476,7 @@ public class playerStats : MonoBehaviour{
 				}																		//Ranged attack type
 			} else 	if (!playerControl.attEquip [att].weapon) {
 				strInfoTitle = keyword.noWeapon;
-				att = 0;
+				att = (int)eAttackMode.fist;
 			}
 
 			//dps
@@ -542,7 +542,7 @@ public class playerStats : MonoBehaviour{
 			strInfoValues += string.Format ("{0:0}%", playerControl.attack [att].lifeLeech)+ "\n";
 			
 			//Check splinter
-			if (att == 2) {
+			if (att == (int)eAttackMode.ranged) {
 				strInfoText += keyword.splinter + "\n";
 				if (playerControl.attack[att].splinterChance == playerControl.init.splinterChanceMax)	strInfoValues += "✠";
 				strInfoValues += string.Format ("{0:0}%/{1:0}/{2:0}%", playerControl.attack[att].splinterChance,
@@ -734,7 +734,7 @@ public class playerStats : MonoBehaviour{
 		rectCover 			= new Rect(0, 8 * boxSide, 5 * boxSide, 5 * boxSide);
 		rectStatsBG 		= new Rect(0, 0, 5 * boxSide, 8 * boxSide);						//sets the size of the bg of statspage
 
-		rectPointsAvaliable	= new Rect(posPointsAvaliable.x * boxSide, posPointsAvaliable.y * boxSide, 0, 0);
+		rectPointsAvailable	= new Rect(posPointsAvaliable.x * boxSide, posPointsAvaliable.y * boxSide, 0, 0);
 		rectStrength 		= new Rect (posStrength.x * boxSide, posStrength.y * boxSide,0,0);
 		rectDexterity 		= new Rect (posDexterity.x * boxSide, posDexterity.y * boxSide,0,0);
 		rectVitality 		= new Rect (posVitality.x * boxSide, posVitality.y * boxSide,0,0);
@@ -772,7 +772,7 @@ public class playerStats : MonoBehaviour{
 		public string levelCap			= Localization.Translate("gui.playerstats.levelCap");
 		public string increaseLevelCap 	= Localization.Translate("gui.playerstats.increaseLevelCap");
 				
-		public string avaliable 		= Localization.Translate("gui.playerstats.avaliable");
+		public string available 		= Localization.Translate("gui.playerstats.avaliable");
 		public string meleeAttack 		= Localization.Translate("gui.playerstats.meleeAttack");
 		public string rangedAttack 		= Localization.Translate("gui.playerstats.rangedAttack");
 		public string castAttack 		= Localization.Translate("gui.playerstats.castAttack");

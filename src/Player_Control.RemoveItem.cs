@@ -12,15 +12,15 @@ public partial class Player_Control : MonoBehaviour
     /// </summary>
     public void RemoveItem(ItemClass removedItem, bool statsCheck = true)
     {
-        bool needsSkillTreeRecheck = false;
+        bool needsRequirementCheck = false;
         switch (removedItem.type)
         {
             case eItemType.melee:
             case eItemType.ranged:
                 // attEquip index 1 holds the melee weapon and index 2 the ranged one. This method
                 // never touches other indexes.
-                int slot = 1;
-                if (removedItem.type == eItemType.ranged) { slot = 2; }
+                int slot = (int)eAttackMode.melee;
+                if (removedItem.type == eItemType.ranged) { slot = (int)eAttackMode.ranged; }
                 attEquip[slot].weapon = false;
                 attEquip[slot].damMax = 0;
                 attEquip[slot].damMin = 0;
@@ -45,7 +45,7 @@ public partial class Player_Control : MonoBehaviour
                     // An active wildblow is stopped whenever a melee weapon comes off.
                     if (wildblow.active == true)
                     {
-                        StopWildblow();
+                        StopWildBlow();
                     }
                     // Scepters and staffs also fill the casting stats, so removing one clears
                     // castEquip as well.
@@ -81,7 +81,7 @@ public partial class Player_Control : MonoBehaviour
 
                     // If a ranged weapon is still worn, the hands switch to it. Otherwise the fist
                     // range and attack mode 0 apply.
-                    if (attEquip[2].weapon) //ranged equiped
+                    if (attEquip[(int)eAttackMode.ranged].weapon) //ranged equiped
                     {
                         activateHandRanged();
                     }
@@ -95,10 +95,10 @@ public partial class Player_Control : MonoBehaviour
                 {
                     KillEquip(eEquipType.bow);
                     // If a melee weapon is still worn, the attack range takes its melee range.
-                    if (attEquip[1].weapon) //melee equiped
+                    if (attEquip[(int)eAttackMode.melee].weapon) //melee equiped
                     {
                         AI.attackRange = AI.meleeRange;
-                        if (attEquip[1].twoHand)
+                        if (attEquip[(int)eAttackMode.melee].twoHand)
                         {
                             activateHandMelee();
                         }
@@ -120,9 +120,9 @@ public partial class Player_Control : MonoBehaviour
                 defEquip.rating -= removedItem.defense;
                 // Body armour hides every model in armorSlot. Gloves and boots change only the
                 // rating and hide no model.
-                foreach (var sloot in armorSlot)
+                foreach (var armorModel in armorSlot)
                 {
-                    sloot.SetActive(false);
+                    armorModel.SetActive(false);
                 }
                 break;
             case eItemType.helm:
@@ -170,12 +170,12 @@ public partial class Player_Control : MonoBehaviour
             // end.
             if (RemoveSetProperties())
             {
-                needsSkillTreeRecheck = true;
+                needsRequirementCheck = true;
             }
             remote.inventoryControl.RemoveSetItem(removedItem);
             if (AddSetProperties())
             {
-                needsSkillTreeRecheck = true;
+                needsRequirementCheck = true;
             }
         }
         // A null or empty property list is skipped.
@@ -219,7 +219,7 @@ public partial class Player_Control : MonoBehaviour
                                         // recheck.
                                         if (property.totalComponent[i] == eCompType.statStrength || property.totalComponent[i] == eCompType.statDexterity || property.totalComponent[i] == eCompType.statVitality)
                                         {
-                                            needsSkillTreeRecheck = true;
+                                            needsRequirementCheck = true;
                                             component[e].value -= property.value;
                                             component[e].value2 -= property.value2;
                                         }
@@ -373,7 +373,7 @@ public partial class Player_Control : MonoBehaviour
                                     {
                                         if (property.totalComponent[i] == eCompType.statStrength || property.totalComponent[i] == eCompType.statDexterity || property.totalComponent[i] == eCompType.statVitality)
                                         {
-                                            needsSkillTreeRecheck = true;
+                                            needsRequirementCheck = true;
                                             component[e].value -= property.value;
                                             component[e].value2 -= property.value2;
                                         }
@@ -492,7 +492,7 @@ public partial class Player_Control : MonoBehaviour
         UpdateStats();
         // Requirements are rechecked only when a stat or set change flagged it and the caller
         // allowed it.
-        if (needsSkillTreeRecheck && statsCheck)
+        if (needsRequirementCheck && statsCheck)
         {
             remote.inventoryControl.CheckEquipRequirements();
         }

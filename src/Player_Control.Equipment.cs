@@ -66,31 +66,31 @@ public partial class Player_Control : MonoBehaviour
         // Without an enemy, ranged wins whenever slot 2 holds a weapon. AddItem fills slot 1 with
         // melee weapons and slot 2 with ranged ones.
         if (enemy == null) {
-            if (attEquip[2].weapon) {
+            if (attEquip[(int)eAttackMode.ranged].weapon) {
                 _attackMode = eAttackMode.ranged;
             }
-            else if (attEquip[1].weapon) {
+            else if (attEquip[(int)eAttackMode.melee].weapon) {
                 _attackMode = eAttackMode.melee;
             } else {
                 _attackMode = eAttackMode.fist;
             }
         }
         else {
-            if (attEquip[2].weapon)
+            if (attEquip[(int)eAttackMode.ranged].weapon)
             {
                 // The test reduces to distance × (1 − autofightStyle) > meleeRange. Style 0 always
                 // picks ranged. Style 1 or more, with a non-negative melee range, never does.
                 if (AI.autofightStyle == 0 || enemy.distanceToPlayer > (AI.meleeRange+ (enemy.distanceToPlayer * AI.autofightStyle)))
                 {
                     _attackMode = eAttackMode.ranged;
-                } else if (attEquip[1].weapon)
+                } else if (attEquip[(int)eAttackMode.melee].weapon)
                 {
                     _attackMode = eAttackMode.melee;
                 } else
                 {
                     _attackMode = eAttackMode.fist;
                 }
-            } else if (attEquip[1].weapon)
+            } else if (attEquip[(int)eAttackMode.melee].weapon)
             {
                 _attackMode = eAttackMode.melee;
             } else
@@ -206,9 +206,9 @@ public partial class Player_Control : MonoBehaviour
         // experience[lvl - 1] is the current level's base, so lvl must be at least 1. Example:
         // base 1000, next 2000, exp 1500 gives offset 0.5 − 0.25 = 0.25; an empty bar is 0.5 and a
         // full one 0.
-        float num = exp - init.experience[lvl - 1];
-        float den = init.experience[lvl] - init.experience[lvl - 1];
-        xpBarMaterial.SetFloat("_uOffset", 0.5f - (num / den / 2));
+        float gained = exp - init.experience[lvl - 1];
+        float needed = init.experience[lvl] - init.experience[lvl - 1];
+        xpBarMaterial.SetFloat("_uOffset", 0.5f - (gained / needed / 2));
     }
 
     /// <summary>
@@ -327,43 +327,43 @@ public partial class Player_Control : MonoBehaviour
             case eItemType.ranged:
                 // Slot 1 holds the melee weapon and slot 2 the ranged one; GetAttackMode reads
                 // them by these numbers.
-                int weaponType = 1;
+                int slot = (int)eAttackMode.melee;
                 if (newItem.type == eItemType.ranged) {
-                    weaponType = 2;
+                    slot = (int)eAttackMode.ranged;
                 }
 
                 //Player therefore uses an attack component
-                attEquip[weaponType].weapon = true;
+                attEquip[slot].weapon = true;
 
                 //Apply the necessary variables
-                attEquip[weaponType].twoHand = newItem.twoHand;
+                attEquip[slot].twoHand = newItem.twoHand;
                 // Weapon values are assigned, not summed, so equipping replaces whatever that slot
                 // held.
-                attEquip[weaponType].weaponType = newItem.wType;
-                attEquip[weaponType].damMax = newItem.damMax;
-                attEquip[weaponType].damMin = newItem.damMin;
-                attEquip[weaponType].strDamBonus = newItem.strDamBonus;
-                attEquip[weaponType].dexDamBonus = newItem.dexDamBonus;
-                attEquip[weaponType].range = newItem.attackRange;
-                attEquip[weaponType].speed = newItem.attSpeed;
-                attEquip[weaponType].damFire = newItem.fireDamage;
-                attEquip[weaponType].damFireMax = newItem.fireDamageMax;
-                attEquip[weaponType].damIce = newItem.iceDamage;
-                attEquip[weaponType].damIceMax = newItem.iceDamageMax;
-                attEquip[weaponType].damPoison = newItem.poisonDamage;
-                attEquip[weaponType].damLightning = newItem.lightningDamage;
-                attEquip[weaponType].damLightningMax = newItem.lightningDamageMax;
-                attEquip[weaponType].damMagic = newItem.magicDamage;
-                attEquip[weaponType].chanceBleeding = newItem.bleedChance + getItemComp(newItem.component, eItemCompType.Item_bleedChance).x;
-                attEquip[weaponType].rating = newItem.attackRating;
+                attEquip[slot].weaponType = newItem.wType;
+                attEquip[slot].damMax = newItem.damMax;
+                attEquip[slot].damMin = newItem.damMin;
+                attEquip[slot].strDamBonus = newItem.strDamBonus;
+                attEquip[slot].dexDamBonus = newItem.dexDamBonus;
+                attEquip[slot].range = newItem.attackRange;
+                attEquip[slot].speed = newItem.attSpeed;
+                attEquip[slot].damFire = newItem.fireDamage;
+                attEquip[slot].damFireMax = newItem.fireDamageMax;
+                attEquip[slot].damIce = newItem.iceDamage;
+                attEquip[slot].damIceMax = newItem.iceDamageMax;
+                attEquip[slot].damPoison = newItem.poisonDamage;
+                attEquip[slot].damLightning = newItem.lightningDamage;
+                attEquip[slot].damLightningMax = newItem.lightningDamageMax;
+                attEquip[slot].damMagic = newItem.magicDamage;
+                attEquip[slot].chanceBleeding = newItem.bleedChance + getItemComp(newItem.component, eItemCompType.Item_bleedChance).x;
+                attEquip[slot].rating = newItem.attackRating;
 
-                attEquip[weaponType].critChance = getItemComp(newItem.component, eItemCompType.Item_critChance).x;
-                attEquip[weaponType].critDamage = getItemComp(newItem.component, eItemCompType.Item_critDamage).x;
-                attEquip[weaponType].stunChance = getItemComp(newItem.component, eItemCompType.Item_stunChance).x;
-                attEquip[weaponType].knockBack = getItemComp(newItem.component, eItemCompType.Item_knockBackChance).x;
-                attEquip[weaponType].lifeLeech = getItemComp(newItem.component, eItemCompType.Item_lifeLeech).x;
+                attEquip[slot].critChance = getItemComp(newItem.component, eItemCompType.Item_critChance).x;
+                attEquip[slot].critDamage = getItemComp(newItem.component, eItemCompType.Item_critDamage).x;
+                attEquip[slot].stunChance = getItemComp(newItem.component, eItemCompType.Item_stunChance).x;
+                attEquip[slot].knockBack = getItemComp(newItem.component, eItemCompType.Item_knockBackChance).x;
+                attEquip[slot].lifeLeech = getItemComp(newItem.component, eItemCompType.Item_lifeLeech).x;
 
-                updateItemSound(newItem, weaponType);                
+                updateItemSound(newItem, slot);                
 
                 if (newItem.type == eItemType.melee)
                 {
@@ -787,10 +787,10 @@ public partial class Player_Control : MonoBehaviour
         // Applies the current set properties. Returns true when a strength, dexterity or vitality
         // component changed.
         bool retval = false;
-        List<PropertyClassNew> tempPropertyRemove = remote.inventoryControl.GetSetProperties();
-        if (tempPropertyRemove != null && tempPropertyRemove.Count > 0)
+        List<PropertyClassNew> tempPropertyAdd = remote.inventoryControl.GetSetProperties();
+        if (tempPropertyAdd != null && tempPropertyAdd.Count > 0)
         {
-            foreach (PropertyClassNew _propertyEffects in tempPropertyRemove)
+            foreach (PropertyClassNew _propertyEffects in tempPropertyAdd)
             {
                 //If there's a power up
                 if (_propertyEffects.powerUpEffect != ePowerUp.none)
@@ -876,7 +876,7 @@ public partial class Player_Control : MonoBehaviour
         holsterWeapon[3].SetActive(true);
 
         // A one-handed weapon brings the shield to hand; two-handed weapons and spears holster it.
-        if (!attEquip[1].twoHand)
+        if (!attEquip[(int)eAttackMode.melee].twoHand)
         {
             handShield.SetActive(true);
             holsterShield.SetActive(false);
@@ -884,7 +884,7 @@ public partial class Player_Control : MonoBehaviour
         }
         else
         {
-            if(attEquip[1].weaponType == eWeaponType.spear)
+            if(attEquip[(int)eAttackMode.melee].weaponType == eWeaponType.spear)
             {
                 animator.SetFloat("attackMode", 3);
             }
@@ -949,40 +949,34 @@ public partial class Player_Control : MonoBehaviour
                 // oneHand, twoHand, spear and bow index handWeapon by their enum value. KillEquip
                 // clears slots 0 to 2 and slot 3 by number, so the enum must keep the three melee
                 // types at 0 to 2 and bow at 3.
-                newObj = Instantiate (newItem, handWeapon[(int)type].transform.position, handWeapon[(int)type].transform.rotation)
-					as GameObject;
+                newObj = Instantiate (newItem, handWeapon[(int)type].transform.position, handWeapon[(int)type].transform.rotation);
 				newObj.transform.parent = handWeapon[(int)type].transform;
 
                 // A second copy is parented to the holster. Switching between drawn and holstered
                 // is then only SetActive on the slot parents.
-                holsterObj = Instantiate(newItem, holsterWeapon[(int)type].transform.position, holsterWeapon[(int)type].transform.rotation)
-                    as GameObject;
+                holsterObj = Instantiate(newItem, holsterWeapon[(int)type].transform.position, holsterWeapon[(int)type].transform.rotation);
                 holsterObj.transform.parent = holsterWeapon[(int)type].transform;
                 break;
 
             case eEquipType.bow:
-                newObj = Instantiate(newItem, handWeapon[(int)type].transform.position, handWeapon[(int)type].transform.rotation)
-                    as GameObject;
+                newObj = Instantiate(newItem, handWeapon[(int)type].transform.position, handWeapon[(int)type].transform.rotation);
                 newObj.transform.parent = handWeapon[(int)type].transform;
 
-                holsterObj = Instantiate(newItem, holsterWeapon[(int)type].transform.position, holsterWeapon[(int)type].transform.rotation)
-                    as GameObject;
+                holsterObj = Instantiate(newItem, holsterWeapon[(int)type].transform.position, holsterWeapon[(int)type].transform.rotation);
                 holsterObj.transform.parent = holsterWeapon[(int)type].transform;
                 break;
 
             case eEquipType.shield:
-				newObj = Instantiate (newItem, handShield.transform.position, handShield.transform.rotation)
-					as GameObject;
+				newObj = Instantiate (newItem, handShield.transform.position, handShield.transform.rotation);
 				newObj.transform.parent = handShield.transform;
 
-                holsterObj = Instantiate (newItem, holsterShield.transform.position, holsterShield.transform.rotation)
-                    as GameObject;
+                holsterObj = Instantiate (newItem, holsterShield.transform.position, holsterShield.transform.rotation);
                 holsterObj.transform.parent = holsterShield.transform;
                 break;
 
             // The helmet gets a single copy; HolsterAllEquip and the hand helpers never touch it.
             case eEquipType.helmet:
-				newObj = Instantiate (newItem, helmet.transform.position, helmet.transform.rotation) as GameObject;
+				newObj = Instantiate (newItem, helmet.transform.position, helmet.transform.rotation);
 				newObj.transform.parent = helmet.transform;
 				break;
 		}

@@ -8,21 +8,21 @@ using UnityEngine.Advertisements;
 public partial class Player_Control : MonoBehaviour {
 	private Vector2Int getNpcTalkPos(Vector3 goalPos) {
 		Vector2Int result = Dungeon_Control.Pos2Tile(goalPos);
-		List<Vector2Int> cand = new List<Vector2Int>();
+		List<Vector2Int> candidates = new List<Vector2Int>();
 		for(int x = -1; x < 2; x++) {
 			for(int y = -1; y < 2; y++) {
-				Vector2Int tmp = new Vector2Int(result.x + x, result.y + y);
-				if(tmp != result) {
-					if(remote.dungeonControl.TileIsEmpty(tmp) == true) {
-						cand.Add(tmp);
+				Vector2Int neighbour = new Vector2Int(result.x + x, result.y + y);
+				if(neighbour != result) {
+					if(remote.dungeonControl.TileIsEmpty(neighbour) == true) {
+						candidates.Add(neighbour);
 					}
 				}
 			}
 		}
-		if(cand.Count > 0) {
-			result = cand[0];
+		if(candidates.Count > 0) {
+			result = candidates[0];
 			//check for shortest path to npc
-			foreach(Vector2Int c in cand) {
+			foreach(Vector2Int c in candidates) {
 				if(Vector2Int.Distance(movement.tile, c) < Vector2Int.Distance(movement.tile, result)) {
 					result = c;
 				}
@@ -106,7 +106,7 @@ public partial class Player_Control : MonoBehaviour {
 				}
 				//play soundFX
 				if(curUA.soundFXStartSkill != null) {
-					soundClip[9].clip[0] = curUA.soundFXStartSkill;
+					soundClip[(int)ePlayerSoundType.skill].clip[0] = curUA.soundFXStartSkill;
 					SfxPlay(ePlayerSoundType.skill);
 				}
 				//play particleFX
@@ -116,7 +116,7 @@ public partial class Player_Control : MonoBehaviour {
 				if(curUA.enableMoveFX) {
 					moveFX.SetActive(true);
 					movement.speed = init.rushSpeed;
-					attack[1].speed = 0.2f;
+					attack[(int)eAttackMode.melee].speed = 0.2f;
 				}
 			}
 			else {
@@ -291,8 +291,7 @@ public partial class Player_Control : MonoBehaviour {
 		for(int i = 0; i < incomingDamage.Count; i++) {
 			//check for events
 			if(remote.eventControl.isActive == true) {
-				int dInt = (int)(incomingDamage[i].type);
-				float curScale = remote.eventControl.damageScale[dInt];
+				float curScale = remote.eventControl.damageScale[(int)incomingDamage[i].type];
 				if(curScale != 1) {
 					incomingDamage[i] = new DamageClass(incomingDamage[i].type, incomingDamage[i].scale * curScale, incomingDamage[i].duration, incomingDamage[i].infectOther, incomingDamage[i].stunChance);
 				}
@@ -374,7 +373,7 @@ public partial class Player_Control : MonoBehaviour {
 					case eDamageType.lightning:
 						if(forceShield.life <= 0) {
 							//can loose item durability only if no forceShield was active -> no dura loss for forceShield absorption
-							remote.inventoryControl.UpdateDurability(eAttackMode.ranged, Mathf.Clamp01((float)d.scale / (float)defense.rating), 1);
+							remote.inventoryControl.UpdateDurability(eAttackMode.ranged, Mathf.Clamp01(d.scale / defense.rating), 1);
 						}
 						dot.duration = 0.5f;
 						DoT.Add(dot);
@@ -547,14 +546,14 @@ public partial class Player_Control : MonoBehaviour {
             remote.inventoryControl.gold = ginit;
             if (lvl < init.PlayerMaxLevel)
             {
-                float curExp, nextExpGap, expGap;
+                float curExp, expIntoLevel, expGap;
                 float pc;
                 float xPLossP;
 
                 curExp = exp;
                 expGap = init.experience[lvl] - init.experience[lvl - 1];
-                nextExpGap = exp - init.experience[lvl - 1];
-                pc = nextExpGap / expGap;
+                expIntoLevel = exp - init.experience[lvl - 1];
+                pc = expIntoLevel / expGap;
                 xPLossP = 0;
                 if (lvl == init.PlayerMaxLevel - 1)
                 {
@@ -788,27 +787,27 @@ public partial class Player_Control : MonoBehaviour {
 		SfxPlay(ePlayerSoundType.walk);
 	}
 	
-	Vector3 getLookAtPos(float Distance) {
-		return transform.position + Distance * transform.forward;
+	Vector3 getLookAtPos(float distance) {
+		return transform.position + distance * transform.forward;
 	}
 	
 	void LaunchMissile() {
 		eMissFX missFX = eMissFX.physic;
 		float maxDam = 0;
 		//set type for auto arrow - find highest stat
-		if((float)((float)attack[(int)(eAttackMode.ranged)].damFire + (float)attack[(int)(eAttackMode.ranged)].damFireMax) / 2f > maxDam) {
+		if((attack[(int)(eAttackMode.ranged)].damFire + attack[(int)(eAttackMode.ranged)].damFireMax) / 2f > maxDam) {
 			maxDam = (attack[(int)(eAttackMode.ranged)].damFire + attack[(int)(eAttackMode.ranged)].damFireMax) / 2f;
 			missFX = eMissFX.fire;
 		}
 		if(attack[(int)(eAttackMode.ranged)].damPoison / 6f > maxDam) {
-			maxDam = (float)attack[(int)(eAttackMode.ranged)].damPoison / 6f;
+			maxDam = attack[(int)(eAttackMode.ranged)].damPoison / 6f;
 			missFX = eMissFX.poison;
 		}
-		if(((float)attack[(int)(eAttackMode.ranged)].damIce + (float)attack[(int)(eAttackMode.ranged)].damIceMax) / 2f > maxDam) {
-			maxDam = ((float)attack[(int)(eAttackMode.ranged)].damIce + (float)attack[(int)(eAttackMode.ranged)].damIceMax) / 2f;
+		if((attack[(int)(eAttackMode.ranged)].damIce + attack[(int)(eAttackMode.ranged)].damIceMax) / 2f > maxDam) {
+			maxDam = (attack[(int)(eAttackMode.ranged)].damIce + attack[(int)(eAttackMode.ranged)].damIceMax) / 2f;
 			missFX = eMissFX.ice;
 		}
-		if(((float)attack[(int)(eAttackMode.ranged)].damLightning + (float)attack[(int)(eAttackMode.ranged)].damLightningMax) / 2f > maxDam) {
+		if((attack[(int)(eAttackMode.ranged)].damLightning + attack[(int)(eAttackMode.ranged)].damLightningMax) / 2f > maxDam) {
 			missFX = eMissFX.lightning;
 		}
 		Vector3 startPos = transform.position + addHeight;
@@ -828,7 +827,7 @@ public partial class Player_Control : MonoBehaviour {
 					missFX = curUA.missileFX;
 				}
 				if(curUA.soundFXStartAttack != null) {
-					soundClip[9].clip[0] = curUA.soundFXStartAttack;
+					soundClip[(int)ePlayerSoundType.skill].clip[0] = curUA.soundFXStartAttack;
 					SfxPlay(ePlayerSoundType.skill);
 				}
 				else {
@@ -852,7 +851,7 @@ public partial class Player_Control : MonoBehaviour {
 					missFX = curUA.missileFX;
 				}
 				if(curUA.soundFXStartAttack != null) {
-					soundClip[9].clip[0] = curUA.soundFXStartAttack;
+					soundClip[(int)ePlayerSoundType.skill].clip[0] = curUA.soundFXStartAttack;
 					SfxPlay(ePlayerSoundType.skill);
 				}
 				else {
@@ -860,18 +859,18 @@ public partial class Player_Control : MonoBehaviour {
 				}
 				//multiShot
 				if(curUA.multiShotArrowCount > 0) {
-					float multiRot2 = AI.attackRange / dist * 4f;
-					if(multiRot2 > 10) {
-						multiRot2 = 10;
+					float multiRot = AI.attackRange / dist * 4f;
+					if(multiRot > 10) {
+						multiRot = 10;
 					}
-					if(multiRot2 < 2) {
-						multiRot2 = 2;
+					if(multiRot < 2) {
+						multiRot = 2;
 					}
 					
 					for(int i = 1; i < curUA.multiShotArrowCount + 1; i++) {
-						multiRot2 *= -1;
+						multiRot *= -1;
 						dir = (lookAtPos - startPos).normalized;
-						dir = Quaternion.AngleAxis(multiRot2 * Mathf.CeilToInt((float)i / 2f), Vector3.up) * dir;
+						dir = Quaternion.AngleAxis(multiRot * Mathf.CeilToInt((float)i / 2f), Vector3.up) * dir;
 						remote.missControl.InitLaunchMissilePlayer(startPos, Quaternion.LookRotation(dir), AI.pierceChance / 100f, curUA, missFX);
 					}
 				}
