@@ -85,8 +85,8 @@ public class Dungeon_Control : MonoBehaviour {
 
 	public void Initialize() {
 		current = this;
-		gameControl = InstanceFinder.Find<Game_Control>();
-		minimapControl = InstanceFinder.Find<MinimapControl>();
+		gameControl = FindObjectOfType<Game_Control>();
+		minimapControl = FindObjectOfType<MinimapControl>();
 		dungeonSaveList = new List<DungeonSave>();
 	}
 

@@ -201,11 +201,11 @@ public class Enemy_Control : MonoBehaviour
 	{
 		this.playerControl = playerControl;
 		this.missControl = missControl;
-		gameControl = InstanceFinder.Find<Game_Control>();
-		spawnControl = InstanceFinder.Find<Spawn_Control>();
-		dungeonControl = InstanceFinder.Find<Dungeon_Control>();
-		lootControl = InstanceFinder.Find<floorLoot>();
-		grenadeControl = InstanceFinder.Find<Grenade_Control>();
+		gameControl = FindObjectOfType<Game_Control>();
+		spawnControl = FindObjectOfType<Spawn_Control>();
+		dungeonControl = FindObjectOfType<Dungeon_Control>();
+		lootControl = FindObjectOfType<floorLoot>();
+		grenadeControl = FindObjectOfType<Grenade_Control>();
 		gameCamera = gameControl.gameCam.GetComponent<Camera>();
 		animator = GetComponentInChildren<Animator>();
 

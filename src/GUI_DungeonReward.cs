@@ -170,9 +170,9 @@ public class GUI_DungeonReward : MonoBehaviour
         }
         // continue
 		itemsToDropInNextHUB = new List<ItemClass>();
-		shopControl 	= InstanceFinder.Find<GUI_shop> ();
-		gameControl 	= InstanceFinder.Find<Game_Control> ();
-		inventoryControl = InstanceFinder.Find<GUI_Inventory> ();
+		shopControl 	= FindObjectOfType<GUI_shop> ();
+		gameControl 	= FindObjectOfType<Game_Control> ();
+		inventoryControl = FindObjectOfType<GUI_Inventory> ();
 
 		// One slot per eTierupType name. Slots 0 to 5 hold the counted stats and slot 7 holds the
 		// banner timer, so the enum needs at least eight names.
@@ -388,7 +388,7 @@ public class GUI_DungeonReward : MonoBehaviour
 					case 8:	itemType	= eItemType.shield;		break;
 				}
 			}
-			reward = InstanceFinder.Find<item_control>().GetItem(itemType, quality, lvlMin, weaponType, isTwoHandedWeapon, lvlMax);
+			reward = FindObjectOfType<item_control>().GetItem(itemType, quality, lvlMin, weaponType, isTwoHandedWeapon, lvlMax);
 		} while(reward == null);
 		// The item is queued to be dropped in the next hub, and also kept for display on this
 		// screen.
@@ -714,7 +714,7 @@ public class GUI_DungeonReward : MonoBehaviour
         }
 
         rewardItem				= null;		// reset item to reward
-        playerControl			= InstanceFinder.Find<Player_Control> ();	
+        playerControl			= FindObjectOfType<Player_Control> ();	
 	
 		// The totals must be zeroed before CalculateTierupRating, because it adds each weight to
 		// tierUpRatingMax.

@@ -46,11 +46,11 @@ public class GUI_GameSettings : MonoBehaviour
 
 	public void Initialize()
 	{
-		gameControl = InstanceFinder.Find<Game_Control>();
-		inventoryControl = InstanceFinder.Find<GUI_Inventory>();
-		stashControl = InstanceFinder.Find<GUI_stash>();
-		skillControl = InstanceFinder.Find<GUI_Skilltree>();
-		itemControl = InstanceFinder.Find<item_control>();
+		gameControl = FindObjectOfType<Game_Control>();
+		inventoryControl = FindObjectOfType<GUI_Inventory>();
+		stashControl = FindObjectOfType<GUI_stash>();
+		skillControl = FindObjectOfType<GUI_Skilltree>();
+		itemControl = FindObjectOfType<item_control>();
 		boxSide = Screen.height / gameControl.boxSideDiv;
 		rectWindow = new Rect(0, 0, Screen.width, Screen.height);
 		oldGraphicsQuality = gameControl.gameSettings.graphicsQuality;
@@ -68,7 +68,7 @@ public class GUI_GameSettings : MonoBehaviour
 	/// </summary>
 	public void SaveArcadeGame(string playerName)
 	{
-		Player_Control player = InstanceFinder.Find<Player_Control>();
+		Player_Control player = FindObjectOfType<Player_Control>();
 		ArcadeData data = FileIO.LoadArcadeGame(playerName);
 		if (data == null)
 		{
@@ -166,7 +166,7 @@ public class GUI_GameSettings : MonoBehaviour
 		{
 			return false;
 		}
-		Player_Control player = InstanceFinder.Find<Player_Control>();
+		Player_Control player = FindObjectOfType<Player_Control>();
 		Arcade_Mode arcade = gameControl.arcade;
 		ArenaControl arena = gameControl.arenaControl;
 
@@ -587,7 +587,7 @@ public class GUI_GameSettings : MonoBehaviour
 	/// </summary>
 	public void SavePlayerPinUp()
 	{
-		Player_Control player = InstanceFinder.Find<Player_Control>();
+		Player_Control player = FindObjectOfType<Player_Control>();
 		Camera faceCamera = player.faceCam.GetComponent<Camera>();
 		RenderTexture renderTexture = new RenderTexture(512, 512, 24, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default);
 		faceCamera.backgroundColor = new Color(1, 0, 1, 1);

@@ -86,14 +86,14 @@ public class GUI_Inventory : MonoBehaviour
 
 	public void Initialize()
 	{
-		gameControl = InstanceFinder.Find<Game_Control>();
-		tradeControl = InstanceFinder.Find<trade_control>();
-		infoControl = InstanceFinder.Find<item_info>();
-		itemControl = InstanceFinder.Find<item_control>();
-		lootControl = InstanceFinder.Find<floorLoot>();
-		stashControl = InstanceFinder.Find<GUI_stash>();
-		craftingControl = InstanceFinder.Find<GUI_crafting>();
-		merchantControl = InstanceFinder.Find<GUI_merchant>();
+		gameControl = FindObjectOfType<Game_Control>();
+		tradeControl = FindObjectOfType<trade_control>();
+		infoControl = FindObjectOfType<item_info>();
+		itemControl = FindObjectOfType<item_control>();
+		lootControl = FindObjectOfType<floorLoot>();
+		stashControl = FindObjectOfType<GUI_stash>();
+		craftingControl = FindObjectOfType<GUI_crafting>();
+		merchantControl = FindObjectOfType<GUI_merchant>();
 
 		body = new ItemClass[(int)eInvBodyItem.ring2 + 1];
 		bag = new List<ItemClass[]>();

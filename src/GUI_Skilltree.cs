@@ -77,7 +77,7 @@ public class GUI_Skilltree : MonoBehaviour
 
 	public void Initialize()
 	{
-		gameControl = InstanceFinder.Find<Game_Control>();
+		gameControl = FindObjectOfType<Game_Control>();
 		tier = new Tier[eSkillTreeTypeNames.Length];
 		for (int i = 0; i < tier.Length; i++)
 		{

@@ -176,13 +176,13 @@ public class GUI_crafting : MonoBehaviour
         thisAudio.playOnAwake = false;
         thisAudio.loop = false;
         thisAudio.outputAudioMixerGroup = mixerUI;
-        tradeControl = InstanceFinder.Find<trade_control>();
-        itemControl = InstanceFinder.Find<item_control>();
-        playerControl = InstanceFinder.Find<Player_Control>();
-        infoControl = InstanceFinder.Find<item_info>();
-        inventoryControl = InstanceFinder.Find<GUI_Inventory>();
-        lootControl = InstanceFinder.Find<floorLoot>();
-        gameControl = InstanceFinder.Find<Game_Control>();
+        tradeControl = FindObjectOfType<trade_control>();
+        itemControl = FindObjectOfType<item_control>();
+        playerControl = FindObjectOfType<Player_Control>();
+        infoControl = FindObjectOfType<item_info>();
+        inventoryControl = FindObjectOfType<GUI_Inventory>();
+        lootControl = FindObjectOfType<floorLoot>();
+        gameControl = FindObjectOfType<Game_Control>();
         // The 15 bag slots match the 5 x 3 grid laid out in initGUI.
         bag = new ItemClass[15];
         rectBag = new Rect[15];
@@ -830,7 +830,7 @@ public class GUI_crafting : MonoBehaviour
                 {
                     magicSheep = true;
                     gameControl.arcade.sgOpen = true;
-                    InstanceFinder.Find<SwitchObjects>().EnableSwitch(true, true);
+                    FindObjectOfType<SwitchObjects>().EnableSwitch(true, true);
                     gameControl.SfxPlay(eUIsoundType.user, eUIspeakerType.select, gameControl.sfxDungeonEvent[0]);
                 }
 

@@ -52,11 +52,11 @@ public class GUI_merchant : MonoBehaviour
 
 	public void Initialize()
 	{
-		gameControl = InstanceFinder.Find<Game_Control>();
-		inventoryControl = InstanceFinder.Find<GUI_Inventory>();
-		infoControl = InstanceFinder.Find<item_info>();
-		itemControl = InstanceFinder.Find<item_control>();
-		tradeControl = InstanceFinder.Find<trade_control>();
+		gameControl = FindObjectOfType<Game_Control>();
+		inventoryControl = FindObjectOfType<GUI_Inventory>();
+		infoControl = FindObjectOfType<item_info>();
+		itemControl = FindObjectOfType<item_control>();
+		tradeControl = FindObjectOfType<trade_control>();
 		store = new StoreClass();
 		store.bag = new List<ItemClass[]>();
 		store.bag.Add(new ItemClass[30]);

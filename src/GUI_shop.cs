@@ -266,7 +266,7 @@ public class GUI_shop : MonoBehaviour {
 		isActive = false;
 		guiActive = false;
 		if (shopFrom == eShopFrom.reward) {
-			InstanceFinder.Find<GUI_DungeonReward> ().backFromShop = true;
+			FindObjectOfType<GUI_DungeonReward> ().backFromShop = true;
 		}
 	}
 
@@ -274,7 +274,7 @@ public class GUI_shop : MonoBehaviour {
 	/// Buys through the IAP object, which shows the wait panel until the store answers.
 	/// </summary>
 	void Buy (string pid) {
-		InstanceFinder.Find<Iap> ().BuyProductID (pid);
+		FindObjectOfType<Iap> ().BuyProductID (pid);
 	}
 
 	void ShowAd (eShowAdType adType) {

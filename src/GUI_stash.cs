@@ -56,14 +56,14 @@ public class GUI_stash : MonoBehaviour
 	
 	public void Initialize()
 	{
-		inventoryControl = InstanceFinder.Find<GUI_Inventory>();
-		playerControl = InstanceFinder.Find<Player_Control>();
-		gameControl = InstanceFinder.Find<Game_Control>();
-		infoControl = InstanceFinder.Find<item_info>();
-		lootControl = InstanceFinder.Find<floorLoot>();
-		tradeControl = InstanceFinder.Find<trade_control>();
-		shopControl = InstanceFinder.Find<GUI_shop>();
-		itemControl = InstanceFinder.Find<item_control>();
+		inventoryControl = FindObjectOfType<GUI_Inventory>();
+		playerControl = FindObjectOfType<Player_Control>();
+		gameControl = FindObjectOfType<Game_Control>();
+		infoControl = FindObjectOfType<item_info>();
+		lootControl = FindObjectOfType<floorLoot>();
+		tradeControl = FindObjectOfType<trade_control>();
+		shopControl = FindObjectOfType<GUI_shop>();
+		itemControl = FindObjectOfType<item_control>();
 		
 		// Three pages are always allocated, but only bagNumberMax of them (1, or 2 for VIP) are
 		// reachable.

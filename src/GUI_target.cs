@@ -43,7 +43,7 @@ public class GUI_target : MonoBehaviour {
 	{
 		InitGUI();
 		
-		gameControl = InstanceFinder.Find<Game_Control>();
+		gameControl = FindObjectOfType<Game_Control>();
 		
 		goEnemyInfoBg.SetActive(false);
 		goEnemyInfoLife.SetActive(false);

@@ -669,32 +669,32 @@ public class Game_Control : MonoBehaviour
         #region RemoteScript
         // playerControl is not looked up here. It is assigned when the player is spawned during
         // loading.
-        remote.shopControl = InstanceFinder.Find<GUI_shop>();
-        remote.lootControl = InstanceFinder.Find<floorLoot>();
-        remote.tradeControl = InstanceFinder.Find<trade_control>();
-        remote.statControl = InstanceFinder.Find<playerStats>();
-        remote.inventoryControl = InstanceFinder.Find<GUI_Inventory>();
-        remote.skillControl = InstanceFinder.Find<GUI_Skilltree>();
-        remote.dungeonControl = InstanceFinder.Find<Dungeon_Control>();
-        remote.spawnControl = InstanceFinder.Find<Spawn_Control>();
-        remote.questControl = InstanceFinder.Find<Quest_Manager>();
-        remote.gameSettingsControl = InstanceFinder.Find<GUI_GameSettings>();
-        remote.itemControl = InstanceFinder.Find<item_control>();
-        remote.inputControl = InstanceFinder.Find<Input_Control>();
-        remote.missileControl = InstanceFinder.Find<missileControl>();
-        remote.grenadeControl = InstanceFinder.Find<Grenade_Control>();
-        remote.skillButtonControl = InstanceFinder.Find<Skillbutton_Control>();
-        remote.cameraControl = InstanceFinder.Find<CameraMovement>();
-        remote.stashControl = InstanceFinder.Find<GUI_stash>();
-        remote.merchantControl = InstanceFinder.Find<GUI_merchant>();
-        remote.craftingControl = InstanceFinder.Find<GUI_crafting>();
-        remote.tileEffectControl = InstanceFinder.Find<TileEffect_Control>();
-        remote.rewardControl = InstanceFinder.Find<GUI_DungeonReward>();
-        remote.itemInfoControl = InstanceFinder.Find<item_info>();
-        remote.minimapControl = InstanceFinder.Find<MinimapControl>();
-        remote.triggerControl = InstanceFinder.Find<Trigger_Manager>();
-        remote.targetInfoControl = InstanceFinder.Find<GUI_target>();
-        remote.eventControl = InstanceFinder.Find<EventControl>();
+        remote.shopControl = FindObjectOfType<GUI_shop>();
+        remote.lootControl = FindObjectOfType<floorLoot>();
+        remote.tradeControl = FindObjectOfType<trade_control>();
+        remote.statControl = FindObjectOfType<playerStats>();
+        remote.inventoryControl = FindObjectOfType<GUI_Inventory>();
+        remote.skillControl = FindObjectOfType<GUI_Skilltree>();
+        remote.dungeonControl = FindObjectOfType<Dungeon_Control>();
+        remote.spawnControl = FindObjectOfType<Spawn_Control>();
+        remote.questControl = FindObjectOfType<Quest_Manager>();
+        remote.gameSettingsControl = FindObjectOfType<GUI_GameSettings>();
+        remote.itemControl = FindObjectOfType<item_control>();
+        remote.inputControl = FindObjectOfType<Input_Control>();
+        remote.missileControl = FindObjectOfType<missileControl>();
+        remote.grenadeControl = FindObjectOfType<Grenade_Control>();
+        remote.skillButtonControl = FindObjectOfType<Skillbutton_Control>();
+        remote.cameraControl = FindObjectOfType<CameraMovement>();
+        remote.stashControl = FindObjectOfType<GUI_stash>();
+        remote.merchantControl = FindObjectOfType<GUI_merchant>();
+        remote.craftingControl = FindObjectOfType<GUI_crafting>();
+        remote.tileEffectControl = FindObjectOfType<TileEffect_Control>();
+        remote.rewardControl = FindObjectOfType<GUI_DungeonReward>();
+        remote.itemInfoControl = FindObjectOfType<item_info>();
+        remote.minimapControl = FindObjectOfType<MinimapControl>();
+        remote.triggerControl = FindObjectOfType<Trigger_Manager>();
+        remote.targetInfoControl = FindObjectOfType<GUI_target>();
+        remote.eventControl = FindObjectOfType<EventControl>();
 
         // The shop gets boxSideDiv first. Dungeon, spawn and tile-effect controls must be
         // initialized before InitLoadDungeon, which calls into them.
@@ -3573,7 +3573,7 @@ public class Game_Control : MonoBehaviour
                 {
                     remote.targetInfoControl.InitEnemyInfo(null);
                     // The skill window takes the player directly from the scene.
-                    remote.skillControl.remote.playerControl = InstanceFinder.Find<Player_Control>();
+                    remote.skillControl.remote.playerControl = FindObjectOfType<Player_Control>();
                 }
                 ShowHUD(!state);
                 remote.skillControl.guiActive = state;
@@ -4059,7 +4059,7 @@ public class Game_Control : MonoBehaviour
                     }
                 }
 
-                InstanceFinder.Find<CameraMovement>().transform.position = remote.playerControl.transform.position;
+                FindObjectOfType<CameraMovement>().transform.position = remote.playerControl.transform.position;
                 // The loading screen disappears here, one step before finishing, while input is
                 // still held off.
                 showLoadingScreen = false;
@@ -4196,7 +4196,7 @@ public class Game_Control : MonoBehaviour
                                 if (arcade.stageIndex == arcade.maxStage)
                                 {
                                     //open Shadow-Gate
-                                    InstanceFinder.Find<SwitchObjects>().EnableSwitch(arcade.sgOpen, false);
+                                    FindObjectOfType<SwitchObjects>().EnableSwitch(arcade.sgOpen, false);
                                     msgStartList.Add(keyword.msg_masteredDiff00 + " " + keyword.enumDifficulty[(int)arcade.difficulty]);
                                     if (arcade.difficulty == eGameDifficulty.Atrium)
                                     {
@@ -4246,7 +4246,6 @@ public class Game_Control : MonoBehaviour
                     // per frame.
                     Resources.UnloadUnusedAssets();
                     System.GC.Collect();
-                    InstanceFinder.CollectGarbage();
                 }
                 break;
         }
@@ -4321,7 +4320,7 @@ public class Game_Control : MonoBehaviour
         ShowHUD(false);
         // Also turns hints off in the settings.
         gameSettings.showHints = false;
-        InstanceFinder.Find<GUI_target>().InitEnemyInfo(null);
+        FindObjectOfType<GUI_target>().InitEnemyInfo(null);
     }
     /// <summary>
     /// Input is lowercased and the first word is the command. Returns false only for an unknown

@@ -52,11 +52,11 @@ public class Grenade_Control : MonoBehaviour
         grenadesGO = new GameObject("Grenades");
 
         thisAudio = gameObject.AddComponent<AudioSource>();
-        thisAudio.outputAudioMixerGroup = InstanceFinder.Find<Game_Control>().mixerGame;
+        thisAudio.outputAudioMixerGroup = FindObjectOfType<Game_Control>().mixerGame;
 
-        tileEffectControl = InstanceFinder.Find<TileEffect_Control>();
-        dungeonControl = InstanceFinder.Find<Dungeon_Control>();
-        spawnControl = InstanceFinder.Find<Spawn_Control>();
+        tileEffectControl = FindObjectOfType<TileEffect_Control>();
+        dungeonControl = FindObjectOfType<Dungeon_Control>();
+        spawnControl = FindObjectOfType<Spawn_Control>();
 
         // One pool and one base speed per grenade type, indexed by the enum value.
         grenadeStack = new List<GrenadeClass>[eGrenadeTypeNames.Length];

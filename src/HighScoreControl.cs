@@ -51,7 +51,7 @@ public class HighScoreControl : MonoBehaviour {
 
     public void Initialize(){
         // Link external scripts
-        startControl=InstanceFinder.Find<startManager>();
+        startControl=FindObjectOfType<startManager>();
 
         // Init GUI
         InitGUI();

@@ -11,20 +11,20 @@ public class Iap : IapBase
     protected override void SuccessSubscription(string pid)
     {
         Debug.Log("IAP    SuccessWithCode " + pid);
-        InstanceFinder.Find<GUI_shop>().PurchaseSuccess(pid);
+        FindObjectOfType<GUI_shop>().PurchaseSuccess(pid);
     }
 
     protected override void SuccessNONConsumable(string pid)
     {
         Debug.Log("IAP     SuccessNONConsumable .. " + pid);
-        InstanceFinder.Find<GUI_shop>().PurchaseSuccess(pid);
+        FindObjectOfType<GUI_shop>().PurchaseSuccess(pid);
     }
 
     protected override void SuccessCONSUMABLE(string pid)
     {
         Debug.Log("IAP     SuccessConsumable .. " + pid);
 
-        InstanceFinder.Find<GUI_shop>().PurchaseSuccess(pid);
+        FindObjectOfType<GUI_shop>().PurchaseSuccess(pid);
     }
 
     void SaveSecurePreferences(string blah)
@@ -36,11 +36,11 @@ public class Iap : IapBase
     /// </summary>
     protected override void WaitShow()
     {
-        InstanceFinder.Find<GUI_shop>().ShowWaitPanel();
+        FindObjectOfType<GUI_shop>().ShowWaitPanel();
     }
 
     protected override void WaitHide()
     {
-        InstanceFinder.Find<GUI_shop>().HideWaitPanel();
+        FindObjectOfType<GUI_shop>().HideWaitPanel();
     }
 }

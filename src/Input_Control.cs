@@ -42,11 +42,11 @@ public class Input_Control : MonoBehaviour {
 	/// Finds the controllers and clears the touch state; runs again after every level load.
 	/// </summary>
 	public void Initialize() {
-		gameControl = InstanceFinder.Find<Game_Control>();
-		dungeonControl = InstanceFinder.Find<Dungeon_Control>();
-		shopControl = InstanceFinder.Find<GUI_shop>();
+		gameControl = FindObjectOfType<Game_Control>();
+		dungeonControl = FindObjectOfType<Dungeon_Control>();
+		shopControl = FindObjectOfType<GUI_shop>();
 		gameCamera = gameControl.gameCam.GetComponent<Camera>();
-		skillButtonPressed = new bool[InstanceFinder.Find<Skillbutton_Control>().buttonCount];
+		skillButtonPressed = new bool[FindObjectOfType<Skillbutton_Control>().buttonCount];
 		waitMouseUp = false;
 		pressStarted = false;
 		Transform hud = gameControl.HUD.transform;
@@ -208,7 +208,7 @@ public class Input_Control : MonoBehaviour {
 	private Enemy_Control PickEnemy(Vector3 screenPos) {
 		Enemy_Control result = null;
 		float bestDist = Screen.height * pickRadius;
-		System.Collections.Generic.List<Enemy_Control> candidates = new System.Collections.Generic.List<Enemy_Control>(InstanceFinder.Find<Spawn_Control>().enemies[(int)eEnemyList.targetable]);
+		System.Collections.Generic.List<Enemy_Control> candidates = new System.Collections.Generic.List<Enemy_Control>(FindObjectOfType<Spawn_Control>().enemies[(int)eEnemyList.targetable]);
 		foreach (SectorTile sector in dungeonControl.activeSectors) {
 			if (sector == null || sector.enemy == null || !sector.ROOT.activeInHierarchy) {
 				continue;

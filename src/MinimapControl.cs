@@ -33,7 +33,7 @@ public class MinimapControl : MonoBehaviour
     public void Initialize()
     {
         minimapMat = GetComponent<Renderer>().material;
-        gameControl = InstanceFinder.Find<Game_Control>();
+        gameControl = FindObjectOfType<Game_Control>();
         // Clamp stops the reveal shape from bleeding in from the opposite edge when it is drawn
         // near the fog border.
         FoWShape.wrapMode = TextureWrapMode.Clamp;

@@ -8,7 +8,7 @@ public class NPC : MonoBehaviour {
 	public eNPCFunction function;
 
 	public void Initialize() {
-		Dungeon_Control dungeonControl = InstanceFinder.Find<Dungeon_Control>();
+		Dungeon_Control dungeonControl = FindObjectOfType<Dungeon_Control>();
 		Vector2Int tile = Dungeon_Control.Pos2Tile(transform.position);
 		dungeonControl.activeTileMap[tile.x, tile.y].entity = eTileEntity.npc;
 	}

@@ -22,7 +22,7 @@ public class PlayGamesManager : MonoBehaviour
 
     public void Initialize()
     {
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         
         PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder()
             .EnableSavedGames()
@@ -46,7 +46,7 @@ public class PlayGamesManager : MonoBehaviour
 
     public void SignOut()
     {
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         PlayGamesPlatform.Instance.SignOut();
         startControl.gpgSignedIn = false;
         startControl.gpgLocalUserName = String.Empty;
@@ -54,7 +54,7 @@ public class PlayGamesManager : MonoBehaviour
 
     public void SignIn()
     {
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         startControl.loadDataMessage = "start signing in (GooglePlayGames)";
 
         Social.localUser.Authenticate((bool success) =>
@@ -171,7 +171,7 @@ public class PlayGamesManager : MonoBehaviour
     
     public static void OpenSettings()
     {
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         
         if (Social.localUser.authenticated)
         {
@@ -211,7 +211,7 @@ public class PlayGamesManager : MonoBehaviour
     static private void OnSettingsRead(SavedGameRequestStatus status, byte[] cloudData)
     {
         Debug.Log("GPG.OnSettingsRead .... "+status.ToString());
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         
         switch (status)
         {
@@ -269,7 +269,7 @@ public class PlayGamesManager : MonoBehaviour
             case SavedGameRequestStatus.AuthenticationError:
             case SavedGameRequestStatus.BadInputError:
             default:
-                startManager startControl = InstanceFinder.Find<startManager>();
+                startManager startControl = FindObjectOfType<startManager>();
                 if (startControl != null)
                 {
                     startControl.loadDataSettingsCompleted = true;
@@ -282,7 +282,7 @@ public class PlayGamesManager : MonoBehaviour
     static private void OnOldSettingsRead(SavedGameRequestStatus status, byte[] cloudData)
     {
         Debug.Log("GPG.OnSettingsRead .... "+status.ToString());
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         
         switch (status)
         {
@@ -338,7 +338,7 @@ public class PlayGamesManager : MonoBehaviour
         else
         {
             Debug.Log("GPG.OpenStash failed .... not connected");
-            startManager startControl = InstanceFinder.Find<startManager>();
+            startManager startControl = FindObjectOfType<startManager>();
             if (startControl != null)
             {
                 startControl.loadDataStashCompleted = true;
@@ -369,7 +369,7 @@ public class PlayGamesManager : MonoBehaviour
     static private void OnStashRead(SavedGameRequestStatus status, byte[] cloudData)
     {
         Debug.Log("GPG.OnStashRead .... "+status.ToString());
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         switch (status)
         {
             case SavedGameRequestStatus.Success:
@@ -429,7 +429,7 @@ public class PlayGamesManager : MonoBehaviour
             case SavedGameRequestStatus.AuthenticationError:
             case SavedGameRequestStatus.BadInputError:
             default:
-                startManager startControl = InstanceFinder.Find<startManager>();
+                startManager startControl = FindObjectOfType<startManager>();
                 if (startControl != null)
                 {
                     startControl.loadDataStashCompleted = true;
@@ -442,7 +442,7 @@ public class PlayGamesManager : MonoBehaviour
     static private void OnOldStashRead(SavedGameRequestStatus status, byte[] cloudData)
     {
         Debug.Log("GPG.OnStashRead .... "+status.ToString());
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         switch (status)
         {
             case SavedGameRequestStatus.Success:
@@ -527,7 +527,7 @@ public class PlayGamesManager : MonoBehaviour
     static private void OnPlayerDataRead(SavedGameRequestStatus status, byte[] cloudData)
     {
         Debug.Log("GPG.read playerdata .... "+status.ToString());
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         switch (status)
         {
             case SavedGameRequestStatus.Success:
@@ -587,7 +587,7 @@ public class PlayGamesManager : MonoBehaviour
             case SavedGameRequestStatus.AuthenticationError:
             case SavedGameRequestStatus.BadInputError:
             default:
-                startManager startControl = InstanceFinder.Find<startManager>();
+                startManager startControl = FindObjectOfType<startManager>();
                 if (startControl != null)
                 {
                     startControl.cloudPlayerDataCount--;
@@ -601,7 +601,7 @@ public class PlayGamesManager : MonoBehaviour
     static private void OnOldPlayerDataRead(SavedGameRequestStatus status, byte[] cloudData)
     {
         Debug.Log("GPG.read playerdata .... "+status.ToString());
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         switch (status)
         {
             case SavedGameRequestStatus.Success:
@@ -673,7 +673,7 @@ public class PlayGamesManager : MonoBehaviour
         else
         {
             Debug.Log("GPG.OpenAllPlayerData failed .... not connected");
-            startManager startControl = InstanceFinder.Find<startManager>();
+            startManager startControl = FindObjectOfType<startManager>();
             if (startControl != null)
             {
                 startControl.cloudPlayerDataCount = 0;
@@ -684,7 +684,7 @@ public class PlayGamesManager : MonoBehaviour
     private void OnAllPlayerDataOpenedForRead(SavedGameRequestStatus status, List<ISavedGameMetadata> files)
     {
         Debug.Log("GPG.OpenAllPlayerData .... "+status.ToString());
-        startManager startControl = InstanceFinder.Find<startManager>();
+        startManager startControl = FindObjectOfType<startManager>();
         switch (status)
         {
             case SavedGameRequestStatus.Success:

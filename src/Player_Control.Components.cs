@@ -327,20 +327,20 @@ public partial class Player_Control : MonoBehaviour
 	/// hero starts on full life, unarmed, in the observe state, in the sector it stands in.
 	/// </summary>
 	public void Initialize(int lvl) {
-		remote.gameControl = InstanceFinder.Find<Game_Control>();
-		remote.dungeonControl = InstanceFinder.Find<Dungeon_Control>();
-		remote.spawnControl = InstanceFinder.Find<Spawn_Control>();
-		remote.eventControl = InstanceFinder.Find<EventControl>();
-		remote.grenadeControl = InstanceFinder.Find<Grenade_Control>();
-		remote.inputControl = InstanceFinder.Find<Input_Control>();
-		remote.inventoryControl = InstanceFinder.Find<GUI_Inventory>();
-		remote.itemControl = InstanceFinder.Find<item_control>();
-		remote.missControl = InstanceFinder.Find<missileControl>();
-		remote.shopControl = InstanceFinder.Find<GUI_shop>();
-		remote.skillButtonControl = InstanceFinder.Find<Skillbutton_Control>();
-		remote.skillTreeControl = InstanceFinder.Find<GUI_Skilltree>();
-		remote.targetControl = InstanceFinder.Find<GUI_target>();
-		remote.triggerControl = InstanceFinder.Find<Trigger_Manager>();
+		remote.gameControl = FindObjectOfType<Game_Control>();
+		remote.dungeonControl = FindObjectOfType<Dungeon_Control>();
+		remote.spawnControl = FindObjectOfType<Spawn_Control>();
+		remote.eventControl = FindObjectOfType<EventControl>();
+		remote.grenadeControl = FindObjectOfType<Grenade_Control>();
+		remote.inputControl = FindObjectOfType<Input_Control>();
+		remote.inventoryControl = FindObjectOfType<GUI_Inventory>();
+		remote.itemControl = FindObjectOfType<item_control>();
+		remote.missControl = FindObjectOfType<missileControl>();
+		remote.shopControl = FindObjectOfType<GUI_shop>();
+		remote.skillButtonControl = FindObjectOfType<Skillbutton_Control>();
+		remote.skillTreeControl = FindObjectOfType<GUI_Skilltree>();
+		remote.targetControl = FindObjectOfType<GUI_target>();
+		remote.triggerControl = FindObjectOfType<Trigger_Manager>();
 
 		//level, experience and points
 		this.lvl = lvl;
@@ -964,7 +964,7 @@ public partial class Player_Control : MonoBehaviour
 				LookAtPosition(AI.targetNPC.transform.position);
 				// talking to the crafter opens the crafting window
 				if (AI.targetNPC.function == eNPCFunction.crafter) {
-					InstanceFinder.Find<GUI_crafting>().EnableGUI();
+					FindObjectOfType<GUI_crafting>().EnableGUI();
 				}
 				// and talking to the merchant his window, as his stall does
 				if (AI.targetNPC.function == eNPCFunction.merchant) {
@@ -1013,7 +1013,7 @@ public partial class Player_Control : MonoBehaviour
 		}
 		if (remote.gameControl.gameSettings.showMinimap) {
 			// the minimap takes world x and z doubled
-			InstanceFinder.Find<MinimapControl>().UpdateMinimap(new Vector2(transform.position.x * 2, transform.position.z * 2), true);
+			FindObjectOfType<MinimapControl>().UpdateMinimap(new Vector2(transform.position.x * 2, transform.position.z * 2), true);
 		}
 	}
 

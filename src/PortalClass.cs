@@ -27,7 +27,7 @@ public class PortalClass : MonoBehaviour
 		startSize = new Vector3(0, 0, 0);
 		// The open target is 2.1 wide on x and z and 1 tall on y. Scale always stays 1 on y.
 		endSize = new Vector3(2.1f, 1, 2.1f);
-		gameControl = InstanceFinder.Find<Game_Control>();
+		gameControl = FindObjectOfType<Game_Control>();
 		// A textureSheet_anim component is required on this object or a child. Its transform is
 		// the one that gets scaled.
 		body = GetComponentInChildren<textureSheet_anim>().transform;

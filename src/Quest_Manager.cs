@@ -13,7 +13,7 @@ public class Quest_Manager : MonoBehaviour {
 	Game_Control gameControl;
 
 	public void Initialize() {
-		gameControl = InstanceFinder.Find<Game_Control>();
+		gameControl = FindObjectOfType<Game_Control>();
 		quests = new List<QuestClass>();
 	}
 
@@ -91,7 +91,7 @@ public class Quest_Manager : MonoBehaviour {
 			gameControl.InitOnScreenMessage(eMessageType.center, new List<string> { quest.quickMessageFinish }, eMessagePos.up, 3f);
 		}
 		if (quest.giveRewards && quest.reward.type != null) {
-			Player_Control playerControl = InstanceFinder.Find<Player_Control>();
+			Player_Control playerControl = FindObjectOfType<Player_Control>();
 			for (int i = 0; i < quest.reward.type.Count; i++) {
 				int value = quest.reward.value[i];
 				switch (quest.reward.type[i]) {

@@ -35,11 +35,11 @@ public class Skillbutton_Control : MonoBehaviour {
 	}
 
 	void Start() {
-		gameControl = InstanceFinder.Find<Game_Control>();
-		skillTree = InstanceFinder.Find<GUI_Skilltree>();
-		inputControl = InstanceFinder.Find<Input_Control>();
-		tileEffectControl = InstanceFinder.Find<TileEffect_Control>();
-		shopControl = InstanceFinder.Find<GUI_shop>();
+		gameControl = FindObjectOfType<Game_Control>();
+		skillTree = FindObjectOfType<GUI_Skilltree>();
+		inputControl = FindObjectOfType<Input_Control>();
+		tileEffectControl = FindObjectOfType<TileEffect_Control>();
+		shopControl = FindObjectOfType<GUI_shop>();
 		boxSide = Screen.height / 8;
 		rectButton = new Rect[buttonCount];
 		for (int i = 0; i < buttonCount; i++) {

@@ -146,11 +146,11 @@ public class Spawn_Control : MonoBehaviour
 		}
 		
 		// find control scripts
-		questControl = InstanceFinder.Find<Quest_Manager>();
-		dungeonControl = InstanceFinder.Find<Dungeon_Control>();
-		missControl = InstanceFinder.Find<missileControl>();
-		gameControl = InstanceFinder.Find<Game_Control>();
-		eventControl = InstanceFinder.Find<EventControl>();
+		questControl = FindObjectOfType<Quest_Manager>();
+		dungeonControl = FindObjectOfType<Dungeon_Control>();
+		missControl = FindObjectOfType<missileControl>();
+		gameControl = FindObjectOfType<Game_Control>();
+		eventControl = FindObjectOfType<EventControl>();
 	}
 	
 	/// <summary>

@@ -23,8 +23,8 @@ public class TileEffect_Control : MonoBehaviour
 	
 	public void Initialize()
 	{
-		dungeonControl = InstanceFinder.Find<Dungeon_Control>();
-		gameControl = InstanceFinder.Find<Game_Control>();
+		dungeonControl = FindObjectOfType<Dungeon_Control>();
+		gameControl = FindObjectOfType<Game_Control>();
 		tileEffectList = new List<TileEffectClass>();
 		tileEffectsGO = new GameObject("TileEffects");
 	}

@@ -23,11 +23,11 @@ public class Trigger_Manager : MonoBehaviour {
 	Quest_Manager questControl;
 
 	void Start() {
-		gameControl = InstanceFinder.Find<Game_Control>();
-		dungeonControl = InstanceFinder.Find<Dungeon_Control>();
-		spawnControl = InstanceFinder.Find<Spawn_Control>();
-		lootControl = InstanceFinder.Find<floorLoot>();
-		questControl = InstanceFinder.Find<Quest_Manager>();
+		gameControl = FindObjectOfType<Game_Control>();
+		dungeonControl = FindObjectOfType<Dungeon_Control>();
+		spawnControl = FindObjectOfType<Spawn_Control>();
+		lootControl = FindObjectOfType<floorLoot>();
+		questControl = FindObjectOfType<Quest_Manager>();
 	}
 
 	/// <summary>
@@ -180,7 +180,7 @@ public class Trigger_Manager : MonoBehaviour {
 				break;
 			case eShrineType.repair:
 				// Every worn item that wears is repaired fully.
-				foreach (ItemClass item in InstanceFinder.Find<GUI_Inventory>().body) {
+				foreach (ItemClass item in FindObjectOfType<GUI_Inventory>().body) {
 					if (item != null && item.maxDurability > 0) {
 						item.durability = item.maxDurability;
 					}
@@ -188,14 +188,14 @@ public class Trigger_Manager : MonoBehaviour {
 				break;
 			case eShrineType.identify:
 				// Every item the hero carries, worn or in the bag, is identified.
-				GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+				GUI_Inventory inventory = FindObjectOfType<GUI_Inventory>();
 				List<ItemClass> carried = new List<ItemClass>(inventory.body);
 				foreach (ItemClass[] page in inventory.bag) {
 					carried.AddRange(page);
 				}
 				foreach (ItemClass item in carried) {
 					if (item != null && !item.identified) {
-						InstanceFinder.Find<item_control>().IdentifyItem(item);
+						FindObjectOfType<item_control>().IdentifyItem(item);
 					}
 				}
 				break;

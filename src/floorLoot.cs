@@ -36,10 +36,10 @@ public class floorLoot : UnityEngine.MonoBehaviour {
 	private static readonly string[] eWeaponTypeNames = System.Enum.GetNames(typeof(eWeaponType));
 	private static readonly string[] eItemQualityNames = System.Enum.GetNames(typeof(eItemQuality));
 	public void Initialize () {
-		this.spawnControl = InstanceFinder.Find<Spawn_Control> ();
-		this.itemControl = InstanceFinder.Find<item_control> ();
-		this.gameControl = InstanceFinder.Find<Game_Control> ();
-		this.tradeControl = InstanceFinder.Find<trade_control> ();
+		this.spawnControl = FindObjectOfType<Spawn_Control> ();
+		this.itemControl = FindObjectOfType<item_control> ();
+		this.gameControl = FindObjectOfType<Game_Control> ();
+		this.tradeControl = FindObjectOfType<trade_control> ();
 		for (int i = 0; i < this.thisAudio.Length; i++) {
 			this.thisAudio [i] = base.gameObject.AddComponent<UnityEngine.AudioSource> ();
 			this.thisAudio [i].outputAudioMixerGroup = this.gameControl.mixerUI;

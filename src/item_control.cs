@@ -2593,7 +2593,7 @@ public class item_control : MonoBehaviour {
 		foundUniqueItems = new List<string>();
 
 		// equipped items
-		GUI_Inventory guiInv = InstanceFinder.Find<GUI_Inventory>();
+		GUI_Inventory guiInv = FindObjectOfType<GUI_Inventory>();
 		foreach (ItemClass item in guiInv.body)
 		{
 			if (item != null && item.quality == eItemQuality.unique)
@@ -2626,7 +2626,7 @@ public class item_control : MonoBehaviour {
 		}
 
 		// items in stash
-		GUI_stash stash = InstanceFinder.Find<GUI_stash>();
+		GUI_stash stash = FindObjectOfType<GUI_stash>();
 		for (int i = 0; i < stash.bag.Length; i++)
 		{
 			for (int j = 0; j < stash.bag[i].Length; j++)
@@ -2667,7 +2667,7 @@ public class item_control : MonoBehaviour {
 		foundSetItems = new List<string>();
 
 		// equipped items
-		GUI_Inventory guiInv = InstanceFinder.Find<GUI_Inventory>();
+		GUI_Inventory guiInv = FindObjectOfType<GUI_Inventory>();
 		foreach (ItemClass item in guiInv.body)
 		{
 			if (item != null && item.quality == eItemQuality.set)
@@ -2697,7 +2697,7 @@ public class item_control : MonoBehaviour {
 		}
 		
 		// items in stash
-		GUI_stash stash = InstanceFinder.Find<GUI_stash>();
+		GUI_stash stash = FindObjectOfType<GUI_stash>();
 		for (int i = 0; i < stash.bag.Length; i++)
 		{
 			for (int j = 0; j < stash.bag[i].Length; j++)
@@ -2722,7 +2722,7 @@ public class item_control : MonoBehaviour {
 	
 	public void CheckDupeItems()
 	{
-		GUI_Inventory guiInv = InstanceFinder.Find<GUI_Inventory>();
+		GUI_Inventory guiInv = FindObjectOfType<GUI_Inventory>();
 		serials = new List<string>();
 		
 		// equipped items
@@ -2776,7 +2776,7 @@ public class item_control : MonoBehaviour {
 		}
 		
 		// items in stash
-		GUI_stash stash = InstanceFinder.Find<GUI_stash>();
+		GUI_stash stash = FindObjectOfType<GUI_stash>();
 		for (int i = 0; i < stash.bag.Length; i++)
 		{
 			for (int j = 0; j < stash.bag[i].Length; j++)

@@ -116,9 +116,9 @@ public class item_info : MonoBehaviour {
         header[0] = new List<string>();
         header[1] = new List<string>();
 
-        inventoryControl = InstanceFinder.Find<GUI_Inventory>();
-        gameControl = InstanceFinder.Find<Game_Control>();
-        itemControl = InstanceFinder.Find<item_control>();
+        inventoryControl = FindObjectOfType<GUI_Inventory>();
+        gameControl = FindObjectOfType<Game_Control>();
+        itemControl = FindObjectOfType<item_control>();
         // Every size and position in the tooltip is a multiple of boxSide, so the layout scales
         // with screen height. Changing boxSideDiv after Initialize has no effect here.
         boxSide = Screen.height / gameControl.boxSideDiv;
@@ -265,7 +265,7 @@ public class item_info : MonoBehaviour {
     /// even when a matching item is equipped.
     /// </summary>
     public void ShowItemInfo(ItemClass newItem, eItemFrom itemFrom, bool compare = true) {
-        playerControl = InstanceFinder.Find<Player_Control>();
+        playerControl = FindObjectOfType<Player_Control>();
         // Showing the tooltip marks the item as examined as a side effect.
         newItem.examined = true;
 

@@ -51,8 +51,8 @@ public class missileControl : MonoBehaviour
 
 	public void Initialize()
 	{
-		spawnControl = InstanceFinder.Find<Spawn_Control>();
-		dungeonControl = InstanceFinder.Find<Dungeon_Control>();
+		spawnControl = FindObjectOfType<Spawn_Control>();
+		dungeonControl = FindObjectOfType<Dungeon_Control>();
 		missilesGO = new GameObject("Missiles");
 	}
 

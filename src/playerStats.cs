@@ -156,9 +156,9 @@ public class playerStats : MonoBehaviour{
 		keyword				= new Key();																				
 
 		//Load Script
-		gameControl			= InstanceFinder.Find<Game_Control>();
-		playerControl       = InstanceFinder.Find<Player_Control>();
-		shopControl			= InstanceFinder.Find<GUI_shop>();
+		gameControl			= FindObjectOfType<Game_Control>();
+		playerControl       = FindObjectOfType<Player_Control>();
+		shopControl			= FindObjectOfType<GUI_shop>();
 		InitGUI ();																		//Set the GUI
 	}
 	

@@ -372,7 +372,7 @@ public class startManager : MonoBehaviour {
 
 
 	private void Start () {
-		hiscoreControl = InstanceFinder.Find<HighScoreControl>();
+		hiscoreControl = FindObjectOfType<HighScoreControl>();
 		hiscoreControl.Initialize();
 
 		messagePrompter = new List<string>();
@@ -456,7 +456,7 @@ public class startManager : MonoBehaviour {
 
 			StartCoroutine(InstantiateIAP());
 			guiIntro = true;
-			InstanceFinder.Find<CameraPilot>().StartFlight();
+			FindObjectOfType<CameraPilot>().StartFlight();
 			if(!audioMuted){
 				thisAudioMusic.Play();
 			}
@@ -800,7 +800,7 @@ public class startManager : MonoBehaviour {
 
 			arcadePinUp = CreatePinUps (localPlayerData);
 
-			shopControl = InstanceFinder.Find<GUI_shop>();
+			shopControl = FindObjectOfType<GUI_shop>();
 			shopControl.Initialize(gameSettings,boxSideDiv);
 
 			// check for last settings:
@@ -961,7 +961,7 @@ public class startManager : MonoBehaviour {
 
 		loadDataMessage = keyword.loadPlayer;
 		yield return null;
-		shopControl = InstanceFinder.Find<GUI_shop>();
+		shopControl = FindObjectOfType<GUI_shop>();
 		localPlayerData = new List<ArcadeData>();
 		localPlayerData.AddRange(FileIO.LoadAllArcadeGames());
 
@@ -1042,7 +1042,7 @@ public class startManager : MonoBehaviour {
 				loadDataMessage = keyword.loadPlayer;
 				yield return null;
 
-				shopControl = InstanceFinder.Find<GUI_shop>();
+				shopControl = FindObjectOfType<GUI_shop>();
 				localPlayerData = new List<ArcadeData>();
 				localPlayerData.AddRange(FileIO.LoadAllArcadeGames());
 				yield return null;
@@ -1101,7 +1101,7 @@ public class startManager : MonoBehaviour {
 		gpgLocalUserName = keyword.defaultNameGPG;
 		guiIntro=false;
 		selectedArcadePlayer = keyword.defaultNewPlName;
-		InstanceFinder.Find<CameraPilot>().StopFlight();
+		FindObjectOfType<CameraPilot>().StopFlight();
 		thisAudioMusic.clip = clipMenuLoop;
 		if(!audioMuted){
 			thisAudioMusic.Play();
@@ -1386,7 +1386,7 @@ public class startManager : MonoBehaviour {
 					loadDataStashCompleted = false;
 					localPlayerData = new List<ArcadeData>();
 					cloudPlayerData = new List<ArcadeData>();
-					InstanceFinder.Find<PlayGamesManager>().SignIn();
+					FindObjectOfType<PlayGamesManager>().SignIn();
 				}
 				GUI.color = Color.white;
 			} else {
@@ -1396,7 +1396,7 @@ public class startManager : MonoBehaviour {
 				GUI.color = Color.white;
 				if (guiButtonsActive && GUI.Button (rectBtGPGsign, texBtSignOut, "button")) {
 					PlaySfx ("click");
-					InstanceFinder.Find<PlayGamesManager>().SignOut();
+					FindObjectOfType<PlayGamesManager>().SignOut();
 				}
 			}
 				GUI.skin.customStyles [6].fontSize = (int)(fontsizePortraitLvl*boxSide);

@@ -54,10 +54,10 @@ public class trade_control : MonoBehaviour
 
 	public void Initialize()
 	{
-		gameControl = InstanceFinder.Find<Game_Control>();
-		inventoryControl = InstanceFinder.Find<GUI_Inventory>();
-		infoControl = InstanceFinder.Find<item_info>();
-		lootControl = InstanceFinder.Find<floorLoot>();
+		gameControl = FindObjectOfType<Game_Control>();
+		inventoryControl = FindObjectOfType<GUI_Inventory>();
+		infoControl = FindObjectOfType<item_info>();
+		lootControl = FindObjectOfType<floorLoot>();
 		bag = new ItemClass[30];
 		InitGUI();
 		mouseDownInfo = gameControl.mouseDownDurationForInfo;

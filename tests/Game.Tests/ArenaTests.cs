@@ -21,8 +21,8 @@ public class ArenaTests
 	{
 		Game_Control game = GameSceneTests.NewRush(play, name);
 		if (armed) {
-			InstanceFinder.Find<GUI_Inventory>().body[5] = InstanceFinder.Find<item_control>().GetItem(eItemType.melee, eItemQuality.rare, level, eWeaponType.sword);
-			InstanceFinder.Find<GUI_Inventory>().body[4] = InstanceFinder.Find<item_control>().GetItem(eItemType.ranged, eItemQuality.rare, level, eWeaponType.bow);
+			UnityEngine.Object.FindObjectOfType<GUI_Inventory>().body[5] = UnityEngine.Object.FindObjectOfType<item_control>().GetItem(eItemType.melee, eItemQuality.rare, level, eWeaponType.sword);
+			UnityEngine.Object.FindObjectOfType<GUI_Inventory>().body[4] = UnityEngine.Object.FindObjectOfType<item_control>().GetItem(eItemType.ranged, eItemQuality.rare, level, eWeaponType.bow);
 		}
 		game.SaveGame();
 		ArcadeData hero = FileIO.LoadArcadeGame(name);
@@ -71,7 +71,7 @@ public class ArenaTests
 			Assert.Equal(5, game.arenaControl.spawnPoint.Distinct().Count());
 			Assert.DoesNotContain(new Vector2Int(0, 0), game.arenaControl.spawnPoint);
 
-			Player_Control hero = InstanceFinder.Find<Player_Control>();
+			Player_Control hero = UnityEngine.Object.FindObjectOfType<Player_Control>();
 			// the player taps an enemy the hero is not fighting: the hero goes for it
 			PlayUntil(play, () => UnityEngine.Object.FindObjectsOfType<Enemy_Control>().Length > 1 && play.Find("btOk") == null, 30f);
 			Enemy_Control other = UnityEngine.Object.FindObjectsOfType<Enemy_Control>().First(e => e != hero.AI.targetEnemy);
@@ -79,7 +79,7 @@ public class ArenaTests
 			Assert.True(hero.AI.targetEnemy == other || hero.AI.nextTargetEnemy == other);
 
 			HashSet<eActionEventType> events = new HashSet<eActionEventType>();
-			EventControl eventControl = InstanceFinder.Find<EventControl>();
+			EventControl eventControl = UnityEngine.Object.FindObjectOfType<EventControl>();
 			PlayUntil(play, () => game.arenaControl.waveIndex == 1, 120f, () => events.Add(eventControl.activeEvent.type));
 			Assert.False(hero.AI.dead);
 			Assert.True(game.arenaControl.score > 0);
@@ -97,7 +97,7 @@ public class ArenaTests
 		using (Play play = new Play()) {
 			VeteranHero(play, "Dan", 30, true);
 			Game_Control game = EnterArena(play, "Dan");
-			Player_Control hero = InstanceFinder.Find<Player_Control>();
+			Player_Control hero = UnityEngine.Object.FindObjectOfType<Player_Control>();
 			// autofight is on by default; the player taps nothing but the hints' OK
 			Assert.True(hero.AI.autoFightModeOn);
 			float lowest = hero.lifeMax;
@@ -137,7 +137,7 @@ public class ArenaTests
 		using (Play play = new Play()) {
 			VeteranHero(play, "Cyd", 20, false);
 			Game_Control game = EnterArena(play, "Cyd");
-			Player_Control hero = InstanceFinder.Find<Player_Control>();
+			Player_Control hero = UnityEngine.Object.FindObjectOfType<Player_Control>();
 			PlayUntil(play, () => play.Find("msgDead") != null && play.Find("btContinue") != null, 300f);
 			Assert.True(hero.AI.dead);
 			int score = game.arenaControl.score;

@@ -34,25 +34,25 @@ public class CraftingTests
 	static ItemClass Give(ItemClass item)
 	{
 		Assert.NotNull(item);
-		Assert.True(InstanceFinder.Find<GUI_Inventory>().Drop2Bag(item, Vector2.zero));
+		Assert.True(UnityEngine.Object.FindObjectOfType<GUI_Inventory>().Drop2Bag(item, Vector2.zero));
 		Engine.Frame();
 		return item;
 	}
 
 	static ItemClass Gem(eSocketGemType type, eSocketQuality quality) =>
-		InstanceFinder.Find<item_control>().GetItem(eItemType.socket, eItemQuality.normalQ, 1, eWeaponType.all, false, 0, false,
+		UnityEngine.Object.FindObjectOfType<item_control>().GetItem(eItemType.socket, eItemQuality.normalQ, 1, eWeaponType.all, false, 0, false,
 			eSocketType.gem, type, eSocketRuneType.Fehu, quality);
 
 	static ItemClass Rune(eSocketRuneType type) =>
-		InstanceFinder.Find<item_control>().GetItem(eItemType.socket, eItemQuality.normalQ, 1, eWeaponType.all, false, 0, false,
+		UnityEngine.Object.FindObjectOfType<item_control>().GetItem(eItemType.socket, eItemQuality.normalQ, 1, eWeaponType.all, false, 0, false,
 			eSocketType.rune, eSocketGemType.Amber, type);
 
-	static ItemClass MagicArmor() => InstanceFinder.Find<item_control>().GetItem(eItemType.armor, eItemQuality.magic, 1);
+	static ItemClass MagicArmor() => UnityEngine.Object.FindObjectOfType<item_control>().GetItem(eItemType.armor, eItemQuality.magic, 1);
 
 	/// <summary>Presses on what the inventory's bag shows under that name, moves and lets go there.</summary>
 	static void Drag(Play play, string texture, Vector2 to)
 	{
-		Rect bag = InstanceFinder.Find<GUI_Inventory>().rectWinBag;
+		Rect bag = UnityEngine.Object.FindObjectOfType<GUI_Inventory>().rectWinBag;
 		GUI.Drawn drawn = GUI.LastFrame.FirstOrDefault(d => d.Text == texture && bag.Contains(d.Rect.center));
 		Assert.NotNull(drawn);
 		Drag(drawn.Rect.center, to);
@@ -91,7 +91,7 @@ public class CraftingTests
 	/// <summary>The centre of a cell of the crafting grid (5 x 3).</summary>
 	static Vector2 Grid(int cell)
 	{
-		Rect grid = InstanceFinder.Find<GUI_crafting>().rectWinBag;
+		Rect grid = UnityEngine.Object.FindObjectOfType<GUI_crafting>().rectWinBag;
 		float side = grid.width / 5;
 		return new Vector2(grid.x + (cell % 5 + 0.5f) * side, grid.y + (cell / 5 + 0.5f) * side);
 	}
@@ -99,14 +99,14 @@ public class CraftingTests
 	/// <summary>The centre of a cell of the inventory's bag page.</summary>
 	static Vector2 Bag(int cell)
 	{
-		Rect bag = InstanceFinder.Find<GUI_Inventory>().rectWinBag;
+		Rect bag = UnityEngine.Object.FindObjectOfType<GUI_Inventory>().rectWinBag;
 		float side = bag.width / 5;
 		return new Vector2(bag.x + (cell % 5 + 0.5f) * side, bag.y + (cell / 5 + 0.5f) * side);
 	}
 
 	static List<ItemClass> Carried()
 	{
-		GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+		GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 		return inventory.bag.SelectMany(page => page).Concat(inventory.body).Where(i => i != null).Distinct().ToList();
 	}
 
@@ -253,14 +253,14 @@ public class CraftingTests
 			Game_Control game = ToCrafter(play, "Full");
 			ItemClass gem = Give(Gem(eSocketGemType.Amber, eSocketQuality.cracked));
 			Drag(play, "Gem_Amber_cracked", Grid(0));
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			while (inventory.Drop2Bag(Gem(eSocketGemType.Ruby, eSocketQuality.cracked), Vector2.zero)) {
 			}
 			play.Click(640, 360);
 			play.Wait(1f);
 			Assert.False(game.guiInfo[(int)eGuiMode.crafting].on);
 			Assert.DoesNotContain(gem, Carried());
-			Assert.Contains(InstanceFinder.Find<floorLoot>().floorItems, loot => loot.Item == gem);
+			Assert.Contains(UnityEngine.Object.FindObjectOfType<floorLoot>().floorItems, loot => loot.Item == gem);
 		}
 	}
 
@@ -270,7 +270,7 @@ public class CraftingTests
 		using (Play play = new Play()) {
 			Game_Control game = ToCrafter(play, "Shade", 15);
 			Assert.Equal(game.arcade.maxStage, game.arcade.stageIndex);
-			SwitchObjects gate = InstanceFinder.Find<SwitchObjects>();
+			SwitchObjects gate = UnityEngine.Object.FindObjectOfType<SwitchObjects>();
 			Assert.False(gate.goSwitchOn.activeSelf);
 			// a magic armour that raises magic find
 			ItemClass armor = MagicArmor();

@@ -10,8 +10,8 @@ using Xunit;
 [Collection("engine")]
 public class FightTests
 {
-	static Game_Control Game => InstanceFinder.Find<Game_Control>();
-	static Player_Control Hero => InstanceFinder.Find<Player_Control>();
+	static Game_Control Game => UnityEngine.Object.FindObjectOfType<Game_Control>();
+	static Player_Control Hero => UnityEngine.Object.FindObjectOfType<Player_Control>();
 
 	/// <summary>
 	/// A hero saved further on, continued from the start menu. One who never reached the hub
@@ -63,7 +63,7 @@ public class FightTests
 		using (Play play = new Play()) {
 			play.NewStage("Wal");
 			play.Calm();
-			Dungeon_Control dungeon = InstanceFinder.Find<Dungeon_Control>();
+			Dungeon_Control dungeon = UnityEngine.Object.FindObjectOfType<Dungeon_Control>();
 			Vector2Int start = Hero.movement.tile;
 			// 13 units east and 4.5 north: into the next room, behind the wall beside its doorway
 			Vector2Int goal = new Vector2Int(start.x + 26, start.y + 9);
@@ -92,7 +92,7 @@ public class FightTests
 			play.NewStage("Sto");
 			Vector3 before = Hero.transform.position;
 			Vector2Int wall = new Vector2Int(Hero.movement.tile.x + 24, Hero.movement.tile.y + 7);
-			Assert.Equal(eTileType.wall, InstanceFinder.Find<Dungeon_Control>().activeTileMap[wall.x, wall.y].type);
+			Assert.Equal(eTileType.wall, UnityEngine.Object.FindObjectOfType<Dungeon_Control>().activeTileMap[wall.x, wall.y].type);
 			play.Tap(Dungeon_Control.Tile2Pos(wall));
 			Engine.Frames(30);
 			Assert.Equal(ePlayerState.observe, Hero.AI.state);
@@ -105,7 +105,7 @@ public class FightTests
 	{
 		using (Play play = new Play()) {
 			play.NewStage("Kil");
-			floorLoot loot = InstanceFinder.Find<floorLoot>();
+			floorLoot loot = UnityEngine.Object.FindObjectOfType<floorLoot>();
 			Enemy_Control enemy = Nearest();
 			// out of the zombie's sight but on screen: the hero's arrows must reach it
 			Assert.True(enemy.distanceToPlayer > enemy.monClass.AI.visibleRange);
@@ -126,7 +126,7 @@ public class FightTests
 		using (Play play = new Play()) {
 			play.NewStage("Tgt");
 			play.Calm();
-			GameObject panel = InstanceFinder.Find<GUI_target>().goEnemyInfoBg;
+			GameObject panel = UnityEngine.Object.FindObjectOfType<GUI_target>().goEnemyInfoBg;
 			Enemy_Control enemy = Nearest();
 			play.Tap(enemy.transform.position);
 			Assert.True(panel.activeSelf);
@@ -144,9 +144,9 @@ public class FightTests
 		using (Play play = new Play()) {
 			play.NewStage("Haz");
 			play.Calm();
-			TileEffect_Control hazards = InstanceFinder.Find<TileEffect_Control>();
+			TileEffect_Control hazards = UnityEngine.Object.FindObjectOfType<TileEffect_Control>();
 			Vector2Int tile = new Vector2Int(Hero.movement.tile.x + 3, Hero.movement.tile.y);
-			Assert.True(InstanceFinder.Find<Dungeon_Control>().TileIsEmpty(tile));
+			Assert.True(UnityEngine.Object.FindObjectOfType<Dungeon_Control>().TileIsEmpty(tile));
 			hazards.AddTileEffect(tile, eDamageType.fire, 1f, 1f, true, true);
 			// this seed's first roll keeps the fire beside the poison
 			UnityEngine.Random.InitState(1);
@@ -201,7 +201,7 @@ public class FightTests
 		using (Play play = new Play()) {
 			// settings that already count soulpoints (none), so the level cap stays the free one
 			play.ToStartMenu();
-			int cap = InstanceFinder.Find<GUI_shop>().shopInfo.levelCap;
+			int cap = UnityEngine.Object.FindObjectOfType<GUI_shop>().shopInfo.levelCap;
 			GameSettings settings = FileIO.LoadGameSettings();
 			settings.alreadyPlayed = true;
 			settings.spEarned.game.Add(0);
@@ -212,7 +212,7 @@ public class FightTests
 			saved.player_str = (cap - 1) * 5;
 			saved.player_statPointsAvaliable = 25;
 			Continue(play, saved);
-			Assert.Equal(cap, InstanceFinder.Find<GUI_shop>().shopInfo.levelCap);
+			Assert.Equal(cap, UnityEngine.Object.FindObjectOfType<GUI_shop>().shopInfo.levelCap);
 
 			play.Click("btStats");
 			Assert.Null(play.Find("btPlusOn"));

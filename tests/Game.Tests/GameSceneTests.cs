@@ -20,7 +20,7 @@ public class GameSceneTests
 		Game_Control game = null;
 		for (int frame = 0; frame < 600; frame++) {
 			Engine.Frame();
-			game = game ?? InstanceFinder.Find<Game_Control>();
+			game = game ?? UnityEngine.Object.FindObjectOfType<Game_Control>();
 			if (game != null && game.LevelLoadingEvent != null) {
 				stages?.Add(game.LevelLoadingEvent.stage);
 				progress?.Add(game.LevelLoadingEvent.progress);
@@ -50,14 +50,14 @@ public class GameSceneTests
 			Assert.Equal(0, game.arcade.stageIndex);
 			Assert.Equal(eLevelType.standard, game.dungeon.type);
 
-			Player_Control hero = InstanceFinder.Find<Player_Control>();
+			Player_Control hero = UnityEngine.Object.FindObjectOfType<Player_Control>();
 			TriggerClass entry = Object.FindObjectsOfType<TriggerClass>().First(t => t.type == eTriggerType.entry);
 			Assert.True(Vector3.Distance(hero.transform.position, entry.transform.position) < 3f);
 			Assert.NotEmpty(Object.FindObjectsOfType<Enemy_Control>());
 			Assert.Contains(Object.FindObjectsOfType<TriggerClass>(), t => t.type == eTriggerType.chest);
 
 			Assert.NotEmpty(GUI.LastFrame);
-			Assert.True(InstanceFinder.Find<MinimapControl>().texMinimap.width > 4);
+			Assert.True(UnityEngine.Object.FindObjectOfType<MinimapControl>().texMinimap.width > 4);
 			Assert.True(File.Exists(Path.Combine(play.saveFolder, "Bob.hgp")));
 		}
 	}

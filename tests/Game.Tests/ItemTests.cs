@@ -62,7 +62,7 @@ public class ItemTests
 	/// <summary>Taps OK on the tutorial hints that lock the screen, then the HUD button with that texture.</summary>
 	static void Hud(Play play, string button)
 	{
-		Game_Control game = InstanceFinder.Find<Game_Control>();
+		Game_Control game = UnityEngine.Object.FindObjectOfType<Game_Control>();
 		for (int i = 0; i < 40 && (game.hintsLockScreenTouch || play.Find("btOk") != null); i++) {
 			if (play.Find("btOk") != null) {
 				play.Click("btOk");
@@ -86,7 +86,7 @@ public class ItemTests
 	/// <summary>Kills the stage's enemies one after another until the floor holds an item that fits.</summary>
 	static ItemClass KillForLoot(Play play, System.Func<ItemClass, bool> fits)
 	{
-		floorLoot loot = InstanceFinder.Find<floorLoot>();
+		floorLoot loot = UnityEngine.Object.FindObjectOfType<floorLoot>();
 		foreach (Enemy_Control enemy in Object.FindObjectsOfType<Enemy_Control>()) {
 			LootClass found = loot.floorItems.FirstOrDefault(l => fits(l.Item));
 			if (found != null) {
@@ -99,7 +99,7 @@ public class ItemTests
 	}
 
 	static ItemClass NewItem(eItemType type, eItemQuality quality, eWeaponType weapon = eWeaponType.all) =>
-		InstanceFinder.Find<item_control>().GetItem(type, quality, 1, weapon);
+		UnityEngine.Object.FindObjectOfType<item_control>().GetItem(type, quality, 1, weapon);
 
 	//------------------------------------------------------------------------
 	// loot from the floor
@@ -109,9 +109,9 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			GameSceneTests.NewRush(play, "Lou");
-			floorLoot loot = InstanceFinder.Find<floorLoot>();
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
-			trade_control trade = InstanceFinder.Find<trade_control>();
+			floorLoot loot = UnityEngine.Object.FindObjectOfType<floorLoot>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
+			trade_control trade = UnityEngine.Object.FindObjectOfType<trade_control>();
 			ItemClass item = KillForLoot(play, i => i.type != eItemType.gold);
 
 			Hud(play, "btLoot");
@@ -132,8 +132,8 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			GameSceneTests.NewRush(play, "Gol");
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
-			trade_control trade = InstanceFinder.Find<trade_control>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
+			trade_control trade = UnityEngine.Object.FindObjectOfType<trade_control>();
 			ItemClass gold = KillForLoot(play, i => i.type == eItemType.gold);
 			Hud(play, "btLoot");
 			int before = inventory.gold;
@@ -143,7 +143,7 @@ public class ItemTests
 
 			Assert.True(gold.priceSell > 0);
 			Assert.Equal(before + gold.priceSell, inventory.gold);
-			Assert.DoesNotContain(InstanceFinder.Find<floorLoot>().floorItems, l => l.Item == gold);
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectOfType<floorLoot>().floorItems, l => l.Item == gold);
 		}
 	}
 
@@ -152,8 +152,8 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			GameSceneTests.NewRush(play, "Ful");
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
-			trade_control trade = InstanceFinder.Find<trade_control>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
+			trade_control trade = UnityEngine.Object.FindObjectOfType<trade_control>();
 			ItemClass item = KillForLoot(play, i => i.type != eItemType.gold);
 			while (inventory.Drop2Bag(NewItem(eItemType.ring, eItemQuality.normalQ), Vector2.zero)) {
 			}
@@ -161,7 +161,7 @@ public class ItemTests
 
 			Drag(CellAt(trade.rectWinBag, System.Array.IndexOf(trade.bag, item)), CellAt(inventory.rectWinBag, 7));
 
-			Assert.Contains(InstanceFinder.Find<floorLoot>().floorItems, l => l.Item == item);
+			Assert.Contains(UnityEngine.Object.FindObjectOfType<floorLoot>().floorItems, l => l.Item == item);
 			Assert.Contains(item, trade.bag);
 			Assert.DoesNotContain(inventory.bag, page => page.Contains(item));
 		}
@@ -172,7 +172,7 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			GameSceneTests.NewRush(play, "Rol");
-			item_control items = InstanceFinder.Find<item_control>();
+			item_control items = UnityEngine.Object.FindObjectOfType<item_control>();
 			TreasureClass table = ScriptableObject.CreateInstance<TreasureClass>();
 			table.picks = 1;
 			table.treasure = new[] {Resources.Load<TreasureClass>("Data/TreasureItems/Ring"), Resources.Load<TreasureClass>("Data/TreasureItems/Amulet")};
@@ -214,8 +214,8 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			ToHub(play, "Eqa", 0, 1);
-			Player_Control hero = InstanceFinder.Find<Player_Control>();
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			Player_Control hero = UnityEngine.Object.FindObjectOfType<Player_Control>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			ItemClass cap = NewItem(eItemType.helm, eItemQuality.normalQ);
 			inventory.Drop2Bag(cap, Vector2.zero);
 			Hud(play, "btStats");
@@ -237,7 +237,7 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			GameSceneTests.NewRush(play, "Swa");
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			ItemClass scepter = inventory.body[(int)eInvBodyItem.melee];
 			ItemClass sword = NewItem(eItemType.melee, eItemQuality.normalQ, eWeaponType.sword);
 			inventory.Drop2Bag(sword, Vector2.zero);
@@ -247,7 +247,7 @@ public class ItemTests
 
 			Assert.Same(sword, inventory.body[(int)eInvBodyItem.melee]);
 			Assert.Contains(scepter, inventory.bag[0]);
-			Assert.Equal(sword.wType, InstanceFinder.Find<Player_Control>().attEquip[1].weaponType);
+			Assert.Equal(sword.wType, UnityEngine.Object.FindObjectOfType<Player_Control>().attEquip[1].weaponType);
 		}
 	}
 
@@ -256,7 +256,7 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			GameSceneTests.NewRush(play, "Uni");
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			// a magic item as it drops, before it is identified
 			ItemClass helm = NewItem(eItemType.helm, eItemQuality.magic);
 			helm.identified = false;
@@ -275,18 +275,18 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			GameSceneTests.NewRush(play, "Dro");
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			ItemClass bow = inventory.body[(int)eInvBodyItem.ranged];
 			Hud(play, "btInventory");
 
 			Drag(BodyAt(inventory, 0, 3.5f), new Vector2(500, 360));
 			// it waits fallTime (0.3 s), then falls and lands
 			play.Wait(0.2f);
-			Assert.DoesNotContain(InstanceFinder.Find<floorLoot>().floorItems, l => l.Item == bow);
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectOfType<floorLoot>().floorItems, l => l.Item == bow);
 			play.Wait(1f);
 
 			Assert.Null(inventory.body[(int)eInvBodyItem.ranged]);
-			Assert.Contains(InstanceFinder.Find<floorLoot>().floorItems, l => l.Item == bow);
+			Assert.Contains(UnityEngine.Object.FindObjectOfType<floorLoot>().floorItems, l => l.Item == bow);
 		}
 	}
 
@@ -295,7 +295,7 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			GameSceneTests.NewRush(play, "Inf");
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			inventory.Drop2Bag(NewItem(eItemType.potion, eItemQuality.normalQ), Vector2.zero);
 			Hud(play, "btInventory");
 
@@ -315,12 +315,12 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			GameSceneTests.NewRush(play, "Soc");
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			ItemClass sword = NewItem(eItemType.melee, eItemQuality.normalQ, eWeaponType.sword);
 			for (int i = 0; i < 200 && sword.socketCount == 0; i++) {
 				sword = NewItem(eItemType.melee, eItemQuality.normalQ, eWeaponType.sword);
 			}
-			ItemClass gem = InstanceFinder.Find<item_control>().GetItem(eItemType.socket, eItemQuality.normalQ, 1);
+			ItemClass gem = UnityEngine.Object.FindObjectOfType<item_control>().GetItem(eItemType.socket, eItemQuality.normalQ, 1);
 			inventory.Drop2Bag(sword, CellAt(inventory.rectWinBag, 0));
 			inventory.Drop2Bag(gem, CellAt(inventory.rectWinBag, 2));
 			Hud(play, "btInventory");
@@ -342,11 +342,11 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			Game_Control game = ToHub(play, "Sta", 0);
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			ItemClass ring = NewItem(eItemType.ring, eItemQuality.magic);
 			inventory.Drop2Bag(ring, Vector2.zero);
 			Use(play, game, eTriggerType.stash, eGuiMode.stash);
-			GUI_stash stash = InstanceFinder.Find<GUI_stash>();
+			GUI_stash stash = UnityEngine.Object.FindObjectOfType<GUI_stash>();
 			// one page without VIP: no page button on the stash
 			Assert.DoesNotContain(GUI.LastFrame, d => d.Kind == "Button" && d.Rect.x < inventory.rectWindow.x);
 			Drag(CellAt(inventory.rectWinBag, 0), CellAt(stash.rectWinBag, 6));
@@ -356,7 +356,7 @@ public class ItemTests
 
 			game = Continue(play, "Sta");
 			Use(play, game, eTriggerType.stash, eGuiMode.stash);
-			stash = InstanceFinder.Find<GUI_stash>();
+			stash = UnityEngine.Object.FindObjectOfType<GUI_stash>();
 			Assert.Equal(ring.key_nameID, stash.bag[0][6].key_nameID);
 			Assert.Equal(ring.serial, stash.bag[0][6].serial);
 			Assert.Contains(GUI.LastFrame, d => d.Text == ring.icon.name && d.Rect.x == Cell && d.Rect.y == stash.rectWinBag.y + Cell);
@@ -373,11 +373,11 @@ public class ItemTests
 			settings.alreadyPlayed = true;
 			FileIO.SaveGameSettings(settings, true);
 			Game_Control game = ToHub(play, "Vip", 0);
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			ItemClass ring = NewItem(eItemType.ring, eItemQuality.normalQ);
 			inventory.Drop2Bag(ring, Vector2.zero);
 			Use(play, game, eTriggerType.stash, eGuiMode.stash);
-			GUI_stash stash = InstanceFinder.Find<GUI_stash>();
+			GUI_stash stash = UnityEngine.Object.FindObjectOfType<GUI_stash>();
 
 			play.Click(4.5f * Cell, 1.5f * Cell);
 			Assert.Equal(1, stash.bagNumber);
@@ -395,23 +395,23 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			Game_Control game = ToHub(play, "Mer", 1000);
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			inventory.Drop2Bag(NewItem(eItemType.ring, eItemQuality.normalQ), Vector2.zero);
 			ItemClass mine = inventory.bag[0][0];
 			Use(play, game, eTriggerType.merchant, eGuiMode.merchant);
-			GUI_merchant merchant = InstanceFinder.Find<GUI_merchant>();
+			GUI_merchant merchant = UnityEngine.Object.FindObjectOfType<GUI_merchant>();
 			ItemClass ware = merchant.store.bag[0][0];
 			Assert.NotNull(ware);
 
 			Drag(CellAt(merchant.rectWinBag, 0), CellAt(inventory.rectWinBag, 1));
 			Assert.Same(ware, inventory.bag[0][1]);
-			int paid = (int)(ware.priceBuy * InstanceFinder.Find<Player_Control>().barter);
+			int paid = (int)(ware.priceBuy * UnityEngine.Object.FindObjectOfType<Player_Control>().barter);
 			Assert.Equal(1000 - paid, inventory.gold);
 			Assert.DoesNotContain(ware, merchant.store.bag[0]);
 
 			Drag(CellAt(inventory.rectWinBag, 0), CellAt(merchant.rectWinBag, 20));
 			Assert.Null(inventory.bag[0][0]);
-			Assert.Equal(1000 - paid + (int)(mine.priceSell * InstanceFinder.Find<Player_Control>().barter), inventory.gold);
+			Assert.Equal(1000 - paid + (int)(mine.priceSell * UnityEngine.Object.FindObjectOfType<Player_Control>().barter), inventory.gold);
 			Assert.Contains(mine, merchant.store.bag[0]);
 		}
 	}
@@ -422,7 +422,7 @@ public class ItemTests
 		using (Play play = new Play()) {
 			Game_Control game = ToHub(play, "Rep", 0);
 			Use(play, game, eTriggerType.merchant, eGuiMode.merchant);
-			ItemClass[] wares = InstanceFinder.Find<GUI_merchant>().store.bag[0].Where(i => i != null && i.maxDurability > 0).ToArray();
+			ItemClass[] wares = UnityEngine.Object.FindObjectOfType<GUI_merchant>().store.bag[0].Where(i => i != null && i.maxDurability > 0).ToArray();
 			Assert.NotEmpty(wares);
 			Assert.All(wares, ware => Assert.Equal(ware.maxDurability, ware.durability));
 		}
@@ -448,9 +448,9 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			Game_Control game = ToHub(play, "Poo", 20);
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			Use(play, game, eTriggerType.merchant, eGuiMode.merchant);
-			GUI_merchant merchant = InstanceFinder.Find<GUI_merchant>();
+			GUI_merchant merchant = UnityEngine.Object.FindObjectOfType<GUI_merchant>();
 			ItemClass ware = merchant.store.bag[0][0];
 			Assert.True(ware.priceBuy > 20);
 
@@ -467,15 +467,15 @@ public class ItemTests
 	{
 		using (Play play = new Play()) {
 			Game_Control game = ToHub(play, "Unk", 0);
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			// a magic item as it drops, before it is identified
 			ItemClass helm = NewItem(eItemType.helm, eItemQuality.magic);
 			helm.identified = false;
 			inventory.Drop2Bag(helm, Vector2.zero);
 			Use(play, game, eTriggerType.merchant, eGuiMode.merchant);
-			GUI_merchant merchant = InstanceFinder.Find<GUI_merchant>();
+			GUI_merchant merchant = UnityEngine.Object.FindObjectOfType<GUI_merchant>();
 			play.Click(CellAt(inventory.rectWinBag, 0).x, CellAt(inventory.rectWinBag, 0).y);
-			int shown = (int)(helm.priceUnidentified * InstanceFinder.Find<Player_Control>().barter);
+			int shown = (int)(helm.priceUnidentified * UnityEngine.Object.FindObjectOfType<Player_Control>().barter);
 			Assert.True(play.Shows(string.Format("{0:n0}", shown) + "</color>"));
 
 			Drag(CellAt(inventory.rectWinBag, 0), CellAt(merchant.rectWinBag, 29));

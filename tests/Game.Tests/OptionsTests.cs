@@ -11,10 +11,10 @@ using Xunit;
 [Collection("engine")]
 public class OptionsTests
 {
-	static Game_Control Game => InstanceFinder.Find<Game_Control>();
-	static Player_Control Hero => InstanceFinder.Find<Player_Control>();
-	static GUI_Inventory Inventory => InstanceFinder.Find<GUI_Inventory>();
-	static MinimapControl Minimap => InstanceFinder.Find<MinimapControl>();
+	static Game_Control Game => UnityEngine.Object.FindObjectOfType<Game_Control>();
+	static Player_Control Hero => UnityEngine.Object.FindObjectOfType<Player_Control>();
+	static GUI_Inventory Inventory => UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
+	static MinimapControl Minimap => UnityEngine.Object.FindObjectOfType<MinimapControl>();
 
 	/// <summary>Starts the app again and continues the hero from the start menu's hero list.</summary>
 	static void Resume(Play play, string name)
@@ -49,7 +49,7 @@ public class OptionsTests
 	/// (and for the hints that come up on the way).</summary>
 	static Vector2Int WalkFar(Play play)
 	{
-		Dungeon_Control dungeon = InstanceFinder.Find<Dungeon_Control>();
+		Dungeon_Control dungeon = UnityEngine.Object.FindObjectOfType<Dungeon_Control>();
 		Camera cam = Game.gameCam.GetComponent<Camera>();
 		Vector2Int goal = Hero.movement.tile;
 		for (int x = 0; x < dungeon.mapRange.x; x++) {

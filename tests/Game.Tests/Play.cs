@@ -81,7 +81,7 @@ public class Play : IDisposable
 		Wait(1f);
 	}
 
-	static Game_Control Game => InstanceFinder.Find<Game_Control>();
+	static Game_Control Game => UnityEngine.Object.FindObjectOfType<Game_Control>();
 
 	/// <summary>A hero's save: that name, level (with the experience it takes) and stage.</summary>
 	public static ArcadeData SavedHero(string name, int level = 1, int stage = 0)

@@ -34,7 +34,7 @@ public class SkillTests
 	{
 		for (int frame = 0; frame < 900; frame++) {
 			Engine.Frame();
-			game = game ?? InstanceFinder.Find<Game_Control>();
+			game = game ?? UnityEngine.Object.FindObjectOfType<Game_Control>();
 			if (game != null && game.LevelLoadingEvent != null && game.dungeon != null && game.dungeon.type == type && game.LevelLoadingEvent.dungeonIsReadyToPlay) {
 				break;
 			}
@@ -49,7 +49,7 @@ public class SkillTests
 	/// </summary>
 	static void TapEnemy(Play play, Player_Control player, Enemy_Control enemy)
 	{
-		Dungeon_Control dungeon = InstanceFinder.Find<Dungeon_Control>();
+		Dungeon_Control dungeon = UnityEngine.Object.FindObjectOfType<Dungeon_Control>();
 		Rect screen = new Rect(60f, 60f, Screen.width - 120f, Screen.height - 240f);
 		for (int walk = 0; walk < 10; walk++) {
 			Vector2 tap = Play.OnScreen(enemy.transform.position);
@@ -93,7 +93,7 @@ public class SkillTests
 	{
 		using (Play play = new Play()) {
 			ContinueHero(play, "Ada", hero => { hero.player_lvl = 2; hero.player_exp = 200; hero.player_skillPointsAvaliable = 1; });
-			Player_Control player = InstanceFinder.Find<Player_Control>();
+			Player_Control player = UnityEngine.Object.FindObjectOfType<Player_Control>();
 
 			play.Click("btSkilltree");
 			Assert.True(play.Shows("Skillpoints: 1"));
@@ -130,7 +130,7 @@ public class SkillTests
 				hero.tierLvl[1] = 1;
 				hero.skillsEquip[0] = new Vector2Int(1, 1);
 			});
-			Player_Control player = InstanceFinder.Find<Player_Control>();
+			Player_Control player = UnityEngine.Object.FindObjectOfType<Player_Control>();
 			TriggerClass entry = UnityEngine.Object.FindObjectsOfType<TriggerClass>().First(t => t.type == eTriggerType.arcadeEntry);
 			play.Tap(entry.transform.position);
 			play.Wait(5f);
@@ -168,7 +168,7 @@ public class SkillTests
 	{
 		using (Play play = new Play()) {
 			ContinueHero(play, "Tia", hero => { hero.player_lvl = 7; hero.player_exp = 7200; hero.player_skillPointsAvaliable = 6; });
-			Player_Control player = InstanceFinder.Find<Player_Control>();
+			Player_Control player = UnityEngine.Object.FindObjectOfType<Player_Control>();
 			play.Click("btSkilltree");
 
 			// Diligence is a tier 1 skill: five points in the warrior tree first
@@ -207,7 +207,7 @@ public class SkillTests
 				hero.tierLvl[0] = 1;
 				hero.skillsEquip[0] = new Vector2Int(0, 1);
 			});
-			Player_Control player = InstanceFinder.Find<Player_Control>();
+			Player_Control player = UnityEngine.Object.FindObjectOfType<Player_Control>();
 			play.Click("btSkilltree");
 			Assert.NotNull(play.Find("Bash 1/10"));
 			Assert.NotNull(play.Find("1: Bash"));
@@ -228,7 +228,7 @@ public class SkillTests
 	{
 		using (Play play = new Play()) {
 			Game_Control game = GameSceneTests.NewRush(play, "Kip");
-			Player_Control player = InstanceFinder.Find<Player_Control>();
+			Player_Control player = UnityEngine.Object.FindObjectOfType<Player_Control>();
 			Assert.Equal(0f, game.skillBoost.value);
 			Enemy_Control enemy = UnityEngine.Object.FindObjectsOfType<Enemy_Control>().OrderBy(e => e.distanceToPlayer).First();
 			TapEnemy(play, player, enemy);

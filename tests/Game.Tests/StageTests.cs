@@ -11,8 +11,8 @@ using Xunit;
 [Collection("engine")]
 public class StageTests
 {
-	static Game_Control Game => InstanceFinder.Find<Game_Control>();
-	static Player_Control Hero => InstanceFinder.Find<Player_Control>();
+	static Game_Control Game => UnityEngine.Object.FindObjectOfType<Game_Control>();
+	static Player_Control Hero => UnityEngine.Object.FindObjectOfType<Player_Control>();
 
 	static List<TriggerClass> Triggers(eTriggerType type) =>
 		UnityEngine.Object.FindObjectsOfType<TriggerClass>().Where(t => t.type == type)
@@ -44,7 +44,7 @@ public class StageTests
 		if (Tappable(onScreen)) {
 			return onScreen;
 		}
-		Dungeon_Control dungeon = InstanceFinder.Find<Dungeon_Control>();
+		Dungeon_Control dungeon = UnityEngine.Object.FindObjectOfType<Dungeon_Control>();
 		Vector3 best = Play.OnScreen(Hero.transform.position);
 		float bestDist = float.MaxValue;
 		for (int x = 0; x < dungeon.activeTileMap.GetLength(0); x++) {
@@ -101,7 +101,7 @@ public class StageTests
 	{
 		using (Play play = new Play()) {
 			NewStage(play, "Cal");
-			floorLoot loot = InstanceFinder.Find<floorLoot>();
+			floorLoot loot = UnityEngine.Object.FindObjectOfType<floorLoot>();
 			Assert.Empty(loot.floorItems);
 			TriggerClass chest = Triggers(eTriggerType.chest)[0];
 
@@ -124,7 +124,7 @@ public class StageTests
 		using (Play play = new Play()) {
 			NewStage(play, "Sia");
 			Player_Control hero = Hero;
-			Trigger_Manager triggers = InstanceFinder.Find<Trigger_Manager>();
+			Trigger_Manager triggers = UnityEngine.Object.FindObjectOfType<Trigger_Manager>();
 			float regeneration = hero.getComp(hero.component, eCompType.lifeReg).x;
 			TriggerClass shrine = Triggers(eTriggerType.shrine)[0];
 			Assert.Equal(eShrineType.heal, shrine.shrineType);
@@ -145,8 +145,8 @@ public class StageTests
 	{
 		using (Play play = new Play()) {
 			NewStage(play, "Ivo");
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
-			ItemClass found = InstanceFinder.Find<item_control>().GetItem(eItemType.helm, eItemQuality.magic, 1);
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
+			ItemClass found = UnityEngine.Object.FindObjectOfType<item_control>().GetItem(eItemType.helm, eItemQuality.magic, 1);
 			found.identified = false;
 			inventory.bag[0][0] = found;
 			ItemClass worn = inventory.body.First(i => i != null && i.maxDurability > 0);
@@ -266,7 +266,7 @@ public class StageTests
 			Assert.Equal(stand, Hero.transform.position);
 			// a notice that replaces the asking dialog gives taps back to the floor
 			Use(play, Triggers(eTriggerType.arcadeEntry)[0], Dialog(eMessageType.enterStage));
-			InstanceFinder.Find<Game_Control>().InitOnScreenMessage(eMessageType.center, new List<string> { "notice" });
+			UnityEngine.Object.FindObjectOfType<Game_Control>().InitOnScreenMessage(eMessageType.center, new List<string> { "notice" });
 			play.Click(cancel.center.x, cancel.center.y);
 			play.Wait(1f);
 			Assert.NotEqual(stand, Hero.transform.position);
@@ -278,8 +278,8 @@ public class StageTests
 	{
 		using (Play play = new Play()) {
 			Game_Control game = NewStage(play, "Rae");
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
-			GUI_DungeonReward reward = InstanceFinder.Find<GUI_DungeonReward>();
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
+			GUI_DungeonReward reward = UnityEngine.Object.FindObjectOfType<GUI_DungeonReward>();
 			int gold = inventory.gold;
 			Use(play, Triggers(eTriggerType.exit)[0], Dialog(eMessageType.finishStage));
 			Engine.Frames(30);
@@ -302,7 +302,7 @@ public class StageTests
 			Assert.True(play.Shows("Continue to the hub"));
 			ContinueTo(play, eLevelType.hub);
 			Assert.True(game.arcade.stageCleared[0]);
-			Assert.Contains(InstanceFinder.Find<floorLoot>().floorItems, l => l.Item == item);
+			Assert.Contains(UnityEngine.Object.FindObjectOfType<floorLoot>().floorItems, l => l.Item == item);
 			Assert.Empty(reward.itemsToDropInNextHUB);
 		}
 	}
@@ -341,7 +341,7 @@ public class StageTests
 	/// <summary>Taps the nearest living enemy (or the floor towards it) until one more has died.</summary>
 	static void KillOne(Play play)
 	{
-		Spawn_Control spawn = InstanceFinder.Find<Spawn_Control>();
+		Spawn_Control spawn = UnityEngine.Object.FindObjectOfType<Spawn_Control>();
 		int killed = spawn.killedEnemies;
 		for (int i = 0; i < 120 && spawn.killedEnemies == killed; i++) {
 			play.ConfirmHints();
@@ -359,7 +359,7 @@ public class StageTests
 	{
 		using (Play play = new Play()) {
 			Game_Control game = play.NewStage("Qin");
-			QuestClass quest = Assert.Single(InstanceFinder.Find<Quest_Manager>().quests);
+			QuestClass quest = Assert.Single(UnityEngine.Object.FindObjectOfType<Quest_Manager>().quests);
 			Assert.Equal(0, quest.counter);
 
 			KillOne(play);
@@ -379,8 +379,8 @@ public class StageTests
 	{
 		using (Play play = new Play()) {
 			play.NewStage("Qed");
-			QuestClass quest = InstanceFinder.Find<Quest_Manager>().quests[0];
-			GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
+			QuestClass quest = UnityEngine.Object.FindObjectOfType<Quest_Manager>().quests[0];
+			GUI_Inventory inventory = UnityEngine.Object.FindObjectOfType<GUI_Inventory>();
 			KillOne(play);
 			KillOne(play);
 			Assert.False(quest.completed);
